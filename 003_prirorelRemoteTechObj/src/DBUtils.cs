@@ -1,0 +1,11 @@
+using RT.Localization;
+
+namespace prirorel.RemoteTechObj
+{
+    /// <summary>
+    /// Holds no members.
+    /// </summary>
+    public class DBUtils
+    {
+    }
+}

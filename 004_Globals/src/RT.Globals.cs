@@ -1,0 +1,253 @@
+using System;
+using System.Web;
+using System.Web.SessionState;
+using System.Drawing;
+//
+using RT.Localization;
+
+
+namespace Globals
+{
+	public class Constants
+	{
+		/// <summary>
+		/// Display name for this product.
+		/// </summary>
+		public const string REMOTESERVICEMANAGER_PRODUCT_NAME = "Remote Service Manager";
+
+		/// <summary>
+		/// Product short name for this product.
+		/// </summary>
+		public const string REMOTESERVICEMANAGER_PRODUCT_SHORTNAME = "RSM";
+
+		/// <summary>
+		/// Maximum 1=32bit signed integer (2^31)-1
+		/// </summary>
+		public const int MAXINT = 2147483647;
+		
+
+		/// <summary>
+		/// this is the "off" color for labels.
+		/// </summary>
+		public static Color greyedText = Color.FromArgb(0x969696);
+
+
+		/// <summary>
+		/// This is static readonly rather than const because string.Format runs at type
+		/// initialization, so the localized text is fixed by the culture active at first access.
+		/// </summary>
+		public static readonly string RTCallType = string.Format(Strings.CALL_ENTERED_VIA_X, "RemoteTech");
+
+		/// <summary>
+		/// Call History Types
+		/// these numbers are replicated in the define constant fields of table
+		/// </summary>
+		public enum CallEventHistoryEntryTypes
+		{
+			/// <summary>
+			/// These values must match the constants kept in the database table; renumbering here
+			/// alone breaks the mapping to stored history rows.
+			/// </summary>
+			CREATE = 1,
+			EDIT = 2,
+			SCHEDULE = 3,
+			DISPATCH = 4,
+			REASSIGN = 5,
+			CANCEL = 6,
+			SET_RELEASE_HOLD = 7,
+			SEND_TXT_MSG = 8,
+			MARK_COMPLETE = 9,
+			MARK_PENDING = 10,
+			RT_CHECKOUT = 11,
+			RT_CHECKIN = 12,
+			RT_SYNCH = 13,
+			ARRIVAL = 14,
+			INVOICED = 15,
+			INVOICE_VOIDED = 16,
+			SEND_EMAIL = 17,
+		}
+
+		
+		/// <summary>
+		/// this is a list of the hold codes to disable display of customer owned equipment fields
+		/// </summary>
+		public enum HoldCodes
+		{
+			CH = 1,
+			WP = 2,
+			WAuth = 3,
+			BADSYNCH = 4,
+			PA = 5
+		}
+		
+		public enum InvoiceRequestMethod  // SIO_4801 
+			{ 
+			/// <summary>
+			/// There is no member with value 1, so casting 1 or 0 gives an undefined method.
+			/// </summary>
+			Email = 2, 
+			Fax = 3
+		}
+
+		public enum InvoiceRequestStatus
+		{
+			/// <summary>
+			/// None = 0 is what an unset field of this type holds by default.
+			/// </summary>
+			None = 0,
+			Pending = 1, 
+			Failed = 2,
+			Successful = 3
+		}
+
+
+		// SIO-5502 usage status codes
+		public enum UsageStatusCodes
+		{
+			// These values specify the wh_adj_rsn.usag_code value for the particular type:
+			USED = 1,
+			NEEDED = 2,
+			PENDING = 3
+		}
+
+		// SIO-5502 Delivery Methods values
+		public enum DeliveryMethods
+		{
+			/// <summary>
+			/// NONE = 0 is the default value, so an unset delivery method reads as NONE.
+			/// </summary>
+			NONE = 0,
+			PICKUP = 1,
+			SHIPTOCUSTOMER = 2,
+			SHIPTTOTECHNICIAN = 3
+		}
+
+		/// <summary>
+		/// used to distinguish which order types custom list customizations to show.
+		/// </summary>
+		public enum NoteEntities : int
+		{
+			/// <summary>
+			/// NotSet = 0 is the default value, so an uninitialized field reads as NotSet.
+			/// </summary>
+			NotSet = 0,
+			Call = 1,
+			WorkOrder = 2,
+			Equipment = 3,
+			Model = 4,
+			Make = 5,
+			Customer = 6,
+			CallerContact = 7,
+			Contract = 8,
+			Technician = 9,
+		}
+		
+		/// <summary>
+		/// defines constants to be used as fields for GetInfo/SetInfo statements
+		/// to retrieve/save permissions for "toggling" (generally toolbar features that are available to a user,
+		/// but can be turned "on" and "off"
+		/// </summary>
+		public enum RTFeatures : int
+		{
+			/// <summary>
+			/// These numbers are saved and read back through GetInfo/SetInfo, so existing values
+			/// must never change. Gaps such as 14, 27, 28, 32, 33 and 43 stay unused so old stored
+			/// rights are not misread.
+			/// </summary>
+			NotSet = 0,
+			AllowLaborEdit = 1,     
+			PopupOdometers = 2,     
+			AllowCallCreate = 3,    
+			ShowCallType = 4,       
+			AllowFieldTransfer = 5,	
+			AllowLinkedPartsDelete = 6,	
+			AllowLiveMeterForce = 7,
+			ShowMeterCredits = 8,
+			ShowLastMeter = 9,
+			AllowCallReassignment = 10,
+			AllowNonManagerCallSearch = 11,
+			AllowLocationRemarksEdit = 12,
+			AllowEquipmentReplace = 13,
+			AllowInventoryRequests = 15,
+			AllowWHTransfers = 16,
+			AllowEquipmentSwap = 17,
+			SortCallsByCallOrder = 18,
+			AllowCustomerOnSiteWHTransfers = 19,
+			ShowAvgMonthlyVolumeInfo = 20,
+			UseCustomListConfig = 21,										// RFE 4122
+			RTAdministrator = 22,											// RFE 4109
+			ShowCallNotes = 23,												// RFE 1322
+			AllowDescriptionEdit = 24,										// RFE 12316
+			AllowReceivedTimeEdit = 25,										// RFE 12291
+			AllowUnknownEquipment = 26,										// RFE 7613
+			RequireCompleteSwaps = 29,										// RFE 7509
+			CompletionOptions = 30,											// RFE 4289
+			EmailSettings = 31,												// RFE 5396
+																			// 32 not used - was SupportEquipmentlessCallDeletion, removed due to 3.8 functional change
+			AllowUnknownMaterials = 34,										// RFE 27285
+			ShowItemPrices = 35,											// RFE 20062
+			AllowIPAddressEdit = 36,										// RFE 28731
+			AllowMACAddressEdit = 37,										// RFE 28731
+			ExtendedWarehouseSupport = 38,									// RFE 25401
+			ExtendedInventorySupport = 39,									//     25401
+			ShowPMInformation = 40,											//     29608
+			AllowAssists = 41,												//     29250
+			AllowTimeEntry = 42,											//     29149
+			LCOverrides_OnHoldCodes = 44,                                   // RFE 31046
+			LineDescriptionEdit = 45,										// RFE 32013
+			LineNotesEdit = 46,												// RFE 31423
+			AdvancedLaborOptions = 47,										// RFE 32939
+			BypassMeterReadingRequirement = 48,								// RFE 33026
+			AllowGroupView = 49,											// RFE 29795
+			AllowQuickLabor = 50,											// RFE 33517
+			LCOverrides_CallTypes = 51,                                     // RFE 35076
+			AllowCallTypeChange = 52,										// RFE 35182
+			BarcodingSupport = 53,											// RFE 34642
+			AllowAttachments = 54,											// RFE 33484
+			EnumerateMissingRights = 55,                                    // RFE 66d5 et al
+			SendTextMessages = 56,											// RFE 32209
+		}
+
+		/// <summary>
+		/// Flags enum: Push and Pull are separate bits, so Push | Pull = 3 grants both directions,
+		/// and None = 0 means neither.
+		/// </summary>
+		[Flags]
+		public enum ReassignmentMode : int
+		{
+			None	= 0x0000,
+			//
+			Push	= 0x0001,
+			Pull	= 0x0002,
+		}
+
+		/// <summary>
+		/// Stipulate if the completion page should present partial labor warning
+		/// Completion cannot continue if partial labor exists.
+		/// </summary>
+		public enum PartialLaborOptions
+		{
+		  /// <summary>
+		  /// No explicit values, so Ignore = 0, Complete = 1, ReplaceWithTimeEntry = 2, Remove = 3.
+		  /// Inserting a member shifts every later number, and Ignore is the default value.
+		  /// </summary>
+		  Ignore,
+		  Complete,
+		  ReplaceWithTimeEntry,
+		  Remove
+		}
+
+		public enum VerificationEvent : int
+		{
+			/// <summary>
+			/// NotSet = 0 is the default value, so an uninitialized field reads as NotSet.
+			/// </summary>
+			NotSet = 0,
+			Completion = 1,
+			Reschedule = 2,
+			Arrival = 3,
+			Manual = 4,
+		}
+
+	}
+}

@@ -1,0 +1,17 @@
+using System;
+using prirorel.Common;
+using RT.Globals;
+
+namespace prirorel.ServerBLObjects
+{
+    /// <summary>
+    /// Distinct type lets callers catch service warnings apart from other failures.
+    /// </summary>
+    public class RTServiceCallWarning : System.ApplicationException
+    {
+        public RTServiceCallWarning(string sMessage) : base(sMessage)
+        {
+
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace prirorel.RemoteTechWS
+{
+    public partial class error : NoCachePage
+    {
+    }
+}
