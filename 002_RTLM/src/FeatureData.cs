@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using RT.Localization;
-using TA.Core;
+using Utils = TA.Core.Utils;
 
 namespace RT.LM
 {
