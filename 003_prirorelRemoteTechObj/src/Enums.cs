@@ -44,4 +44,12 @@ namespace prirorel.RemoteTechObj
         Contracts = 7,
         Equipments = 8,
     }
+
+    /// <summary>
+    /// DBFileTypeID stored with an attachment (WebApp_Attachment_Add).
+    /// </summary>
+    public enum FileTypes
+    {
+        REPORT = 1,
+    }
 }

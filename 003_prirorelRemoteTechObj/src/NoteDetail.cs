@@ -1,4 +1,3 @@
-using shDBIW;
 using System;
 using WebApp.Crypt;
 

@@ -16,7 +16,6 @@ using DG.Common.Utils.Encryption;
 using System.Reflection;
 using System.Threading;
 using System.Data;
-using TA.Core.Utils.Crypt;
 using System.Configuration;
 using ApplicationCompliance;
 using Globals;

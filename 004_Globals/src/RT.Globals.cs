@@ -65,6 +65,7 @@ namespace Globals
 			INVOICED = 15,
 			INVOICE_VOIDED = 16,
 			SEND_EMAIL = 17,
+			COMPLETION_ERROR_SKIPPED = 18,
 		}
 
 		
@@ -206,6 +207,12 @@ namespace Globals
 			AllowAttachments = 54,											// RFE 33484
 			EnumerateMissingRights = 55,                                    // RFE 66d5 et al
 			SendTextMessages = 56,											// RFE 32209
+			RemoteTech = 57,												// the technician interface itself; cannot be switched off globally
+			EquipmentAutomation = 58,
+			PrintActivitiesTimesheet = 59,									// SQLProcedure, AttachmentTemplate of the time sheet PDF
+			ShowDetWithRlp = 60,
+			ShowDirections = 61,
+			ShowPosturePic = 62,
 		}
 
 		/// <summary>
@@ -219,6 +226,7 @@ namespace Globals
 			//
 			Push	= 0x0001,
 			Pull	= 0x0002,
+			User	= 0x0004,
 		}
 
 		/// <summary>
@@ -247,6 +255,25 @@ namespace Globals
 			Reschedule = 2,
 			Arrival = 3,
 			Manual = 4,
+		}
+
+		/// <summary>
+		/// Option names (RTFeatureOptions.Name) read with Configuration.GetOption.
+		/// </summary>
+		public static class RTOptions
+		{
+			public const string Enabled = "Enabled";
+			public const string AllowPreOrder = "AllowPreOrder";
+			public const string OverAllocationWarning = "OverAllocationWarning";
+		}
+
+		/// <summary>
+		/// Values of the on/off options (RTFeatureOptions.Value).
+		/// </summary>
+		public static class RTOptionValues
+		{
+			public const string Yes = "1";
+			public const string No = "0";
 		}
 
 	}
