@@ -8,10 +8,9 @@ using DG.DB;
 
 using Globals;
 
-using PDA.WebControls;
+using WebControls.Controls;
 using RT.Localization;
 
-using DG_LM;
 
 public abstract class DGPDAPage : NoCachePage
 {
@@ -207,7 +206,7 @@ public abstract class DGPDAPage : NoCachePage
 		_sDelayedScripts.Add(sScript);
 	}
 
-	protected void acquireHiddenValues(string[] PageHiddenValueKeys)
+	protected void acquireHiddenValues(params string[] PageHiddenValueKeys)
 	{
 		_bAcquiredHiddenValues = true;
 

@@ -7,7 +7,7 @@ using prirorel.RemoteTechObj;
 using prirorel.ServerBLObjects;
 
 using Globals;
-using PDA.WebControls;
+using WebControls.Controls;
 
 public abstract class DGPDAPage_Call : DGPDAPage
 {	

@@ -1,4 +1,3 @@
-using DG = BrisaNex.Common;
 using System.Data.SqlClient;
 
 namespace prirorel.ServerBLObjects

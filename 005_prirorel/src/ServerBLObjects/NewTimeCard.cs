@@ -14,7 +14,7 @@ namespace prirorel.ServerBLObjects
 
         public string Description
         {
-            get { return PayFromDate.ToString("d", DG.DB.Utils.Globals.Environment.UserCulture) + " - " + PayToDate.ToString("d", DG.DB.Utils.Globals.Environment.UserCulture); }
+            get { return PayFromDate.ToString("d", Globals.Environment.UserCulture) + " - " + PayToDate.ToString("d", Globals.Environment.UserCulture); }
         }
 
         /// <summary>

@@ -1,6 +1,5 @@
 using System;
-using prirorel.Common;
-using RT.Globals;
+using Globals;
 
 namespace prirorel.ServerBLObjects
 {

@@ -32,12 +32,12 @@ namespace prirorel.ServerBLObjects
 
             if (bBoardList)
             {
-                bDispatchedWarn = Globals.Configuration.GetOption(Globals.Constants.RTFeatures.DispatchedCallsColors, "Enabled") == "1";
+                bDispatchedWarn = Globals.Configuration.GetOption(Globals.Constants.RTFeatures.SortCallsByCallOrder, "Enabled") == "1";
                 if (bDispatchedWarn)
                 {
                     Dictionary<string, string> dicOpts;
                     bool blnDel;
-                    Globals.Configuration.LoadFeatureOptions(Globals.Constants.RTFeatures.DispatchedCallsColors, Globals.Environment.AgentID, out dicOpts, out blnDel);
+                    Globals.Configuration.LoadFeatureOptions(Globals.Constants.RTFeatures.SortCallsByCallOrder, Globals.Environment.AgentID, out dicOpts, out blnDel);
                     // The Dictionary indexer throws if any of these option keys is missing. If
                     // parsing fails, the limit stays 0.
                     Int32.TryParse(dicOpts["VisibleCallsLimit"], out iDispatchedWarnLimit);
@@ -250,7 +250,7 @@ INNER JOIN (
                     // Group-based filters are only allowed when unassigned calls may be shown. The
                     // check runs after the join text was appended, but the exception abandons the
                     // query.
-                    if (bGroupBasedFilter && Globals.Configuration.GetOption(Globals.Constants.RTFeatures.ShowUnassignCalls, "Enabled") != "1")
+                    if (bGroupBasedFilter && Globals.Configuration.GetOption(Globals.Constants.RTFeatures.AllowGroupView, "Enabled") != "1")
                     {
                         throw new ApplicationException(string.Format(Strings.INVALID_FILTER_INPUT_FOR_OPTS_TECH, optsTech));
                     }

@@ -154,7 +154,7 @@ WHERE hm.ReportID = [@ReportID]");
                     arec.PrefMfgNumber = loResults.NZFieldValueString("PrefMfgNumber");
                     // With the option set to "1", the item's own category is shown. Any other
                     // value, or no value, falls back to the service-code category letter.
-                    if (DGConfig.GetOption(DGConst.RTFeatures.ServiceCall, "ShowItemCategory") == "1")
+                    if (DGConfig.GetOption(DGConst.RTFeatures.ExtendedInventorySupport, "ShowItemCategory") == "1")
                     {
                         arec.Category = loResults.NZFieldValueString("ItemCategory");
                     }

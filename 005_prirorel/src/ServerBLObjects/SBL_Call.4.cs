@@ -6,11 +6,8 @@ using System.Data.SqlTypes;
 using System.Linq;
 using RT.Localization;
 using DG.DB;
-using DG.Utils;
-using TA.Core.IO;
 using TA.Core.Utils;
 using Globals;
-using shCOMM;
 using prirorel.SynchObjects;
 using prirorel.RemoteTechObj;
 
@@ -89,7 +86,7 @@ namespace prirorel.ServerBLObjects
                         // A configuration value of "1" shows the item's own category. Any other
                         // value maps ServiceCategory: "P" to part, "S" to supply, and everything
                         // else, including null, to an empty string.
-                        if ( Globals.Configuration.GetOption(Constants.RTFeatures.Reports, "ShowItemCategory") == "1" )
+                        if ( Globals.Configuration.GetOption(Constants.RTFeatures.ExtendedInventorySupport, "ShowItemCategory") == "1" )
                             obj.Category = rs.FieldValueString("ItemCategory");
                         else 
                         {
@@ -578,7 +575,7 @@ WHERE scr.CallID = [@CallID] AND c.Status IN ('X','I')");
             IEnumerable<Attachment> attachments = new List<Attachment>();
             if (calldata.CallID > 0)
             {
-                attachments = SBL_Utils.GetLinkedAttachments(calldata.CallID, LinkTypes.Calls);
+                attachments = SBL_Utils.GetLinkedAttachments(calldata.CallID, LinkTypes.ServiceCalls);
             }
             // Always assigned, so an unsaved call (ID zero or less) gets an empty array.
             calldata.Attachments = attachments.ToArray();
@@ -614,7 +611,7 @@ WHERE scr.CallID = [@CallID] AND c.Status IN ('X','I')");
                 // inside the same transaction, so the event and the call commit or roll back
                 // together.
                 ret = cmd.ParameterID("@CallID");
-                CallEventHistoryRecord(ret, Constants.CallEventHistoryEntryTypes.Created, ""); 
+                CallEventHistoryRecord(ret, Constants.CallEventHistoryEntryTypes.CREATE, ""); 
                 Connection.CommitTrans("SBL_Call.NewCall");
                 return ret;
             }
@@ -668,7 +665,7 @@ WHERE scr.CallID = [@CallID] AND c.Status IN ('X','I')");
                 cmd.AddInt("@TechnicianID", Globals.Environment.AgentID);
                 Connection.ExecuteCommand(cmd);
                 ret = cmd.ParameterID("@CallID");
-                CallEventHistoryRecord(ret, Constants.CallEventHistoryEntryTypes.Created, "");
+                CallEventHistoryRecord(ret, Constants.CallEventHistoryEntryTypes.CREATE, "");
                 Connection.CommitTrans("SBL_Call.NewCall");
                 return ret;
             }

@@ -7,7 +7,6 @@ using System.Xml.XPath;
 using prirorel.RemoteTechObj;
 using DG.DB;
 using Globals;
-using ICCommon;
 using prirorel.SynchObjects;
 using Localization = RT.Localization;
 
@@ -30,7 +29,7 @@ namespace prirorel.ServerBLObjects
         {
             // The option is read once per call; only the value "1" enables pre-ordering, and any
             // other value, including a missing one, disables it.
-            bool bPreOrderingEnabled = Globals.Configuration.GetOption(Globals.Constants.RTFeatures.SystemConfiguration, "AllowPreOrder") == "1";
+            bool bPreOrderingEnabled = Globals.Configuration.GetOption(Globals.Constants.RTFeatures.ExtendedInventorySupport, "AllowPreOrder") == "1";
             
             //Pull the material before updating to log 
             string sSQL = @"
@@ -69,12 +68,12 @@ WHERE rmb.CallID = [@CallID]
             Connection.CloseResults(rs);
 
             //If there is no serial number
-            if (sSerialNumber == "" && iUsageStatusID == (int)Constants.CallMaterialUsageStatus.Used)
+            if (sSerialNumber == "" && iUsageStatusID == (int)Constants.UsageStatusCodes.USED)
             {
                 throw new ApplicationException(Localization.Strings.SERIAL_NUMBER_MUST_BE_PROVIDED_IF_MATERIAL_IS_MARKED_AS_USED);
             }
 
-            if (iUsageStatusID != (int)Constants.CallMaterialUsageStatus.Needed)
+            if (iUsageStatusID != (int)Constants.UsageStatusCodes.NEEDED)
             {
                 // A result of 0 from the serialized stock check means the tech does not hold this
                 // serial, so the material cannot be Planned or Used.
@@ -92,7 +91,7 @@ WHERE rmb.CallID = [@CallID]
             else
             {
                 //Did they pass in a serial number while trying to mark the material as needed
-                if (!bPreOrderingEnabled && iPrevUsageStatusID != (int)Constants.CallMaterialUsageStatus.Needed)
+                if (!bPreOrderingEnabled && iPrevUsageStatusID != (int)Constants.UsageStatusCodes.NEEDED)
                 {
                     throw new ApplicationException(string.Format(Localization.Strings.PRODUCT_IS_NOT_CURRENTLY_CONFIGURED_TO_ALLOW_PRE_ORDERING_MATERIALS, "RemoteTech"));
                 }
@@ -133,7 +132,7 @@ WHERE m.CallID = [@CallID] AND m.DetailID = [@DetailID]");
                     sqlCommand.addInt("@DetailID", iDetailID);
                     sqlCommand.addString("@SerialNumber", sSerialNumber);
                     sqlCommand.addInt("@UsageStatusID", iUsageStatusID);
-                    if(iUsageStatusID == (int)Constants.CallMaterialUsageStatus.Needed)
+                    if(iUsageStatusID == (int)Constants.UsageStatusCodes.NEEDED)
                     {
                         sqlCommand.addInt("@DeliveryMethodID", iDeliveryMethodID);
                         sqlCommand.addZNDate("@ReqDate", dtReqDate);
@@ -147,7 +146,7 @@ WHERE m.CallID = [@CallID] AND m.DetailID = [@DetailID]");
                     }
                     // BackOrdered is a flag here, 1 for Needed and 0 otherwise, because a
                     // serialized line always has a quantity of 1.
-                    sqlCommand.addDouble("@BackOrdered", iUsageStatusID == (int)Constants.CallMaterialUsageStatus.Needed ? 1 : 0);
+                    sqlCommand.addDouble("@BackOrdered", iUsageStatusID == (int)Constants.UsageStatusCodes.NEEDED ? 1 : 0);
                     sqlCommand.addString("@Description", sDescription);
                     Connection.ExecuteSQLString(sqlCommand);
 
@@ -193,7 +192,7 @@ WHERE mb.CallID = [@CallID] AND mb.DetailID = [@DetailID]");
         public void UpdateItemQuantity(int iCallID, int iCallMaterialBinID, double dblQuantity, int iBinID, string sDescription, string sNotes, int iUsageStatusID, int iDeliveryMethodID, DateTime dtReqDate)
         {
             // Only the value "1" enables pre-ordering, as in UpdateItemSerial.
-            bool bPreOrderingEnabled = Globals.Configuration.GetOption(Globals.Constants.RTFeatures.SystemConfiguration, "AllowPreOrder") == "1";
+            bool bPreOrderingEnabled = Globals.Configuration.GetOption(Globals.Constants.RTFeatures.ExtendedInventorySupport, "AllowPreOrder") == "1";
             //Get the previous quantity
             bool bOverallocate = false;
             int iDetailID = 0;
@@ -237,7 +236,7 @@ WHERE mb.CallID = [@CallID]
                 Connection.CloseResults(rs);
 
                 // Both Planned and Used consume the tech's stock, so both are checked against it.
-                if (iUsageStatusID == (int)Constants.CallMaterialUsageStatus.Used || iUsageStatusID == (int)Constants.CallMaterialUsageStatus.Planned)
+                if (iUsageStatusID == (int)Constants.UsageStatusCodes.USED || iUsageStatusID == (int)Constants.UsageStatusCodes.PENDING)
                 {
                     //determine if the tech has the right quantity of the item
                     double dblAmtAskedFor = dblQuantity;
@@ -246,12 +245,12 @@ WHERE mb.CallID = [@CallID]
                     // going from 3 to 5 checks only 2 more units, and going from 5 to 3 asks for
                     // -2, which always passes. When the line was Needed it held no stock, so the
                     // full new quantity is checked.
-                    if (iPrevUsageStatusID != (int)Constants.CallMaterialUsageStatus.Needed) //If we already have claimed the inventory for the materials then we dont need to up AmtAskedFor, just check that they have the items already claimed
+                    if (iPrevUsageStatusID != (int)Constants.UsageStatusCodes.NEEDED) //If we already have claimed the inventory for the materials then we dont need to up AmtAskedFor, just check that they have the items already claimed
                         dblAmtAskedFor = dblAmtAskedFor - dblPrevQuantity;
 
                     if (SBL_Inventory.CheckTechInventory(iCallID, iItemID, iBinID, Globals.Environment.AgentID) < dblAmtAskedFor)
                     {
-                        string strMsg = Globals.Configuration.GetOption(Constants.RTFeatures.SystemConfiguration, "OverAllocationWarning");
+                        string strMsg = Globals.Configuration.GetOption(Constants.RTFeatures.ExtendedInventorySupport, "OverAllocationWarning");
                         // Option "2" or the Prevent setting blocks the change. Option "1" or the
                         // Warn setting lets the change through and only flags it. With neither,
                         // the change passes silently.
@@ -269,7 +268,7 @@ WHERE mb.CallID = [@CallID]
                 }
                 else
                 {
-                    if (!bPreOrderingEnabled && iPrevUsageStatusID != (int)Constants.CallMaterialUsageStatus.Needed)
+                    if (!bPreOrderingEnabled && iPrevUsageStatusID != (int)Constants.UsageStatusCodes.NEEDED)
                     {
                         throw new ApplicationException(string.Format(Localization.Strings.PRODUCT_IS_NOT_CURRENTLY_CONFIGURED_TO_ALLOW_PRE_ORDERING_MATERIALS, "RemoteTech"));
                     }
@@ -308,7 +307,7 @@ WHERE mb.CallID = [@CallID]
                     sqlStatement.addDouble("Quantity", dblQuantity);
                     // BackOrdered equals the full bin quantity when the line is Needed; for
                     // example, 4 Needed gives 4 backordered. For any other status it is 0.
-                    sqlStatement.addDouble("BackOrdered", iUsageStatusID == (int)Constants.CallMaterialUsageStatus.Needed ? dblQuantity : 0);
+                    sqlStatement.addDouble("BackOrdered", iUsageStatusID == (int)Constants.UsageStatusCodes.NEEDED ? dblQuantity : 0);
                     sqlStatement.addString("Notes", sNotes);
                     Connection.ExecuteStatement(sqlStatement, SQLStatement.StatementType.Update);
 
@@ -318,7 +317,7 @@ WHERE mb.CallID = [@CallID]
                     
                     // DeliveryMethodID and ReqDate are only written for Needed lines. For any
                     // other status the existing values are left as they are.
-                    if (iUsageStatusID == (int)Constants.CallMaterialUsageStatus.Needed)
+                    if (iUsageStatusID == (int)Constants.UsageStatusCodes.NEEDED)
                     {
                         sqlStatement.addZNInt("DeliveryMethodID", iDeliveryMethodID);
                         sqlStatement.addZNDate("ReqDate", dtReqDate);
@@ -403,11 +402,11 @@ WHERE mb.CallID = [@CallID]
             }
 
             //Validate to see if the editing was enabled
-            bool bFeatureEnabled = Globals.Configuration.GetOption(Globals.Constants.RTFeatures.MaterialRule, "Enabled") == "1";
+            bool bFeatureEnabled = Globals.Configuration.GetOption(Globals.Constants.RTFeatures.ShowItemPrices, "Enabled") == "1";
             //Select if there is materail rule enbaled for this agent
             Dictionary<string, string> materilaRuleOptions; bool bMaterialOptionFound;
             Globals.Configuration.LoadFeatureOptions(
-                Globals.Constants.RTFeatures.MaterialRule,
+                Globals.Constants.RTFeatures.ShowItemPrices,
                 Globals.Environment.AgentID,
                 out materilaRuleOptions,
                 out bMaterialOptionFound);
@@ -746,10 +745,10 @@ SELECT mat.SerialNumber, mat.ItemID, call.CallNumber
         {
             // Unlike the update path, adding a Needed line always requires pre-ordering to be
             // enabled.
-            bool bPreOrderingEnabled = Globals.Configuration.GetOption(Globals.Constants.RTFeatures.SystemConfiguration, "AllowPreOrder") == "1";
+            bool bPreOrderingEnabled = Globals.Configuration.GetOption(Globals.Constants.RTFeatures.ExtendedInventorySupport, "AllowPreOrder") == "1";
 
             //If the material is marked used, then we need a serial number for it.
-            if(sSerialNumber == "" && iUsageStatusID == (int)Constants.CallMaterialUsageStatus.Used)
+            if(sSerialNumber == "" && iUsageStatusID == (int)Constants.UsageStatusCodes.USED)
             {
                 throw new ApplicationException(Localization.Strings.SERIAL_NUMBER_MUST_BE_PROVIDED_IF_MATERIAL_IS_MARKED_AS_USED);
             }
@@ -757,7 +756,7 @@ SELECT mat.SerialNumber, mat.ItemID, call.CallNumber
             int iBinID = 0;
 
             //All statuses but pre-order need serial allocated to tech
-            if (iUsageStatusID != (int)Constants.CallMaterialUsageStatus.Needed)
+            if (iUsageStatusID != (int)Constants.UsageStatusCodes.NEEDED)
             {
                 // The serialized stock check returns the bin holding the serial; 0 means the tech
                 // does not have it. Non-Needed lines never keep a required date.

@@ -95,7 +95,7 @@ namespace prirorel.ServerBLObjects
 
                 call.CalcReport();
 
-                CallEventHistoryRecord(iCallID, CallEventHistoryEntryTypes.CloseCall, "");
+                CallEventHistoryRecord(iCallID, CallEventHistoryEntryTypes.MARK_COMPLETE, "");
 
                 Connection.CommitTrans("SBL_Call.OkToInvoice");
             }
@@ -357,7 +357,7 @@ HAVING COUNT(ld.DetailID) = 0");
                 }
                 else if (foundAnIncompleteMeterWithForceSetting)
                 {
-                    if (Globals.Configuration.GetOption(RTFeatures.MeterReadings, RTOptions.Enabled) == RTOptionValues.Yes)
+                    if (Globals.Configuration.GetOption(RTFeatures.BypassMeterReadingRequirement, RTOptions.Enabled) == RTOptionValues.Yes)
                     {
                         lstErrors.Add(string.Format(Strings.REQUIRED_METER_READINGS_ARE_MISSING_AND_CAN_NOT_BE_BYPASSED_FROM_PRODUCT_AT_THIS_TIME, TA.Core.Navigation.Constants.Product.DISPLAYNAME_REMOTETECH));                        
                     }
@@ -397,7 +397,7 @@ HAVING COUNT(ld.DetailID) = 0");
         {
             bool bypassMeterReadings = false;
 
-            if (Globals.Configuration.GetOption(RTFeatures.MeterReadings, RTOptions.Enabled) == RTOptionValues.Yes)
+            if (Globals.Configuration.GetOption(RTFeatures.BypassMeterReadingRequirement, RTOptions.Enabled) == RTOptionValues.Yes)
             {
                 Command cmd = new Command();
                 cmd.SetProcedure("RT_CanBypassMeterReadings");
@@ -455,7 +455,7 @@ WHERE CallID = [@CallID]
 
                 Connection.ExecuteCommand(cmdHold);
 
-                CallEventHistoryRecord(iCallID, CallEventHistoryEntryTypes.PlaceCallOnHold, "");
+                CallEventHistoryRecord(iCallID, CallEventHistoryEntryTypes.SET_RELEASE_HOLD, "");
 
                 Connection.CommitTrans("SBL_Call.SetOnHold");
             }

@@ -10,7 +10,7 @@ using prirorel.SynchObjects;
 using prirorel.ServerBLObjects;
 using System.Data.SqlTypes;
 using RT.Localization;
-using RT.Globals;
+using Globals;
 
 namespace prirorel.ServerBLObjects
 {
@@ -43,7 +43,7 @@ namespace prirorel.ServerBLObjects
                 int iOnHold = SBL_Utils.getHoldCodeFromIncompleteCode(iIncompleteCodeID);
                 // A "waiting for parts" incomplete code with no needed items is rejected. Without
                 // this check the new call would be put on hold for parts with nothing listed.
-                if (iOnHold == (int)Globals.Constants.OnHoldCodes.RT_WAITING_FOR_PARTS_IC && arNeededItems.Count == 0)
+                if (iOnHold == (int)Globals.Constants.HoldCodes.WP && arNeededItems.Count == 0)
                     throw new ApplicationException(Strings.NEEDED_ITEMS_MUST_BE_SPECIFIED_TO_INCOMPLETE_CALL_FOR_PARTS);
 
                 // This one timestamp becomes the parent's close date. The new call's dates read
@@ -65,7 +65,7 @@ namespace prirorel.ServerBLObjects
                 synCall.CallData.Status = "OKB";
                 synCall.FixDispatch();
                 synCall.CallData.IncompleteCodeID = iIncompleteCodeID;
-                synCall.CallData.IncompleteDeliveryMethodID = (int)Globals.Constants.DeliveryMethods.PickUp;
+                synCall.CallData.IncompleteDeliveryMethodID = (int)Globals.Constants.DeliveryMethods.PICKUP;
                 synCall.CallData.IncompleteDescription = sIncompleteDescription;
                 synCall.CallData.CallID = iParentingCallID;
                 synCall.CallData.CloseDate = dt;
@@ -97,7 +97,7 @@ namespace prirorel.ServerBLObjects
 
                 synCall.CalcReport();
 
-                CallEventHistoryRecord(iParentingCallID, Globals.Constants.CallEventHistoryEntryTypes.HE_COMPLETE, "");
+                CallEventHistoryRecord(iParentingCallID, Globals.Constants.CallEventHistoryEntryTypes.MARK_COMPLETE, "");
 
                 // Create New Call
                 synCall.CallData.CallID = callData.CallID;
@@ -203,13 +203,13 @@ namespace prirorel.ServerBLObjects
 
                         switch ((Globals.Constants.DeliveryMethods)neededItem.DeliveryMethodID)
                         {
-                            case Globals.Constants.DeliveryMethods.PickUp:
+                            case Globals.Constants.DeliveryMethods.PICKUP:
                                 sItemsDescBITag += "[" + Strings.BADSYNC_DELIVERY_METHOD + ":" + Strings.PICK_UP + "]";
                                 break;
-                            case Globals.Constants.DeliveryMethods.Customer:
+                            case Globals.Constants.DeliveryMethods.SHIPTOCUSTOMER:
                                 sItemsDescBITag += "[" + Strings.BADSYNC_DELIVERY_METHOD + ":" + Strings.CUSTOMER + "]";
                                 break;
-                            case Globals.Constants.DeliveryMethods.Technician:
+                            case Globals.Constants.DeliveryMethods.SHIPTTOTECHNICIAN:
                                 sItemsDescBITag += "[" + Strings.BADSYNC_DELIVERY_METHOD + ":" + Strings.TECHNICIAN + "]";
                                 break;
                         }
@@ -228,7 +228,7 @@ namespace prirorel.ServerBLObjects
                     {
                         try
                         {
-                            AddItem(iNewCallID, neededItem.ItemID, neededItem.DateNeeded, neededItem.Quantity, null, iTechBinID, neededItem.Description, neededItem.Notes, (int)Globals.Constants.NeedReasons.AddedExtra, neededItem.DeliveryMethodID, null, 0, false, true);
+                            AddItem(iNewCallID, neededItem.ItemID, neededItem.DateNeeded, neededItem.Quantity, null, iTechBinID, neededItem.Description, neededItem.Notes, (int)Globals.Constants.UsageStatusCodes.NEEDED, neededItem.DeliveryMethodID, null, 0, false, true);
                         }
                         catch (RTItemQuantityWarning)
                         { }
@@ -251,7 +251,7 @@ namespace prirorel.ServerBLObjects
                 // Bad items override any hold code derived from the incomplete code.
                 if (bBadInventory)
                 {
-                    iOnHold = (int)Globals.Constants.OnHoldCodes.RT_WAITING_FOR_PARTS;
+                    iOnHold = (int)Globals.Constants.HoldCodes.WP;
                 }
 
                 stmt.Reset("SCCalls");
@@ -284,7 +284,7 @@ namespace prirorel.ServerBLObjects
                     Connection.ExecuteCommand(cmd);
                 }
 
-                CallEventHistoryRecord(iNewCallID, Globals.Constants.CallEventHistoryEntryTypes.HE_ASSIGN, "");
+                CallEventHistoryRecord(iNewCallID, Globals.Constants.CallEventHistoryEntryTypes.REASSIGN, "");
 
                 Connection.CommitTrans("SBL_Call.Reschedule");
             }
@@ -551,11 +551,11 @@ namespace prirorel.ServerBLObjects
         {
             dtCheckDate = Time.TruncateSeconds(dtCheckDate);
             List<TimeEntry> gaps = new List<TimeEntry>();
-            if (Globals.Configuration.GetOption(iTechnicianID, Globals.Constants.RTFeatures.TechnicianAssistance, "Enabled") == "1" &&
-                Globals.Configuration.GetOption(iTechnicianID, Globals.Constants.RTFeatures.TechnicianAssistance, "AssistanceFillingGaps") == "1")
+            if (Globals.Configuration.GetOption(iTechnicianID, Globals.Constants.RTFeatures.AllowTimeEntry, "Enabled") == "1" &&
+                Globals.Configuration.GetOption(iTechnicianID, Globals.Constants.RTFeatures.AllowTimeEntry, "AssistanceFillingGaps") == "1")
             {
-                int iMaxGapLength = int.Parse(Globals.Configuration.GetOption(iTechnicianID, Globals.Constants.RTFeatures.TechnicianAssistance, "FillMaxGapLength"));
-                int iAcCode = int.Parse(Globals.Configuration.GetOption(iTechnicianID, Globals.Constants.RTFeatures.TechnicianAssistance, "FillActivityCode"));
+                int iMaxGapLength = int.Parse(Globals.Configuration.GetOption(iTechnicianID, Globals.Constants.RTFeatures.AllowTimeEntry, "FillMaxGapLength"));
+                int iAcCode = int.Parse(Globals.Configuration.GetOption(iTechnicianID, Globals.Constants.RTFeatures.AllowTimeEntry, "FillActivityCode"));
                 gaps = SBL_TimeCard.LoadGaps(iTechnicianID, dtCheckDate);
                 PayPeriodDay day = null;
                 // Gaps are processed in order. The first gap that is too long stops the loop, so
@@ -638,7 +638,7 @@ namespace prirorel.ServerBLObjects
                 // undispatch is enabled.
                 if (laborData.Departure > SqlDateTime.MinValue.Value)
                 {
-                    if (Globals.Configuration.GetOption(Globals.Constants.RTFeatures.Export, "UndispatchPostCompletion") != "1")
+                    if (Globals.Configuration.GetOption(Globals.Constants.RTFeatures.AdvancedLaborOptions, "UndispatchPostCompletion") != "1")
                         return;
                 }
                 else if (laborData.Arrival > SqlDateTime.MinValue.Value)
@@ -647,24 +647,24 @@ namespace prirorel.ServerBLObjects
                 }
                 else
                 {
-                    if (Globals.Configuration.GetOption(Globals.Constants.RTFeatures.Export, "UndispatchPreArrival") != "1")
+                    if (Globals.Configuration.GetOption(Globals.Constants.RTFeatures.AdvancedLaborOptions, "UndispatchPreArrival") != "1")
                         return;
                     // With no arrival, PartialLaborOption decides what happens to the
                     // dispatch-only labor, unless the caller forces it to be left.
                     if (!bForceLeavePartialLabor)
                     {
-                        switch ((Globals.Constants.PartialLaborOptions)int.Parse(Globals.Configuration.GetOption(Globals.Constants.RTFeatures.Export, "PartialLaborOption")))
+                        switch ((Globals.Constants.PartialLaborOptions)int.Parse(Globals.Configuration.GetOption(Globals.Constants.RTFeatures.AdvancedLaborOptions, "PartialLaborOption")))
                         {
-                            case Globals.Constants.PartialLaborOptions.ArriveAndDepart:
+                            case Globals.Constants.PartialLaborOptions.Complete:
                                 Arrive(iCallID, techStatus.DispatchedLaborID, undispatchDate, Globals.Environment.AgentID);
                                 Depart(iCallID, techStatus.DispatchedLaborID, undispatchDate, Globals.Environment.AgentID);
                                 break;
-                            case Globals.Constants.PartialLaborOptions.Cancel:
+                            case Globals.Constants.PartialLaborOptions.Ignore:
                                 break;
-                            case Globals.Constants.PartialLaborOptions.Prompt:
+                            case Globals.Constants.PartialLaborOptions.Remove:
                                 bLeavePartialLabor = true;
                                 break;
-                            case Globals.Constants.PartialLaborOptions.NonWorkTime:
+                            case Globals.Constants.PartialLaborOptions.ReplaceWithTimeEntry:
                                 {
                                     // Books the time from the dispatch date to the undispatch as
                                     // non-work time. A DateNull result skips the entry.
@@ -674,7 +674,7 @@ namespace prirorel.ServerBLObjects
                                         "WHERE l.CallID = " + iCallID + " AND l.TechnicianID = " + Globals.Environment.AgentID);
                                     if (dtArriveDate != Consts.DateNull)
                                     {
-                                        int iReplacementAC = int.Parse(Globals.Configuration.GetOption(Globals.Constants.RTFeatures.Export, "ReplacementActivityCodeID"));
+                                        int iReplacementAC = int.Parse(Globals.Configuration.GetOption(Globals.Constants.RTFeatures.AdvancedLaborOptions, "ReplacementActivityCodeID"));
                                         SBL_TimeCard.CreateTimeEntry(Globals.Environment.AgentID, dtArriveDate, undispatchDate, iReplacementAC, "Technician undispatched from RemoteTech");
                                     }
                                     bLeavePartialLabor = true;
@@ -684,7 +684,7 @@ namespace prirorel.ServerBLObjects
                     }
                 }
 
-                // The value passed here becomes @RemoveEmptyLabor. The Prompt and NonWorkTime
+                // The value passed here becomes @RemoveEmptyLabor. The Remove and ReplaceWithTimeEntry
                 // options both set it to true.
                 PostUndispatch(iCallID, iTechnicianID, bLeavePartialLabor);
             }

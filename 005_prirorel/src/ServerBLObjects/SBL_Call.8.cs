@@ -3,13 +3,12 @@ using System.Data;
 using Globals;
 using System.Collections.Generic;
 using System.Linq;
-using DG = BrisaNex.Common;
 using prirorel.RemoteTechObj;
 using Environment = Globals.Environment;
 
 namespace prirorel.ServerBLObjects
 {
-    public class SBL_Call
+    public partial class SBL_Call
     {
         /// <summary>
         /// Checks the call to determine if the current technician is allowed to edit the call per the current limits on
@@ -21,12 +20,12 @@ namespace prirorel.ServerBLObjects
         {
             // When the viewable-call feature is off, every call counts as editable and no limits
             // are read.
-            if ( Configuration.GetOption( Constants.RTFeatures.ViewableCallOptions, "Enabled" ) != "1" ) return true;
+            if ( Configuration.GetOption( Constants.RTFeatures.SortCallsByCallOrder, "Enabled" ) != "1" ) return true;
 
             bool reval = false;
             Dictionary<string, string> dictOptions;
             bool bActive;
-            Configuration.LoadFeatureOptions( Constants.RTFeatures.ViewableCallOptions, Environment.AgentID, out dictOptions, out bActive );
+            Configuration.LoadFeatureOptions( Constants.RTFeatures.SortCallsByCallOrder, Environment.AgentID, out dictOptions, out bActive );
             int iVisibleCallsLimit = 0;
             int iEditableCallsLimit = 0;
 
@@ -73,7 +72,7 @@ namespace prirorel.ServerBLObjects
 
                 // Calls on which this technician is an assistant are editable regardless of the
                 // limit.
-                if ( Configuration.GetOption( Constants.RTFeatures.AssistTechs, "Enabled" ) == "1" )
+                if ( Configuration.GetOption( Constants.RTFeatures.AllowAssists, "Enabled" ) == "1" )
                 {
                     sbSQL.Append( "OR CallID IN (SELECT CallID FROM SCCallTechnicians WHERE TechnicianID = [@TechnicianID] AND Assist = 1)" );                    
                 }
@@ -123,10 +122,10 @@ namespace prirorel.ServerBLObjects
                 return;
 
             // show send email setting is enabled
-            if (Configuration.GetOption(Constants.RTFeatures.ShowSendEmailBtn, "Enabled") != "1") return;
+            if (Configuration.GetOption(Constants.RTFeatures.SendTextMessages, "Enabled") != "1") return;
 
-            bool sendEmailIfNoMessagingDevice = Configuration.GetOption(Constants.RTFeatures.ShowSendEmailBtn, "SendEmailIfNoMessagingDevice") == "1";
-            bool messageTechTriggeringEvent = Configuration.GetOption(Constants.RTFeatures.ShowSendEmailBtn, "MessageTechTriggeringEvent") == "1";
+            bool sendEmailIfNoMessagingDevice = Configuration.GetOption(Constants.RTFeatures.SendTextMessages, "SendEmailIfNoMessagingDevice") == "1";
+            bool messageTechTriggeringEvent = Configuration.GetOption(Constants.RTFeatures.SendTextMessages, "MessageTechTriggeringEvent") == "1";
 
             // The recipients are the primary technician, every assistant, and any extra agents
             // passed in.

@@ -80,7 +80,7 @@ namespace prirorel.ServerBLObjects
                 if (usageStatus != 2)
                 {
                     // We want to check the inventory on tech trucks to ensure that we don't over allow and break the ""total count"".
-                    if (iInfo.Type == ItemType.Inventory && SBL_Inventory.CheckTechInventory(iCallID, iItemID, iBinID, Globals.Environment.AgentID) < dblQuantity)
+                    if (iInfo.Type == ItemType.INVENTORY && SBL_Inventory.CheckTechInventory(iCallID, iItemID, iBinID, Globals.Environment.AgentID) < dblQuantity)
                     {
                         // The over-allocation option "2" or the Cancel setting rejects the add.
                         // "1" or UsePreOrder lets it through and only adds a warning after the
@@ -155,9 +155,9 @@ namespace prirorel.ServerBLObjects
 
             // The caller's description and notes are kept only when their features are enabled.
             // Otherwise the item description and empty notes are used.
-            if (sDescription == null || Globals.Configuration.GetOption(RTFeatures.MaterialDescription, RTOptions.Enabled) != RTOptionValues.Yes)
+            if (sDescription == null || Globals.Configuration.GetOption(RTFeatures.LineDescriptionEdit, RTOptions.Enabled) != RTOptionValues.Yes)
                 sDescription = iInfo.Description;
-            if (sBinNotes == null || Globals.Configuration.GetOption(RTFeatures.MaterialNotes, RTOptions.Enabled) != RTOptionValues.Yes)
+            if (sBinNotes == null || Globals.Configuration.GetOption(RTFeatures.LineNotesEdit, RTOptions.Enabled) != RTOptionValues.Yes)
                 sBinNotes = "";
 
             // IsReturnable from the server.
@@ -256,9 +256,9 @@ namespace prirorel.ServerBLObjects
             // server-derived values before the insert.
             Dictionary<string, string> optionsDict;
             bool defaults;
-            bool eaOptions = Globals.Configuration.GetOption(RTFeatures.MaterialPricing, RTOptions.Enabled) == RTOptionValues.Yes;
+            bool eaOptions = Globals.Configuration.GetOption(RTFeatures.ShowItemPrices, RTOptions.Enabled) == RTOptionValues.Yes;
 
-            Globals.Configuration.LoadFeatureOptions(RTFeatures.MaterialPricing, Globals.Environment.AgentID, out optionsDict, out defaults);
+            Globals.Configuration.LoadFeatureOptions(RTFeatures.ShowItemPrices, Globals.Environment.AgentID, out optionsDict, out defaults);
 
             // When bill editing is not allowed, the bill flag comes from the call's bill code.
             if (!eaOptions || optionsDict["EditBill"] != RTOptionValues.Yes)

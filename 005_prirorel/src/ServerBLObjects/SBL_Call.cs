@@ -107,7 +107,7 @@ namespace prirorel.ServerBLObjects
                 callHoldReleaseCommand.AddString("@User", Globals.Environment.User);
                 Connection.ExecuteCommand(callHoldReleaseCommand);
 
-                CallEventHistoryRecord(iCallID, Constants.CallEventHistoryEntryTypes.ReleasedFromOnHold, "");
+                CallEventHistoryRecord(iCallID, Constants.CallEventHistoryEntryTypes.SET_RELEASE_HOLD, "");
                 Connection.CommitTrans("SBL_Call.ReleaseFromOnHold");
             }
             catch (Exception)
@@ -159,7 +159,7 @@ namespace prirorel.ServerBLObjects
 
                 // The history entry is written before commit, so it exists only if the
                 // reassignment does.
-                CallEventHistoryRecord(iCallID, Constants.CallEventHistoryEntryTypes.Tech_Reassigned, "");
+                CallEventHistoryRecord(iCallID, Constants.CallEventHistoryEntryTypes.REASSIGN, "");
                 Connection.CommitTrans("SBL_Call.Reassign");
             }
             catch (Exception)
@@ -174,7 +174,7 @@ namespace prirorel.ServerBLObjects
             Call callDetail;
             this.LoadCallDetails(iCallID, out callDetail);
             // Both the old and the new technician are passed so each can be notified.
-            SendTextMessage(callDetail, Constants.CallEventHistoryEntryTypes.Tech_Reassigned, new int[] { iOldTechnicianID, iNewTechnicianID });
+            SendTextMessage(callDetail, Constants.CallEventHistoryEntryTypes.REASSIGN, new int[] { iOldTechnicianID, iNewTechnicianID });
         }
 
         /// <summary>
@@ -219,13 +219,13 @@ namespace prirorel.ServerBLObjects
                 // When the extension is enabled, the table's AllowTechAssign and AllowTechRelease
                 // flags are used only if ExtendRTSettable or ExtendRTReleasable is "1". Otherwise
                 // only the codes listed in the options apply.
-                bool bExtend = (Configuration.GetOption(Constants.RTFeatures.Hold_Codes_Ext, "Enabled") == "1");
+                bool bExtend = (Configuration.GetOption(Constants.RTFeatures.LCOverrides_OnHoldCodes, "Enabled") == "1");
                 bool bExtendSet = false;
                 bool bExtendRelease = false;
 
                 Dictionary<string, string> dOpts;
                 bool bAllowSysDefaults;
-                Configuration.LoadFeatureOptions(Constants.RTFeatures.Hold_Codes_Ext, Globals.Environment.AgentID, out dOpts, out bAllowSysDefaults);
+                Configuration.LoadFeatureOptions(Constants.RTFeatures.LCOverrides_OnHoldCodes, Globals.Environment.AgentID, out dOpts, out bAllowSysDefaults);
                 if (bExtend == true)
                 {
                     // These keys are read only when the extension is enabled. A missing key then
@@ -244,7 +244,7 @@ namespace prirorel.ServerBLObjects
                 // list is "4,2".
                 string sSettableOvd = "4";
 
-                if (Configuration.GetOption(Constants.RTFeatures.Technician_Features, "AllowPreOrder") != "1") 
+                if (Configuration.GetOption(Constants.RTFeatures.ExtendedInventorySupport, "AllowPreOrder") != "1") 
                 {
                     sSettableOvd += "," + "2";
                 }
@@ -506,7 +506,7 @@ WHERE c.CustomerID = [@CustomerID]");
 
             // The TechIDs option is matched in lower case. Any value other than "", "unassigned",
             // "team" or "all" is taken as a literal comma list of IDs.
-            string TechIDs = Configuration.GetOption(Constants.RTFeatures.Reassignment_Options, "TechIDs").ToLower();
+            string TechIDs = Configuration.GetOption(Constants.RTFeatures.AllowCallReassignment, "TechIDs").ToLower();
             switch (TechIDs)
             {
                 case "":
@@ -540,7 +540,7 @@ WHERE c.CustomerID = [@CustomerID]");
             string sAgentID = "";
             // With group reassignment on, the agents of the user's shared queues are added. The
             // user's own ID is always added last.
-            if (Configuration.GetOption(Constants.RTFeatures.Reassignment_Options, "AllowGroupReassignment") == "1")
+            if (Configuration.GetOption(Constants.RTFeatures.AllowCallReassignment, "AllowGroupReassignment") == "1")
             {
                 List<Configuration.QueueDetails> qInfo = Configuration.GetSharedQueues(Globals.Environment.AgentID, enmMode);
                 for (int i = 0; i < qInfo.Count; i++) sAgentID += qInfo[i].AgentID.ToString() + ",";

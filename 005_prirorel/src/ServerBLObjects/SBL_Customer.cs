@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using DG = BrisaNex.Common;
 using System.Data;
 
 namespace prirorel.ServerBLObjects

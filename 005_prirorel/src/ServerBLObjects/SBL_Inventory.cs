@@ -64,20 +64,20 @@ namespace prirorel.ServerBLObjects
                         bSecondTry = results.FieldValueBool("Serialized");
 
                         var eItemType = (ItemType)results.FieldValueInt("Type");
-                        var sAEAllowEx = Globals.Configuration.GetOption(Constants.RTFeatures.CoreGeneral, "AllowExpenseItems");
-                        var sAENOInv = Globals.Configuration.GetOption(Constants.RTFeatures.CoreGeneral, "AllowNonInventoriedItems");
+                        var sAEAllowEx = Globals.Configuration.GetOption(Constants.RTFeatures.ExtendedInventorySupport, "AllowExpenseItems");
+                        var sAENOInv = Globals.Configuration.GetOption(Constants.RTFeatures.ExtendedInventorySupport, "AllowNonInventoriedItems");
 
                         // Expense items are rejected unless the AllowExpenseItems option is
                         // exactly "1". Any other value, including an empty one, blocks them.
-                        if (eItemType == ItemType.Expense && sAEAllowEx != "1")
-                            throw new RTInsufficientRightsException(Constants.RTFeatures.CoreGeneral, "AllowExpenseItems", "1", sAEAllowEx, // generally caught by configuration, but leaving here for added safety
+                        if (eItemType == ItemType.EXPENSE && sAEAllowEx != "1")
+                            throw new RTInsufficientRightsException(Constants.RTFeatures.ExtendedInventorySupport, "AllowExpenseItems", "1", sAEAllowEx, // generally caught by configuration, but leaving here for added safety
                                                             string.Format(Strings.ITEM_SITEM_IS_AN_EXPENSE_ITEM_PRODUCT_IS_NOT_CURRENTLY_CONFIGURED_TO_SUPPORT_ADDING_EXPENSE_ITEMS, sItem, "RemoteTech"));
 
                         // Non-inventoried items follow the same rule under
                         // AllowNonInventoriedItems. The option is read again here, but the
                         // exception still reports the value read above.
-                        if (eItemType == ItemType.Noninventory && Globals.Configuration.GetOption(Constants.RTFeatures.CoreGeneral, "AllowNonInventoriedItems") != "1")
-                            throw new RTInsufficientRightsException(Constants.RTFeatures.CoreGeneral, "AllowNonInventoriedItems", "1", sAENOInv, // generally caught by configuration, but leaving here for added safety
+                        if (eItemType == ItemType.NONINVENTORY && Globals.Configuration.GetOption(Constants.RTFeatures.ExtendedInventorySupport, "AllowNonInventoriedItems") != "1")
+                            throw new RTInsufficientRightsException(Constants.RTFeatures.ExtendedInventorySupport, "AllowNonInventoriedItems", "1", sAENOInv, // generally caught by configuration, but leaving here for added safety
                                                             string.Format(Strings.ITEM_SITEM_IS_A_NONINVENTORY_ITEM_PRODUCT_IS_NOT_CURRENTLY_CONFIGURED_TO_SUPPORT_NONINVENOTRY_ITEMS, sItem, "RemoteTech"));
                     }
                     else if (iItemID < 0)
@@ -116,7 +116,7 @@ namespace prirorel.ServerBLObjects
         /// <param name="iTechnicianID">Technician ID</param>
         /// <param name="iCallMaterialBinID">Call Material Bin ID</param>
         /// <returns>BinID of zero if the item cannot be found</returns>
-        public static int CheckTechSerializedInventory(int iCallID, int iItemID, string sSerialNumber, int iTechnicianID, int iCallMaterialBinID)
+        public static int CheckTechSerializedInventory(int iCallID, int iItemID, string sSerialNumber, int iTechnicianID, int iCallMaterialBinID = 0)
         {
             // Zero means "not in the technician's stock". Callers test for zero.
             int iBinID = 0;
@@ -206,7 +206,7 @@ namespace prirorel.ServerBLObjects
             // With ShowItemCategory set to "1", the item's own category is shown. Otherwise the
             // service-code letter P or S is mapped to PART or SUPPLY, and anything else becomes
             // empty.
-            if (Globals.Configuration.GetOption(Constants.RTFeatures.CoreGeneral, "ShowItemCategory") == @"1")
+            if (Globals.Configuration.GetOption(Constants.RTFeatures.ExtendedInventorySupport, "ShowItemCategory") == @"1")
                 sqlstring.Append(
                 "  cat.Category, ");
             else
@@ -295,7 +295,7 @@ namespace prirorel.ServerBLObjects
 
             // Uses the same category rule as LoadTransfersIn, so both lists show categories
             // consistently.
-            if (Globals.Configuration.GetOption(Constants.RTFeatures.CoreGeneral, "ShowItemCategory") == @"1")
+            if (Globals.Configuration.GetOption(Constants.RTFeatures.ExtendedInventorySupport, "ShowItemCategory") == @"1")
                 sqlstring.Append(
                 "  cat.Category, ");
             else
@@ -722,8 +722,8 @@ WHERE BinID = [@BinID]");
 
             // The extended joins are added only when one of the two views is enabled. Otherwise
             // the query keeps its earlier content.
-            if ("1" == Globals.Configuration.GetOption(Constants.RTFeatures.TechnicianBodyView, "Enabled")
-                || "1" == Globals.Configuration.GetOption(Constants.RTFeatures.VCISNewView, "Enabled"))
+            if ("1" == Globals.Configuration.GetOption(Constants.RTFeatures.AllowWHTransfers, "Enabled")
+                || "1" == Globals.Configuration.GetOption(Constants.RTFeatures.AllowCustomerOnSiteWHTransfers, "Enabled"))
             {
                 ssql.Append(
                     @"
@@ -742,7 +742,7 @@ FROM ICWarehouses w
                 );
             }
 
-            if ("1" == Globals.Configuration.GetOption(Constants.RTFeatures.TechnicianBodyView, "Enabled"))
+            if ("1" == Globals.Configuration.GetOption(Constants.RTFeatures.AllowWHTransfers, "Enabled"))
             {
                 var sMatch = new SQLString();
                 sMatch.Append(
@@ -765,7 +765,7 @@ FROM ICWarehouses w
                 );
             }
 
-            if ("1" == Globals.Configuration.GetOption(Constants.RTFeatures.VCISNewView, "Enabled"))
+            if ("1" == Globals.Configuration.GetOption(Constants.RTFeatures.AllowCustomerOnSiteWHTransfers, "Enabled"))
             {
                 ssql.Append(@"
     LEFT JOIN SCDispatches d ON d.TechnicianID = [@TechnicianID]
@@ -781,13 +781,13 @@ FROM ICWarehouses w
             // The opening parenthesis is closed only at the source-bin clause. Each OR below must
             // stay between the two.
             ssql.BaseWhere.Append("w.Active = 1 AND b.Active = 1 AND (t.WarehouseID IS NOT NULL");
-            if ("1" == Globals.Configuration.GetOption(Constants.RTFeatures.TechnicianBodyView, "Enabled"))
+            if ("1" == Globals.Configuration.GetOption(Constants.RTFeatures.AllowWHTransfers, "Enabled"))
             {
                 // These OR terms refer to the fow and fob aliases. They are added under the same
                 // option that added those joins.
                 ssql.BaseWhere.Append("OR fow.WarehouseID IS NOT NULL OR fob.BinID IS NOT NULL");
             }
-            if ("1" == Globals.Configuration.GetOption(Constants.RTFeatures.VCISNewView, "Enabled"))
+            if ("1" == Globals.Configuration.GetOption(Constants.RTFeatures.AllowCustomerOnSiteWHTransfers, "Enabled"))
             {
                 // Refers to e and cust, which exist only when VCISNewView added its joins.
                 ssql.BaseWhere.Append("OR e.OnSiteWarehouseID IS NOT NULL OR cust.OnSiteWarehouseID IS NOT NULL");
@@ -828,8 +828,8 @@ FROM ICWarehouses w
 
             try
             {
-                if ("1" == Globals.Configuration.GetOption(Constants.RTFeatures.TechnicianBodyView, "Enabled")
-                    || "1" == Globals.Configuration.GetOption(Constants.RTFeatures.VCISNewView, "Enabled"))
+                if ("1" == Globals.Configuration.GetOption(Constants.RTFeatures.AllowWHTransfers, "Enabled")
+                    || "1" == Globals.Configuration.GetOption(Constants.RTFeatures.AllowCustomerOnSiteWHTransfers, "Enabled"))
                 {
                     ssql.Append(
                         @"
@@ -846,7 +846,7 @@ FROM ICWarehouses w
     INNER JOIN ICStockTypes st ON st.StockTypeID = b.StockTypeID
     LEFT JOIN SCTechnicians t ON t.WarehouseID = w.WarehouseID AND t.TechnicianID = [@TechnicianID]");
 
-                    if ("1" == Globals.Configuration.GetOption(Constants.RTFeatures.TechnicianBodyView, "Enabled"))
+                    if ("1" == Globals.Configuration.GetOption(Constants.RTFeatures.AllowWHTransfers, "Enabled"))
                     {
                         var sMatch = new SQLString();
                         sMatch.Append(
@@ -864,7 +864,7 @@ FROM ICWarehouses w
     LEFT JOIN RTFeatureOptions_AllowWHTransfers fob ON fob.BinID = b.BinID AND fob." + sCondition);
                     }
 
-                    if ("1" == Globals.Configuration.GetOption(Constants.RTFeatures.VCISNewView, "Enabled"))
+                    if ("1" == Globals.Configuration.GetOption(Constants.RTFeatures.AllowCustomerOnSiteWHTransfers, "Enabled"))
                     {
                         // Unlike FindBinByFilter, equipment here is not tied to the warehouse.
                         // Only the customer on-site warehouse appears in the filter below.
@@ -880,11 +880,11 @@ FROM ICWarehouses w
                     // The opening parenthesis is closed together with the name filters. Keep every
                     // OR between the two.
                     ssql.Append("WHERE w.Active = 1 AND b.Active = 1 AND (t.WarehouseID IS NOT NULL");
-                    if ("1" == Globals.Configuration.GetOption(Constants.RTFeatures.TechnicianBodyView, "Enabled"))
+                    if ("1" == Globals.Configuration.GetOption(Constants.RTFeatures.AllowWHTransfers, "Enabled"))
                     {
                         ssql.Append("OR fow.WarehouseID IS NOT NULL OR fob.BinID IS NOT NULL");
                     }
-                    if ("1" == Globals.Configuration.GetOption(Constants.RTFeatures.VCISNewView, "Enabled"))
+                    if ("1" == Globals.Configuration.GetOption(Constants.RTFeatures.AllowCustomerOnSiteWHTransfers, "Enabled"))
                     {
                         ssql.Append("OR cust.OnSiteWarehouseID IS NOT NULL");
                     }
@@ -984,7 +984,7 @@ WHERE UserID = [@UserID] AND AdHocID = 1");
                 // without checking it.
                 if (Connection.ExecuteSQLStringWithRs(ssql, out results))
                 {
-                    bool bDetailedCategory = Globals.Configuration.GetOption(Constants.RTFeatures.CoreGeneral, "ShowItemCategory") == "1";
+                    bool bDetailedCategory = Globals.Configuration.GetOption(Constants.RTFeatures.ExtendedInventorySupport, "ShowItemCategory") == "1";
 
                     // The bins are taken from the first row only, because the pending transfer has
                     // one source bin and one destination bin for all items.
@@ -1837,7 +1837,7 @@ WHERE i.ItemID=[@ItemID]");
                 info.UM = results.FieldValueString("TextID");
                 info.Type = (ItemType)results.FieldValueInt("Type");
                 
-                if (Globals.Configuration.GetOption(Constants.RTFeatures.CoreGeneral, "ShowItemCategory") == @"1")
+                if (Globals.Configuration.GetOption(Constants.RTFeatures.ExtendedInventorySupport, "ShowItemCategory") == @"1")
                     info.Category = results.FieldValueString("ItemCategory");
                 else
                 {
@@ -1976,7 +1976,7 @@ WHERE i.ItemID=[@ItemID]");
         {
             items = new Dictionary<int, ItemInfo>();
             itemBinContents = new Dictionary<int, Dictionary<int, StockInfo>>();
-            bool bDetailedCategory = Globals.Configuration.GetOption(Constants.RTFeatures.CoreGeneral, "ShowItemCategory") == "1";
+            bool bDetailedCategory = Globals.Configuration.GetOption(Constants.RTFeatures.ExtendedInventorySupport, "ShowItemCategory") == "1";
 
             var Cmd = new Command();
             Results Rs = null;
@@ -2243,7 +2243,7 @@ WHERE i.ItemID=[@ItemID]");
                 }
             }
 
-            if (Globals.Configuration.GetOption(Constants.RTFeatures.CoreGeneral, "ShowItemCategory") == @"1")
+            if (Globals.Configuration.GetOption(Constants.RTFeatures.ExtendedInventorySupport, "ShowItemCategory") == @"1")
                 ssql.Append(
                 "  cat.Category ");
             else

@@ -11,7 +11,7 @@ using Core = TA.Core;
 using Utils = DG.DB.Utils;
 using DB = DG.DB;
 
-using RT.Globals ;
+using Globals ;
 
 namespace prirorel.ServerBLObjects
 {

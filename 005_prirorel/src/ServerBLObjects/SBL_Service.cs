@@ -1,5 +1,4 @@
 using System;
-using DG = BrisaNex.Common;
 
 namespace prirorel.ServerBLObjects
 {

@@ -5,8 +5,6 @@ using System.Data;
 using DG.DB;
 using DG.DB.Utils;
 using Globals;
-using RT.Services.Objects;
-using RT.Services.Objects.Workforce;
 using TA.Core.Utils;
 using Environment = Globals.Environment;
 

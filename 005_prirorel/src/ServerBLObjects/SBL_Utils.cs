@@ -174,9 +174,9 @@ WHERE defaultBins.BinID IS NULL");
             sqlRequestList.Append(sqlCondition + " [@SuccessCode] ");
 
 			sqlRequestList.addInt("@TechnicianID", iTechnicianID);
-			sqlRequestList.addInt("@PendingCode", (int) Constants.Invoice_Pending);
-			sqlRequestList.addInt("@FailedCode", (int) Constants.Invoice_Failed);
-			sqlRequestList.addInt("@SuccessCode", (int) Constants.Invoice_Success);
+			sqlRequestList.addInt("@PendingCode", (int) Constants.InvoiceRequestStatus.Pending);
+			sqlRequestList.addInt("@FailedCode", (int) Constants.InvoiceRequestStatus.Failed);
+			sqlRequestList.addInt("@SuccessCode", (int) Constants.InvoiceRequestStatus.Successful);
 
 			Connection.ExecuteSQLStringWithRs(sqlRequestList, out results);
 
@@ -323,7 +323,7 @@ WHERE defaultBins.BinID IS NULL");
 
             // With the software agent disabled the full call type table is used. When it is
             // enabled, TechCallTypes is loaded and then trimmed to the configured list.
-            if (Globals.Configuration.GetOption(Globals.Constants.RTFeatures.SOFTWAREAGENT, "Enabled") == "0")
+            if (Globals.Configuration.GetOption(Globals.Constants.RTFeatures.LCOverrides_CallTypes, "Enabled") == "0")
             {
                 CallTypeTable.TableName = "SCCallTypes";
             }
@@ -336,12 +336,12 @@ WHERE defaultBins.BinID IS NULL");
             CallTypeTable.LastSyncDate = SqlDateTime.MinValue.Value;
 			CallTypeTable.Load(0);
 
-            if (Globals.Configuration.GetOption(Globals.Constants.RTFeatures.SOFTWAREAGENT, "Enabled") == "1")
+            if (Globals.Configuration.GetOption(Globals.Constants.RTFeatures.LCOverrides_CallTypes, "Enabled") == "1")
             {
                 List<string> availableTypes = new List<string>();
                 // AvailableTypes is a comma-separated list of IDs, matched against each row's ID
                 // as text.
-                availableTypes.AddRange(Globals.Configuration.GetOption(Globals.Constants.RTFeatures.SOFTWAREAGENT, "AvailableTypes")
+                availableTypes.AddRange(Globals.Configuration.GetOption(Globals.Constants.RTFeatures.LCOverrides_CallTypes, "AvailableTypes")
                     .Split(new string[] { ",", }, StringSplitOptions.RemoveEmptyEntries));
                 // Iterates backwards so that RemoveAt does not shift rows that have not yet been
                 // checked.
@@ -391,7 +391,7 @@ WHERE defaultBins.BinID IS NULL");
 			}
 		}
 
-		public static int CreateChangeOrder(int iCustomerID, int iChangeOrderTypeID, int iChangeOrderStatusID, string sDescription, string sRemarks, List<ChangeOrderBaseDetail> details)
+		public static int CreateChangeOrder(int iCustomerID, int iChangeOrderTypeID, int iChangeOrderStatusID, string sDescription, string sRemarks, List<ChangeOrderBaseDetail> details = null)
 		{
 			try
 			{
@@ -627,31 +627,31 @@ WHERE EquipmentNumber = [@EquipmentNumber]");
 			
 			switch (enmNoteEntity)
 			{
-				case Constants.NoteEntities.CallNote:
+				case Constants.NoteEntities.Call:
 					sQuery = "SELECT cn.Note FROM SCCalls c LEFT JOIN SCCallNotes cn ON c.NoteID = cn.NoteID WHERE c.CallID = [@CallID]";
 					break;			
-				case Constants.NoteEntities.WorkOrderNote:
+				case Constants.NoteEntities.WorkOrder:
 					sQuery = "SELECT wn.Note FROM SCCalls c INNER JOIN SCWorkOrders wo ON c.WorkOrderID = wo.WorkOrderID LEFT JOIN SCWorkOrderNotes wn ON wo.NoteID = wn.NoteID WHERE c.CallID = [@CallID]";
 					break;
-				case Constants.NoteEntities.EquipmentNote:
+				case Constants.NoteEntities.Equipment:
 					sQuery = "SELECT en.Note FROM SCCalls c LEFT JOIN SCEquipments e ON c.EquipmentID = e.EquipmentID LEFT JOIN SCEquipmentNotes en ON e.NoteID = en.NoteID WHERE c.CallID = [@CallID]";
 					break;
-				case Constants.NoteEntities.ModelNote:
+				case Constants.NoteEntities.Model:
 					sQuery = "SELECT mn.Note FROM SCCalls c LEFT JOIN SCEquipments e ON c.EquipmentID = e.EquipmentID LEFT JOIN ICModels mo ON e.ModelID = mo.ModelID LEFT JOIN ICModelNotes mn ON mo.NoteID = mn.NoteID WHERE c.CallID = [@CallID]";
 					break;
-				case Constants.NoteEntities.MakeNote:
+				case Constants.NoteEntities.Make:
 					sQuery = "SELECT mn.Note FROM SCCalls c LEFT JOIN SCEquipments e ON c.EquipmentID = e.EquipmentID LEFT JOIN ICModels mo ON e.ModelID = mo.ModelID LEFT JOIN ICMakes ma ON mo.MakeID = ma.MakeID LEFT JOIN ICMakeNotes mn ON ma.NoteID = mn.NoteID WHERE c.CallID = [@CallID]";
 					break;
-				case Constants.NoteEntities.CustomerNote:
+				case Constants.NoteEntities.Customer:
 					sQuery = "SELECT cn.Note FROM SCCalls c LEFT JOIN SCEquipments e ON c.EquipmentID = e.EquipmentID INNER JOIN ARCustomers cu ON COALESCE(e.LocationID,e.CustomerID,c.CustomerID) = cu.CustomerID LEFT JOIN ARCustomerNotes cn ON cu.NoteID = cn.NoteID WHERE c.CallID = [@CallID]";
 					break;
-				case Constants.NoteEntities.ContactNote:
+				case Constants.NoteEntities.CallerContact:
 					sQuery = "SELECT cn.Note FROM SCCalls c LEFT JOIN CMContacts cc ON c.CallerContactID = cc.ContactID LEFT JOIN CMContactNotes cn ON cc.NoteID = cn.NoteID WHERE c.CallID = [@CallID]";
 					break;
-				case Constants.NoteEntities.ContractNote:
+				case Constants.NoteEntities.Contract:
 					sQuery = "SELECT cn.Note FROM SCCalls c LEFT JOIN SCContracts con ON c.ContractID = con.ContractID LEFT JOIN SCContractNotes cn ON con.NoteID = cn.NoteID WHERE c.CallID = [@CallID]";
 					break;
-				case Constants.NoteEntities.TechNote:
+				case Constants.NoteEntities.Technician:
 					sQuery = "SELECT an.Note FROM SCCalls c INNER JOIN SHAgents a ON c.TechnicianID = a.AgentID LEFT JOIN SHAgentNotes an ON a.NoteID = an.NoteID WHERE c.CallID = [@CallID]";
 					break;
 			}
@@ -673,47 +673,47 @@ WHERE EquipmentNumber = [@EquipmentNumber]");
 
 			switch (enmNoteEntity)
 			{
-				case Constants.NoteEntities.CallNote:
+				case Constants.NoteEntities.Call:
 					sNoteEntityTable = "SCCall";
 					sNoteAlias = "c";
 					sJoinToCall = "";
 					break;
-				case Constants.NoteEntities.WorkOrderNote:
+				case Constants.NoteEntities.WorkOrder:
 					sNoteEntityTable = "SCWorkOrder";
 					sNoteAlias = "wo";
 					sJoinToCall = "INNER JOIN SCWorkOrders wo ON c.WorkOrderID = wo.WorkOrderID";
 					break;
-				case Constants.NoteEntities.EquipmentNote:
+				case Constants.NoteEntities.Equipment:
 					sNoteEntityTable = "SCEquipment";
 					sNoteAlias = "e";
 					sJoinToCall = "INNER JOIN SCEquipments e ON c.EquipmentID = e.EquipmentID";
 					break;
-				case Constants.NoteEntities.ModelNote:
+				case Constants.NoteEntities.Model:
 					sNoteEntityTable = "ICModel";
 					sNoteAlias = "mod";
 					sJoinToCall = "INNER JOIN SCEquipments e ON c.EquipmentID = e.EquipmentID INNER JOIN ICModels mod ON e.ModelID = mod.ModelID";
 					break;
-				case Constants.NoteEntities.MakeNote:
+				case Constants.NoteEntities.Make:
 					sNoteEntityTable = "ICMake";
 					sNoteAlias = "m";
 					sJoinToCall = "INNER JOIN SCEquipments e ON c.EquipmentID = e.EquipmentID INNER JOIN ICModels mod ON e.ModelID = mod.ModelID INNER JOIN ICMakes m ON mod.MakeID = m.MakeID";
 					break;
-				case Constants.NoteEntities.CustomerNote:
+				case Constants.NoteEntities.Customer:
 					sNoteEntityTable = "ARCustomer";
 					sNoteAlias = "cust";
 					sJoinToCall = "LEFT JOIN SCEquipments e ON c.EquipmentID = e.EquipmentID INNER JOIN ARCustomers cust ON COALESCE(e.LocationID, e.CustomerID, c.CustomerID) = cust.CustomerID";
 					break;
-				case Constants.NoteEntities.ContactNote:
+				case Constants.NoteEntities.CallerContact:
 					sNoteEntityTable = "CMContact";
 					sNoteAlias = "con";
 					sJoinToCall = "INNER JOIN CMContacts con ON c.CallerContactID = con.ContactID";
 					break;
-				case Constants.NoteEntities.ContractNote:
+				case Constants.NoteEntities.Contract:
 					sNoteEntityTable = "SCContract";
 					sNoteAlias = "con";
 					sJoinToCall = "INNER JOIN SCContracts con ON c.ContractID = con.ContractID";
 					break;
-				case Constants.NoteEntities.TechNote:
+				case Constants.NoteEntities.Technician:
 					sNoteEntityTable = "SHAgent";
 					sNoteAlias = "a";
 					sJoinToCall = "INNER JOIN SHAgents a ON c.TechnicianID = a.AgentID";
@@ -752,7 +752,7 @@ WHERE EquipmentNumber = [@EquipmentNumber]");
 						// iTotalNotes is the number of rows the query returned, counted before the
 						// row limit and the type check.
 						iTotalNotes = noteDetRs.RecordCount();
-						bool bNoteEditable = Globals.Configuration.GetOption(Globals.Constants.RTFeatures.TABLET_APP, enmNoteEntity.ToString() + "EditNotes") == "1";
+						bool bNoteEditable = Globals.Configuration.GetOption(Globals.Constants.RTFeatures.ShowCallNotes, enmNoteEntity.ToString() + "EditNotes") == "1";
                         RijndaelHelper r = new RijndaelHelper("");
 
 						// Reads until iNoteCount rows have been consumed, or all rows when
@@ -929,47 +929,47 @@ WHERE nd.NoteDetailID = [@NoteDetailID]");
 				string sTable = "";
 				switch (enmNoteEntity)
 				{
-					case Constants.NoteEntities.CallNote:
+					case Constants.NoteEntities.Call:
 						sReadQuery = "SELECT c.CallID [EntityID], c.NoteID, cn.Note FROM SCCalls c LEFT JOIN SCCallNotes cn ON c.NoteID = cn.NoteID WHERE c.CallID = [@CallID]";
 						sFilter = "CallID = [@EntityID]";
 						sTable = "";
 						break;
-					case Constants.NoteEntities.WorkOrderNote:
+					case Constants.NoteEntities.WorkOrder:
 						sReadQuery = "SELECT wo.WorkOrderID [EntityID], wo.NoteID, wn.Note FROM SCCalls c INNER JOIN SCWorkOrders wo ON c.WorkOrderID = wo.WorkOrderID LEFT JOIN SCWorkOrderNotes wn ON wo.NoteID = wn.NoteID WHERE c.CallID = [@CallID]";
 						sFilter = "WorkOrderID = [@EntityID]";
 						sTable = "";
 						break;
-					case Constants.NoteEntities.EquipmentNote:
+					case Constants.NoteEntities.Equipment:
 						sReadQuery = "SELECT e.EquipmentID [EntityID], e.NoteID, en.Note FROM SCCalls c LEFT JOIN SCEquipments e ON c.EquipmentID = e.EquipmentID LEFT JOIN SCEquipmentNotes en ON e.NoteID = en.NoteID WHERE c.CallID = [@CallID]";
 						sFilter = "EquipmentID = [@EntityID]";
 						sTable = "Remarks";
 						break;
-					case Constants.NoteEntities.ModelNote:
+					case Constants.NoteEntities.Model:
 						sReadQuery = "SELECT mo.ModelID [EntityID], mo.NoteID, mn.Note FROM SCCalls c LEFT JOIN SCEquipments e ON c.EquipmentID = e.EquipmentID LEFT JOIN ICModels mo ON e.ModelID = mo.ModelID LEFT JOIN ICModelNotes mn ON mo.NoteID = mn.NoteID WHERE c.CallID = [@CallID]";
 						sFilter = "ModelID = [@EntityID]";
 						sTable = "Remarks";
 						break;
-					case Constants.NoteEntities.MakeNote:
+					case Constants.NoteEntities.Make:
 						sReadQuery = "SELECT ma.MakeID [EntityID], ma.NoteID, mn.Note FROM SCCalls c LEFT JOIN SCEquipments e ON c.EquipmentID = e.EquipmentID LEFT JOIN ICModels mo ON e.ModelID = mo.ModelID LEFT JOIN ICMakes ma ON mo.MakeID = ma.MakeID LEFT JOIN ICMakeNotes mn ON ma.NoteID = mn.NoteID WHERE c.CallID = [@CallID]";
 						sFilter = "MakeID = [@EntityID]";
 						sTable = "Remarks";
 						break;
-					case Constants.NoteEntities.CustomerNote:
+					case Constants.NoteEntities.Customer:
 						sReadQuery = "SELECT cu.CustomerID [EntityID], cu.NoteID, cn.Note FROM SCCalls c LEFT JOIN SCEquipments e ON c.EquipmentID = e.EquipmentID INNER JOIN ARCustomers cu ON COALESCE(e.LocationID,e.CustomerID,c.CustomerID) = cu.CustomerID LEFT JOIN ARCustomerNotes cn ON cu.NoteID = cn.NoteID WHERE c.CallID = [@CallID]";
 						sFilter = "CustomerID = [@EntityID]";
 						sTable = "Remarks";
 						break;
-					case Constants.NoteEntities.ContactNote:
+					case Constants.NoteEntities.CallerContact:
 						sReadQuery = "SELECT cc.ContactID [EntityID], cc.NoteID, cn.Note FROM SCCalls c LEFT JOIN CMContacts cc ON c.CallerContactID = cc.ContactID LEFT JOIN CMContactNotes cn ON cc.NoteID = cn.NoteID WHERE c.CallID = [@CallID]";
 						sFilter = "ContactID = [@EntityID]";
 						sTable = "Remarks";
 						break;
-					case Constants.NoteEntities.ContractNote:
+					case Constants.NoteEntities.Contract:
 						sReadQuery = "SELECT con.ContractID [EntityID], con.NoteID, cn.Note FROM SCCalls c LEFT JOIN SCContracts con ON c.ContractID = con.ContractID LEFT JOIN SCContractNotes cn ON con.NoteID = cn.NoteID WHERE c.CallID = [@CallID]";
 						sFilter = "ContractID = [@EntityID]";
 						sTable = "RemarksInternal";
 						break;
-					case Constants.NoteEntities.TechNote:
+					case Constants.NoteEntities.Technician:
 						sReadQuery = "SELECT a.AgentID [EntityID], a.NoteID, an.Note FROM SCCalls c INNER JOIN SHAgents a ON c.TechnicianID = a.AgentID LEFT JOIN SHAgentNotes an ON a.NoteID = an.NoteID WHERE c.CallID = [@CallID]";
 						sFilter = "AgentID = [@EntityID]";
 						sTable = "Remarks";
@@ -1122,39 +1122,39 @@ WHERE nd.NoteDetailID = [@NoteDetailID]");
 					string sFilter = "";
 					switch (enmNoteEntity)
 					{
-						case Constants.NoteEntities.CallNote:
+						case Constants.NoteEntities.Call:
 							sReadQuery = "SELECT c.CallID [EntityID], c.NoteID, cn.Note FROM SCCalls c LEFT JOIN SCCallNotes cn ON c.NoteID = cn.NoteID WHERE c.CallID = [@CallID]";
 							sFilter = "CallID = [@EntityID]";
 							break;
-						case Constants.NoteEntities.WorkOrderNote:
+						case Constants.NoteEntities.WorkOrder:
 							sReadQuery = "SELECT wo.WorkOrderID [EntityID], wo.NoteID, wn.Note FROM SCCalls c INNER JOIN SCWorkOrders wo ON c.WorkOrderID = wo.WorkOrderID LEFT JOIN SCWorkOrderNotes wn ON wo.NoteID = wn.NoteID WHERE c.CallID = [@CallID]";
 							sFilter = "WorkOrderID = [@EntityID]";
 							break;
-						case Constants.NoteEntities.EquipmentNote:
+						case Constants.NoteEntities.Equipment:
 							sReadQuery = "SELECT e.EquipmentID [EntityID], e.NoteID, en.Note FROM SCCalls c LEFT JOIN SCEquipments e ON c.EquipmentID = e.EquipmentID LEFT JOIN SCEquipmentNotes en ON e.NoteID = en.NoteID WHERE c.CallID = [@CallID]";
 							sFilter = "EquipmentID = [@EntityID]";
 							break;
-						case Constants.NoteEntities.ModelNote:
+						case Constants.NoteEntities.Model:
 							sReadQuery = "SELECT mo.ModelID [EntityID], mo.NoteID, mn.Note FROM SCCalls c LEFT JOIN SCEquipments e ON c.EquipmentID = e.EquipmentID LEFT JOIN ICModels mo ON e.ModelID = mo.ModelID LEFT JOIN ICModelNotes mn ON mo.NoteID = mn.NoteID WHERE c.CallID = [@CallID]";
 							sFilter = "ModelID = [@EntityID]";
 							break;
-						case Constants.NoteEntities.MakeNote:
+						case Constants.NoteEntities.Make:
 							sReadQuery = "SELECT ma.MakeID [EntityID], ma.NoteID, mn.Note FROM SCCalls c LEFT JOIN SCEquipments e ON c.EquipmentID = e.EquipmentID LEFT JOIN ICModels mo ON e.ModelID = mo.ModelID LEFT JOIN ICMakes ma ON mo.MakeID = ma.MakeID LEFT JOIN ICMakeNotes mn ON ma.NoteID = mn.NoteID WHERE c.CallID = [@CallID]";
 							sFilter = "MakeID = [@EntityID]";
 							break;
-						case Constants.NoteEntities.CustomerNote:
+						case Constants.NoteEntities.Customer:
 							sReadQuery = "SELECT cu.CustomerID [EntityID], cu.NoteID, cn.Note FROM SCCalls c LEFT JOIN SCEquipments e ON c.EquipmentID = e.EquipmentID INNER JOIN ARCustomers cu ON COALESCE(e.LocationID,e.CustomerID,c.CustomerID) = cu.CustomerID LEFT JOIN ARCustomerNotes cn ON cu.NoteID = cn.NoteID WHERE c.CallID = [@CallID]";
 							sFilter = "CustomerID = [@EntityID]";
 							break;
-						case Constants.NoteEntities.ContactNote:
+						case Constants.NoteEntities.CallerContact:
 							sReadQuery = "SELECT cc.ContactID [EntityID], cc.NoteID, cn.Note FROM SCCalls c LEFT JOIN CMContacts cc ON c.CallerContactID = cc.ContactID LEFT JOIN CMContactNotes cn ON cc.NoteID = cn.NoteID WHERE c.CallID = [@CallID]";
 							sFilter = "ContactID = [@EntityID]";
 							break;
-						case Constants.NoteEntities.ContractNote:
+						case Constants.NoteEntities.Contract:
 							sReadQuery = "SELECT con.ContractID [EntityID], con.NoteID, cn.Note FROM SCCalls c LEFT JOIN SCContracts con ON c.ContractID = con.ContractID LEFT JOIN SCContractNotes cn ON con.NoteID = cn.NoteID WHERE c.CallID = [@CallID]";
 							sFilter = "ContractID = [@EntityID]";
 							break;
-						case Constants.NoteEntities.TechNote:
+						case Constants.NoteEntities.Technician:
 							sReadQuery = "SELECT a.AgentID [EntityID], a.NoteID, an.Note FROM SCCalls c INNER JOIN SHAgents a ON c.TechnicianID = a.AgentID LEFT JOIN SHAgentNotes an ON a.NoteID = an.NoteID WHERE c.CallID = [@CallID]";
 							sFilter = "AgentID = [@EntityID]";
 							break;
@@ -1276,31 +1276,31 @@ WHERE nd.NoteDetailID = [@NoteDetailID]");
 			string sNoteEntityTable = "";
 			switch (enmNoteEntity)
 			{
-				case Constants.NoteEntities.CallNote:
+				case Constants.NoteEntities.Call:
 					sNoteEntityTable = "SCCall";
 					break;
-				case Constants.NoteEntities.WorkOrderNote:
+				case Constants.NoteEntities.WorkOrder:
 					sNoteEntityTable = "SCWorkOrder";
 					break;
-				case Constants.NoteEntities.EquipmentNote:
+				case Constants.NoteEntities.Equipment:
 					sNoteEntityTable = "SCEquipment";
 					break;
-				case Constants.NoteEntities.ModelNote:
+				case Constants.NoteEntities.Model:
 					sNoteEntityTable = "ICModel";
 					break;
-				case Constants.NoteEntities.MakeNote:
+				case Constants.NoteEntities.Make:
 					sNoteEntityTable = "ICMake";
 					break;
-				case Constants.NoteEntities.CustomerNote:
+				case Constants.NoteEntities.Customer:
 					sNoteEntityTable = "ARCustomer";
 					break;
-				case Constants.NoteEntities.ContactNote:
+				case Constants.NoteEntities.CallerContact:
 					sNoteEntityTable = "CMContact";
 					break;
-				case Constants.NoteEntities.ContractNote:
+				case Constants.NoteEntities.Contract:
 					sNoteEntityTable = "SCContract";
 					break;
-				case Constants.NoteEntities.TechNote:
+				case Constants.NoteEntities.Technician:
 					sNoteEntityTable = "SHAgent";
 					break;
 			}
@@ -1407,8 +1407,8 @@ WHERE nd.NoteDetailID = [@NoteDetailID]");
 				System.Net.Mail.Attachment ialSummary = new System.Net.Mail.Attachment(msSummary, sCallNumber + ".pdf", "application/pdf");
 
 				SendEmailMessage(sToAddress,
-					Globals.Configuration.GetOption(Globals.Constants.RTFeatures.SMARTPOCKET, "Subject").Replace("[@CallNumber]", sCallNumber),
-					Globals.Configuration.GetOption(Globals.Constants.RTFeatures.SMARTPOCKET, "Body").Replace("[@CallNumber]", sCallNumber),
+					Globals.Configuration.GetOption(Globals.Constants.RTFeatures.CompletionOptions, "Subject").Replace("[@CallNumber]", sCallNumber),
+					Globals.Configuration.GetOption(Globals.Constants.RTFeatures.CompletionOptions, "Body").Replace("[@CallNumber]", sCallNumber),
 					new System.Net.Mail.Attachment[] { ialSummary });
 
 				// The stream is closed only after SendEmailMessage returns, because the attachment
@@ -1438,11 +1438,11 @@ WHERE nd.NoteDetailID = [@NoteDetailID]");
 			// The template calls currency helpers through the "urn:xslUtils" namespace. Their
 			// currency fields are filled from the first summary row below.
 			args.AddExtensionObject("urn:xslUtils", friend);
-			args.AddParam("ShowMeterCredits", "", Globals.Configuration.GetOption(Globals.Constants.RTFeatures.METER, "Enabled") == "1");
+			args.AddParam("ShowMeterCredits", "", Globals.Configuration.GetOption(Globals.Constants.RTFeatures.ShowMeterCredits, "Enabled") == "1");
 			args.AddParam("EnableHelpDesk", "", Globals.Configuration.EnableHelpDesk);
 			args.AddParam("ShowRemarks", "",
 				Connection.GetSingleDBValueNZString("SELECT Value FROM CoRegValues WHERE Name = 'ShowCallRemarksOnServiceInvoice'") == "1");
-			args.AddParam("IncludePriceInformation", "", Globals.Configuration.GetOption(Globals.Constants.RTFeatures.SMARTPOCKET, "IncludePriceInformation") == "1");
+			args.AddParam("IncludePriceInformation", "", Globals.Configuration.GetOption(Globals.Constants.RTFeatures.CompletionOptions, "IncludePriceInformation") == "1");
 			// A signature is treated as present only when the string is non-empty. The three
 			// signature parameters are passed only in that case.
 			args.AddParam("HasSignature", "", signatureImage != null && signatureImage != "");
@@ -1469,7 +1469,7 @@ WHERE nd.NoteDetailID = [@NoteDetailID]");
 				XslCompiledTransform xslt = new XslCompiledTransform();
 				// The template file name comes from configuration and is resolved under the site's
 				// config\xsl folder.
-				string sXslPath = sSitePath + "\\config\\xsl\\" + Globals.Configuration.GetOption(Globals.Constants.RTFeatures.SMARTPOCKET, "AttachmentTemplate");
+				string sXslPath = sSitePath + "\\config\\xsl\\" + Globals.Configuration.GetOption(Globals.Constants.RTFeatures.CompletionOptions, "AttachmentTemplate");
 				xslt.Load(sXslPath);
 
 				StringBuilder sXslResult = new StringBuilder();
@@ -1605,7 +1605,7 @@ WHERE nd.NoteDetailID = [@NoteDetailID]");
 				XmlReader xmlData = new XmlTextReader(new StringReader(rsTimeSheet.FieldValueString("Column1")));
 
 				XslCompiledTransform xslt = new XslCompiledTransform();
-				string sXslPath = sSitePath + "\\config\\xsl\\" + Globals.Configuration.GetOption(Globals.Constants.RTFeatures.TIME_ATTENDANCE, "AttachmentTemplate");
+				string sXslPath = sSitePath + "\\config\\xsl\\" + Globals.Configuration.GetOption(Globals.Constants.RTFeatures.PrintActivitiesTimesheet, "AttachmentTemplate");
 				xslt.Load(sXslPath);
 
 				StringBuilder sXslResult = new StringBuilder();

@@ -6,12 +6,9 @@ namespace prirorel.ServerBLObjects {
 
     using RT.Localization;
 
-    using TA.Data;
 
     using prirorel;
 
-    using prirorel.BLObjects;
-    using TA.Core.Globals;
 
     /// <summary>
     /// Summary description for PayPeriodDay.

@@ -97,4 +97,21 @@ namespace prirorel.ServerBLObjects
 		public bool		Workday;
     }
     #endregion
+
+	#region Job
+	/// <summary>
+	/// The codes stored in SCCalls.Status.
+	/// </summary>
+	public static class Job
+	{
+		public const string	CALLSTATUSCODE_P	= "P";		// pending (not dispatched)
+		public const string	CALLSTATUSCODE_S	= "S";		// scheduled
+		public const string	CALLSTATUSCODE_D	= "D";		// dispatched
+		public const string	CALLSTATUSCODE_H	= "H";		// on hold
+		public const string	CALLSTATUSCODE_CMP	= "CMP";	// complete
+		public const string	CALLSTATUSCODE_OKB	= "OKB";	// OK to bill
+		public const string	CALLSTATUSCODE_I	= "I";		// invoiced
+		public const string	CALLSTATUSCODE_X	= "X";		// cancelled
+	}
+	#endregion
 }

@@ -786,6 +786,15 @@ namespace prirorel.SynchObjects
 		}
 
 		/// <summary>
+		/// Same as Save(out DateTime), for callers that do not need the returned date.
+		/// </summary>
+		public override void Save()
+		{
+			DateTime dtCallDate;
+			Save(out dtCallDate);
+		}
+
+		/// <summary>
 		/// Saves a call sent back from a device in one transaction. It returns the call's
 		/// LastUpdate, or the server time if the call is cancelled. When an incomplete code asks
 		/// for it, RescheduleThisCall re-enters this method inside the same transaction, so

@@ -1,6 +1,6 @@
 using System;
 using RT.Localization;
-using RT.Globals;
+using Globals;
 
 namespace prirorel.SynchObjects
 {
@@ -42,6 +42,17 @@ namespace prirorel.SynchObjects
 
 				DG.DB.Connection.ExecuteCommand(cmd);
 			}
+		}
+
+		public override void Load(int ID)
+		{
+			throw new NotImplementedException();
+		}
+
+		public override void LoadList(out System.Collections.ArrayList List)
+		{
+			List = null;
+			throw new NotImplementedException();
 		}
 
 		public void CalcReportMeters()
@@ -152,7 +163,7 @@ namespace prirorel.SynchObjects
 				// Forcing needs both the ForceMeter option set to "1" and remarks beginning with
 				// "force" in any case; remarks were trimmed first so leading spaces do not block
 				// it. IMPOSSIBLE failures are never forced and fall through to the throw.
-				if(Globals.Configuration.GetOption(Globals.Constants.RTFeatures.ForceMeter,
+				if(Globals.Configuration.GetOption(Globals.Constants.RTFeatures.AllowLiveMeterForce,
 					"Enabled") == "1" && 
 					MeterData.Remarks.StartsWith("force",StringComparison.CurrentCultureIgnoreCase))
 				{
@@ -203,7 +214,7 @@ namespace prirorel.SynchObjects
 				// if we get an improbable record then we may be able to ignore it if the force flag is there
 				if(type == MeterValidationFailureTypes.IMPROBABLE)
 				{
-					bool forceEnabled = Globals.Configuration.GetOption(Globals.Constants.RTFeatures.ForceMeter,
+					bool forceEnabled = Globals.Configuration.GetOption(Globals.Constants.RTFeatures.AllowLiveMeterForce,
 						"Enabled") == "1";
 
 					// Trim first so leading spaces do not stop a forced reading; Math.Min keeps

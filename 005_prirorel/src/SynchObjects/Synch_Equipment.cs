@@ -18,6 +18,21 @@ namespace prirorel.SynchObjects
 	{
 		public Equipment EquipmentData = new Equipment();
 
+		#region Enumerated Types
+		/// <summary>
+		/// Index of each table in the result set of the equipment procedures, in the order they
+		/// return them.
+		/// </summary>
+		public enum Table
+		{
+			Equipment	= 0,
+			Call		= 1,
+			ProblemCode	= 2,
+			RepairCode	= 3,
+			Material	= 4
+		}
+		#endregion
+
 		/// <summary>
 		/// Loads all equipment for the current technician. TechnicianID must be 1 or more, or an
 		/// ApplicationException is thrown before any database call.
@@ -505,6 +520,16 @@ namespace prirorel.SynchObjects
 				}
 			}
 			Connection.CloseResults(rsData);
+		}
+
+		public override void Load(int ID)
+		{
+			throw new NotImplementedException();
+		}
+
+		public override void Save()
+		{
+			throw new NotImplementedException();
 		}
 	}
 }

@@ -172,5 +172,15 @@ namespace prirorel.SynchObjects
 			}
 			Connection.CloseResults(rsData);
 		}
+
+		public override void Load(int ID)
+		{
+			throw new NotImplementedException();
+		}
+
+		public override void Save()
+		{
+			throw new NotImplementedException();
+		}
 	}
 }

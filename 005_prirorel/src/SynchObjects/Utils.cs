@@ -113,6 +113,17 @@ namespace prirorel.SynchObjects
         }
 
 
+        //========================================================================
+        /// <summary>
+        /// Rethrows ex with its original stack trace kept. It never returns.
+        /// </summary>
+        /// <param name="ex">The caught exception to throw again</param>
+        public static void ReissueException(Exception ex)
+        {
+            System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(ex).Throw();
+        }
+
+
         #region Base Class Overrides
         //========================================================================
         public override void Save()

@@ -90,7 +90,7 @@ namespace WebControls.Controls
 
         public void AddColumnInfo(string sColumnSource, string sHeader, int iWidth, ListControlFlags Flag, int iDigits)
         {
-            _arColumnHeaders.Add(TELVAVEL.Localization.Strings.ResourceManager.GetString(sHeader));
+            _arColumnHeaders.Add(RT.Localization.Strings.ResourceManager.GetString(sHeader));
             if (sColumnSource.Length > 0)
             {
                 _arColumnSources.Add(sColumnSource);
@@ -771,7 +771,7 @@ namespace WebControls.Controls
         public static string GetDateString(ref object col, ListControlFlags iFlags)
         {
             // we'll assume that null dates are "0001-01-01 12:00:00 AM"
-            if ((DateTime)col <= TELVAVEL.Globals.Environment.MinDateTime)
+            if ((DateTime)col <= Globals.Environment.MinDateTime)
             {
                 return " ";
             }

@@ -9,7 +9,7 @@ namespace WebControls.Controls
 	using System.Web;
 	using System.Web.UI;
 	using System.Web.UI.WebControls;
-	using TELVAVEL.Localization;
+	using RT.Localization;
 
 	#region ListControlFlags enum
 
@@ -63,7 +63,15 @@ namespace WebControls.Controls
 		/// <summary>
 		/// places a link button in the cell
 		/// </summary>
-		FLAG_LINKBUTTON_FIELD = 256
+		FLAG_LINKBUTTON_FIELD = 256,
+		/// <summary>
+		/// the cell content is aligned to the right
+		/// </summary>
+		FLAG_ALIGN_RIGHT = 512,
+		/// <summary>
+		/// the cell content is centered
+		/// </summary>
+		FLAG_ALIGN_CENTER = 1024
 	}
 
 	#endregion ListControlFlags enum

@@ -10,7 +10,7 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Xml.XPath;
 using System.Collections.Generic;
-using TELVAVEL.Localization;
+using RT.Localization;
 using System.Reflection;
 
 namespace WebControls.Controls
@@ -461,6 +461,7 @@ namespace WebControls.Controls
           thc2.Width = _arColumnWidths[i];
           thc2.CssClass = "pLabel";
           thc2.Attributes.Add("align", "left");
+          thc2.Visible = !ListControl.ContainsFlag(_arColumnFlags[i], ListControlFlags.FLAG_HIDDEN_FIELD);
           thr.Cells.Add(thc2);
         }
 
@@ -684,6 +685,12 @@ namespace WebControls.Controls
 
               tc.Width = _arColumnWidths[i];
               tc.CssClass = cellCssClass;
+              // Set after the content, so it overrides the right alignment given to numbers.
+              if (ListControl.ContainsFlag(_arColumnFlags[i], ListControlFlags.FLAG_ALIGN_RIGHT))
+                tc.Style["text-align"] = "right";
+              else if (ListControl.ContainsFlag(_arColumnFlags[i], ListControlFlags.FLAG_ALIGN_CENTER))
+                tc.Style["text-align"] = "center";
+              tc.Visible = !ListControl.ContainsFlag(_arColumnFlags[i], ListControlFlags.FLAG_HIDDEN_FIELD);
               tr.Cells.Add(tc);
             }
 
@@ -909,6 +916,7 @@ namespace WebControls.Controls
               }
               tc.Width = new Unit(iValueColWidth);
               tc.CssClass = "pBBTextCell";
+              labelRow.Visible = !ListControl.ContainsFlag(_arColumnFlags[i], ListControlFlags.FLAG_HIDDEN_FIELD);
               labelRow.Cells.Add(tc);
               this.Rows.Add(labelRow);
             }

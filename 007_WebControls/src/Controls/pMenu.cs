@@ -67,7 +67,7 @@ namespace WebControls.Controls
 
             if (Continue)
             {
-                RT.Globals.Environment.Redirect(((IButtonControl)source).CommandArgument);
+                Globals.Environment.Redirect(((IButtonControl)source).CommandArgument);
             }
         }
 
@@ -77,8 +77,8 @@ namespace WebControls.Controls
             // That entry then shows as plain text instead of a link.
             string PageName = Page.ID.Replace("online_", "").Replace("_", ".");
 
-            _bBlackberry = RT.Globals.Environment.PDA.IsBlackberry;
-            _bMOTOQ = RT.Globals.Environment.PDA.IsMOTOQ;
+            _bBlackberry = Globals.Environment.PDA.IsBlackberry;
+            _bMOTOQ = Globals.Environment.PDA.IsMOTOQ;
 
             // On these devices links post the form rather than using LinkButtons. They write the
             // target page into this hidden field first, so it must be added before any link.
@@ -287,7 +287,7 @@ namespace WebControls.Controls
         {
             string sReturn = "";
 
-            if (RT.Globals.Configuration.EnableMeters && _HasMeters)
+            if (Globals.Configuration.EnableMeters && _HasMeters)
             {
                 // The asterisk marks that the call has required meters.
                 string sMeters = RT.Localization.Strings.MENU_METERS + (_HasRequiredMeters ? "*" : "");
@@ -318,7 +318,7 @@ namespace WebControls.Controls
             string sReturn = "";
             // Notes, attachments, swaps and history appear only for a real call ID above zero. The
             // first three also need their feature option set to exactly "1".
-            if (_iCallID > 0 && RT.Globals.Configuration.GetOption(RT.Globals.Constants.RTFeatures.Notes, "Enabled") == "1")
+            if (_iCallID > 0 && Globals.Configuration.GetOption(Globals.Constants.RTFeatures.ShowCallNotes, "Enabled") == "1")
 				sReturn = MakeDelim(LINK_DELIM) + MakeLink("pnotes.aspx?CallID=" + _iCallID, RT.Localization.Strings.MENU_NOTES, bOnItNow);
 
 			return sReturn;
@@ -328,7 +328,7 @@ namespace WebControls.Controls
         {
             string sReturn = "";
 
-            if (_iCallID > 0 && RT.Globals.Configuration.GetOption(RT.Globals.Constants.RTFeatures.AttachmentsWidget, "Enabled") == "1")
+            if (_iCallID > 0 && Globals.Configuration.GetOption(Globals.Constants.RTFeatures.AllowAttachments, "Enabled") == "1")
                 sReturn = MakeDelim(LINK_DELIM) + MakeLink(_sAngularCallRoot + "/attachments", RT.Localization.Strings.MENU_ATTACHMENTS, bOnItNow);
 
             return sReturn;
@@ -338,7 +338,7 @@ namespace WebControls.Controls
 		{
             string sReturn = "";
 
-            if (_iCallID > 0 && RT.Globals.Configuration.GetOption(RT.Globals.Constants.RTFeatures.EquipSwaps, "Enabled") == "1")
+            if (_iCallID > 0 && Globals.Configuration.GetOption(Globals.Constants.RTFeatures.AllowEquipmentSwap, "Enabled") == "1")
                 sReturn = MakeDelim(LINK_DELIM) + MakeLink("pequipexchange.aspx?CallID=" + _iCallID, RT.Localization.Strings.MENU_EXCHANGE_EQUIPMENT, bOnItNow);
 
             return sReturn;

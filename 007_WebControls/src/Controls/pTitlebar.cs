@@ -35,7 +35,7 @@ namespace WebControls.Controls
             string sLocation = "~/config/xsl/";
             // Mode "x" loads "ptitlebar_x.xslt". In linked mode the admin user gets
             // "ptitlebar_nolink.xslt" and everyone else gets "ptitlebar.xslt".
-            string sFileName = "ptitlebar" + (TitlebarMode != "linked" ? "_" + TitlebarMode : RT.Globals.Environment.User.Equals("admin", System.StringComparison.InvariantCultureIgnoreCase) ? "_nolink" : "") + ".xslt";
+            string sFileName = "ptitlebar" + (TitlebarMode != "linked" ? "_" + TitlebarMode : Globals.Environment.User.Equals("admin", System.StringComparison.InvariantCultureIgnoreCase) ? "_nolink" : "") + ".xslt";
             string sMapPath = System.Web.HttpContext.Current.Server.MapPath(sLocation + sFileName);
 
             // The stylesheet builds its output from the parameters below, so the input is an empty
@@ -59,7 +59,7 @@ namespace WebControls.Controls
 
             // Every "~" in the output is replaced with the application root, including any that
             // are not meant as paths.
-            sb.Replace("~", RT.Globals.Environment.ApplicationRootPath);
+            sb.Replace("~", Globals.Environment.ApplicationRootPath);
 
             control.Text = sb.ToString();
             this.Controls.Add(control);

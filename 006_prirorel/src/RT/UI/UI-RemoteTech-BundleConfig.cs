@@ -1,4 +1,3 @@
-using RT.Core;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -11,12 +11,10 @@ using System.Configuration;
 using Globals;
 
 using DG.DB;
-using RT.UI.LW;
 
 using RT.Localization;
 
 using prirorel.ServerBLObjects;
-using StgBusinessLogic;
 
 namespace prirorel.RemoteTechWS
 {
@@ -41,7 +39,7 @@ namespace prirorel.RemoteTechWS
 
         protected override bool DenyAccess()
         {
-            return (!Globals.Environment.User.Equals("admin", StringComparison.InvariantCultureIgnoreCase) && Globals.Configuration.GetOption(Constants.RTFeatures.Generic_Access_Rights, "Enabled") != "1");
+            return (!Globals.Environment.User.Equals("admin", StringComparison.InvariantCultureIgnoreCase) && Globals.Configuration.GetOption(Constants.RTFeatures.RTAdministrator, "Enabled") != "1");
         }
 
         [System.Reflection.Obfuscation(Feature = "renaming", Exclude = true, StripAfterObfuscation = true)]

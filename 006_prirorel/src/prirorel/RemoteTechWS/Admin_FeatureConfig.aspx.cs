@@ -1,8 +1,7 @@
+	using System.Transactions;
 namespace prirorel.RemoteTechWS
 {
 	#region using...
-	using ProcessHandler;
-	using BTProcessHandlers.BO;
 	using System;
 	using System.Collections.Generic;
 	using System.ComponentModel;
@@ -17,14 +16,8 @@ namespace prirorel.RemoteTechWS
 	using System.Web.UI.WebControls.WebParts;
 	using System.Reflection;
 	using System.Xml.Xsl;
-	using BTOrionConfiguration;
-	using BTCentralTypes;
 	using DG.DB;
-	using DG.DB.Utils.Basic;
-	using EM = BTCentralTypes.EnumGeneratedTypes;
-	using System.Transactions;
-	using Globals.Modules;
-	using DG.Events;
+	using DG.DB.Utils;
 	#endregion
 	public partial class FeatureConfig : DGPage
 	{
@@ -91,7 +84,7 @@ namespace prirorel.RemoteTechWS
 			bool hasOverride;
 			// A technician ID of 0 stands for the global settings. hasOverride reports whether
 			// this technician has rows of their own.
-			Globals.Configuration.LoadFeatureOptions(Globals.Constants.RTFeatures.LateCheckInOverrides_OnHoldCodes, iCurrentTechID, out options, out hasOverride);
+			Globals.Configuration.LoadFeatureOptions(Globals.Constants.RTFeatures.LCOverrides_OnHoldCodes, iCurrentTechID, out options, out hasOverride);
 
 			// A technician's settings can only be edited once they override the global ones. The
 			// global record has nothing to override, so the checkbox is cleared and locked and the
@@ -143,11 +136,11 @@ namespace prirorel.RemoteTechWS
 				options.Add("ExtendRTReleasable", (optLC_OHCExtendReleasable.Checked ? "1" : "0"));
 				options.Add("ReleasableCodes", hLC_OHCReleasableCodes.Value);
 
-				Globals.Configuration.SaveFeatureOptions(Globals.Constants.RTFeatures.LateCheckInOverrides_OnHoldCodes, iCurrentTechID, options);
+				Globals.Configuration.SaveFeatureOptions(Globals.Constants.RTFeatures.LCOverrides_OnHoldCodes, iCurrentTechID, options);
 			}
 			else
 			{
-				Globals.Configuration.ClearFeatureOptions(Globals.Constants.RTFeatures.LateCheckInOverrides_OnHoldCodes, iCurrentTechID);
+				Globals.Configuration.ClearFeatureOptions(Globals.Constants.RTFeatures.LCOverrides_OnHoldCodes, iCurrentTechID);
 			}
 		}
 		/// <summary>
@@ -228,7 +221,7 @@ namespace prirorel.RemoteTechWS
 		{
 			// The value is read back from storage, not from the hidden field, so each list edit
 			// starts from what was last written.
-			string codes = Globals.Configuration.GetOption((int)iCurrentTechID, (Globals.Constants.RTFeatures.LateCheckInOverrides_OnHoldCodes), "SettableCodes");
+			string codes = Globals.Configuration.GetOption((int)iCurrentTechID, (Globals.Constants.RTFeatures.LCOverrides_OnHoldCodes), "SettableCodes");
 
 			List<string> settableCodes = new List<string>();
 			// An empty stored value gives an empty list, which means no codes are allowed.
@@ -290,7 +283,7 @@ ORDER BY hc.OnHoldCode ASC, hc.Description ASC");
 		private List<string> LC_OHCLoadReleasableCodes()
 		{
 			// Same as LC_OHCLoadSettableCodes, but reads the ReleasableCodes option.
-			string codes = Globals.Configuration.GetOption((int)iCurrentTechID, (Globals.Constants.RTFeatures.LateCheckInOverrides_OnHoldCodes), "ReleasableCodes");
+			string codes = Globals.Configuration.GetOption((int)iCurrentTechID, (Globals.Constants.RTFeatures.LCOverrides_OnHoldCodes), "ReleasableCodes");
 
 			List<string> releasableCodes = new List<string>();
 			releasableCodes.AddRange(codes.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries));
@@ -802,19 +795,19 @@ ORDER BY hc.OnHoldCode ASC, hc.Description ASC");
 
 			// Populate the list of entities we can select from
 			ddlNoteEntity.Items.Clear();
-			ddlNoteEntity.Items.Add(new ListItem(RT.Localization.Strings.CALL_NOTES, ((int)Globals.Constants.NoteEntities.callentity).ToString()));
-			ddlNoteEntity.Items.Add(new ListItem(RT.Localization.Strings.WORK_ORDER_NOTES, ((int)Globals.Constants.NoteEntities.orbitaltransentity).ToString()));
-			ddlNoteEntity.Items.Add(new ListItem(RT.Localization.Strings.EQUIPMENT_NOTES, ((int)Globals.Constants.NoteEntities.equipmententity).ToString()));
-			ddlNoteEntity.Items.Add(new ListItem(RT.Localization.Strings.MODEL_NOTES, ((int)Globals.Constants.NoteEntities.equipmentmodelentity).ToString()));
-			ddlNoteEntity.Items.Add(new ListItem(RT.Localization.Strings.MAKE_NOTES, ((int)Globals.Constants.NoteEntities.equipmentmanufacturerentity).ToString()));
-			ddlNoteEntity.Items.Add(new ListItem(RT.Localization.Strings.CUSTOMER_NOTES, ((int)Globals.Constants.NoteEntities.customerentity).ToString()));
-			ddlNoteEntity.Items.Add(new ListItem(RT.Localization.Strings.CALLER_CONTACT_NOTES, ((int)Globals.Constants.NoteEntities.customercontactentity).ToString()));
-			ddlNoteEntity.Items.Add(new ListItem(RT.Localization.Strings.CONTRACT_NOTES, ((int)Globals.Constants.NoteEntities.technicalcontractentity).ToString()));
-			ddlNoteEntity.Items.Add(new ListItem(RT.Localization.Strings.TECHNICIAN_NOTES, ((int)Globals.Constants.NoteEntities.techniciancompanyentity).ToString()));
+			ddlNoteEntity.Items.Add(new ListItem(RT.Localization.Strings.CALL_NOTES, ((int)Globals.Constants.NoteEntities.Call).ToString()));
+			ddlNoteEntity.Items.Add(new ListItem(RT.Localization.Strings.WORK_ORDER_NOTES, ((int)Globals.Constants.NoteEntities.WorkOrder).ToString()));
+			ddlNoteEntity.Items.Add(new ListItem(RT.Localization.Strings.EQUIPMENT_NOTES, ((int)Globals.Constants.NoteEntities.Equipment).ToString()));
+			ddlNoteEntity.Items.Add(new ListItem(RT.Localization.Strings.MODEL_NOTES, ((int)Globals.Constants.NoteEntities.Model).ToString()));
+			ddlNoteEntity.Items.Add(new ListItem(RT.Localization.Strings.MAKE_NOTES, ((int)Globals.Constants.NoteEntities.Make).ToString()));
+			ddlNoteEntity.Items.Add(new ListItem(RT.Localization.Strings.CUSTOMER_NOTES, ((int)Globals.Constants.NoteEntities.Customer).ToString()));
+			ddlNoteEntity.Items.Add(new ListItem(RT.Localization.Strings.CALLER_CONTACT_NOTES, ((int)Globals.Constants.NoteEntities.CallerContact).ToString()));
+			ddlNoteEntity.Items.Add(new ListItem(RT.Localization.Strings.CONTRACT_NOTES, ((int)Globals.Constants.NoteEntities.Contract).ToString()));
+			ddlNoteEntity.Items.Add(new ListItem(RT.Localization.Strings.TECHNICIAN_NOTES, ((int)Globals.Constants.NoteEntities.Technician).ToString()));
 			ddlNoteEntity.SelectedIndex = 0; // Make sure first item is always selected
-			// enmCurrentEntity is set to match the first dropdown item, callentity, so
+			// enmCurrentEntity is set to match the first dropdown item, Call, so
 			// LoadOption_ShowCallNotes reads options for the entity that is shown.
-			enmCurrentEntity = Globals.Constants.NoteEntities.callentity;
+			enmCurrentEntity = Globals.Constants.NoteEntities.Call;
 		}
 		/// <summary>
 		/// Gets options from RTFeatureOptions table for this feature and technician, then sets up page controls to reflect those options
@@ -854,8 +847,8 @@ ORDER BY hc.OnHoldCode ASC, hc.Description ASC");
 			// The panel can be edited for the global record or for a technician with an override.
 			pnlShowCallNotes.Enabled = (chkOverrideGlobalSettings.Checked || iCurrentTechID == Basic.IDNull);
 
-			// The option keys are the entity name plus a suffix. For example, callentity gives
-			// "callentity", "callentityAddNotes" and "callentityNoteCount".
+			// The option keys are the entity name plus a suffix. For example, Call gives
+			// "Call", "CallAddNotes" and "CallNoteCount".
 			string noteEntity = enmCurrentEntity.ToString();
 
 			// Each key must exist for the selected entity, or the indexer throws.

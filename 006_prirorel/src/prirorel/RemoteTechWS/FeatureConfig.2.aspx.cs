@@ -4,7 +4,6 @@ using System.Linq;
 
 using DG.DB;
 using DG.DB.Utils;
-using DG.DB.Utils.Enums;
 
 using Globals;
 
@@ -48,14 +47,14 @@ namespace prirorel.RemoteTechWS
                     case Constants.RTFeatures.ShowCallNotes:
                         pnlShowCallNotes.Enabled = chkOverrideGlobalSettings.Checked;
                         break;
-                    case Constants.RTFeatures.AllowWarehouseTransfers:
+                    case Constants.RTFeatures.AllowWHTransfers:
                         RefreshWarehouseList();
                         pnlAllowWHTransfers.Enabled = chkOverrideGlobalSettings.Checked;
                         break;
-                    case Constants.RTFeatures.AllowCompletionOptions:
+                    case Constants.RTFeatures.CompletionOptions:
                         pnlCompletionOptions.Enabled = chkOverrideGlobalSettings.Checked;
                         break;
-                    case Constants.RTFeatures.AllowReceiptTimeEntry:
+                    case Constants.RTFeatures.AllowReceivedTimeEdit:
                         pnlReceivedTimeEdit.Enabled = chkOverrideGlobalSettings.Checked;
                         break;
                     case Constants.RTFeatures.ShowItemPrices:
@@ -73,7 +72,7 @@ namespace prirorel.RemoteTechWS
                     case Constants.RTFeatures.AllowTimeEntry:
                         pnlAllowTimeEntry.Enabled = chkOverrideGlobalSettings.Checked;
                         break;
-                    case Constants.RTFeatures.AllowLC_OHC:
+                    case Constants.RTFeatures.LCOverrides_OnHoldCodes:
                         pnlLC_OHC.Enabled = chkOverrideGlobalSettings.Checked;
                         break;
                     case Constants.RTFeatures.AllowAssists:
@@ -86,13 +85,13 @@ namespace prirorel.RemoteTechWS
                         break;
                     case Constants.RTFeatures.ShowDirections:
                         break;
-                    case Constants.RTFeatures.GroupView:
+                    case Constants.RTFeatures.AllowGroupView:
                         pnlGroupView.Enabled = chkOverrideGlobalSettings.Checked;
                         break;
-                    case Constants.RTFeatures.QuickLabor:
+                    case Constants.RTFeatures.AllowQuickLabor:
                         pnlQuickLabor.Enabled = chkOverrideGlobalSettings.Checked;
                         break;
-                    case Constants.RTFeatures.LC_CallType:
+                    case Constants.RTFeatures.LCOverrides_CallTypes:
                         pnlLC_CallType.Enabled = chkOverrideGlobalSettings.Checked;
                         break;
                     case Constants.RTFeatures.BarcodingSupport:
@@ -607,7 +606,7 @@ namespace prirorel.RemoteTechWS
             chkAllowGroupReassignment.Checked = Options["AllowGroupReassignment"] == "1";
             // Group reassignment is offered only while the global GroupView feature is enabled.
             // Otherwise the checkbox is locked and a note points to the menu path that allows it.
-            if (Configuration.GetOption(Constants.RTFeatures.GroupView, "Enabled") == "1")
+            if (Configuration.GetOption(Constants.RTFeatures.AllowGroupView, "Enabled") == "1")
             {
                 chkAllowGroupReassignment.Enabled = true;
                 this.litAllowGroupReassignment.Text = string.Empty;

@@ -23,7 +23,7 @@ namespace prirorel.RemoteTechWS
         /// </summary>
         private void RemoveReassignmentTech(int iTechID)
         {
-            string strExistingTechs = Globals.Configuration.GetOption(iCurrentTechID, Globals.Constants.RTFeatures.ALLOW_CALL_REASSIGNMENT, "TechIDs");
+            string strExistingTechs = Globals.Configuration.GetOption(iCurrentTechID, Globals.Constants.RTFeatures.AllowCallReassignment, "TechIDs");
             List<string> strTechList = new List<string>();
 
             // These keywords stand for whole groups rather than IDs. When one of them is stored,
@@ -315,7 +315,7 @@ namespace prirorel.RemoteTechWS
             //load up the settings
             Dictionary<string,string> dicSettings;
             bool bOverridden;
-            Globals.Configuration.LoadFeatureOptions(Globals.Constants.RTFeatures.ALLOW_LABOR_EDIT, iCurrentTechID, out dicSettings, out bOverridden);
+            Globals.Configuration.LoadFeatureOptions(Globals.Constants.RTFeatures.AllowLaborEdit, iCurrentTechID, out dicSettings, out bOverridden);
             
             // A technician ID of 0 means the global settings. Only a specific technician can
             // choose to override them, and the settings panel is editable only while that override
@@ -352,12 +352,12 @@ namespace prirorel.RemoteTechWS
                 dicSettings.Add("OwnLaborOnly", chkOwnLaborOnly.Checked ? "1" : "0");
                 
                 // Save settings
-                Globals.Configuration.SaveFeatureOptions(Globals.Constants.RTFeatures.ALLOW_LABOR_EDIT, iCurrentTechID, dicSettings);
+                Globals.Configuration.SaveFeatureOptions(Globals.Constants.RTFeatures.AllowLaborEdit, iCurrentTechID, dicSettings);
             }
             else
             {
                 //Technician has settings saved, but wants to use the global ones
-                Globals.Configuration.ClearFeatureOptions(Globals.Constants.RTFeatures.ALLOW_LABOR_EDIT, iCurrentTechID);
+                Globals.Configuration.ClearFeatureOptions(Globals.Constants.RTFeatures.AllowLaborEdit, iCurrentTechID);
             }
         }
         #endregion Allow Labor Edit
@@ -507,7 +507,7 @@ namespace prirorel.RemoteTechWS
             //load up the settings
             Dictionary<string, string> dicSettings;
             bool bOverridden;
-            Globals.Configuration.LoadFeatureOptions(Globals.Constants.RTFeatures.ALLOW_QUICKLABOR, iCurrentTechID, out dicSettings, out bOverridden);
+            Globals.Configuration.LoadFeatureOptions(Globals.Constants.RTFeatures.AllowQuickLabor, iCurrentTechID, out dicSettings, out bOverridden);
 
             if (iCurrentTechID != 0)
             {
@@ -538,7 +538,7 @@ namespace prirorel.RemoteTechWS
         {
             // Reads the hidden category IDs for the current technician (0 for global) as one
             // comma-separated string.
-            string strActivityCodeCategories = Globals.Configuration.GetOption(iCurrentTechID, Globals.Constants.RTFeatures.ALLOW_QUICKLABOR, "ActivityCodeCategories");
+            string strActivityCodeCategories = Globals.Configuration.GetOption(iCurrentTechID, Globals.Constants.RTFeatures.AllowQuickLabor, "ActivityCodeCategories");
             List<string> strActivityCodeCategoryList = new List<string>();
             // An empty stored value gives an empty list, meaning no category is hidden.
             strActivityCodeCategoryList.AddRange(strActivityCodeCategories.Split(new string[] { "," }, StringSplitOptions.RemoveEmptyEntries));
@@ -715,7 +715,7 @@ ORDER BY cat.ActivityCodeCategory ASC, cat.Description ASC");
             //load up the settings
             Dictionary<string, string> dicSettings;
             bool bOverridden;
-            Globals.Configuration.LoadFeatureOptions(Globals.Constants.RTFeatures.ALLOW_RECEIVED_TIME_EDIT, iCurrentTechID, out dicSettings, out bOverridden);
+            Globals.Configuration.LoadFeatureOptions(Globals.Constants.RTFeatures.AllowReceivedTimeEdit, iCurrentTechID, out dicSettings, out bOverridden);
 
             if (iCurrentTechID != 0)
             {
@@ -760,12 +760,12 @@ ORDER BY cat.ActivityCodeCategory ASC, cat.Description ASC");
                 dicSettings.Add("MaxHours", iMaxHours.ToString());
                 
                 // Save settings
-                Globals.Configuration.SaveFeatureOptions(Globals.Constants.RTFeatures.ALLOW_RECEIVED_TIME_EDIT, iCurrentTechID, dicSettings);
+                Globals.Configuration.SaveFeatureOptions(Globals.Constants.RTFeatures.AllowReceivedTimeEdit, iCurrentTechID, dicSettings);
             }
             else
             {
                 //Technician has settings saved, but wants to use the global ones
-                Globals.Configuration.ClearFeatureOptions(Globals.Constants.RTFeatures.ALLOW_RECEIVED_TIME_EDIT, iCurrentTechID);
+                Globals.Configuration.ClearFeatureOptions(Globals.Constants.RTFeatures.AllowReceivedTimeEdit, iCurrentTechID);
             }
         }
 
@@ -817,7 +817,7 @@ ORDER BY cat.ActivityCodeCategory ASC, cat.Description ASC");
             //load up the settings
             Dictionary<string, string> dicSettings;
             bool bOverridden;
-            Globals.Configuration.LoadFeatureOptions(Globals.Constants.RTFeatures.ALLOW_TIME_ENTRY, iCurrentTechID, out dicSettings, out bOverridden);
+            Globals.Configuration.LoadFeatureOptions(Globals.Constants.RTFeatures.AllowTimeEntry, iCurrentTechID, out dicSettings, out bOverridden);
 
             if (iCurrentTechID != 0)
             {
@@ -881,12 +881,12 @@ ORDER BY cat.ActivityCodeCategory ASC, cat.Description ASC");
                 dicSettings.Add("FillActivityCode", ddlTE_FillActivityCode.SelectedValue);
 
                 // Save settings
-                Globals.Configuration.SaveFeatureOptions(Globals.Constants.RTFeatures.ALLOW_TIME_ENTRY, iCurrentTechID, dicSettings);
+                Globals.Configuration.SaveFeatureOptions(Globals.Constants.RTFeatures.AllowTimeEntry, iCurrentTechID, dicSettings);
             }
             else
             {
                 //Technician has settings saved, but wants to use the global ones
-                Globals.Configuration.ClearFeatureOptions(Globals.Constants.RTFeatures.ALLOW_TIME_ENTRY, iCurrentTechID);
+                Globals.Configuration.ClearFeatureOptions(Globals.Constants.RTFeatures.AllowTimeEntry, iCurrentTechID);
             }
             // LoadOption_AllowTimeEntry disables chkEnabled to keep time entry always on. It is
             // enabled again after saving, so the control is usable when another feature is loaded.

@@ -9,7 +9,6 @@ using System.Drawing;
 using DG.DB;
 using DG.DB.Utils;
 using Globals;
-using RT.Controls;
 using RT.Localization;
 
 namespace prirorel.RemoteTechWS

@@ -9,13 +9,7 @@ using DG.DB;
 using DG.DB.Utils;
 using Globals;
 using RT.Localization;
-using RT.Services;
-using RT.WebControls.XHTML;
 using TA.Core;
-using TA.Core.Files;
-using TA.Core.Utils.Crypt;
-using TA.Core.Utils.File;
-using UniversalCommunicationFramework;
 using prirorel.ServerBLObjects;
 					
 using AdminStrings = RT.Localization.AdminStrings;
@@ -103,7 +97,7 @@ namespace prirorel.RemoteTechWS
 			chkSaveSummaryAsAttachment.Checked = opts["SaveSummaryAsAttachment"] == "1";
 			// Saving the summary as an attachment is only possible when the call attachments
 			// feature is enabled.
-			chkSaveSummaryAsAttachment.Enabled = Configuration.GetOption(Constants.RTFeatures.CallAttachments, "Enabled") == "1";
+			chkSaveSummaryAsAttachment.Enabled = Configuration.GetOption(Constants.RTFeatures.AllowAttachments, "Enabled") == "1";
 			// The summary email box stays unchecked while email is off, even if "1" is stored, so
 			// the next save writes "0".
 			chkSendSummaryToCustomer.Checked = (Configuration.EmailSettings.Enabled && opts["SendSummaryToCustomer"] == "1");
@@ -679,7 +673,7 @@ ORDER BY w.Warehouse ASC");
 
 			// Load Values
 			Dictionary<string, string> opts; bool iNotUsingDefaultOptions;
-			Configuration.LoadFeatureOptions(Constants.RTFeatures.LCOverridesCallTypes, iCurrentTechID, out opts, out iNotUsingDefaultOptions);
+			Configuration.LoadFeatureOptions(Constants.RTFeatures.LCOverrides_CallTypes, iCurrentTechID, out opts, out iNotUsingDefaultOptions);
 
 			if (iCurrentTechID != 0)
 			{
@@ -725,11 +719,11 @@ ORDER BY w.Warehouse ASC");
 
 				Dictionary<string, string> opts = new Dictionary<string, string>();
 				opts.Add("AvailableTypes", availableTypes);
-				Configuration.SaveFeatureOptions(Constants.RTFeatures.LCOverridesCallTypes, iCurrentTechID, opts);
+				Configuration.SaveFeatureOptions(Constants.RTFeatures.LCOverrides_CallTypes, iCurrentTechID, opts);
 			}
 			else
 			{
-				Configuration.ClearFeatureOptions(Constants.RTFeatures.LCOverridesCallTypes, iCurrentTechID);
+				Configuration.ClearFeatureOptions(Constants.RTFeatures.LCOverrides_CallTypes, iCurrentTechID);
 			}
 		}
 		

@@ -1,4 +1,3 @@
-using RT.WebControls;
 using System;
 using System.Collections.Generic;
 using System.Reflection;
@@ -6,7 +5,7 @@ using System.Web.UI.WebControls;
 using Globals;
 using RT.Localization;
 using DG.DB;
-using Globals.Data.WebPages;
+using Utils = DG.DB.Utils;
 using Environment = Globals.Environment;
 
 namespace prirorel.RemoteTechWS

@@ -10,7 +10,6 @@ using System.Resources;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using Localization = RT.Localization;
-using StringUtilities = RT.Core.Utilities.StringUtilities;
 
 namespace prirorel.RemoteTechWS
 {

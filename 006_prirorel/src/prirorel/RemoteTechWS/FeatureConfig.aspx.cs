@@ -4,7 +4,7 @@ using RT.Localization;
 
 namespace prirorel.RemoteTechWS
 {
-    public partial class FeatureConfig : RT.UI.DGPage
+    public partial class FeatureConfig : DGPage
     {
         private const string ME_NAME = "FeatureConfig";
         private bool _bLoadingBins;
@@ -254,7 +254,7 @@ namespace prirorel.RemoteTechWS
             // technician feature's global Enabled option is "1".
             return 
                 !Globals.Environment.User.Equals("admin", StringComparison.InvariantCultureIgnoreCase) &&
-                Globals.Configuration.GetOption(Globals.Constants.RTFeatures.DTR_Admin_AllowRemoteTechnicians, "Enabled") != "1";
+                Globals.Configuration.GetOption(Globals.Constants.RTFeatures.RemoteTech, "Enabled") != "1";
         }
 
         [System.Reflection.Obfuscation(Exclude = true,
@@ -589,7 +589,7 @@ WHERE Name = 'Enabled'
     AND RTFeatureID = " + (int)enmCurrentFeature + @"
 ORDER BY TechnicianID DESC");
                 //can't turn off Technician Interface itself
-                chkEnabled.Enabled = (!Enum.Equals(enmCurrentFeature, Globals.Constants.RTFeatures.DTR_Admin_AllowRemoteTechnicians) || !Enum.Equals(iCurrentTechID, DG.DB.Utils.Basic.IDNull));
+                chkEnabled.Enabled = (!Enum.Equals(enmCurrentFeature, Globals.Constants.RTFeatures.RemoteTech) || !Enum.Equals(iCurrentTechID, DG.DB.Utils.Basic.IDNull));
                 // Both Localize_ and LoadOption_ are looked up by the enum member name, like
                 // SaveOption_; a feature needs all three methods or selecting it throws.
                 System.Reflection.MethodInfo miLocalize = this.GetType().GetMethod("Localize_" + enmCurrentFeature, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);

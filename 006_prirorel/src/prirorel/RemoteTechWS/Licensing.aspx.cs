@@ -6,7 +6,6 @@ namespace prirorel.RemoteTechWS
     using RT.LM;
     using Globals;
     using RT.Localization;
-    using RT.Core;
 
     public partial class Licensing : DGPage
     {
@@ -38,7 +37,7 @@ namespace prirorel.RemoteTechWS
         protected override bool DenyAccess()
         {
             return (!Globals.Environment.User.Equals("admin", StringComparison.InvariantCultureIgnoreCase)
-                    && Globals.Configuration.GetOption(Constants.RTFeatures.Admin, "Enabled") != "1");
+                    && Globals.Configuration.GetOption(Constants.RTFeatures.RTAdministrator, "Enabled") != "1");
         }
 
         [Obfuscation(Feature = "renaming", Exclude = true, StripAfterObfuscation = true)]

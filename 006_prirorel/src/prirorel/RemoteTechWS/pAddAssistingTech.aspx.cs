@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Web;
 using System.Web.UI.WebControls;
-using DG.DBI;
 using DG.Exceptions;
 using Globals;
 using RT.Localization;

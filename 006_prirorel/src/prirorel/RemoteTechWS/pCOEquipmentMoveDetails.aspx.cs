@@ -66,7 +66,7 @@ namespace prirorel.RemoteTechWS
             lstEqDetails.Reset();
             // The grid is rebuilt on every request, postbacks included, because view state is
             // turned off for it below.
-            lstEqDetails.AddColumnInfo("EquipmentNumber", Strings.EQUIPMENT, 100, WebControls.Controls.ListControlFlags.ChangeOrder | WebControls.Controls.ListControlFlags.MoveOrder);
+            lstEqDetails.AddColumnInfo("EquipmentNumber", Strings.EQUIPMENT, 100, WebControls.Controls.ListControlFlags.FLAG_HYPERLINK_FIELD);
             lstEqDetails.AddColumnInfo("SrcLocationNumber", Strings.SOURCE, 100);
             lstEqDetails.AddColumnInfo("DestLocationNumber", Strings.DESTINATION, 100);
             lstEqDetails.AddColumnInfo("LinkedEquipmentNumber", Strings.LINKED_EQUIPMENT, 100);

@@ -1,6 +1,5 @@
 using prirorel.RemoteTechObj;
 using prirorel.ServerBLObjects;
-using RT.Core;
 using Environment = Globals.Environment;
 using RT.Localization;
 using System;

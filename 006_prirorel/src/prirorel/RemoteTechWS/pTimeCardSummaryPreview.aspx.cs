@@ -2,7 +2,7 @@ using System;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using RT.WebControls.Controls;
+using WebControls.Controls;
 using DG.DB;
 
 using prirorel.ServerBLObjects;
@@ -19,7 +19,7 @@ namespace prirorel.RemoteTechWS
     /// Parameters:
     /// -- TCID = TimeCardID
     /// </summary>
-    public class pTimeCardSummaryPreview : RT.WebControls.DGPDAPage
+    public class pTimeCardSummaryPreview : DGPDAPage
     {
         [System.Reflection.Obfuscation(Feature = "renaming", Exclude = true, StripAfterObfuscation = true)]
         protected void Page_Load(object sender, System.EventArgs e)

@@ -12,7 +12,7 @@ namespace prirorel.RemoteTechWS
         /// <summary>
         /// The page is refused unless the equipment exchange feature option is exactly "1".
         /// </summary>
-        protected override bool DenyAccess() => Globals.Configuration.GetOption(Globals.Constants.RTFeatures.EquipmentExchange, "Enabled") != "1";
+        protected override bool DenyAccess() => Globals.Configuration.GetOption(Globals.Constants.RTFeatures.AllowEquipmentSwap, "Enabled") != "1";
         /// <summary>
         /// fe is only honoured on GET, so it fills the box when coming back from the find page but
         /// not on postbacks.
@@ -108,7 +108,7 @@ namespace prirorel.RemoteTechWS
                 txtEquipmentNumber.Text = Call.EquipmentNumber;
 
             lstEquipments.Reset();
-            lstEquipments.AddColumnInfo("EquipmentNumber", "EQUIPMENT", 100, WebControls.Controls.ListControlFlags.ChangeOrder | WebControls.Controls.ListControlFlags.MoveOrder);
+            lstEquipments.AddColumnInfo("EquipmentNumber", "EQUIPMENT", 100, WebControls.Controls.ListControlFlags.FLAG_HYPERLINK_FIELD);
             lstEquipments.AddColumnInfo("SerialNumber", "SERIAL", 100);
             lstEquipments.AddColumnInfo("Make", "MAKE", 100);
             lstEquipments.AddColumnInfo("Model", "MODEL", 100);

@@ -8,10 +8,10 @@ using System.Web.UI.HtmlControls;
 using DG;
 using DG.DB;
 using RT.Localization;
-using RT.WebControls.Controls;
+using WebControls.Controls;
 
 using DG.DB.Utils;
-using RT.Globals;
+using Globals;
 
 using prirorel.ServerBLObjects;
 using prirorel.RemoteTechObj;

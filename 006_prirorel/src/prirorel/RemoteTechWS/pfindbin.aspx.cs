@@ -7,7 +7,7 @@ using System.Web.UI.HtmlControls;
 using DG;
 using DG.DB;
 using RT.Localization;
-using RT.WebControls.Controls;
+using WebControls.Controls;
 
 namespace prirorel.RemoteTechWS
 {

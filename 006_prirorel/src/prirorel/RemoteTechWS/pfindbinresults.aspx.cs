@@ -7,11 +7,11 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using DG;
 using DG.DB;
-using DG.DB.SQLSearcher;
+using static DG.DB.SQLSearcher;
 using DG.DB.Utils;
 using RT.Localization;
-using RT.WebControls.Controls;
-using RT.Globals;
+using WebControls.Controls;
+using Globals;
 
 using prirorel.ServerBLObjects;
 

@@ -11,7 +11,7 @@ namespace prirorel.RemoteTechWS
     using RemoteTechObj;
     using ServerBLObjects;
     using WebControls.Controls;
-    using Globals.Constants;
+    using static Globals.Constants;
     using Globals;
 
     public partial class pfindcallresults : DGPDAPage
@@ -86,7 +86,7 @@ namespace prirorel.RemoteTechWS
             lstCalls.EmptyMessage = RT.Localization.Strings.THERE_ARE_CURRENTLY_NO_CALLS_SHOWN;
             lstCalls.RowIdent = "CallID";
 
-            if (Globals.Configuration.GetOption(Constants.RTFeatures.CallListConfig, "UseColors") == "1")
+            if (Globals.Configuration.GetOption(Constants.RTFeatures.UseCustomListConfig, "UseColors") == "1")
             {
                 lstCalls.ShowColorColumns = true;
                 lstCalls.FormatOverrides = Globals.Configuration.CallListColorOverrides;
@@ -99,9 +99,9 @@ namespace prirorel.RemoteTechWS
             // custom.xml is the default, and is also used when the feature is on but its Filename
             // is empty.
             string tCustomFile = "custom.xml";
-            if (Globals.Configuration.GetOption(Constants.RTFeatures.CallListConfig, "Enabled") == "1")
+            if (Globals.Configuration.GetOption(Constants.RTFeatures.UseCustomListConfig, "Enabled") == "1")
             {
-                tCustomFile = Globals.Configuration.GetOption(RTFeatures.CallListConfig, "Filename");
+                tCustomFile = Globals.Configuration.GetOption(RTFeatures.UseCustomListConfig, "Filename");
 
                 if (string.IsNullOrEmpty(tCustomFile))
                 {

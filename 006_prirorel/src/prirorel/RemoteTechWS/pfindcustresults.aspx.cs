@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Reflection;
 
-using DG.DB.SQLSearcher;
+using static DG.DB.SQLSearcher;
 
 using TA.Core;
 

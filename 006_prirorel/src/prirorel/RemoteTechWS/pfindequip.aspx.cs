@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 
-using DG.DB.SQLSearcher;
+using static DG.DB.SQLSearcher;
 
 using TA.Core;
 

@@ -2,7 +2,7 @@ using System;
 using System.Data;
 using System.Reflection;
 
-using DG.DB.SQLSearcher;
+using static DG.DB.SQLSearcher;
 
 using TA.Core;
 
@@ -290,8 +290,8 @@ namespace prirorel.RemoteTechWS
             lstEquipment.AddColumnInfo("CustomerName", "CUSTOMER_NAME", 350);
             lstEquipment.AddColumnInfo("Address", "CUSTOMER_ADDRESS", 300);
             lstEquipment.AddColumnInfo("Location", "LOCATION_REMARKS", 200);
-            lstEquipment.AddColumnInfo("OfficeOpen", "OFFICE_OPEN", 200, WebControls.Controls.ListControlFlags.Visible);
-            lstEquipment.AddColumnInfo("OfficeClose", "OFFICE_CLOSE", 200, WebControls.Controls.ListControlFlags.Visible);
+            lstEquipment.AddColumnInfo("OfficeOpen", "OFFICE_OPEN", 200, WebControls.Controls.ListControlFlags.FLAG_NONE);
+            lstEquipment.AddColumnInfo("OfficeClose", "OFFICE_CLOSE", 200, WebControls.Controls.ListControlFlags.FLAG_NONE);
             lstEquipment.AddColumnInfo("Contact", "CONTACT", 150);
             lstEquipment.AddColumnInfo("ContactPhone", "CONTACT_PHONE", 200);
             lstEquipment.AddColumnInfo("PrefFullName", "TECHNICIAN", 200);

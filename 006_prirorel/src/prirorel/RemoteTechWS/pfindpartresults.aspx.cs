@@ -5,7 +5,7 @@ using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
-using DG.DB.SQLSearcher;
+using static DG.DB.SQLSearcher;
 using DG.DB.Utils;
 using prirorel.ServerBLObjects;
 using UILocalization = RT.Localization;
@@ -190,7 +190,7 @@ namespace prirorel.RemoteTechWS
 
 			if (_sType != "invreq") // Invreq doesn't have qty
 			{
-				lstParts.AddColumnInfo("Available", "AVAILABLE", 10, WebControls.Controls.ListControlFlags.HorizontalRight);
+				lstParts.AddColumnInfo("Available", "AVAILABLE", 10, WebControls.Controls.ListControlFlags.FLAG_ALIGN_RIGHT);
 			}
 
 			lstParts.AddColumnInfo("Description", "DESCRIPTION", 150);

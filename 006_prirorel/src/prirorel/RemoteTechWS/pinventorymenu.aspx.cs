@@ -45,18 +45,18 @@ namespace prirorel.RemoteTechWS
         /// </summary>
         protected override bool DenyAccess()
         {
-            if (Configuration.GetOption(Constants.RTFeatures.InventoryManagement, "Enabled") == "1")
+            if (Configuration.GetOption(Constants.RTFeatures.AllowFieldTransfer, "Enabled") == "1")
             {
                 return false;
             }
 
-            if (Configuration.GetOption(Constants.RTFeatures.StockRequesting, "Enabled") == "1")
+            if (Configuration.GetOption(Constants.RTFeatures.AllowInventoryRequests, "Enabled") == "1")
             {
                 return false;
             }
 
-            if ((Configuration.GetOption(Constants.RTFeatures.MobileInventory, "Enabled") == "1") ||
-                (Configuration.GetOption(Constants.RTFeatures.WarehouseTransfers, "Enabled") == "1"))
+            if ((Configuration.GetOption(Constants.RTFeatures.AllowCustomerOnSiteWHTransfers, "Enabled") == "1") ||
+                (Configuration.GetOption(Constants.RTFeatures.AllowWHTransfers, "Enabled") == "1"))
             {
                 return false;
             }
@@ -103,19 +103,19 @@ namespace prirorel.RemoteTechWS
             ddlType.Items.Clear();
 
             // An entry is listed only for a feature whose "Enabled" option is exactly "1".
-            if (Configuration.GetOption(Constants.RTFeatures.InventoryManagement, "Enabled") == "1")
+            if (Configuration.GetOption(Constants.RTFeatures.AllowFieldTransfer, "Enabled") == "1")
             {
                 ddlType.Items.Add(new ListItem(Localization.Strings.FIELD_TRANSFER, FIELD_TRANSFER));
                 ddlType.Items.Add(new ListItem(Localization.Strings.FIELD_TRANSFER_LIST, FIELD_TRANSFER_LIST));
             }
 
-            if (Configuration.GetOption(Constants.RTFeatures.StockRequesting, "Enabled") == "1")
+            if (Configuration.GetOption(Constants.RTFeatures.AllowInventoryRequests, "Enabled") == "1")
             {
                 ddlType.Items.Add(new ListItem(Localization.Strings.INVENTORY_REQUEST, INVENTORY_REQUEST));
             }
 
-            if ((Configuration.GetOption(Constants.RTFeatures.MobileInventory, "Enabled") == "1") ||
-                (Configuration.GetOption(Constants.RTFeatures.WarehouseTransfers, "Enabled") == "1"))
+            if ((Configuration.GetOption(Constants.RTFeatures.AllowCustomerOnSiteWHTransfers, "Enabled") == "1") ||
+                (Configuration.GetOption(Constants.RTFeatures.AllowWHTransfers, "Enabled") == "1"))
             {
                 ddlType.Items.Add(new ListItem(Localization.Strings.WAREHOUSE_TRANFER, WAREHOUSE_TRANFER));
             }

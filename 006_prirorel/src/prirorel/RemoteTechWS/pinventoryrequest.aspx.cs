@@ -9,8 +9,8 @@ using System.Web.UI.HtmlControls;
 using RT.Localization;
 using DG;
 using DG.DB;
-using RT.WebControls.Controls;
-using RT.Globals;
+using WebControls.Controls;
+using Globals;
     using DG.DB.Utils;
 
 using prirorel.ServerBLObjects;

@@ -8,7 +8,7 @@ namespace prirorel.RemoteTechWS
 	///<summary>
 	///Page_Access_UI_Call_Control
 	///</summary>
-    public partial class pinvoicerequest : RemoteTech.DGPDAPage_Call
+    public partial class pinvoicerequest : DGPDAPage_Call
     {
         private void LocalizeControls()
         {
@@ -39,14 +39,14 @@ namespace prirorel.RemoteTechWS
 				{
 					if (TA.Core.Validation.ValidateEmailAddress(txtEmail.Text))
 					{
-						SBL_Call.SetInvoiceInfo(this.CallID, RemoteTech.Globals.Constants.InvoiceRequestMethod.Email, txtEmail.Text);
-                        RemoteTech.Globals.Environment.Redirect("pcalls.aspx");
+						SBL_Call.SetInvoiceInfo(this.CallID, Globals.Constants.InvoiceRequestMethod.Email, txtEmail.Text);
+                        Globals.Environment.Redirect("pcalls.aspx");
                     }
 					else
 					{
                         // On invalid input the page stays put so the technician can correct the
                         // address.
-                        RemoteTech.Globals.Environment.MsgBox(RT.Localization.Strings.EMAIL_ADDRESS_IS_INVALID_PLEASE_VERIFY_IT_AND_TRY_AGAIN);
+                        Globals.Environment.MsgBox(RT.Localization.Strings.EMAIL_ADDRESS_IS_INVALID_PLEASE_VERIFY_IT_AND_TRY_AGAIN);
                     }
 				}
 				else if (radFax.Checked)
@@ -55,22 +55,22 @@ namespace prirorel.RemoteTechWS
 					// formatting included, is what gets saved.
 					if (TA.Core.Validation.ValidateFaxNumber(txtFax.Text.Replace("(", "").Replace(")", "").Replace("-", "")))
 					{
-						SBL_Call.SetInvoiceInfo(this.CallID, RemoteTech.Globals.Constants.InvoiceRequestMethod.Fax, txtFax.Text);
-                        RemoteTech.Globals.Environment.Redirect("pcalls.aspx");
+						SBL_Call.SetInvoiceInfo(this.CallID, Globals.Constants.InvoiceRequestMethod.Fax, txtFax.Text);
+                        Globals.Environment.Redirect("pcalls.aspx");
                     }
 					else
 					{
-                        RemoteTech.Globals.Environment.MsgBox(RT.Localization.Strings.FAX_NUMBER_IS_INVALID_PLEASE_VERIFY_IT_AND_TRY_AGAIN);
+                        Globals.Environment.MsgBox(RT.Localization.Strings.FAX_NUMBER_IS_INVALID_PLEASE_VERIFY_IT_AND_TRY_AGAIN);
                     }
 				}
 				else
 				{
-                    RemoteTech.Globals.Environment.Redirect("pcalls.aspx");
+                    Globals.Environment.Redirect("pcalls.aspx");
                 }
 			}
 			catch (Exception ex)
 			{
-				RemoteTech.Globals.Environment.DisplayError(ex);
+				Globals.Environment.DisplayError(ex);
 			}
 
 			// This runs after any redirect or error, but LoadUI is empty, so it has no effect.

@@ -9,6 +9,6 @@ namespace prirorel.RemoteTechWS
 		protected global::System.Web.UI.WebControls.RadioButton radFax;
 		protected global::System.Web.UI.WebControls.TextBox txtFax;
 		protected global::System.Web.UI.WebControls.Button btnOK;
-		protected global::RemoteTech.WebControls.Controls.pTitlebar PTitlebar1;
+		protected global::WebControls.Controls.pTitlebar PTitlebar1;
 	}
 }

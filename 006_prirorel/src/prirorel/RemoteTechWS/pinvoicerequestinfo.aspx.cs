@@ -8,7 +8,7 @@ namespace prirorel.RemoteTechWS
 	///<summary>
 	///Page_Access_UI_Control
 	///</summary>
-	public partial class pinvoicerequestinfo : RemoteTech.DGPDAPage
+	public partial class pinvoicerequestinfo : DGPDAPage
 	{
         /// <summary>
         /// The attribute keeps this handler's name unchanged when assemblies are renamed, since the
@@ -28,10 +28,10 @@ namespace prirorel.RemoteTechWS
 			System.Data.DataSet dataSet;
 			// The data set must hold three tables: 0 is pending, 1 is failed and 2 is successful.
 			// Fewer tables make the lines below throw.
-			SBL_Utils.getTechInvoiceRequests(RemoteTech.Globals.Environment.AgentID, out dataSet);
+			SBL_Utils.getTechInvoiceRequests(Globals.Environment.AgentID, out dataSet);
 
 			lstPending.Reset();
-			lstPending.AddColumnInfo("CallNumber", "CALL_NUMBER", 100, RemoteTech.WebControls.Controls.ListControlFlags.SortingNumber);
+			lstPending.AddColumnInfo("CallNumber", "CALL_NUMBER", 100, WebControls.Controls.ListControlFlags.FLAG_HYPERLINK_FIELD);
 			lstPending.AddColumnInfo("EquipmentNumber", "EQUIPMENT_NUMBER", 100);
 			lstPending.AddColumnInfo("CustomerName", "CUSTOMER", 200);
 			lstPending.AddColumnInfo("RequestMethod", "METHOD", 75);
@@ -46,7 +46,7 @@ namespace prirorel.RemoteTechWS
 			lstPending.GridLines = System.Web.UI.WebControls.GridLines.Both;
 
 			lstFailed.Reset();
-			lstFailed.AddColumnInfo("CallNumber", "CALL_NUMBER", 100, RemoteTech.WebControls.Controls.ListControlFlags.SortingNumber);
+			lstFailed.AddColumnInfo("CallNumber", "CALL_NUMBER", 100, WebControls.Controls.ListControlFlags.FLAG_HYPERLINK_FIELD);
 			lstFailed.AddColumnInfo("EquipmentNumber", "EQUIPMENT_NUMBER", 100);
 			lstFailed.AddColumnInfo("CustomerName", "CUSTOMER", 200);
 			lstFailed.AddColumnInfo("RequestMethod", "METHOD", 75);
@@ -59,7 +59,7 @@ namespace prirorel.RemoteTechWS
 			lstFailed.GridLines = System.Web.UI.WebControls.GridLines.Both;
 
 			lstSuccessful.Reset();
-			lstSuccessful.AddColumnInfo("CallNumber", "CALL_NUMBER", 100, RemoteTech.WebControls.Controls.ListControlFlags.SortingNumber);
+			lstSuccessful.AddColumnInfo("CallNumber", "CALL_NUMBER", 100, WebControls.Controls.ListControlFlags.FLAG_HYPERLINK_FIELD);
 			lstSuccessful.AddColumnInfo("EquipmentNumber", "EQUIPMENT_NUMBER", 100);
 			lstSuccessful.AddColumnInfo("CustomerName", "CUSTOMER", 200);
 			lstSuccessful.AddColumnInfo("RequestMethod", "METHOD", 75);

@@ -48,7 +48,7 @@ namespace prirorel.RemoteTechWS
         {
             string sActionText = Strings.VIEW;
             if (this.IsEditable &&
-                Configuration.GetOption(RTFeatures.Labor, "Enabled") == "1")
+                Configuration.GetOption(RTFeatures.AllowLaborEdit, "Enabled") == "1")
             {
                 this.pnlAddLabor.Visible = true;
                 sActionText = Strings.EDIT;
@@ -60,7 +60,7 @@ namespace prirorel.RemoteTechWS
             this.lstLabor.AddColumnInfo("Dispatch", nameof(Strings.DISPATCH), 150);
             this.lstLabor.AddColumnInfo("Arrival", nameof(Strings.ARRIVAL), 150);
             this.lstLabor.AddColumnInfo("Departure", nameof(Strings.DEPARTURE), 150);
-            this.lstLabor.AddColumnInfo("TravelHours", nameof(Strings.TRAVEL), 50, FormatNumberControlField, 4);
+            this.lstLabor.AddColumnInfo("TravelHours", nameof(Strings.TRAVEL), 50, FLAG_DECIMAL_FORMAT, 4);
             if (Configuration.EnableHelpDesk)
             {
                 this.lstLabor.AddColumnInfo("Remarks", nameof(Strings.REMARKS), 150);
@@ -70,7 +70,7 @@ namespace prirorel.RemoteTechWS
 
             this.lstLabor.RowIdent = "ServerReportLaborID";
 
-            if (Configuration.GetOption(RTFeatures.Labor, "OwnLaborOnly") == "1" ||
+            if (Configuration.GetOption(RTFeatures.AllowLaborEdit, "OwnLaborOnly") == "1" ||
                 !IsPrimaryTech)
             {
                 this.lstLabor.HyperlinkText = Strings.VIEW;

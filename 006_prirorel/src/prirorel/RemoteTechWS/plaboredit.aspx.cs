@@ -89,8 +89,8 @@ namespace prirorel.RemoteTechWS
             }
 
             if (!this.IsEditable ||
-                Configuration.GetOption(RTFeatures.Labor, "Enabled") != "1" ||
-                (Configuration.GetOption(RTFeatures.Labor, "OwnLaborOnly") == "1" && !loggedInTech))
+                Configuration.GetOption(RTFeatures.AllowLaborEdit, "Enabled") != "1" ||
+                (Configuration.GetOption(RTFeatures.AllowLaborEdit, "OwnLaborOnly") == "1" && !loggedInTech))
             {
                 this.ddlActivityCode.Enabled = false;
                 this.btnDispatch.Enabled = false;
@@ -143,7 +143,7 @@ namespace prirorel.RemoteTechWS
         private bool CanEditLabor()
         {
             if (!this.IsEditable ||
-                Configuration.GetOption(RTFeatures.Labor, "Enabled") != "1")
+                Configuration.GetOption(RTFeatures.AllowLaborEdit, "Enabled") != "1")
             {
                 return false;
             }
@@ -152,7 +152,7 @@ namespace prirorel.RemoteTechWS
             {
                 if (labor.ServerReportLaborID == this._iReportLaborID)
                 {
-                    return Configuration.GetOption(RTFeatures.Labor, "OwnLaborOnly") != "1" ||
+                    return Configuration.GetOption(RTFeatures.AllowLaborEdit, "OwnLaborOnly") != "1" ||
                            Environment.AgentID == labor.TechnicianID;
                 }
             }

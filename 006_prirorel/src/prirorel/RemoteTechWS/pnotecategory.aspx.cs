@@ -1,6 +1,6 @@
 using System;
 
-using RemoteTech.Globals;
+using Globals;
 using prirorel.RemoteTechObj;
 using prirorel.ServerBLObjects;
 
@@ -9,7 +9,7 @@ namespace prirorel.RemoteTechWS
 	///<summary>
 	///Page_Access_UI_Call_Control
 	///</summary>
-	public partial class pnotecategory : RemoteTech.DGPDAPage_Call
+	public partial class pnotecategory : DGPDAPage_Call
 	{
 		private void LocalizeControls()
 		{
@@ -46,7 +46,7 @@ namespace prirorel.RemoteTechWS
 			}
 			catch (Exception ex)
 			{
-				RemoteTech.Globals.Environment.DisplayError(ex);
+				Globals.Environment.DisplayError(ex);
 			}
 
 		}
@@ -75,7 +75,7 @@ namespace prirorel.RemoteTechWS
                 case Constants.NoteEntities.Customer:
                     LocalizeControl(lblNoteTypeLabel, "CUSTOMER_NOTES");
                     break;
-                case Constants.NoteEntities.Contact:
+                case Constants.NoteEntities.CallerContact:
                     LocalizeControl(lblNoteTypeLabel, "CALLER_CONTACT_NOTES");
                     break;
                 case Constants.NoteEntities.Contract:
@@ -89,14 +89,14 @@ namespace prirorel.RemoteTechWS
             }
 
             //Check if section is enabled
-            if (RemoteTech.Globals.Configuration.GetOption(Constants.RTFeatures.PDAPage, _enmNoteEntity.ToString()) != "1")
+            if (Globals.Configuration.GetOption(Constants.RTFeatures.ShowCallNotes, _enmNoteEntity.ToString()) != "1")
             {
-                RemoteTech.Globals.Environment.Redirect("pnotes.aspx?CallID=" + CallID);
+                Globals.Environment.Redirect("pnotes.aspx?CallID=" + CallID);
                 return;
             }    
             
             //Check if Add Notes is enabled
-            if (RemoteTech.Globals.Configuration.GetOption(Constants.RTFeatures.PDAPage, _enmNoteEntity.ToString() + "AddNotes") != "1")
+            if (Globals.Configuration.GetOption(Constants.RTFeatures.ShowCallNotes, _enmNoteEntity.ToString() + "AddNotes") != "1")
             { 
                 //if it is not enabled, disable the Add Note Button
                 btnNoteAdd.Enabled = false;
@@ -133,7 +133,7 @@ namespace prirorel.RemoteTechWS
 			lstNotes.GridLines = System.Web.UI.WebControls.GridLines.Both;
 
             //If Edit Notes is enabled add an Edit link to notes that are not A/R
-            if (RemoteTech.Globals.Configuration.GetOption(Constants.RTFeatures.PDAPage, _enmNoteEntity.ToString() + "EditNotes") == "1")
+            if (Globals.Configuration.GetOption(Constants.RTFeatures.ShowCallNotes, _enmNoteEntity.ToString() + "EditNotes") == "1")
             {   
                 lstNotes.HyperlinkConditionalText = RT.Localization.Strings.EDIT;
                 lstNotes.HyperlinkConditionalRowIdent = "IsEditable";
@@ -146,13 +146,13 @@ namespace prirorel.RemoteTechWS
         [System.Reflection.Obfuscation(Feature = "renaming", Exclude = true, StripAfterObfuscation = true)]
         protected void btnOK_OnClick(object sender, EventArgs e)
 		{
-            RemoteTech.Globals.Environment.Redirect("pnotes.aspx?CallID=" + CallID);
+            Globals.Environment.Redirect("pnotes.aspx?CallID=" + CallID);
 		}
 
         [System.Reflection.Obfuscation(Feature = "renaming", Exclude = true, StripAfterObfuscation = true)]
         protected void btnNoteAdd_OnClick(object sender, EventArgs e)
 		{
-            RemoteTech.Globals.Environment.Redirect("pnoteedit.aspx?mode=a&type=" + ((int)_enmNoteEntity).ToString() + "&CallID=" + CallID );
+            Globals.Environment.Redirect("pnoteedit.aspx?mode=a&type=" + ((int)_enmNoteEntity).ToString() + "&CallID=" + CallID );
 		}
 	}
 }

@@ -6,8 +6,8 @@ namespace prirorel.RemoteTechWS
 		protected global::System.Web.UI.WebControls.Label lblNoteTypeLabel;
 		protected global::System.Web.UI.WebControls.Button btnNoteAdd;
 		protected global::System.Web.UI.WebControls.Label lblNoteCount;
-		protected global::RemoteTech.WebControls.Controls.pListControl lstNotes;
+		protected global::WebControls.Controls.pListControl lstNotes;
 		protected global::System.Web.UI.WebControls.Button btnOK;
-		protected global::RemoteTech.WebControls.Controls.pTitlebar PTitlebar1;
+		protected global::WebControls.Controls.pTitlebar PTitlebar1;
 	}
 }

@@ -1,7 +1,6 @@
 using System;
 
-using RemoteTech.ServiceProvider.Data;
-using RemoteTech.Globals;
+using Globals;
 using prirorel.RemoteTechObj;
 using prirorel.ServerBLObjects;
 using System.Linq;
@@ -12,7 +11,7 @@ namespace prirorel.RemoteTechWS
 	///<summary>
 	///Page_Access_UI_Call_Control
 	///</summary>
-	public partial class pnoteedit : RemoteTech.DGPDAPage_Call
+	public partial class pnoteedit : DGPDAPage_Call
 	{
 		private void LocalizeControls()
 		{
@@ -92,7 +91,7 @@ namespace prirorel.RemoteTechWS
 			}
 			catch (Exception ex)
 			{
-				RemoteTech.Globals.Environment.DisplayError(ex);
+				Globals.Environment.DisplayError(ex);
 			}
 
 		}
@@ -114,7 +113,7 @@ namespace prirorel.RemoteTechWS
                 {
                     _sFormMode = "V";
                 }
-                else if(RemoteTech.Globals.Configuration.GetOption(Constants.RTFeatures.PDAPage, _enmNoteEntity.ToString() + "EditNotes") != "1")
+                else if(Globals.Configuration.GetOption(Constants.RTFeatures.ShowCallNotes, _enmNoteEntity.ToString() + "EditNotes") != "1")
                 {
                     _sFormMode = "V";
                 }
@@ -164,17 +163,17 @@ namespace prirorel.RemoteTechWS
 			{
 				case "A":
                     this.Title = RT.Localization.Strings.ADD + " " + sCaptionType;
-                    lblCreatorID.Text = RemoteTech.Globals.Environment.User;
+                    lblCreatorID.Text = Globals.Environment.User;
 					break;
 				case "E":
 				case "V":
                     this.Title = (_sFormMode == "E" ? RT.Localization.Strings.EDIT + " " : RT.Localization.Strings.VIEW + " ") + sCaptionType;
-                    RemoteTech.WebControls.UITools.SelectInDdl(_NoteDetail.NoteTypeID.ToString(), ddlNoteType);
+                    WebControls.UITools.SelectInDdl(_NoteDetail.NoteTypeID.ToString(), ddlNoteType);
 					LocalizeControl(txtNote, _NoteDetail.Note);
 					LocalizeControl(lblCreatorID, _NoteDetail.CreatorID);
-					LocalizeControl(lblCreateDate, RemoteTech.Globals.Environment.Format.Date(_NoteDetail.CreateDate));
+					LocalizeControl(lblCreateDate, Globals.Environment.Format.Date(_NoteDetail.CreateDate));
 					LocalizeControl(lblUpdaterID, _NoteDetail.UpdatorID);
-					LocalizeControl(lblLastUpdate, RemoteTech.Globals.Environment.Format.Date(_NoteDetail.LastUpdate));
+					LocalizeControl(lblLastUpdate, Globals.Environment.Format.Date(_NoteDetail.LastUpdate));
 					ddlNoteType.Enabled = _sFormMode == "E";
 					txtNote.ReadOnly = _sFormMode != "E";
 					btnOK.Visible = _sFormMode == "E";
@@ -186,7 +185,7 @@ namespace prirorel.RemoteTechWS
         [System.Reflection.Obfuscation(Feature = "renaming", Exclude = true, StripAfterObfuscation = true)]
         protected void btnCancel_Click(object sender, EventArgs e)
 		{
-            RemoteTech.Globals.Environment.Redirect("pnotes.aspx?CallID=" + CallID);
+            Globals.Environment.Redirect("pnotes.aspx?CallID=" + CallID);
 		}
 
         [System.Reflection.Obfuscation(Feature = "renaming", Exclude = true, StripAfterObfuscation = true)]
@@ -206,11 +205,11 @@ namespace prirorel.RemoteTechWS
 				objNoteDetail.Note = txtNote.Text;
 
 				SBL_Utils.AddUpdateNoteDetail(this.CallID, _enmNoteEntity, objNoteDetail);
-                RemoteTech.Globals.Environment.Redirect("pnotes.aspx?CallID=" + CallID);
+                Globals.Environment.Redirect("pnotes.aspx?CallID=" + CallID);
             }
 			catch (Exception ex)
 			{
-				RemoteTech.Globals.Environment.DisplayError(ex);
+				Globals.Environment.DisplayError(ex);
 			}
 		}
 

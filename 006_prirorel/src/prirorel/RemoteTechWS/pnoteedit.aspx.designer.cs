@@ -18,6 +18,6 @@ namespace prirorel.RemoteTechWS
 		protected global::System.Web.UI.WebControls.CheckBox chkDeleteNote;
 		protected global::System.Web.UI.WebControls.Button btnCancel;
 		protected global::System.Web.UI.WebControls.Button btnOK;
-		protected global::RemoteTech.WebControls.Controls.pTitlebar PTitlebar1;
+		protected global::WebControls.Controls.pTitlebar PTitlebar1;
 	}
 }

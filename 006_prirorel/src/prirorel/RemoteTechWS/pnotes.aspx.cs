@@ -4,8 +4,8 @@ using System.Web.UI.WebControls;
 using System.Collections.Generic;
 
 using DG.DB;
+using Utils = DG.DB.Utils;
 using RT.Localization;
-using RT.ServerCommon;
 using Globals;
 using prirorel.ServerBLObjects;
 using prirorel.RemoteTechObj;
@@ -247,7 +247,7 @@ namespace prirorel.RemoteTechWS
 			// A group is shown only when its option is exactly "1". Any other value hides the
 			// panel and returns before anything else is set. SaveData keys off this same Visible
 			// flag, so a hidden group is never saved.
-			if (Configuration.GetOption(Globals.Constants.RTFeatures.NotesCfg, enmNoteEntity.ToString()) != "1")
+			if (Configuration.GetOption(Globals.Constants.RTFeatures.ShowCallNotes, enmNoteEntity.ToString()) != "1")
 			{
 				pnlNoteGroup.Visible = false;
 				return;
@@ -255,7 +255,7 @@ namespace prirorel.RemoteTechWS
 
 			// The primary note is read-only when the page is not editable or when primary-note
 			// editing is not switched on for this entity.
-			if (!IsEditable || Configuration.GetOption(Globals.Constants.RTFeatures.NotesCfg, enmNoteEntity.ToString() + "PrimaryNoteEdit") != "1")
+			if (!IsEditable || Configuration.GetOption(Globals.Constants.RTFeatures.ShowCallNotes, enmNoteEntity.ToString() + "PrimaryNoteEdit") != "1")
 				txtNoteGroupPrimaryNote.Enabled = false;
 
 			Dictionary<int, NoteType> dctNoteTypes = SBL_Utils.LoadNoteTypes(enmNoteEntity);
@@ -263,7 +263,7 @@ namespace prirorel.RemoteTechWS
 			// The add button is disabled unless the page is editable, adding is switched on, and
 			// at least one note type is both selectable and active. Otherwise the user would reach
 			// the add page with no type to choose.
-			if (!IsEditable || Configuration.GetOption(Globals.Constants.RTFeatures.NotesCfg, enmNoteEntity.ToString() + "AddNotes") != "1" ||
+			if (!IsEditable || Configuration.GetOption(Globals.Constants.RTFeatures.ShowCallNotes, enmNoteEntity.ToString() + "AddNotes") != "1" ||
 				dctNoteTypes.Where(n => n.Value.IsSelectable && n.Value.Active).Count() == 0)
 				btnNoteGroupAdd.Enabled = false;
 
@@ -272,7 +272,7 @@ namespace prirorel.RemoteTechWS
 			// int.Parse throws when the NoteCount option is missing or not numeric. That exception
 			// reaches Page_Load or MenuClick and stops the groups that come after this one from
 			// loading.
-			int intNoteCountSetting = int.Parse(Configuration.GetOption(Globals.Constants.RTFeatures.NotesCfg, enmNoteEntity.ToString() + "NoteCount"));
+			int intNoteCountSetting = int.Parse(Configuration.GetOption(Globals.Constants.RTFeatures.ShowCallNotes, enmNoteEntity.ToString() + "NoteCount"));
 			int intNoteCountTotal;
 
 			NoteDetail[] arrNoteDetails = SBL_Utils.LoadNoteDetails(CallID, intNoteCountSetting, enmNoteEntity, out intNoteCountTotal);
@@ -331,7 +331,7 @@ namespace prirorel.RemoteTechWS
 
 			// The Edit link appears only on rows whose IsEditable field is "true". Other rows keep
 			// the plain View link.
-			if (IsEditable && Configuration.GetOption(Globals.Constants.RTFeatures.NotesCfg, enmNoteEntity.ToString() + "EditNotes") == "1")
+			if (IsEditable && Configuration.GetOption(Globals.Constants.RTFeatures.ShowCallNotes, enmNoteEntity.ToString() + "EditNotes") == "1")
 			{
 				lstNoteGroup.HyperlinkConditionalText = Strings.EDIT;
 				lstNoteGroup.HyperlinkConditionalRowIdent = "IsEditable";

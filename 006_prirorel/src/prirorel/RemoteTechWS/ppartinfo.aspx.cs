@@ -78,7 +78,7 @@ namespace prirorel.RemoteTechWS
 
             // Price is shown only when the Pricing option is exactly "1"; any other value hides
             // both the label and the value.
-            if (Configuration.GetOption(Constants.RTFeatures.Pricing, "Enabled") == "1")
+            if (Configuration.GetOption(Constants.RTFeatures.ShowItemPrices, "Enabled") == "1")
             {
                 //do not want to get items price here but just use the existing price at this point
                 LocalizeControl(lblPrice, tItem.Price.ToString());
@@ -96,7 +96,7 @@ namespace prirorel.RemoteTechWS
             lstLocations.AddColumnInfo("Item", "ITEM", 150);
             lstLocations.AddColumnInfo("Warehouse", "WAREHOUSE", 80);
             lstLocations.AddColumnInfo("Description", "DESCRIPTION", 100);
-            lstLocations.AddColumnInfo("Available", "AVAILABLE", 55, ListControlFlags.ClassItemCenter);
+            lstLocations.AddColumnInfo("Available", "AVAILABLE", 55, ListControlFlags.FLAG_ALIGN_CENTER);
             lstLocations.EmptyMessage = RT.Localization.Strings.THERE_WERE_NO_LOCATION_DETAILS_FOUND_FOR_THE_ITEM_SELECTED;
             lstLocations.RowIdent = "WarehouseID";
             System.Data.DataSet tLocations;

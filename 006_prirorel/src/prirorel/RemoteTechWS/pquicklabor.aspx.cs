@@ -137,7 +137,7 @@ namespace prirorel.RemoteTechWS
                             NoteDetail nd = new NoteDetail();
                             nd.NoteDetailID = 0;
                             nd.NoteTypeID =
-                                int.Parse(Configuration.GetOption(Constants.RTFeatures.Phone_Service_Call_Support_Notes,
+                                int.Parse(Configuration.GetOption(Constants.RTFeatures.AllowQuickLabor,
                                                                   "NoteTypeID"));
                             nd.Note = txtNotes.Text;
                             SBL_Utils.AddUpdateNoteDetail(CallID, Constants.NoteEntities.Call, nd);
@@ -169,7 +169,7 @@ namespace prirorel.RemoteTechWS
 
             try
             {
-                string ActivityCodeCategories = Configuration.GetOption(Constants.RTFeatures.Phone_Service_Call_Support_Notes, "ActivityCodeCategories");
+                string ActivityCodeCategories = Configuration.GetOption(Constants.RTFeatures.AllowQuickLabor, "ActivityCodeCategories");
                 List<string> categoryIDs = new List<string>();
                 if (!String.IsNullOrEmpty(ActivityCodeCategories))
                 {

@@ -106,7 +106,7 @@ namespace prirorel.RemoteTechWS
 
             this.LoadActivityCodes();
 
-            if (Globals.Configuration.GetOption(Globals.Constants.RTFeatures.TimeCardBranch, "AllowGapFillSkipping") == "1")
+            if (Globals.Configuration.GetOption(Globals.Constants.RTFeatures.AllowTimeEntry, "AllowGapFillSkipping") == "1")
             {
                 this.btnCancel.Visible = true;
             }
@@ -165,7 +165,7 @@ namespace prirorel.RemoteTechWS
                 else
                 {
                     call.Dispatch(this.CallID, Globals.Environment.TranslateToSQLServer(this._dtDispatchTime), Globals.Environment.AgentID);
-                    if (Globals.Configuration.GetOption(Globals.Constants.RTFeatures.ODOMETER, "Enabled") == "1")
+                    if (Globals.Configuration.GetOption(Globals.Constants.RTFeatures.PopupOdometers, "Enabled") == "1")
                     {
                         Response.Redirect("../calldetails/#/odo/" + this.CallID + "?t=start");
                     }
@@ -194,7 +194,7 @@ namespace prirorel.RemoteTechWS
             SBL_Call call = new SBL_Call();
             
             call.Dispatch(this.CallID, this._dtDispatchTime, Globals.Environment.AgentID);
-            if (Globals.Configuration.GetOption(Globals.Constants.RTFeatures.ODOMETER, "Enabled") == "1")
+            if (Globals.Configuration.GetOption(Globals.Constants.RTFeatures.PopupOdometers, "Enabled") == "1")
             {
                 Globals.Environment.Redirect("../calldetails/#/odo/" + this.CallID + "?t=start");
             }

@@ -31,7 +31,7 @@ namespace prirorel.RemoteTechWS
 
 		protected override bool DenyAccess()
 		{
-			return ( Globals.Configuration.GetOption( Globals.Constants.RTFeatures.TechToTech, "Enabled" ) != "1" );
+			return ( Globals.Configuration.GetOption( Globals.Constants.RTFeatures.AllowFieldTransfer, "Enabled" ) != "1" );
 		}
 
 		[System.Reflection.Obfuscation(Feature = "renaming", Exclude = true, StripAfterObfuscation = true)]

@@ -81,9 +81,9 @@ namespace prirorel.RemoteTechWS
             lstTechs.AddColumnInfo("AgentNumber", "TECHNICIAN", 80);
             lstTechs.AddColumnInfo("PrefFullName", "NAME", 100);
             lstTechs.AddColumnInfo("WorkPhone", "PHONE", 50);
-            // The quantity column is hidden and flagged MustExist. The extra -1 argument is passed
+            // The quantity column is hidden. The extra -1 argument is passed
             // through to the list control as is.
-            lstTechs.AddColumnInfo("Quantity", "QUANTITY", 10, WebControls.Controls.ListControlFlags.Hidden | WebControls.Controls.ListControlFlags.MustExist, -1);
+            lstTechs.AddColumnInfo("Quantity", "QUANTITY", 10, WebControls.Controls.ListControlFlags.FLAG_HIDDEN_FIELD, -1);
             lstTechs.AddColumnInfo("CurrentCall", "CALL", 50);
             lstTechs.AddColumnInfo("CurrentCallAddress", "LOCATION", 100);
             lstTechs.EmptyMessage = RT.Localization.Strings.THERE_ARE_CURRENTLY_NO_OTHER_TECHS_THAT_HAVE_THIS_ITEM;

@@ -55,7 +55,7 @@ namespace prirorel.RemoteTechWS
             dt = dsTransfersOut.Tables[0];
 
             this.lstTransfersOut.Reset();
-            this.lstTransfersOut.AddColumnInfo("Quantity", "QUANTITY", 30, ListControlFlags.Numeric, -1);
+            this.lstTransfersOut.AddColumnInfo("Quantity", "QUANTITY", 30, ListControlFlags.FLAG_DECIMAL_FORMAT, -1);
             this.lstTransfersOut.AddColumnInfo("Item", "ITEM", 85);
             this.lstTransfersOut.AddColumnInfo("SerialNumber", "SERIAL", 85);
             this.lstTransfersOut.AddColumnInfo("Description", "DESCRIPTION", 200);
@@ -64,10 +64,10 @@ namespace prirorel.RemoteTechWS
             this.lstTransfersOut.AddColumnInfo("DestWarehouse", "DEST_WAREHOUSE", 100);
             this.lstTransfersOut.AddColumnInfo("PrefFullName", "TECHNICIAN", 100);
             this.lstTransfersOut.AddColumnInfo("WorkPhone", "PHONE", 150);
-            this.lstTransfersOut.AddColumnInfo("<a href='pswap2.aspx?a=e&TOID={0}' style='pLink'>" + Strings.EDIT + "</a>", "EDIT", 20, ListControlFlags.Center);
-            this.lstTransfersOut.AddColumnInfo("<a href='pswapinfo.aspx?a=c&TOID={0}' style='pLink'>" + Strings.CANCEL + "</a>", "CANCEL", 20, ListControlFlags.Center);
+            this.lstTransfersOut.AddColumnInfo("<a href='pswap2.aspx?a=e&TOID={0}' style='pLink'>" + Strings.EDIT + "</a>", "EDIT", 20, ListControlFlags.FLAG_ALIGN_CENTER | ListControlFlags.FLAG_SOURCEISHREF | ListControlFlags.FLAG_HYPERLINK_FIELD);
+            this.lstTransfersOut.AddColumnInfo("<a href='pswapinfo.aspx?a=c&TOID={0}' style='pLink'>" + Strings.CANCEL + "</a>", "CANCEL", 20, ListControlFlags.FLAG_ALIGN_CENTER | ListControlFlags.FLAG_SOURCEISHREF | ListControlFlags.FLAG_HYPERLINK_FIELD);
 
-            if (Globals.Configuration.GetOption(Globals.Constants.RTFeatures.VendorCategories, "ShowItemCategory") != "1")
+            if (Globals.Configuration.GetOption(Globals.Constants.RTFeatures.ExtendedInventorySupport, "ShowItemCategory") != "1")
             {
                 this.lstTransfersOut.AddDynamicColumn("Category", delegate(DataRow x)
                 {
@@ -94,7 +94,7 @@ namespace prirorel.RemoteTechWS
             dt = dsTransfersIn.Tables[0];
             this.lstTransfersIn.Reset();
             this.lstTransfersIn.AddColumnInfo("Status", "STATUS", 30);
-            this.lstTransfersIn.AddColumnInfo("Quantity", "QUANTITY", 30, ListControlFlags.Numeric, -1);
+            this.lstTransfersIn.AddColumnInfo("Quantity", "QUANTITY", 30, ListControlFlags.FLAG_DECIMAL_FORMAT, -1);
             this.lstTransfersIn.AddColumnInfo("Item", "ITEM", 85);
             this.lstTransfersIn.AddColumnInfo("SerialNumber", "SERIAL", 85);
             this.lstTransfersIn.AddColumnInfo("Description", "DESCRIPTION", 200);
@@ -110,7 +110,7 @@ namespace prirorel.RemoteTechWS
                     Text = Strings.ResourceManager.GetString(x["Status"].ToString())
                 };
             });
-            if (Globals.Configuration.GetOption(Globals.Constants.RTFeatures.VendorCategories, "ShowItemCategory") != "1")
+            if (Globals.Configuration.GetOption(Globals.Constants.RTFeatures.ExtendedInventorySupport, "ShowItemCategory") != "1")
             {
                 this.lstTransfersIn.AddDynamicColumn("Category", delegate(DataRow x)
                 {
@@ -127,7 +127,7 @@ namespace prirorel.RemoteTechWS
             this.lstTransfersIn.HyperlinkWidth = 30;
             this.lstTransfersIn.URL = "pswapinfo.aspx?a=c&TOID={0}";
             this.lstTransfersIn.HyperlinkSuppressionConditionalRowIdent = "Status";
-            this.lstTransfersIn.HyperlinkSuppressionConditionalCheckType = pListControl.ConditionalCheckType.StringEquals;
+            this.lstTransfersIn.HyperlinkSuppressionConditionalCheckType = pListControl.ConditionalCheckType.Equal;
             this.lstTransfersIn.HyperlinkSuppressionConditionalCheckString = "OPEN";
             this.lstTransfersIn.CellPadding = 2;
             this.lstTransfersIn.CellSpacing = 0;

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Web;
 using System.Web.UI.WebControls;
-using Globals.Constants;
+using static Globals.Constants;
 using RT.Localization;
 using prirorel.ServerBLObjects;
 using prirorel.RemoteTechObj;
@@ -81,7 +81,7 @@ namespace prirorel.RemoteTechWS
             call.GetReassignableTechs(out pTechnicians, true, ReassignmentMode.User);
 			
 			List<Globals.Configuration.QueueDetails> queues = null;
-			if( Globals.Configuration.GetOption( RTFeatures.Queue, "Enabled" ) == "1" )
+			if( Globals.Configuration.GetOption( RTFeatures.AllowGroupView, "Enabled" ) == "1" )
 			{
 				queues = Globals.Configuration.GetSharedQueues( Globals.Environment.AgentID, ReassignmentMode.User );
 				bool primaryGroupMarked = false;

@@ -10,7 +10,7 @@ using System.Web.UI.HtmlControls;
 
 namespace prirorel.RemoteTechWS
 {
-    public class ptimecardday : RT.DGPDAPage
+    public class ptimecardday : DGPDAPage
     {
         protected System.Web.UI.HtmlControls.HtmlForm form1;
         protected System.Web.UI.WebControls.Label lblPayPeriodLabel;
@@ -129,15 +129,15 @@ namespace prirorel.RemoteTechWS
             lstTimeList.EmptyMessage = RT.Localization.Strings.NO_TIME_ENTRY_AVAILABLE;
             lstTimeList.URL = "ptimecarddayentry.aspx?entryid={0}&dayid=" + _iDayID.ToString() + "&tcid=" + _iTimeCardID.ToString();
             lstTimeList.HyperlinkSuppressionConditionalCheckString = "0";
-            lstTimeList.HyperlinkSuppressionConditionalCheckType = WebControls.Controls.pListControl.ConditionalCheckType.ValueEqual;
+            lstTimeList.HyperlinkSuppressionConditionalCheckType = WebControls.Controls.pListControl.ConditionalCheckType.Equal;
             lstTimeList.HyperlinkSuppressionConditionalRowIdent = "TempEntryID";
             lstTimeList.HyperlinkHeader = RT.Localization.Strings.ACTIONS;
             lstTimeList.HyperlinkText = RT.Localization.Strings.EDIT;
 
             lstTimeList.AddColumnInfo("TimeInString", "TIME_IN", 80);
             lstTimeList.AddColumnInfo("TimeOutString", "TIME_OUT", 80);
-            lstTimeList.AddColumnInfo("Hours", "HOURS", 40, WebControls.Controls.ListControlFlags.RightAlign, 2);
-            lstTimeList.AddColumnInfo("Mileage", "MILEAGE", 40, WebControls.Controls.ListControlFlags.RightAlign, 1);
+            lstTimeList.AddColumnInfo("Hours", "HOURS", 40, WebControls.Controls.ListControlFlags.FLAG_ALIGN_RIGHT | WebControls.Controls.ListControlFlags.FLAG_DECIMAL_FORMAT, 2);
+            lstTimeList.AddColumnInfo("Mileage", "MILEAGE", 40, WebControls.Controls.ListControlFlags.FLAG_ALIGN_RIGHT | WebControls.Controls.ListControlFlags.FLAG_DECIMAL_FORMAT, 1);
             lstTimeList.AddColumnInfo("Source", "SOURCE", 80);
             lstTimeList.AddColumnInfo("ActivityCodeDescription", "ACTIVITY", 150);
             lstTimeList.AddColumnInfo("Description", "DESCRIPTION", 200);

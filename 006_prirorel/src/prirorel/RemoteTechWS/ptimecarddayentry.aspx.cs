@@ -14,12 +14,12 @@ using RT.Localization;
 
 using prirorel.ServerBLObjects;
 using prirorel.RemoteTechObj;
-using RT.WebControls.Controls;
+using WebControls.Controls;
 
 
 namespace prirorel.RemoteTechWS
 {
-    public class ptimecarddayentry : RT.WebControls.DGPDAPage
+    public class ptimecarddayentry : DGPDAPage
     {
         protected System.Web.UI.HtmlControls.HtmlHead Head1;
         protected System.Web.UI.HtmlControls.HtmlForm form1;
@@ -223,7 +223,7 @@ namespace prirorel.RemoteTechWS
             {
                 if (!_bODOIsOn.HasValue)
                 {
-                    _bODOIsOn = Globals.Configuration.GetOption(Globals.Constants.RTFeatures.TechnicianTimeEntryOdometer, "Enabled") == "1";
+                    _bODOIsOn = Globals.Configuration.GetOption(Globals.Constants.RTFeatures.PopupOdometers, "Enabled") == "1";
                 }
                 return _bODOIsOn.Value;
             }
@@ -356,7 +356,7 @@ namespace prirorel.RemoteTechWS
                 //time in was picked in the control it was adding 1 day back to it.  This
                 //is not what we want at all.
                 bool bIsTimePickerEnabled = Globals.Configuration.GetOption(Globals.Environment.AgentID,
-                                                                            Globals.Constants.RTFeatures.TechnicianTimeEntry,
+                                                                            Globals.Constants.RTFeatures.AllowTimeEntry,
                                                                             "Enabled") == "1";
                 tpStart.Enabled = bIsTimePickerEnabled;
                 tpEnd.Enabled = bIsTimePickerEnabled;

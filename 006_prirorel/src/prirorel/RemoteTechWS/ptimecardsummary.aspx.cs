@@ -2,7 +2,7 @@ using System;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
-using RT.WebControls.Controls;
+using WebControls.Controls;
 using DG.DB;
 
 using prirorel.ServerBLObjects;
@@ -11,7 +11,7 @@ using RT.Localization;
 
 namespace prirorel.RemoteTechWS
 {
-    public class ptimecardsummary : RT.WebControls.DGPDAPage
+    public class ptimecardsummary : DGPDAPage
     {
         protected System.Web.UI.HtmlControls.HtmlForm form1;
 
@@ -97,12 +97,12 @@ namespace prirorel.RemoteTechWS
             lstTimecardSummary.EmptyMessage = Strings.THERE_ARE_NONE_AVAILABLE;
             lstTimecardSummary.URL = "ptimecardday.aspx?dayid={0}&tcid=" + _iTimeCardID;
 
-            lstTimecardSummary.AddColumnInfo("DayString", "DATE", 80, ListControlFlags.NewWrap);
+            lstTimecardSummary.AddColumnInfo("DayString", "DATE", 80, ListControlFlags.FLAG_HYPERLINK_FIELD);
             lstTimecardSummary.AddColumnInfo("Description", "DESCRIPTION", 80);
             lstTimecardSummary.AddColumnInfo("BusinessHoursString", "SERVICE_HOURS", 100);
-            lstTimecardSummary.AddColumnInfo("PaidHours", "PAID", 60, ListControlFlags.AlignRight, 2);
-            lstTimecardSummary.AddColumnInfo("UnpaidHours", "UNPAID", 60, ListControlFlags.AlignRight, 2);
-            lstTimecardSummary.AddColumnInfo("TotalHours", "TOTAL", 60, ListControlFlags.AlignRight, 2);
+            lstTimecardSummary.AddColumnInfo("PaidHours", "PAID", 60, ListControlFlags.FLAG_ALIGN_RIGHT | ListControlFlags.FLAG_DECIMAL_FORMAT, 2);
+            lstTimecardSummary.AddColumnInfo("UnpaidHours", "UNPAID", 60, ListControlFlags.FLAG_ALIGN_RIGHT | ListControlFlags.FLAG_DECIMAL_FORMAT, 2);
+            lstTimecardSummary.AddColumnInfo("TotalHours", "TOTAL", 60, ListControlFlags.FLAG_ALIGN_RIGHT | ListControlFlags.FLAG_DECIMAL_FORMAT, 2);
             lstTimecardSummary.AddColumnInfo("Notes", "NOTES", 150);
 
             lstTimecardSummary.Data = thisCard.GetDays();

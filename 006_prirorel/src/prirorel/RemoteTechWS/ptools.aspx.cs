@@ -10,7 +10,7 @@ namespace prirorel.RemoteTechWS
     using ServerBLObjects;
     using WebControls.Controls;
     using Globals;
-    using Globals.Constants;
+    using static Globals.Constants;
 
     public partial class ptools : DGPDAPage
     {
@@ -49,22 +49,22 @@ namespace prirorel.RemoteTechWS
                 btnFaxTest.Enabled = Globals.Configuration.IsFaxTestTaskEnabled();
                 // Inventory is hidden only when all four features are off; any one of them set to
                 // "1" shows it.
-                if (Globals.Configuration.GetOption(RTFeatures.PrivateIPC, "Enabled") != "1" &&
-                    Globals.Configuration.GetOption(RTFeatures.Inventory, "Enabled") != "1" &&
-                    Globals.Configuration.GetOption(RTFeatures.ConsignStock, "Enabled") != "1" &&
-                    Globals.Configuration.GetOption(RTFeatures.CrossStores, "Enabled") != "1")
+                if (Globals.Configuration.GetOption(RTFeatures.AllowFieldTransfer, "Enabled") != "1" &&
+                    Globals.Configuration.GetOption(RTFeatures.AllowInventoryRequests, "Enabled") != "1" &&
+                    Globals.Configuration.GetOption(RTFeatures.AllowCustomerOnSiteWHTransfers, "Enabled") != "1" &&
+                    Globals.Configuration.GetOption(RTFeatures.AllowWHTransfers, "Enabled") != "1")
                 {
                     btnInventory.Enabled = false;
                     btnInventory.Visible = false;
                 }
-                if (Globals.Configuration.GetOption(RTFeatures.CreateCall, "Enabled") != "1")
+                if (Globals.Configuration.GetOption(RTFeatures.AllowCallCreate, "Enabled") != "1")
                 {
                     btnCreateCall.Enabled = false;
                     btnCreateCall.Visible = false;
                 }
                 // Without the call screener, call search is enabled only for agents the tech
                 // manager check accepts.
-                if (Globals.Configuration.GetOption(Constants.RTFeatures.CallScreener, "Enabled") != "1")
+                if (Globals.Configuration.GetOption(Constants.RTFeatures.AllowNonManagerCallSearch, "Enabled") != "1")
                 {
                     btnCallSearch.Enabled = SBL_Utils.getTechManagerStatus(Globals.Environment.AgentID);
                 }
@@ -90,14 +90,14 @@ namespace prirorel.RemoteTechWS
                     btnChangeOrder.Visible = bVisible;
 
                     // configure time entry
-                    if (Globals.Configuration.GetOption(RTFeatures.TimeEntry, "Enabled") != "1")
+                    if (Globals.Configuration.GetOption(RTFeatures.AllowTimeEntry, "Enabled") != "1")
                     {
                         btnTimeEntry.Enabled = false;
                         btnTimeEntry.Visible = false;
                     }
 
                     // configure admin button
-                    if (Globals.Configuration.GetOption(RTFeatures.AdminFunctionality, "Enabled") != "1")
+                    if (Globals.Configuration.GetOption(RTFeatures.RTAdministrator, "Enabled") != "1")
                     {
                         btnAdmin.Enabled = false;
                         btnAdmin.Visible = false;

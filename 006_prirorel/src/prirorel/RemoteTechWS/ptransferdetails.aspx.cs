@@ -188,7 +188,7 @@ namespace prirorel.RemoteTechWS
             TransferInfo ti = SBL_Inventory.LoadPendingTransferInfo();
 
             lstParts.Reset();
-            lstParts.AddColumnInfo("Item", "ITEM", 100, ListControlFlags.NumericText);
+            lstParts.AddColumnInfo("Item", "ITEM", 100, ListControlFlags.FLAG_HYPERLINK_FIELD);
             lstParts.AddColumnInfo("Quantity", "QUANTITY_ABBREVIATION", 10);
             lstParts.AddColumnInfo("SerialNumber", "SERIAL", 100);
             lstParts.AddColumnInfo("Description", "DESCRIPTION", 150);

@@ -1,4 +1,5 @@
 using System.Web.Mvc;
+using System;
 using prirorel.RemoteTechWS;
 using Globals;
 using System.Collections.Generic;
@@ -13,6 +14,11 @@ namespace RT.UI.Controllers {
     /// Serves the single-page app shell, its cache manifest and its HTML templates.
     /// </summary>
     public class AngularAppController : Controller {
+        /// <summary>
+        /// The route value that selects this controller.
+        /// </summary>
+        public const string Name = "AngularApp";
+
         public AngularAppController() {
             // A page connection is opened and the user re-authenticated for every request, and the
             // connection is closed in Dispose.
@@ -29,9 +35,9 @@ namespace RT.UI.Controllers {
 
         public ActionResult AppRoot() {
             var data = new Dictionary<string, object>();
-            data.Add("siteRoot", HttpContext.Current.Request.Url.GetLeftPart(UriPartial.Authority) + Url.Content("~").TrimEnd('/') + "/");
-            data.Add("angularRoot", HttpContext.Current.Request.Url.GetLeftPart(UriPartial.Authority) + Url.Content("~/calldetails/#"));
-            data.Add("loginUrl", HttpContext.Current.Request.Url.GetLeftPart(UriPartial.Authority) + Url.Content("~/plogin.aspx"));
+            data.Add("siteRoot", System.Web.HttpContext.Current.Request.Url.GetLeftPart(UriPartial.Authority) + Url.Content("~").TrimEnd('/') + "/");
+            data.Add("angularRoot", System.Web.HttpContext.Current.Request.Url.GetLeftPart(UriPartial.Authority) + Url.Content("~/calldetails/#"));
+            data.Add("loginUrl", System.Web.HttpContext.Current.Request.Url.GetLeftPart(UriPartial.Authority) + Url.Content("~/plogin.aspx"));
             data.Add("AgentID", Globals.Environment.AgentID);
             data.Add("User", Globals.Environment.User);
             data.Add("Company", Globals.Environment.Company);

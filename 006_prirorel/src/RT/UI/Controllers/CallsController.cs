@@ -482,7 +482,7 @@ namespace RT.UI.Controllers
                 {
                     new SBL_Call().Schedule(id, Globals.Environment.TranslateToSQLServer(scheduledDate.ToLocalTime()));
                     Call scheduledCall = Get(id);
-                    SBL_Call.SendTextMessage(scheduledCall, CallEventHistoryEntryTypes.Scheduled);
+                    SBL_Call.SendTextMessage(scheduledCall, CallEventHistoryEntryTypes.SCHEDULE);
                     return scheduledCall;
                 }
                 throw new HttpResponseException(new HttpResponseMessage { StatusCode = HttpStatusCode.Forbidden, ReasonPhrase = "INVALID_STATE", Content = new StringContent("CALL_CANNOT_BE_SCHEDULED_AT_THIS_TIME") });
@@ -565,7 +565,7 @@ namespace RT.UI.Controllers
 
                 if (previousHoldCodeID != (call.Status.Equals("H", StringComparison.InvariantCultureIgnoreCase) ? call.OnHoldCodeID : 0))
                 {
-                    SBL_Call.SendTextMessage(call, CallEventHistoryEntryTypes.OnHoldChanged);
+                    SBL_Call.SendTextMessage(call, CallEventHistoryEntryTypes.SET_RELEASE_HOLD);
                 }
 
                 return call;
@@ -604,7 +604,7 @@ namespace RT.UI.Controllers
 
                 if (previousHoldCodeID != call.OnHoldCodeID)
                 {
-                    SBL_Call.SendTextMessage(call, CallEventHistoryEntryTypes.OnHoldChanged);
+                    SBL_Call.SendTextMessage(call, CallEventHistoryEntryTypes.SET_RELEASE_HOLD);
                 }
 
                 return call;
@@ -755,7 +755,7 @@ namespace RT.UI.Controllers
                 }
 
                 Call dispatchedCall = Get(id);
-                SBL_Call.SendTextMessage(dispatchedCall, CallEventHistoryEntryTypes.Dispatched);
+                SBL_Call.SendTextMessage(dispatchedCall, CallEventHistoryEntryTypes.DISPATCH);
                 return dispatchedCall;
             }
             catch (HttpResponseException)
@@ -920,7 +920,7 @@ namespace RT.UI.Controllers
                     throw new HttpResponseException(new HttpResponseMessage { StatusCode = HttpStatusCode.InternalServerError, ReasonPhrase = "INPUT_ERROR", Content = new StringContent("SPECIFIED_EMAIL_ADDRESS_IS_NOT_VALID") });
                 }
 
-                SBL_Utils.SendServiceCallSummary(Globals.Configuration.GetOption(RTFeatures.CallSummary, "SQLProcedure"), id, summaryEmail, HttpContext.Current.Server.MapPath("~"));
+                SBL_Utils.SendServiceCallSummary(Globals.Configuration.GetOption(RTFeatures.CompletionOptions, "SQLProcedure"), id, summaryEmail, HttpContext.Current.Server.MapPath("~"));
             }
             catch (HttpResponseException)
             {
@@ -982,7 +982,7 @@ namespace RT.UI.Controllers
                     }
 
                     CallBL.CheckStateForComplete(id, out errors, out warnings);
-                    if (completeInfo.SignatureImage == null && Globals.Configuration.GetOption(RTFeatures.CallSummary, "RequestSignature") == "required")
+                    if (completeInfo.SignatureImage == null && Globals.Configuration.GetOption(RTFeatures.CompletionOptions, "RequestSignature") == "required")
                     {
                         errors.Add("A_SIGNATURE_IS_REQUIRED");
                     }
@@ -996,14 +996,14 @@ namespace RT.UI.Controllers
                     throw new HttpResponseException(HttpStatusCode.NotFound);
                 }
 
-                bool attachSummary = Globals.Configuration.GetOption(RTFeatures.CallSummary, "SaveSummaryAsAttachment") == "1" && !string.IsNullOrWhiteSpace(completeInfo.SignatureImage);
-                string sendSummaryToCustomer = Globals.Configuration.GetOption(RTFeatures.CallSummary, "SendSummaryToCustomer");
+                bool attachSummary = Globals.Configuration.GetOption(RTFeatures.CompletionOptions, "SaveSummaryAsAttachment") == "1" && !string.IsNullOrWhiteSpace(completeInfo.SignatureImage);
+                string sendSummaryToCustomer = Globals.Configuration.GetOption(RTFeatures.CompletionOptions, "SendSummaryToCustomer");
                 if (sendSummaryToCustomer != "1")
                 {
                     completeInfo.AddressesToEmail.Clear();
                     if (historical)
                     {
-                        ThrowInsufficientRightsException(new[] { new NeededRight { RtFeature = RTFeatures.CallSummary, Right = "SendSummaryToCustomer", ErrorDescription = "SEND_SUMMARY_TO_CUSTOMER_IS_NOT_ENABLED", ExpectedValue = "1", ActualValue = sendSummaryToCustomer } });
+                        ThrowInsufficientRightsException(new[] { new NeededRight { RtFeature = RTFeatures.CompletionOptions, Right = "SendSummaryToCustomer", ErrorDescription = "SEND_SUMMARY_TO_CUSTOMER_IS_NOT_ENABLED", ExpectedValue = "1", ActualValue = sendSummaryToCustomer } });
                     }
                 }
 
@@ -1059,7 +1059,7 @@ namespace RT.UI.Controllers
 
                         if (existingSummary == null)
                         {
-                            string procedure = Globals.Configuration.GetOption(RTFeatures.CallSummary, "SQLProcedure");
+                            string procedure = Globals.Configuration.GetOption(RTFeatures.CompletionOptions, "SQLProcedure");
                             string signatureTime = completeInfo.SignatureTime.ToLocalTime().ToString("g", Globals.Environment.UserCulture);
                             callNumber = SBL_Utils.GetSummaryPdf(procedure, id, HttpContext.Current.Server.MapPath("~"), out summary, completeInfo.SignatureImage, completeInfo.SignatureName, signatureTime);
 
@@ -1084,20 +1084,20 @@ namespace RT.UI.Controllers
                     if (completeInfo.AddressesToEmail.Count > 0)
                     {
                         List<string> bccAddresses = new List<string>();
-                        string configuredBcc = Globals.Configuration.GetOption(RTFeatures.CallSummary, "SummaryBccAddresses");
+                        string configuredBcc = Globals.Configuration.GetOption(RTFeatures.CompletionOptions, "SummaryBccAddresses");
                         if (!string.IsNullOrWhiteSpace(configuredBcc))
                         {
                             bccAddresses.AddRange(configuredBcc.Split(new[] { ",", ";" }, StringSplitOptions.RemoveEmptyEntries));
                         }
 
-                        string subject = Globals.Configuration.GetOption(RTFeatures.CallSummary, "Subject").Replace("[@CallNumber]", callNumber);
-                        string body = Globals.Configuration.GetOption(RTFeatures.CallSummary, "Body").Replace("[@CallNumber]", callNumber);
+                        string subject = Globals.Configuration.GetOption(RTFeatures.CompletionOptions, "Subject").Replace("[@CallNumber]", callNumber);
+                        string body = Globals.Configuration.GetOption(RTFeatures.CompletionOptions, "Body").Replace("[@CallNumber]", callNumber);
                         System.Net.Mail.Attachment mailAttachment = new System.Net.Mail.Attachment(summary, callNumber + ".pdf", "application/pdf");
 
                         try
                         {
                             SBL_Utils.SendEmailMessage(completeInfo.AddressesToEmail.Distinct(), subject, body, new[] { mailAttachment }, null, bccAddresses.Distinct());
-                            CallBL.CallEventHistoryRecord(id, CallEventHistoryEntryTypes.SummaryEmailed, string.Format(Strings.EMAILED_SUMMARY_TO, string.Join(", ", completeInfo.AddressesToEmail.Distinct())));
+                            CallBL.CallEventHistoryRecord(id, CallEventHistoryEntryTypes.SEND_EMAIL, string.Format(Strings.EMAILED_SUMMARY_TO, string.Join(", ", completeInfo.AddressesToEmail.Distinct())));
                         }
                         catch (Exception)
                         {
@@ -1122,7 +1122,7 @@ namespace RT.UI.Controllers
                                 FileSize = summary.Length,
                                 MimeType = "application/pdf",
                                 DirectoryPath = attachmentSettings.Path,
-                                FileName = SBL_Utils.GetUniqueAttachmentName(id, fileName, LinkTypes.Call)
+                                FileName = SBL_Utils.GetUniqueAttachmentName(id, fileName, LinkTypes.ServiceCalls)
                             };
 
                             DG.DB.Connection.BeginTrans("attachSummaryToCall");
@@ -1140,7 +1140,7 @@ namespace RT.UI.Controllers
                             DG.DB.Connection.RollbackTrans("attachSummaryToCall");
                             if (historical)
                             {
-                                CallBL.CallEventHistoryRecord(id, CallEventHistoryEntryTypes.CompletionErrorSkipped, Strings.SKIPPING_COMPLETION_ERRORS_ATTACH_TO_CALL);
+                                CallBL.CallEventHistoryRecord(id, CallEventHistoryEntryTypes.COMPLETION_ERROR_SKIPPED, Strings.SKIPPING_COMPLETION_ERRORS_ATTACH_TO_CALL);
                             }
                             else
                             {
@@ -1158,7 +1158,7 @@ namespace RT.UI.Controllers
                 {
                     foreach (string skippedError in completeInfo.ErrorsToSkip)
                     {
-                        CallBL.CallEventHistoryRecord(id, CallEventHistoryEntryTypes.CompletionErrorSkipped, string.Format(Strings.SKIPPING_COMPLETION_ERROR, skippedError));
+                        CallBL.CallEventHistoryRecord(id, CallEventHistoryEntryTypes.COMPLETION_ERROR_SKIPPED, string.Format(Strings.SKIPPING_COMPLETION_ERROR, skippedError));
                     }
 
                     if (completeInfo.Mode == "inc")
@@ -1226,7 +1226,7 @@ namespace RT.UI.Controllers
                 int callId = CallBL.NewCall(Globals.Environment.TranslateToSQLServer(newCall.CallDate.ToLocalTime()), newCall.EquipmentID, newCall.Caller, newCall.Description, newCall.LocationID, newCall.EquipmentItemDescription, newCall.ModelNumber, newCall.SerialNumber, newCall.CallTypeID, Globals.Environment.AgentID, newCall.ItemID, newCall.CreateEquipment);
 
                 Call createdCall = Get(callId);
-                SBL_Call.SendTextMessage(createdCall, CallEventHistoryEntryTypes.Created);
+                SBL_Call.SendTextMessage(createdCall, CallEventHistoryEntryTypes.CREATE);
 
                 return createdCall.CallID;
             }

@@ -17,6 +17,11 @@ namespace RT.UI.Controllers
     /// </summary>
     public class CodesController : RtApiController
     {
+        /// <summary>
+        /// The route value that selects this controller.
+        /// </summary>
+        public const string Name = "Codes";
+
         #region Call Type
         [ActionName("CallType")]
         public eaCodeType[] GetCallType(bool activeOnly = true)

@@ -1,10 +1,6 @@
 using prirorel.RemoteTechObj;
 using prirorel.ServerBLObjects;
-using prirorel.ServerBLObjects.Inventory;
-using prirorel.ServerBLObjects.Modifiers;
-using prirorel.ServerBLObjects.TransferOrders;
 using Globals;
-using RT.WebControls;
 using System;
 using System.Net;
 using System.Net.Http;

@@ -97,9 +97,9 @@ namespace RT.UI.Controllers
                 {
                     if (SBL_Call.CallIsEligible(callid))
                     {
-                        // Credits sent by the client are applied only when the MeterReadings
+                        // Credits sent by the client are applied only when the ShowMeterCredits
                         // option "Enabled" is "1"; otherwise the stored credits stay.
-                        bool allowEditCredit = Globals.Configuration.GetOption(Globals.Constants.RTFeatures.MeterReadings, "Enabled") == "1";
+                        bool allowEditCredit = Globals.Configuration.GetOption(Globals.Constants.RTFeatures.ShowMeterCredits, "Enabled") == "1";
 
                         SBL_Call c = new SBL_Call();
                         Call call = new Call() {CallID = callid};
@@ -165,7 +165,7 @@ namespace RT.UI.Controllers
                 {
                     if (SBL_Call.CallIsEligible(callid))
                     {
-                        bool allowEditCredit = Globals.Configuration.GetOption(Globals.Constants.RTFeatures.MeterReadings, "Enabled") == "1";
+                        bool allowEditCredit = Globals.Configuration.GetOption(Globals.Constants.RTFeatures.ShowMeterCredits, "Enabled") == "1";
 
                         SBL_Call c = new SBL_Call();
                         Call call = new Call() {CallID = callid};

@@ -1,4 +1,4 @@
-using RT.Globals;
+using Globals;
 using RT.LM;
 using prirorel.RemoteTechObj;
 using prirorel.ServerBLObjects;
@@ -7,7 +7,7 @@ using System.IO;
 using System.Net;
 using System.Web.Mvc;
 using prirorel.RemoteTechWS;
-using Environment = RT.Globals.Environment;
+using Environment = Globals.Environment;
 
 namespace RT.UI.Controllers
 {
@@ -125,7 +125,7 @@ namespace RT.UI.Controllers
 
                 // The option is read for the given user, and 0 is used when no userid is passed;
                 // only the exact value "1" counts as enabled.
-                if (Configuration.GetOption(userid, Constants.RTFeatures.Attachments, "Enabled") != "1")
+                if (Configuration.GetOption(userid, Constants.RTFeatures.AllowAttachments, "Enabled") != "1")
                 {
                     //If attachments are disabled there is nothing to check, hence return OK
                     return GetStatusCodeContent(HttpStatusCode.OK);

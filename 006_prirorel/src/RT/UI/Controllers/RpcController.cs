@@ -7,6 +7,11 @@ using prirorel.ServerBLObjects;
 
 namespace RT.UI.Controllers {
     public class RpcController : RtApiController {
+        /// <summary>
+        /// The route value that selects this controller.
+        /// </summary>
+        public const string Name = "Rpc";
+
         [HttpGet]
         public object GetPrevOdo(DateTime? start = null, DateTime? end = null)
         {

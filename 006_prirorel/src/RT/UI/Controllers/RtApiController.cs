@@ -1,16 +1,13 @@
-using RT.Globals;
-using RT.GlobalsObjs;
+using Globals;
 using prirorel.RemoteTechObj;
-using prirorel.RemoteTechRules;
 using prirorel.RemoteTechWS;
 using prirorel.ServerBLObjects;
-using prirorel.ServerForms;
 using System;
 using System.Collections.Generic;
 using System.Net;
 using System.Net.Http;
 using System.Web.Http;
-using Environment = RT.Globals.Environment;
+using Environment = Globals.Environment;
 
 namespace RT.UI.Controllers
 {
@@ -65,7 +62,7 @@ namespace RT.UI.Controllers
             resp.ReasonPhrase = "INSUFFICIENT_RIGHTS";
             // The option decides whether the body carries the fixed generic message or the
             // per-right details.
-            if (Globals.Configuration.GetOption(Constants.RTFeatures.HideInsufficientRightsErrors, "Enabled") != "1")
+            if (Globals.Configuration.GetOption(Constants.RTFeatures.EnumerateMissingRights, "Enabled") != "1")
             {
                 resp.Content = new StringContent("THE_REQUESTED_ACTION_CANNOT_BE_PERFORMED_DUE_TO_INSUFFICIENT_RIGHTS");
             }
