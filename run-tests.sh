@@ -1,0 +1,28 @@
+#!/usr/bin/env bash
+# Sets up what this machine lacks, builds the solution and runs the tests under Mono.
+# Prints "N passed, N failed" at the end; exits non-zero when a step or a test fails.
+set -euo pipefail
+cd "$(dirname "$0")"
+
+need=()
+command -v mono >/dev/null || need+=(mono-complete)
+command -v mariadbd >/dev/null || need+=(mariadb-server)
+command -v nginx >/dev/null || need+=(nginx-light)
+command -v fastcgi-mono-server4 >/dev/null || need+=(mono-fastcgi-server4)
+if [ ${#need[@]} -gt 0 ]; then
+    apt-get update -qq
+    DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null
+fi
+
+dotnet build RemoteTech.sln -nologo -v quiet
+
+runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
+results="tests/results.xml"
+status=0
+mono "$runner" tests/RemoteTech.Tests/bin/Debug/RemoteTech.Tests.dll -xml "$results" -noshadow || status=$?
+
+grep -o '<assembly [^>]*>' "$results" | awk '
+    { match($0, / passed="[0-9]+"/); p += substr($0, RSTART + 9, RLENGTH - 10)
+      match($0, / failed="[0-9]+"/); f += substr($0, RSTART + 9, RLENGTH - 10) }
+    END { printf "%d passed, %d failed\n", p, f }' 
+exit $status
