@@ -16,6 +16,11 @@ fi
 
 dotnet build RemoteTech.sln -nologo -v quiet
 
+# The tests run against a private MariaDB created anew from db/.
+export RT_DB_PORT="${RT_DB_PORT:-3307}"
+db/server.sh reset
+trap 'db/server.sh stop' EXIT
+
 runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 results="tests/results.xml"
 status=0
