@@ -1,0 +1,73 @@
+using System;
+using System.Collections.Specialized;
+using System.Configuration;
+using System.IO;
+using System.Reflection;
+using System.Web;
+using System.Web.SessionState;
+
+namespace RemoteTech.Tests
+{
+    /// <summary>
+    /// The private MariaDB that run-tests.sh starts (db/server.sh), and the demo company on it.
+    /// </summary>
+    public static class TestDb
+    {
+        public static readonly string Server = "127.0.0.1," + (System.Environment.GetEnvironmentVariable("RT_DB_PORT") ?? "3307");
+        public const string User = "rt";
+        public const string Password = "rt-demo";
+        public const string Company = "demo";
+        public const string CompanyDatabase = "rt_demo";
+
+        /// <summary>
+        /// Points web.config's SqlServer/SqlUser/SqlPassword (read by Environment.GetDBAuthInfo)
+        /// at the private server; the password is stored encrypted, as in web.config.
+        /// </summary>
+        public static void ConfigureAppSettings()
+        {
+            NameValueCollection settings = ConfigurationManager.AppSettings;
+            typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(settings, false);
+            settings["SqlServer"] = Server;
+            settings["SqlUser"] = User;
+            settings["SqlPassword"] = TA.Core.Utils.Crypt.Tools.SimpleCrypt(Password, true);
+        }
+    }
+
+    /// <summary>
+    /// A request with a session, as ASP.NET hands one to a page or controller.
+    /// </summary>
+    public static class TestWeb
+    {
+        public static HttpContext NewRequest(string url = "http://localhost/online/pcalls.aspx")
+        {
+            var uri = new Uri(url);
+            var context = new HttpContext(new HttpRequest("", url, uri.Query.TrimStart('?')), new HttpResponse(new StringWriter()));
+            var session = new HttpSessionStateContainer("test", new SessionStateItemCollection(), new HttpStaticObjectsCollection(),
+                20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
+            SessionStateUtility.AddHttpSessionStateToContext(context, session);
+            HttpContext.Current = context;
+            return context;
+        }
+
+        /// <summary>
+        /// The session a technician's sign-in to the demo company leaves behind (what
+        /// InternalUtils.Authenticate and Environment.InitConnection store).
+        /// </summary>
+        public static HttpContext SignedIn(string user, int agentID)
+        {
+            HttpContext context = NewRequest();
+            var session = context.Session;
+            session["Company"] = TestDb.Company;
+            session["dbDatabase"] = TestDb.CompanyDatabase;
+            session["dbServer"] = TestDb.Server;
+            session["dbUserID"] = TestDb.User;
+            session["dbPassword"] = TestDb.Password;
+            session["User"] = user;
+            session["AgentID"] = agentID;
+            session["ServerTZOffset"] = 0;
+            session["WebServerTZOffset"] = 0;
+            session["ClientTZOffset"] = 0;
+            return context;
+        }
+    }
+}
