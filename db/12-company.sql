@@ -229,6 +229,12 @@ CREATE TABLE SHTimeZoneCodes (
     TimeZoneTransitionID INT NULL
 );
 
+-- The entities notes belong to (Globals.Constants.NoteEntities), for EntityTypeID.
+CREATE TABLE SHNoteEntities (
+    EntityTypeID INT NOT NULL PRIMARY KEY,
+    Entity VARCHAR(25) NOT NULL
+);
+
 CREATE TABLE SHNoteTypes (
     NoteTypeID INT NOT NULL PRIMARY KEY,
     NoteType VARCHAR(50) NOT NULL,
@@ -657,6 +663,12 @@ CREATE TABLE SCQReportInterrupts (
     UpdatorID VARCHAR(50) NULL,
     LastUpdate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
     PRIMARY KEY (ReportLaborID, DetailID)
+);
+
+-- Usage of a material line (Globals.Constants.UsageStatusCodes), for UsageStatusID.
+CREATE TABLE SCUsageStatuses (
+    UsageStatusID INT NOT NULL PRIMARY KEY,
+    UsageStatus VARCHAR(25) NOT NULL
 );
 
 -- UsageStatusID: 1 used, 2 needed (pre-order), 3 planned/pending.
