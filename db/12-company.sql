@@ -919,7 +919,6 @@ CREATE TABLE ICItems (
     ModelID INT NULL,
     Active TINYINT(1) NOT NULL DEFAULT 1,
     ServiceableAsItem TINYINT(1) NOT NULL DEFAULT 0,
-    Price DOUBLE NOT NULL DEFAULT 0,
     KEY (Item)
 );
 

@@ -55,10 +55,10 @@ INSERT INTO ICMakes (MakeID, Make, Description) VALUES (1, 'ACME', 'Acme Imaging
 INSERT INTO ICModelCategories (ModelCategoryID, ModelCategory) VALUES (1, 'Copier');
 INSERT INTO ICModels (ModelID, Model, Description, MakeID, ModelCategoryID, IsHost, IsMetered) VALUES
     (1, 'X100', 'Copier X100', 1, 1, 1, 0);
-INSERT INTO ICItems (ItemID, Item, Description, Serialized, IsReturnable, StandardQty, Allocated, InventoryCodeID, EquipmentCodeID, CategoryID, ServiceCodeID, UMID, ModelID, ServiceableAsItem, Price) VALUES
-    (1, 'X100', 'Copier X100', 1, 0, 0, 0, NULL, 1, 1, NULL, 1, 1, 0, 2500),
-    (2, 'TONER-X', 'Toner cartridge X100', 0, 0, 5, 0, 1, NULL, 2, 2, 1, NULL, 0, 80),
-    (3, 'ROLLER-X', 'Feed roller X100', 0, 1, 2, 0, 1, NULL, 2, 1, 1, NULL, 0, 35);
+INSERT INTO ICItems (ItemID, Item, Description, Serialized, IsReturnable, StandardQty, Allocated, InventoryCodeID, EquipmentCodeID, CategoryID, ServiceCodeID, UMID, ModelID, ServiceableAsItem) VALUES
+    (1, 'X100', 'Copier X100', 1, 0, 0, 0, NULL, 1, 1, NULL, 1, 1, 0),
+    (2, 'TONER-X', 'Toner cartridge X100', 0, 0, 5, 0, 1, NULL, 2, 2, 1, NULL, 0),
+    (3, 'ROLLER-X', 'Feed roller X100', 0, 1, 2, 0, 1, NULL, 2, 1, 1, NULL, 0);
 INSERT INTO ICItemWarehouses (ItemID, WarehouseID, StandardQty) VALUES (2, 2, 5), (3, 2, 2);
 INSERT INTO ICInventory (ItemID, WarehouseID, BinID, SerialNumber, Quantity) VALUES
     (2, 2, 2, '', 5), (3, 2, 2, '', 2);
