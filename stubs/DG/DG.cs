@@ -192,14 +192,17 @@ namespace DG.DB
                     rows.Add(row);
                 }
                 var table = new DataTable(ds.Tables.Count == 0 ? "Table" : "Table" + ds.Tables.Count);
+                var schema = r.GetColumnSchema();
                 for (int i = 0; i < n; i++)
                 {
                     Type type = r.GetFieldType(i);
+                    // SUM and the like of integers are DECIMAL(n,0) in MariaDB but int in SQL Server
+                    bool wholeDecimal = type == typeof(decimal) && schema[i].NumericScale == 0;
                     string dbType = r.GetDataTypeName(i).ToUpperInvariant();
                     Func<object, object> convert = null;
                     if (dbType == "BIT") { type = typeof(bool); convert = v => Convert.ToUInt64(v) != 0; }
                     else if (type == typeof(float)) { type = typeof(double); convert = v => Convert.ToDouble(v); }
-                    else if (type == typeof(sbyte) || type == typeof(byte) || type == typeof(short) || type == typeof(ushort) || type == typeof(uint) || type == typeof(long) || type == typeof(ulong))
+                    else if (type == typeof(sbyte) || type == typeof(byte) || type == typeof(short) || type == typeof(ushort) || type == typeof(uint) || type == typeof(long) || type == typeof(ulong) || wholeDecimal)
                     {
                         int col = i;
                         bool fits = rows.All(row => row[col] is DBNull || (Convert.ToDecimal(row[col]) >= int.MinValue && Convert.ToDecimal(row[col]) <= int.MaxValue));
@@ -282,11 +285,12 @@ namespace DG.DB
             foreach (KeyValuePair<string, string> f in formal)
             {
                 Command.Parameter p = cmd.Find(f.Key);
-                if (f.Value == "IN" || p == null) { args.Add(p == null ? "NULL" : SqlValue.Literal(p.Value)); continue; }
+                if (f.Value == "IN") { args.Add(p == null ? "NULL" : SqlValue.Literal(p.Value)); continue; }
+                // OUT and INOUT arguments must be variables, also for parameters the caller left out
                 string variable = "@rt_" + f.Key;
-                sql.Append("SET ").Append(variable).Append(" = ").Append(f.Value == "INOUT" ? SqlValue.Literal(p.Value) : "NULL").Append(";\n");
+                sql.Append("SET ").Append(variable).Append(" = ").Append(f.Value == "INOUT" && p != null ? SqlValue.Literal(p.Value) : "NULL").Append(";\n");
                 args.Add(variable);
-                outputs.Add(new KeyValuePair<Command.Parameter, string>(p, variable));
+                if (p != null) outputs.Add(new KeyValuePair<Command.Parameter, string>(p, variable));
             }
             sql.Append("CALL ").Append(cmd.Procedure).Append("(").Append(string.Join(", ", args)).Append(")");
             if (outputs.Count > 0) sql.Append(";\nSELECT ").Append(string.Join(", ", outputs.Select(o => o.Value)));

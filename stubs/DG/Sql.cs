@@ -55,7 +55,13 @@ namespace DG.DB
         public SQLString() { }
         public SQLString(string sql) { text.Append(sql); }
 
-        public void Append(string sql) => text.Append(sql);
+        /// <summary>Appends text; two fragments that would touch ("UNION" + "SELECT") are kept apart by a space.</summary>
+        public void Append(string sql)
+        {
+            if (string.IsNullOrEmpty(sql)) return;
+            if (text.Length > 0 && !char.IsWhiteSpace(text[text.Length - 1]) && !char.IsWhiteSpace(sql[0])) text.Append(' ');
+            text.Append(sql);
+        }
         public void Reset() { text.Clear(); values.Clear(); }
         public void ResetParams() => values.Clear();
         internal bool IsEmpty => text.Length == 0;

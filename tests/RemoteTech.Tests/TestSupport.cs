@@ -21,7 +21,8 @@ namespace RemoteTech.Tests
 
         /// <summary>
         /// Points web.config's SqlServer/SqlUser/SqlPassword (read by Environment.GetDBAuthInfo)
-        /// at the private server; the password is stored encrypted, as in web.config.
+        /// at the private server; the password is stored encrypted, as in web.config. Call it after
+        /// TestWeb.NewRequest (the settings of a request are the web configuration's).
         /// </summary>
         public static void ConfigureAppSettings()
         {
@@ -38,6 +39,16 @@ namespace RemoteTech.Tests
     /// </summary>
     public static class TestWeb
     {
+        // Within a request, ConfigurationManager.AppSettings is the web configuration, which needs an
+        // application folder: an empty one gives the machine-wide settings that ConfigureAppSettings fills.
+        static TestWeb()
+        {
+            string root = Path.Combine(Path.GetTempPath(), "remotetech-tests-web");
+            Directory.CreateDirectory(root);
+            AppDomain.CurrentDomain.SetData(".appPath", root + Path.DirectorySeparatorChar);
+            AppDomain.CurrentDomain.SetData(".appVPath", "/");
+        }
+
         public static HttpContext NewRequest(string url = "http://localhost/online/pcalls.aspx")
         {
             var uri = new Uri(url);
