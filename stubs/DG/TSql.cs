@@ -297,10 +297,31 @@ namespace DG.DB
             if (from < 0) return st;
             int where = st.FindIndex(from, n => n.Is("WHERE"));
             if (where < 0) where = st.Count;
+            List<Node> source = st.GetRange(from + 1, where - from - 1);
+            // T-SQL's SET columns belong to the target: qualify them with its name in the FROM clause
+            int u = st.IndexOf(First(st));
+            string target = st[NextSig(st, u)].Name, alias = target;
+            for (int i = 0; i < source.Count; i++)
+            {
+                if (!string.Equals(source[i].Name, target, StringComparison.OrdinalIgnoreCase) || (source[i].Kind != K.Word && source[i].Kind != K.Ident)) continue;
+                int a = NextSig(source, i);
+                if (a >= 0 && source[a].Is("AS")) a = NextSig(source, a);
+                if (a >= 0 && (source[a].Kind == K.Ident || (source[a].Kind == K.Word && !Keywords.Contains(source[a].Text)))) alias = source[a].Text;
+                break;
+            }
+            List<Node> assignments = st.GetRange(set, from - set);
+            for (int i = 1; i < assignments.Count; i++)
+            {
+                int p = PrevSig(assignments, i);
+                bool itemStart = p == 0 || (p > 0 && assignments[p].IsPunct(","));
+                int eq = NextSig(assignments, i);
+                if (itemStart && assignments[i].Significant && (assignments[i].Kind == K.Word || assignments[i].Kind == K.Ident) && eq > 0 && assignments[eq].IsPunct("="))
+                    assignments[i] = new Node(assignments[i].Kind, alias + "." + assignments[i].Text);
+            }
             var o = new List<Node> { new Node(K.Word, "UPDATE"), new Node(K.Space, " ") };
-            o.AddRange(st.GetRange(from + 1, where - from - 1));
+            o.AddRange(source);
             o.Add(new Node(K.Space, " "));
-            o.AddRange(st.GetRange(set, from - set));
+            o.AddRange(assignments);
             o.Add(new Node(K.Space, " "));
             o.AddRange(st.Skip(where));
             return o;
