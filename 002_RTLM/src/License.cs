@@ -1,26 +1,40 @@
 using System;
 using System.Collections.Generic;
+using DG.DB;
 
 namespace RT.LM
 {
     /// <summary>
     /// The licence key stored by <see cref="LicenseManager.AcquireLicense"/>, decoded.
     /// </summary>
+    /// <remarks>
+    /// The key (CoSystem RTSysOptions, Name '4') is issued by the licensing server, and its layout
+    /// is known only to that server, which is not part of this code (stubs/LicensingWS always
+    /// refuses). So no stored value can be read as a key: the licence stays unloaded, grants no
+    /// feature and no user, and LicenseManager's checks refuse with their own messages.
+    /// </remarks>
     public static class License
     {
-        private const string FILLED_BY = "filled by the issue \"Own missing logic\"";
+        public static bool IsLoaded { get; private set; }
+        public static int LicenseKeyVersion => 0;
+        public static string CustomerNumber => "";
+        public static string ServerName => "";
+        public static DateTime CoSystemDate => DateTime.MinValue;
+        public static DateTime ExpirationDate => DateTime.MinValue;
+        public static DateTime VerifyDate => DateTime.MinValue;
+        public static IList<FeatureData> Features => new FeatureData[0];
 
-        public static bool IsLoaded => throw new NotImplementedException(FILLED_BY);
-        public static int LicenseKeyVersion => throw new NotImplementedException(FILLED_BY);
-        public static string CustomerNumber => throw new NotImplementedException(FILLED_BY);
-        public static string ServerName => throw new NotImplementedException(FILLED_BY);
-        public static DateTime CoSystemDate => throw new NotImplementedException(FILLED_BY);
-        public static DateTime ExpirationDate => throw new NotImplementedException(FILLED_BY);
-        public static DateTime VerifyDate => throw new NotImplementedException(FILLED_BY);
-        public static IList<FeatureData> Features => throw new NotImplementedException(FILLED_BY);
+        /// <summary>
+        /// Reads the stored key anew (bReload or not). With no key, or one that cannot be read as a
+        /// key, which is every stored value here (see the remarks), the licence is not loaded.
+        /// </summary>
+        public static void LoadLicenseKey(bool bReload = false)
+        {
+            IsLoaded = false;
+            string sLicenseKey = Connection.GetSingleDBValueNZString("SELECT Value FROM CoSystem..RTSysOptions WHERE Name = '4'");
+        }
 
-        public static void LoadLicenseKey(bool bReload = false) => throw new NotImplementedException(FILLED_BY);
-        public static int GetUsers(Feature enmFeature) => throw new NotImplementedException(FILLED_BY);
-        public static string[] GetNamedUsers(Feature enmFeature) => throw new NotImplementedException(FILLED_BY);
+        public static int GetUsers(Feature enmFeature) => 0;
+        public static string[] GetNamedUsers(Feature enmFeature) => new string[0];
     }
 }
