@@ -322,7 +322,16 @@ namespace Globals
 		private static SmtpSettings LoadEmailSettings()
 		{
 			SmtpSettings settings = new SmtpSettings();
-			SmtpSection smtp = ConfigurationManager.GetSection( "system.net/mailSettings/smtp" ) as SmtpSection;
+			SmtpSection smtp = null;
+			try
+			{
+				smtp = ConfigurationManager.GetSection( "system.net/mailSettings/smtp" ) as SmtpSection;
+			}
+			catch ( Exception )
+			{
+				// As in LicenseManager.URL: configuration that cannot be read (no web host) leaves
+				// the database settings.
+			}
 			if ( smtp != null && smtp.DeliveryMethod == SmtpDeliveryMethod.Network && !string.IsNullOrEmpty( smtp.Network.Host ) )
 			{
 				settings.FromWebConfig = true;

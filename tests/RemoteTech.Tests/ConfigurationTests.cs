@@ -1,0 +1,107 @@
+using System;
+using System.Collections.Generic;
+using DG.DB;
+using Globals;
+using Xunit;
+
+namespace RemoteTech.Tests
+{
+    /// <summary>
+    /// The feature options of the demo company as the signed-in technician tech1 reads them: the
+    /// global row until he has his own, and the company's e-mail settings.
+    /// </summary>
+    public class ConfigurationTests : IDisposable
+    {
+        private const int Tech1 = 2;
+        private const Constants.RTFeatures Feature = Constants.RTFeatures.SendTextMessages;
+        private const string Option = "SendEmailIfNoMessagingDevice";
+        private const string OtherOption = "MessageTechTriggeringEvent";
+
+        public ConfigurationTests()
+        {
+            TestDb.ConfigureAppSettings();
+            TestWeb.SignedIn("tech1", Tech1);
+            Globals.Environment.OpenPageConnection();
+        }
+
+        public void Dispose()
+        {
+            Connection.Execute("DELETE FROM RTFeatureOptions WHERE RTFeatureID = " + (int)Feature + " AND TechnicianID = " + Tech1);
+            Configuration.SaveFeatureOptions(Feature, 0, new Dictionary<string, string> { { Option, "0" }, { OtherOption, "0" } });
+            Globals.Environment.ClosePageConnection();
+        }
+
+        [Fact]
+        public void TechnicianOverrideWinsUntilClearedAndGlobalRowsFillTheRest()
+        {
+            Assert.Equal("0", Configuration.GetOption(Feature, Option));
+
+            Configuration.SaveFeatureOptions(Feature, Tech1, new Dictionary<string, string> { { Option, "1" } });
+            Configuration.LoadFeatureOptions(Feature, Tech1, out Dictionary<string, string> options, out bool overridden);
+
+            Assert.Equal("1", Configuration.GetOption(Feature, Option));
+            Assert.Equal("0", Configuration.GetOption(0, Feature, Option));
+            Assert.True(overridden);
+            Assert.Equal("1", options[Option]);
+            Assert.Equal("0", options[OtherOption]);
+
+            Configuration.ClearFeatureOptions(Feature, Tech1);
+            Configuration.LoadFeatureOptions(Feature, Tech1, out options, out overridden);
+
+            Assert.Equal("0", Configuration.GetOption(Feature, Option));
+            Assert.False(overridden);
+        }
+
+        [Fact]
+        public void GlobalSaveReachesTechniciansWithoutTheirOwnRows()
+        {
+            Configuration.SaveFeatureOptions(Feature, 0, new Dictionary<string, string> { { Option, "1" } });
+            Configuration.LoadFeatureOptions(Feature, 0, out Dictionary<string, string> options, out bool overridden);
+
+            Assert.Equal("1", options[Option]);
+            Assert.False(overridden);
+            Assert.Equal("1", Configuration.GetOption(Feature, Option));
+        }
+
+        [Fact]
+        public void ClearingOptionsKeepsTheTechnicianOwnEnabledSwitch()
+        {
+            // The way FeatureConfig switches a feature on for one technician.
+            Configuration.SaveFeatureOptions(Feature, Tech1, new Dictionary<string, string> { { "Enabled", "1" } });
+            Configuration.LoadFeatureOptions(Feature, Tech1, out Dictionary<string, string> options, out bool overridden);
+            Configuration.ClearFeatureOptions(Feature, Tech1);
+            var all = Configuration.LoadAllFeatureOptions(Tech1);
+
+            Assert.False(overridden);
+            Assert.False(options.ContainsKey("Enabled"));
+            Assert.Equal("1", Configuration.GetOption(Feature, "Enabled"));
+            Assert.Equal("1", all[Feature]["Enabled"]);
+            Assert.All(all.Values, feature => Assert.True(feature.ContainsKey("Enabled")));
+        }
+
+        [Fact]
+        public void EmailSettingsComeFromTheCompanyRowsOnceTheCacheIsCleared()
+        {
+            Assert.False(Configuration.EmailSettings.Enabled);
+            try
+            {
+                Connection.Execute("UPDATE RTCoOptions SET Value = 'smtp.example.com' WHERE Name = 'SmtpServer'");
+                Connection.Execute("UPDATE RTCoOptions SET Value = 'rt@example.com' WHERE Name = 'FromAddress'");
+                Connection.Execute("UPDATE RTCoOptions SET Value = '" + TA.Core.Utils.Crypt.Tools.SimpleCrypt("secret", true) + "' WHERE Name = 'SmtpPassword'");
+                Assert.False(Configuration.EmailSettings.Enabled);
+
+                Configuration.EmailSettings.Clear();
+
+                Assert.True(Configuration.EmailSettings.Enabled);
+                Assert.False(Configuration.EmailSettings.FromWebConfig);
+                Assert.Equal("secret", Configuration.EmailSettings.SmtpPassword);
+                Assert.Equal(25, Configuration.EmailSettings.SmtpPort);
+            }
+            finally
+            {
+                Connection.Execute("UPDATE RTCoOptions SET Value = '' WHERE Name IN ('SmtpServer', 'FromAddress', 'SmtpPassword')");
+                Configuration.EmailSettings.Clear();
+            }
+        }
+    }
+}
