@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using DG.DB;
 using Globals;
 using Xunit;
@@ -101,6 +102,28 @@ namespace RemoteTech.Tests
             {
                 Connection.Execute("UPDATE RTCoOptions SET Value = '' WHERE Name IN ('SmtpServer', 'FromAddress', 'SmtpPassword')");
                 Configuration.EmailSettings.Clear();
+            }
+        }
+
+        [Theory]
+        [InlineData(Constants.ReassignmentMode.Pull, "2P,1R")]
+        [InlineData(Constants.ReassignmentMode.Push, "2P")]
+        public void SharedQueuesListTheOwnGroupFirstThenTheRelatedGroupsTheModeMayReach(Constants.ReassignmentMode mode, string expected)
+        {
+            try
+            {
+                // tech1's group 901 may pull calls from group 902 (the Unassigned queue), not push to it.
+                Connection.Execute("INSERT INTO rsm.GroupMembers (GroupID, AgentID, RTVisible) VALUES (901, 2, 1), (902, 1, 1)");
+                Connection.Execute("INSERT INTO rsm.GroupRelations (GroupID, RelatedGroupID, CanPull, CanPush) VALUES (901, 902, 1, 0)");
+
+                var queues = Configuration.GetSharedQueues(Tech1, mode);
+
+                Assert.Equal(expected, string.Join(",", queues.Select(q => q.AgentID + (q.FromPrimaryGroup ? "P" : "R"))));
+            }
+            finally
+            {
+                Connection.Execute("DELETE FROM rsm.GroupMembers WHERE GroupID IN (901, 902)");
+                Connection.Execute("DELETE FROM rsm.GroupRelations WHERE GroupID = 901");
             }
         }
     }
