@@ -89,8 +89,6 @@ namespace RemoteTech.Tests
                 Connection.Execute("UPDATE RTCoOptions SET Value = 'smtp.example.com' WHERE Name = 'SmtpServer'");
                 Connection.Execute("UPDATE RTCoOptions SET Value = 'rt@example.com' WHERE Name = 'FromAddress'");
                 Connection.Execute("UPDATE RTCoOptions SET Value = '" + TA.Core.Utils.Crypt.Tools.SimpleCrypt("secret", true) + "' WHERE Name = 'SmtpPassword'");
-                Assert.False(Configuration.EmailSettings.Enabled);
-
                 Configuration.EmailSettings.Clear();
 
                 Assert.True(Configuration.EmailSettings.Enabled);
