@@ -124,5 +124,27 @@ namespace RemoteTech.Tests
                 Connection.Execute("DELETE FROM rsm.GroupRelations WHERE GroupID = 901");
             }
         }
+
+        [Fact]
+        public void CallListColoursArePriorityAndBillCodeRowsReadAgainAfterAReset()
+        {
+            try
+            {
+                // A bill-code colour as FeatureConfig adds it: a global row of UseCustomListConfig.
+                Connection.Execute("INSERT INTO RTFeatureOptions (RTFeatureID, TechnicianID, Name, Value) VALUES (21, NULL, 'REP', 'FF8000')");
+                Configuration.ResetCallListColorOverrides();
+
+                var colors = Configuration.CallListColorOverrides;
+
+                Assert.Equal("FF8000", colors["bcREP"]);
+                Assert.Equal("FF0000", colors["pHIGH"]);
+                Assert.False(colors.ContainsKey("bcFilename"));
+            }
+            finally
+            {
+                Connection.Execute("DELETE FROM RTFeatureOptions WHERE RTFeatureID = 21 AND Name = 'REP'");
+                Configuration.ResetCallListColorOverrides();
+            }
+        }
     }
 }
