@@ -5,6 +5,10 @@ using DG.DB;
 using Globals;
 using Xunit;
 
+// The tests share one database and change its rows (options, passwords, e-mail settings), so they
+// run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace RemoteTech.Tests
 {
     /// <summary>
