@@ -12,15 +12,15 @@ namespace System.Web.Optimization
     public class CssMinify : IBundleTransform { }
     public class Bundle
     {
-        public Bundle(string virtualPath) => throw new NotImplementedException("filled by the issue \"Data layer and outside libraries\"");
+        public Bundle(string virtualPath) { }
         public string ConcatenationToken { get; set; }
         public IList<IBundleTransform> Transforms { get; } = new List<IBundleTransform>();
-        public virtual Bundle Include(params string[] virtualPaths) => throw new NotImplementedException("filled by the issue \"Data layer and outside libraries\"");
-        public virtual Bundle IncludeDirectory(string directoryVirtualPath, string searchPattern) => throw new NotImplementedException("filled by the issue \"Data layer and outside libraries\"");
-        public virtual Bundle IncludeDirectory(string directoryVirtualPath, string searchPattern, bool searchSubdirectories) => throw new NotImplementedException("filled by the issue \"Data layer and outside libraries\"");
+        public virtual Bundle Include(params string[] virtualPaths) => this;
+        public virtual Bundle IncludeDirectory(string directoryVirtualPath, string searchPattern) => this;
+        public virtual Bundle IncludeDirectory(string directoryVirtualPath, string searchPattern, bool searchSubdirectories) => this;
     }
     public class ScriptBundle : Bundle { public ScriptBundle(string virtualPath) : base(virtualPath) { } }
     public class IgnoreList { public void Ignore(string pattern) { } }
-    public class BundleCollection { public IgnoreList IgnoreList { get; } public void Add(Bundle bundle) { } }
-    public static class BundleTable { public static bool EnableOptimizations { get; set; } }
+    public class BundleCollection { public IgnoreList IgnoreList { get; } = new IgnoreList(); public void Add(Bundle bundle) { } }
+    public static class BundleTable { public static bool EnableOptimizations { get; set; } public static BundleCollection Bundles { get; } = new BundleCollection(); }
 }

@@ -1,0 +1,77 @@
+#!/usr/bin/env bash
+# Sets up what this machine lacks, builds and serves RemoteTech on http://127.0.0.1:$RT_WEB_PORT/
+# (default 8080): the private MariaDB (db/server.sh), fastcgi-mono-server4 and nginx, all on
+# 127.0.0.1, with their pids, logs and temp files in .run/.
+#   ./start.sh         starts the site (restarts the web servers when they run)
+#   ./start.sh stop    stops the web servers and the database
+# Ports: RT_WEB_PORT (8080), RT_FCGI_PORT (9080), RT_DB_PORT (3307).
+set -euo pipefail
+cd "$(dirname "$0")"
+root="$(pwd)"
+run="$root/.run"
+web="$root/006_prirorel/web"
+web_port="${RT_WEB_PORT:-8080}"
+fcgi_port="${RT_FCGI_PORT:-9080}"
+export RT_DB_PORT="${RT_DB_PORT:-3307}"
+export MONO_IOMAP=all
+
+stop_web() {
+    if [ -f "$run/nginx.pid" ]; then
+        kill "$(cat "$run/nginx.pid")" 2>/dev/null || true
+        rm -f "$run/nginx.pid"
+    fi
+    if [ -f "$run/fastcgi.pid" ]; then
+        kill "$(cat "$run/fastcgi.pid")" 2>/dev/null || true
+        rm -f "$run/fastcgi.pid"
+    fi
+}
+
+if [ "${1:-start}" = stop ]; then
+    stop_web
+    db/server.sh stop
+    exit 0
+fi
+
+need=()
+command -v mono >/dev/null || need+=(mono-complete)
+command -v mariadbd >/dev/null || need+=(mariadb-server)
+command -v nginx >/dev/null || need+=(nginx-light)
+command -v fastcgi-mono-server4 >/dev/null || need+=(mono-fastcgi-server4)
+if [ ${#need[@]} -gt 0 ]; then
+    apt-get update -qq
+    DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null
+fi
+
+dotnet build RemoteTech.sln -nologo -v quiet -clp:ErrorsOnly
+
+mkdir -p "$run/nginx-temp"
+db/server.sh start
+
+# The database port goes into the site's settings (appSettings.local.config overrides Web.config).
+cat > "$web/appSettings.local.config" <<XML
+<?xml version="1.0" encoding="utf-8"?>
+<appSettings>
+  <add key="SqlServer" value="127.0.0.1,$RT_DB_PORT" />
+</appSettings>
+XML
+
+stop_web
+fastcgi-mono-server4 /applications=/:"$web"/ /socket=tcp:127.0.0.1:"$fcgi_port" \
+    /logfile="$run/fastcgi.log" /loglevels=Standard >"$run/fastcgi.out" 2>&1 &
+echo $! > "$run/fastcgi.pid"
+
+sed -e "s|@RUN@|$run|g" -e "s|@WEBROOT@|$web|g" -e "s|@WEB_PORT@|$web_port|g" -e "s|@FCGI_PORT@|$fcgi_port|g" \
+    nginx.conf > "$run/nginx.conf"
+nginx -e "$run/nginx-error.log" -c "$run/nginx.conf"
+
+for _ in $(seq 60); do
+    code="$(curl -s -o /dev/null -w '%{http_code}' "http://127.0.0.1:$web_port/Probe" || true)"
+    [ "$code" = 200 ] && break
+    sleep 1
+done
+
+cat <<TEXT
+RemoteTech runs on http://127.0.0.1:$web_port/
+Sign in with company demo, user admin, password demo (the administrator's pages), or tech1/demo
+(a technician: refused, as no licence is installed). Logs: .run/. Stop it with: ./start.sh stop
+TEXT
