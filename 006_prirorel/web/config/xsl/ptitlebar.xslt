@@ -1,0 +1,17 @@
+<?xml version="1.0" encoding="utf-8"?>
+<!-- Title bar of the technician pages (pTitlebar, mode "linked"): the product name links to the calls.
+     Every "~" in the output becomes the application root. -->
+<xsl:stylesheet version="1.0" xmlns:xsl="http://www.w3.org/1999/XSL/Transform">
+    <xsl:output method="html" omit-xml-declaration="yes" />
+    <xsl:param name="CopyrightMessage" />
+    <xsl:param name="TrademarkMessage" />
+    <xsl:param name="Version" />
+    <xsl:template match="/">
+        <div class="titlebar">
+            <a href="~/calldetails/#/"><b>RemoteTech</b></a>
+            <xsl:text> </xsl:text>
+            <small><xsl:value-of select="$Version" /></small>
+            <div class="smalltext" title="{$TrademarkMessage}"><xsl:value-of select="$CopyrightMessage" /></div>
+        </div>
+    </xsl:template>
+</xsl:stylesheet>
