@@ -16,11 +16,6 @@ namespace RemoteTech.Tests
     /// </summary>
     public class SiteTests
     {
-        public SiteTests()
-        {
-            TestDb.ConfigureAppSettings();
-        }
-
         /// <summary>
         /// A page as ASP.NET hands it to its handlers: every control the class declares, on the
         /// given request, with Environment's page set.
@@ -51,6 +46,7 @@ namespace RemoteTech.Tests
         private static plogin SignIn(string user, string password)
         {
             HttpContext context = TestWeb.NewRequest("http://localhost/plogin.aspx");
+            TestDb.ConfigureAppSettings();
             NameValueCollection form = context.Request.Form;
             typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, false);
             form["_TZ"] = "60";
@@ -92,6 +88,7 @@ namespace RemoteTech.Tests
         private static FeatureConfig FeatureConfigPage(Globals.Constants.RTFeatures feature)
         {
             HttpContext context = TestWeb.SignedIn("admin", DG.DB.Utils.Basic.IDNull);
+            TestDb.ConfigureAppSettings();
             var page = NewPage<FeatureConfig>(context);
             Call(page, "setPageHiddenValue", "iCurrentTechID", DG.DB.Utils.Basic.IDNull.ToString());
             Call(page, "setPageHiddenValue", "enmCurrentFeature", ((int)feature).ToString());
@@ -121,14 +118,13 @@ namespace RemoteTech.Tests
         private static int Probe(string action, string companyid)
         {
             HttpContext context = TestWeb.NewRequest("http://localhost/Probe/" + companyid + "/" + action);
+            TestDb.ConfigureAppSettings();
             var controller = new ProbeController();
             controller.ControllerContext = new ControllerContext(new HttpContextWrapper(context), new RouteData(), controller);
-            switch (action)
-            {
-                case "Application": controller.Application(companyid); break;
-                case "db": controller.Database(companyid); break;
-                case "license": controller.License(companyid); break;
-            }
+            ActionResult result = action == "Application" ? controller.Application(companyid)
+                : action == "db" ? controller.Database(companyid)
+                : controller.License(companyid);
+            result.ExecuteResult(controller.ControllerContext);
             controller.Dispose();
             return context.Response.StatusCode;
         }
