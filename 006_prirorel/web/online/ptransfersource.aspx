@@ -1,0 +1,16 @@
+<%@ Page Language="C#" AutoEventWireup="true" Inherits="prirorel.RemoteTechWS.ptransfersource" %>
+<%@ Register TagPrefix="rt" Namespace="WebControls.Controls" Assembly="RT.WebControls" %>
+<!DOCTYPE html>
+<html>
+<head runat="server">
+    <title></title>
+</head>
+<body>
+    <form id="form1" runat="server">
+        <rt:pTitlebar ID="PTitlebar1" runat="server" />
+        <div><asp:Label ID="lblSourceWarehouse" runat="server" /> <asp:TextBox ID="txtSourceWarehouse" runat="server" /></div>
+        <div><asp:Label ID="lblSourceBin" runat="server" /> <asp:TextBox ID="txtSourceBin" runat="server" /> <asp:Button ID="btnFindSourceBin" runat="server" OnClick="btnFindSourceBin_Click" /></div>
+        <div><asp:Button ID="btnCancel" runat="server" OnClick="btnCancel_Click" /> <asp:Button ID="btnContinue" runat="server" OnClick="btnContinue_Click" /></div>
+    </form>
+</body>
+</html>
