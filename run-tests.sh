@@ -19,7 +19,9 @@ dotnet build RemoteTech.sln -nologo -v quiet
 # The tests run against a private MariaDB created anew from db/.
 export RT_DB_PORT="${RT_DB_PORT:-3307}"
 db/server.sh reset
-trap 'db/server.sh stop' EXIT
+trap './start.sh stop' EXIT
+# The site, for the tests that GET its pages (start.sh: RT_WEB_PORT, RT_FCGI_PORT).
+./start.sh >/dev/null
 
 runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 results="tests/results.xml"

@@ -768,6 +768,10 @@ namespace Globals
 			{
 				throw;
 			}
+			catch ( ThreadAbortException )
+			{
+				throw;
+			}
 			catch ( Exception ex )
 			{
 				throw new ApplicationException( string.Format(Strings.UNABLE_TO_OPEN_DATABASE_CONNECTION , ex.Message ) );
