@@ -20,6 +20,7 @@
         <div><asp:Button ID="btnChangePassword" runat="server" OnClick="btnChangePassword_Click" /></div>
         <div><asp:Button ID="btnClearCache" runat="server" OnClick="btnClearCache_Click" /></div>
         <div><asp:Button ID="btnClose" runat="server" OnClick="btnClose_Click" /></div>
+        <div><a href="<%= RemoteTechHelpUrl %>"><%= RT.Localization.Strings.HELP %></a></div>
     </form>
 </body>
 </html>
