@@ -16,14 +16,15 @@ export RT_DB_PORT="${RT_DB_PORT:-3307}"
 export MONO_IOMAP=all
 
 stop_web() {
-    if [ -f "$run/nginx.pid" ]; then
-        kill "$(cat "$run/nginx.pid")" 2>/dev/null || true
-        rm -f "$run/nginx.pid"
-    fi
-    if [ -f "$run/fastcgi.pid" ]; then
-        kill "$(cat "$run/fastcgi.pid")" 2>/dev/null || true
-        rm -f "$run/fastcgi.pid"
-    fi
+    local name pid
+    for name in nginx fastcgi; do
+        [ -f "$run/$name.pid" ] || continue
+        pid="$(cat "$run/$name.pid")"
+        kill "$pid" 2>/dev/null || true
+        # the next start needs the port free
+        for _ in $(seq 50); do kill -0 "$pid" 2>/dev/null || break; sleep 0.2; done
+        rm -f "$run/$name.pid"
+    done
 }
 
 if [ "${1:-start}" = stop ]; then

@@ -73,6 +73,7 @@ namespace RemoteTech.Tests
                 st.Where.addInt("@ID", -1);
                 Assert.Throws<ApplicationException>(() => Connection.ExecuteStatement(st, SQLStatement.StatementType.Update));
                 Assert.Equal(0, Connection.ExecuteStatement(st, SQLStatement.StatementType.update, throwExceptionIfNoRecords: false));
+                Assert.Equal(0, Connection.ExecuteStatement(st, SQLStatement.StatementType.Delete));
                 st.Where.addInt("@ID", second);
                 Assert.Equal(1, Connection.ExecuteStatement(st, SQLStatement.StatementType.Update));
                 Assert.True(Connection.GetSingleDBValueIsNull("SELECT CreatorID FROM SCFaxQueue WHERE FaxQueueID = " + second));
