@@ -4,24 +4,13 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 
-need=()
-command -v mono >/dev/null || need+=(mono-complete)
-command -v mariadbd >/dev/null || need+=(mariadb-server)
-command -v nginx >/dev/null || need+=(nginx-light)
-command -v fastcgi-mono-server4 >/dev/null || need+=(mono-fastcgi-server4)
-if [ ${#need[@]} -gt 0 ]; then
-    apt-get update -qq
-    DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null
-fi
-
-dotnet build RemoteTech.sln -nologo -v quiet
-
-# The tests run against a private MariaDB created anew from db/.
 export RT_DB_PORT="${RT_DB_PORT:-3307}"
-db/server.sh reset
 trap './start.sh stop' EXIT
-# The site, for the tests that GET its pages (start.sh: RT_WEB_PORT, RT_FCGI_PORT).
-./start.sh >/dev/null
+# start.sh sets up what is missing, builds the solution and starts the site, which the tests that
+# GET its pages use (RT_WEB_PORT, RT_FCGI_PORT).
+./start.sh
+# The tests run against a private MariaDB created anew from db/.
+db/server.sh reset
 
 runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 results="tests/results.xml"
