@@ -76,10 +76,7 @@ namespace Globals
 			/// </summary>
 			public void Clear()
 			{
-				lock ( _dictEmailSettings )
-				{
-					_dictEmailSettings.Clear();
-				}
+				Reset( _dictEmailSettings );
 			}
 		}
 

@@ -1,5 +1,4 @@
 using System;
-using System.Web;
 using DG.DB;
 using DG.DB.Utils;
 using Xunit;
@@ -11,8 +10,7 @@ namespace RemoteTech.Tests
     {
         public DataLayerTests()
         {
-            HttpContext.Current = null;
-            Connection.OpenConnection(TestDb.Server, TestDb.CompanyDatabase, TestDb.User, TestDb.Password, "RemoteTech");
+            TestDb.OpenCompanyDatabase();
         }
 
         static void AddCounter(string table, string column)

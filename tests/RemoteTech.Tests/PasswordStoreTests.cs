@@ -1,4 +1,3 @@
-using System.Web;
 using DG.Common.Utils.Encryption;
 using DG.DB;
 using Xunit;
@@ -10,8 +9,7 @@ namespace RemoteTech.Tests
         [Fact]
         public void SetTestAndLockOut()
         {
-            HttpContext.Current = null;
-            Connection.OpenConnection(TestDb.Server, TestDb.CompanyDatabase, TestDb.User, TestDb.Password, "RemoteTech");
+            TestDb.OpenCompanyDatabase();
             var store = DGProtectedData.Instance;
             const DGProtectedData.RequestContext other = DGProtectedData.RequestContext.other;
             const DGProtectedDataValue.enmCategory generic = DGProtectedDataValue.enmCategory.Generic;

@@ -1,4 +1,3 @@
-using System.Web;
 using DG.DB;
 using Xunit;
 
@@ -9,8 +8,7 @@ namespace RemoteTech.Tests
     {
         public RewriteTests()
         {
-            HttpContext.Current = null;
-            Connection.OpenConnection(TestDb.Server, TestDb.CompanyDatabase, TestDb.User, TestDb.Password, "RemoteTech");
+            TestDb.OpenCompanyDatabase();
         }
 
         [Theory]

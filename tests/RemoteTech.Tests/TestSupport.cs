@@ -20,6 +20,15 @@ namespace RemoteTech.Tests
         public const string CompanyDatabase = "rt_demo";
 
         /// <summary>
+        /// Opens the data layer's connection on the demo company database, outside any request.
+        /// </summary>
+        public static void OpenCompanyDatabase()
+        {
+            HttpContext.Current = null;
+            DG.DB.Connection.OpenConnection(Server, CompanyDatabase, User, Password, "RemoteTech");
+        }
+
+        /// <summary>
         /// Points web.config's SqlServer/SqlUser/SqlPassword (read by Environment.GetDBAuthInfo)
         /// at the private server; the password is stored encrypted, as in web.config. Call it after
         /// TestWeb.NewRequest (the settings of a request are the web configuration's).
