@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using DG.DB;
 
 namespace RT.LM
 {
@@ -15,7 +14,7 @@ namespace RT.LM
     /// </remarks>
     public static class License
     {
-        public static bool IsLoaded { get; private set; }
+        public static bool IsLoaded => false;
         public static int LicenseKeyVersion => 0;
         public static string CustomerNumber => "";
         public static string ServerName => "";
@@ -25,13 +24,11 @@ namespace RT.LM
         public static IList<FeatureData> Features => new FeatureData[0];
 
         /// <summary>
-        /// Reads the stored key anew (bReload or not). With no key, or one that cannot be read as a
-        /// key, which is every stored value here (see the remarks), the licence is not loaded.
+        /// With no key, or one that cannot be read as a key, which is every stored value here (see
+        /// the remarks), the licence is not loaded, whether or not bReload asks for a fresh read.
         /// </summary>
         public static void LoadLicenseKey(bool bReload = false)
         {
-            IsLoaded = false;
-            string sLicenseKey = Connection.GetSingleDBValueNZString("SELECT Value FROM CoSystem..RTSysOptions WHERE Name = '4'");
         }
 
         public static int GetUsers(Feature enmFeature) => 0;
