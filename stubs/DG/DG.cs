@@ -2,6 +2,7 @@
 // Only the members that RemoteTech calls. DG.DB works over MySqlConnector against MariaDB; the T-SQL the
 // callers write goes through TSql.ToMariaDB on its way to the server.
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Data;
 using System.Globalization;
@@ -145,9 +146,17 @@ namespace DG.DB
         /// <summary>Parameter names of a procedure of the current database, in order (null when there is none).</summary>
         internal static IList<string> ProcedureParameters(string procedure) => ProcedureParameterModes(procedure)?.Select(p => p.Key).ToList();
 
+        // A procedure's parameters do not change while the program runs, so each is read once per
+        // database (a procedure not found, or without parameters, is looked up again).
+        static readonly ConcurrentDictionary<string, IList<KeyValuePair<string, string>>> procedureParameters =
+            new ConcurrentDictionary<string, IList<KeyValuePair<string, string>>>(StringComparer.OrdinalIgnoreCase);
+
         internal static IList<KeyValuePair<string, string>> ProcedureParameterModes(string procedure)
         {
-            MySqlConnection db = Db(Current);
+            State s = Current;
+            MySqlConnection db = Db(s);
+            string key = s.Database + "." + procedure;
+            if (procedureParameters.TryGetValue(key, out IList<KeyValuePair<string, string>> known)) return known;
             var list = new List<KeyValuePair<string, string>>();
             using (var cmd = new MySqlCommand("SELECT PARAMETER_NAME, PARAMETER_MODE FROM information_schema.PARAMETERS WHERE SPECIFIC_SCHEMA = DATABASE() AND SPECIFIC_NAME = @p AND ROUTINE_TYPE = 'PROCEDURE' AND ORDINAL_POSITION > 0 ORDER BY ORDINAL_POSITION", db))
             {
@@ -155,6 +164,7 @@ namespace DG.DB
                 using (MySqlDataReader r = cmd.ExecuteReader())
                     while (r.Read()) list.Add(new KeyValuePair<string, string>(r.GetString(0), r.GetString(1)));
             }
+            if (list.Count > 0) procedureParameters[key] = list;
             return list;
         }
 

@@ -108,7 +108,8 @@ namespace DG.DB.Utils
             sql.addString("@Name", name);
             var st = new SQLStatement("CoRegValues");
             int value;
-            if (Connection.GetSingleDBValueIsNull(sql.getSQLString()))
+            string current = Connection.GetSingleDBValueNZString(sql.getSQLString());
+            if (current == "")
             {
                 value = 1;
                 st.addInt("KeyID", key);
@@ -119,7 +120,7 @@ namespace DG.DB.Utils
             }
             else
             {
-                value = Connection.GetSingleDBValueInt(sql.getSQLString());
+                value = int.Parse(current, CultureInfo.InvariantCulture);
                 st.addString("Value", (value + 1).ToString(CultureInfo.InvariantCulture));
                 st.Where.Append("KeyID = [@KeyID] AND Name = [@Name]");
                 st.Where.addInt("@KeyID", key);
@@ -140,24 +141,21 @@ namespace DG.DB.Utils
             var sql = new SQLString("SELECT NextValue FROM CoCounters WHERE TableName = [@TableName] AND ColumnName = [@ColumnName]");
             sql.addString("@TableName", table);
             sql.addString("@ColumnName", idColumn);
-            var st = new SQLStatement("CoCounters");
-            int next;
-            if (Connection.GetSingleDBValueIsNull(sql.getSQLString()))
-            {
-                next = Connection.GetSingleDBValueNZInt("SELECT MAX([" + idColumn + "]) FROM [" + table + "]") + 1;
-                st.addString("TableName", table);
-                st.addString("ColumnName", idColumn);
-                st.addInt("NextValue", next + 1);
-                Connection.ExecuteStatement(st, SQLStatement.StatementType.Insert);
-                return next;
-            }
             // the update locks the row until the caller's transaction ends
+            var st = new SQLStatement("CoCounters");
             st.addPreparedString("NextValue", "NextValue + 1");
             st.Where.Append("TableName = [@TableName] AND ColumnName = [@ColumnName]");
             st.Where.addString("@TableName", table);
             st.Where.addString("@ColumnName", idColumn);
-            Connection.ExecuteStatement(st, SQLStatement.StatementType.Update);
-            next = Connection.GetSingleDBValueInt(sql.getSQLString()) - 1;
+            if (Connection.ExecuteStatement(st, SQLStatement.StatementType.Update, false) > 0)
+                return Connection.GetSingleDBValueInt(sql.getSQLString()) - 1;
+
+            int next = Connection.GetSingleDBValueNZInt("SELECT MAX([" + idColumn + "]) FROM [" + table + "]") + 1;
+            st.Reset("CoCounters");
+            st.addString("TableName", table);
+            st.addString("ColumnName", idColumn);
+            st.addInt("NextValue", next + 1);
+            Connection.ExecuteStatement(st, SQLStatement.StatementType.Insert);
             return next;
         }
     }
