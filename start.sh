@@ -1,10 +1,11 @@
 #!/usr/bin/env bash
 # Sets up what this machine lacks, builds and serves RemoteTech on http://127.0.0.1:$RT_WEB_PORT/
-# (default 8080): the private MariaDB (db/server.sh), fastcgi-mono-server4 and nginx, all on
-# 127.0.0.1, with their pids, logs and temp files in .run/.
+# (default 8080): the private MariaDB (db/server.sh), fastcgi-mono-server4, nginx and the local SMTP
+# server whose messages land in .run/mailbox, all on 127.0.0.1, with their pids, logs and temp files
+# in .run/.
 #   ./start.sh         starts the site (restarts the web servers when they run)
-#   ./start.sh stop    stops the web servers and the database
-# Ports: RT_WEB_PORT (8080), RT_FCGI_PORT (9080), RT_DB_PORT (3307).
+#   ./start.sh stop    stops the web servers, the SMTP server and the database
+# Ports: RT_WEB_PORT (8080), RT_FCGI_PORT (9080), RT_DB_PORT (3307), RT_SMTP_PORT (2525).
 set -euo pipefail
 cd "$(dirname "$0")"
 root="$(pwd)"
@@ -13,11 +14,12 @@ web="$root/006_prirorel/web"
 web_port="${RT_WEB_PORT:-8080}"
 fcgi_port="${RT_FCGI_PORT:-9080}"
 export RT_DB_PORT="${RT_DB_PORT:-3307}"
+export RT_SMTP_PORT="${RT_SMTP_PORT:-2525}"
 export MONO_IOMAP=all
 
 stop_web() {
     local name pid
-    for name in nginx fastcgi; do
+    for name in nginx fastcgi smtp; do
         [ -f "$run/$name.pid" ] || continue
         pid="$(cat "$run/$name.pid")"
         kill "$pid" 2>/dev/null || true
@@ -38,6 +40,7 @@ command -v mono >/dev/null || need+=(mono-complete)
 command -v mariadbd >/dev/null || need+=(mariadb-server)
 command -v nginx >/dev/null || need+=(nginx-light)
 command -v fastcgi-mono-server4 >/dev/null || need+=(mono-fastcgi-server4)
+command -v aiosmtpd >/dev/null || need+=(python3-aiosmtpd)
 if [ ${#need[@]} -gt 0 ]; then
     apt-get update -qq
     DEBIAN_FRONTEND=noninteractive apt-get install -y -qq "${need[@]}" >/dev/null
@@ -57,6 +60,9 @@ cat > "$web/appSettings.local.config" <<XML
 XML
 
 stop_web
+# The demo company's e-mail settings point at this server (db/server.sh writes RT_SMTP_PORT).
+aiosmtpd -n -l 127.0.0.1:"$RT_SMTP_PORT" -c aiosmtpd.handlers.Mailbox "$run/mailbox" >"$run/smtp.out" 2>&1 &
+echo $! > "$run/smtp.pid"
 fastcgi-mono-server4 /applications=/:"$web"/ /socket=tcp:127.0.0.1:"$fcgi_port" \
     /logfile="$run/fastcgi.log" /loglevels=Standard >"$run/fastcgi.out" 2>&1 &
 echo $! > "$run/fastcgi.pid"

@@ -7,13 +7,19 @@ INSERT INTO CoCompanies (CompanyID, DBName) VALUES ('demo', 'rt_demo');
 -- admin signs in to the administrator pages and has no agent; tech1 is the technician.
 INSERT INTO CoUsers (UserID, Active, RequireLoginPasswordChange, PasswordExpirationDate, RequireStrongPassword, PasswordAgeLimitDays) VALUES
     ('admin', 1, 0, NULL, 0, NULL),
-    ('tech1', 1, 0, NULL, 0, NULL);
+    ('tech1', 1, 0, NULL, 0, NULL),
+    ('tech2', 1, 0, NULL, 0, NULL);
 
 USE rt_demo;
 
 INSERT INTO ProtectedDataFailures (Name, Context, FailCount, EnabledAfter) VALUES
     ('admin', 'other', 0, NULL),
-    ('tech1', 'other', 0, NULL);
+    ('tech1', 'other', 0, NULL),
+    ('tech2', 'other', 0, NULL);
+
+-- E-mail goes to the local SMTP server that start.sh runs (db/server.sh writes its port).
+UPDATE RTCoOptions SET Value = 'remotetech@demo.example' WHERE Name = 'FromAddress';
+UPDATE RTCoOptions SET Value = '127.0.0.1' WHERE Name = 'SmtpServer';
 
 INSERT INTO DBFileSettings (MaxSize, LocationPath) VALUES (10, '/tmp/remotetech-attachments');
 
@@ -31,15 +37,20 @@ INSERT INTO SCRepairCodes (RepairCodeID, RepairCode, Description) VALUES (1, 'CL
 INSERT INTO PRPayPeriods (PayPeriodID, PayFromDate, PayToDate, Active, Description, PayrollGroupID) VALUES
     (1, DATE_FORMAT(CURDATE(), '%Y-%m-01'), LAST_DAY(CURDATE()), 1, 'Current month', 1);
 
--- The technician tech1: agent, technician with truck warehouse and bin, employee, sales rep.
+-- The technicians tech1 and tech2: agent, technician with truck warehouse and bin; tech1 is also
+-- employee and sales rep.
 INSERT INTO ICWarehouses (WarehouseID, Warehouse, Description, BranchID, WarehouseTypeID) VALUES
-    (2, 'TRUCK1', 'Truck of tech1', 1, 2);
+    (2, 'TRUCK1', 'Truck of tech1', 1, 2),
+    (3, 'TRUCK2', 'Truck of tech2', 1, 2);
 INSERT INTO ICBins (BinID, Bin, Description, WarehouseID, StockTypeID) VALUES
-    (2, 'TRUCK1', 'Truck stock', 2, 1);
+    (2, 'TRUCK1', 'Truck stock', 2, 1),
+    (3, 'TRUCK2', 'Truck stock', 3, 1);
 INSERT INTO SHAgents (AgentID, AgentNumber, PrefFullName, PrefName, UserID, Active, IsManager, BranchID, WorkPhone) VALUES
-    (2, 'T001', 'Tom Tech', 'Tom', 'tech1', 1, 0, 1, '555-0101');
+    (2, 'T001', 'Tom Tech', 'Tom', 'tech1', 1, 0, 1, '555-0101'),
+    (3, 'T002', 'Tina Tech', 'Tina', 'tech2', 1, 0, 1, '555-0102');
 INSERT INTO SCTechnicians (TechnicianID, Active, WarehouseID, BinID, TerritoryID, DeliveryMethodID) VALUES
-    (2, 1, 2, 2, 1, 1);
+    (2, 1, 2, 2, 1, 1),
+    (3, 1, 3, 3, 1, 1);
 INSERT INTO PREmployees (EmployeeID, DeptID, PayrollGroupID) VALUES (2, NULL, 1);
 INSERT INTO ARSalesReps (SalesRepID, Active) VALUES (2, 1);
 

@@ -4,7 +4,8 @@
 #   db/server.sh start   starts it; a new data folder gets the databases from db/[0-9]*.sql
 #   db/server.sh stop    stops it
 #   db/server.sh reset   stops it, drops the data folder and starts it anew
-# RT_DB_PORT (default 3307) and RT_DB_DIR (default .run/mariadb) choose the port and the folder.
+# RT_DB_PORT (default 3307) and RT_DB_DIR (default .run/mariadb) choose the port and the folder;
+# RT_SMTP_PORT (default 2525) is the local SMTP server's port that the demo company sends to.
 set -euo pipefail
 root="$(cd "$(dirname "$0")/.." && pwd)"
 port="${RT_DB_PORT:-3307}"
@@ -40,6 +41,7 @@ start() {
             [ -e "$f" ] || continue
             client < "$f" || { echo "db/server.sh: $f failed" >&2; exit 1; }
         done
+        client rt_demo -e "UPDATE RTCoOptions SET Value = '${RT_SMTP_PORT:-2525}' WHERE Name = 'SmtpPort'"
     fi
 }
 

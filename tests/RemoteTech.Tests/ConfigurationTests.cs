@@ -87,9 +87,12 @@ namespace RemoteTech.Tests
         [Fact]
         public void EmailSettingsComeFromTheCompanyRowsOnceTheCacheIsCleared()
         {
-            Assert.False(Configuration.EmailSettings.Enabled);
             try
             {
+                Connection.Execute("UPDATE RTCoOptions SET Value = '' WHERE Name = 'SmtpServer'");
+                Configuration.EmailSettings.Clear();
+                Assert.False(Configuration.EmailSettings.Enabled);
+
                 Connection.Execute("UPDATE RTCoOptions SET Value = 'smtp.example.com' WHERE Name = 'SmtpServer'");
                 Connection.Execute("UPDATE RTCoOptions SET Value = 'rt@example.com' WHERE Name = 'FromAddress'");
                 Connection.Execute("UPDATE RTCoOptions SET Value = '" + TA.Core.Utils.Crypt.Tools.SimpleCrypt("secret", true) + "' WHERE Name = 'SmtpPassword'");
@@ -98,11 +101,13 @@ namespace RemoteTech.Tests
                 Assert.True(Configuration.EmailSettings.Enabled);
                 Assert.False(Configuration.EmailSettings.FromWebConfig);
                 Assert.Equal("secret", Configuration.EmailSettings.SmtpPassword);
-                Assert.Equal(25, Configuration.EmailSettings.SmtpPort);
             }
             finally
             {
-                Connection.Execute("UPDATE RTCoOptions SET Value = '' WHERE Name IN ('SmtpServer', 'FromAddress', 'SmtpPassword')");
+                // the demo company's settings: the local SMTP server of start.sh
+                Connection.Execute("UPDATE RTCoOptions SET Value = '127.0.0.1' WHERE Name = 'SmtpServer'");
+                Connection.Execute("UPDATE RTCoOptions SET Value = 'remotetech@demo.example' WHERE Name = 'FromAddress'");
+                Connection.Execute("UPDATE RTCoOptions SET Value = '' WHERE Name = 'SmtpPassword'");
                 Configuration.EmailSettings.Clear();
             }
         }

@@ -16,29 +16,11 @@ namespace RemoteTech.Tests
     /// </summary>
     public class SiteTests
     {
-        /// <summary>
-        /// A page as ASP.NET hands it to its handlers: every control the class declares, on the
-        /// given request, with Environment's page set.
-        /// </summary>
-        private static T NewPage<T>(HttpContext context) where T : Page, new()
-        {
-            var page = new T();
-            for (Type type = typeof(T); type != typeof(Page); type = type.BaseType)
-                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                    if (typeof(Control).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
-                        field.SetValue(page, Activator.CreateInstance(field.FieldType));
-            typeof(Page).GetField("_context", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(page, context);
-            typeof(Page).GetField("_request", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(page, context.Request);
-            typeof(Page).GetField("_response", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(page, context.Response);
-            Globals.Environment.Init(page);
-            return page;
-        }
+        private static T NewPage<T>(HttpContext context) where T : Page, new() => TestWeb.NewPage<T>(context);
 
-        private static TField Field<TField>(object page, string name) =>
-            (TField)page.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page);
+        private static TField Field<TField>(object page, string name) => TestWeb.Field<TField>(page, name);
 
-        private static object Call(object target, string method, params object[] args) =>
-            target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+        private static object Call(object target, string method, params object[] args) => TestWeb.Call(target, method, args);
 
         /// <summary>
         /// Signs in through plogin's button handler, as the browser posts it (with the _TZ field).

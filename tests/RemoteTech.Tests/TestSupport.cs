@@ -1,10 +1,16 @@
 using System;
+using System.Collections.Generic;
 using System.Collections.Specialized;
 using System.Configuration;
 using System.IO;
+using System.Linq;
+using System.Net.Http;
 using System.Reflection;
+using System.Runtime.Serialization;
 using System.Web;
+using System.Web.Http;
 using System.Web.SessionState;
+using System.Web.UI;
 
 namespace RemoteTech.Tests
 {
@@ -73,9 +79,9 @@ namespace RemoteTech.Tests
         /// The session a technician's sign-in to the demo company leaves behind (what
         /// InternalUtils.Authenticate and Environment.InitConnection store).
         /// </summary>
-        public static HttpContext SignedIn(string user, int agentID)
+        public static HttpContext SignedIn(string user, int agentID, string url = "http://localhost/online/pcalls.aspx")
         {
-            HttpContext context = NewRequest();
+            HttpContext context = NewRequest(url);
             var session = context.Session;
             session["Company"] = TestDb.Company;
             session["dbDatabase"] = TestDb.CompanyDatabase;
@@ -89,5 +95,99 @@ namespace RemoteTech.Tests
             session["ClientTZOffset"] = 0;
             return context;
         }
+
+        /// <summary>
+        /// A page as ASP.NET hands it to its handlers: every control the class declares, on the
+        /// given request, with Environment's page set.
+        /// </summary>
+        public static T NewPage<T>(HttpContext context) where T : Page, new()
+        {
+            var page = new T();
+            for (Type type = typeof(T); type != typeof(Page); type = type.BaseType)
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                    if (typeof(Control).IsAssignableFrom(field.FieldType) && !field.FieldType.IsAbstract)
+                        field.SetValue(page, Activator.CreateInstance(field.FieldType));
+            typeof(Page).GetField("_context", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(page, context);
+            typeof(Page).GetField("_request", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(page, context.Request);
+            typeof(Page).GetField("_response", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(page, context.Response);
+            Globals.Environment.Init(page);
+            return page;
+        }
+
+        public static TField Field<TField>(object page, string name) =>
+            (TField)page.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page);
+
+        public static object Call(object target, string method, params object[] args) =>
+            target.GetType().GetMethod(method, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public).Invoke(target, args);
+
+        /// <summary>Sets posted form fields of the current request.</summary>
+        public static void Post(HttpContext context, params (string Name, string Value)[] fields)
+        {
+            NameValueCollection form = context.Request.Form;
+            typeof(NameObjectCollectionBase).GetProperty("IsReadOnly", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(form, false);
+            foreach (var field in fields)
+                form[field.Name] = field.Value;
+        }
+    }
+
+    /// <summary>
+    /// A technician's request after the licence check: the session sign-in leaves, the page
+    /// connection opened as RtApiController's constructor and DGPDAPage.OnPreLoad open it, and a
+    /// transaction around the job that Dispose rolls back, so a test leaves the demo data as it
+    /// found it. (A job that rolls back on an error ends that transaction with its own.)
+    /// </summary>
+    public sealed class TechRequest : IDisposable
+    {
+        public const string Transaction = "test";
+        public readonly HttpContext Context;
+
+        public TechRequest(string user = "tech1", int agentID = 2, string url = "http://localhost/online/pcalls.aspx")
+        {
+            Context = TestWeb.SignedIn(user, agentID, url);
+            Globals.Environment.OpenPageConnection(true, false);
+            DG.DB.Connection.BeginTrans(Transaction);
+        }
+
+        /// <summary>
+        /// An API controller as Web API hands it to an action, made without its constructor (whose
+        /// licence check refuses every technician) on this request's open connection.
+        /// </summary>
+        public T Controller<T>(string url = "http://localhost/api/calls") where T : ApiController
+        {
+            var controller = (T)FormatterServices.GetUninitializedObject(typeof(T));
+            typeof(ApiController).GetConstructor(BindingFlags.Instance | BindingFlags.NonPublic, null, Type.EmptyTypes, null).Invoke(controller, null);
+            controller.Request = new HttpRequestMessage(HttpMethod.Get, url);
+            controller.Configuration = new HttpConfiguration();
+            return controller;
+        }
+
+        public T Page<T>() where T : Page, new() => TestWeb.NewPage<T>(Context);
+
+        public void Dispose()
+        {
+            HttpContext.Current = Context;
+            DG.DB.Connection.RollbackTrans(Transaction);
+            Globals.Environment.ClosePageConnection();
+        }
+    }
+
+    /// <summary>The messages the local SMTP server of start.sh has received (.run/mailbox).</summary>
+    public static class TestMail
+    {
+        static readonly string Mailbox = Path.Combine(RepositoryRoot(), ".run", "mailbox", "new");
+
+        static string RepositoryRoot()
+        {
+            string dir = Path.GetDirectoryName(typeof(TestMail).Assembly.Location);
+            while (!File.Exists(Path.Combine(dir, "RemoteTech.sln")))
+                dir = Path.GetDirectoryName(dir);
+            return dir;
+        }
+
+        /// <summary>The raw text of every message received, oldest first.</summary>
+        public static List<string> Messages() =>
+            Directory.Exists(Mailbox)
+                ? Directory.GetFiles(Mailbox).OrderBy(File.GetLastWriteTimeUtc).Select(File.ReadAllText).ToList()
+                : new List<string>();
     }
 }
