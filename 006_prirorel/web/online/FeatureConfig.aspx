@@ -331,27 +331,27 @@
                                     </ItemTemplate>
                                 </asp:DataList>
                             </asp:Panel>
+                        </asp:Panel>
 
-                            <asp:Panel ID="pnlEmailSettings" runat="server" Visible="false">
-                                <asp:Label ID="lblEmailSettingsFromWebConfig" runat="server" /><br />
-                                <asp:Label ID="lblSmtpServer" runat="server" AssociatedControlID="txtSmtpServer" />
-                                <asp:TextBox ID="txtSmtpServer" runat="server" /><br />
-                                <asp:Label ID="lblSmtpPort" runat="server" AssociatedControlID="txtSmtpPort" />
-                                <asp:TextBox ID="txtSmtpPort" runat="server" Columns="5" /><br />
-                                <asp:CheckBox ID="chkEnableSSL" runat="server" /><br />
-                                <asp:Label ID="lblFromAddress" runat="server" AssociatedControlID="txtFromAddress" />
-                                <asp:TextBox ID="txtFromAddress" runat="server" /><br />
-                                <asp:Label ID="lblSmtpUser" runat="server" AssociatedControlID="txtSmtpUser" />
-                                <asp:TextBox ID="txtSmtpUser" runat="server" /><br />
-                                <asp:Label ID="lblSmtpPassword" runat="server" AssociatedControlID="txtSmtpPassword" />
-                                <asp:TextBox ID="txtSmtpPassword" runat="server" TextMode="Password" /><br />
-                                <asp:Label ID="lblSmtpDomain" runat="server" AssociatedControlID="txtSmtpDomain" />
-                                <asp:TextBox ID="txtSmtpDomain" runat="server" /><br />
-                                <asp:Button ID="btnSaveEmailSettings" runat="server" OnClick="btnSaveEmailSettings_Click" /><br />
-                                <asp:Label ID="lblToAddress" runat="server" AssociatedControlID="txtToAddress" />
-                                <asp:TextBox ID="txtToAddress" runat="server" />
-                                <asp:Button ID="btnTestSettings" runat="server" OnClick="btnTestSettings_Click" />
-                            </asp:Panel>
+                        <asp:Panel ID="pnlEmailSettings" runat="server" Visible="false">
+                            <asp:Label ID="lblEmailSettingsFromWebConfig" runat="server" /><br />
+                            <asp:Label ID="lblSmtpServer" runat="server" AssociatedControlID="txtSmtpServer" />
+                            <asp:TextBox ID="txtSmtpServer" runat="server" /><br />
+                            <asp:Label ID="lblSmtpPort" runat="server" AssociatedControlID="txtSmtpPort" />
+                            <asp:TextBox ID="txtSmtpPort" runat="server" Columns="5" /><br />
+                            <asp:CheckBox ID="chkEnableSSL" runat="server" /><br />
+                            <asp:Label ID="lblFromAddress" runat="server" AssociatedControlID="txtFromAddress" />
+                            <asp:TextBox ID="txtFromAddress" runat="server" /><br />
+                            <asp:Label ID="lblSmtpUser" runat="server" AssociatedControlID="txtSmtpUser" />
+                            <asp:TextBox ID="txtSmtpUser" runat="server" /><br />
+                            <asp:Label ID="lblSmtpPassword" runat="server" AssociatedControlID="txtSmtpPassword" />
+                            <asp:TextBox ID="txtSmtpPassword" runat="server" TextMode="Password" /><br />
+                            <asp:Label ID="lblSmtpDomain" runat="server" AssociatedControlID="txtSmtpDomain" />
+                            <asp:TextBox ID="txtSmtpDomain" runat="server" /><br />
+                            <asp:Button ID="btnSaveEmailSettings" runat="server" OnClick="btnSaveEmailSettings_Click" /><br />
+                            <asp:Label ID="lblToAddress" runat="server" AssociatedControlID="txtToAddress" />
+                            <asp:TextBox ID="txtToAddress" runat="server" />
+                            <asp:Button ID="btnTestSettings" runat="server" OnClick="btnTestSettings_Click" />
                         </asp:Panel>
                     </asp:Panel>
                 </td>

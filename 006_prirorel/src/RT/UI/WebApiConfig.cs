@@ -1,5 +1,6 @@
 using System;
 using System.Web.Http;
+using System.Web.Http.Dispatcher;
 using RT.UI.Controllers;
 
 namespace RT.UI {
@@ -21,6 +22,8 @@ namespace RT.UI {
         /// just one.
         /// </summary>
         public static void Register(HttpConfiguration config) {
+            config.Services.Replace(typeof(IHttpControllerActivator), new RtControllerActivator());
+
             config.Routes.MapHttpRoute(
                 name: "ControllerActionIdApi",
                 routeTemplate: "rpc/{action}",
