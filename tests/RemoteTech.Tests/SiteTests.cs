@@ -95,6 +95,11 @@ namespace RemoteTech.Tests
             Globals.Environment.ClosePageConnection();
 
             Assert.Equal(!before, Field<System.Web.UI.WebControls.CheckBox>(page, "chkOwnLaborOnly").Checked);
+
+            // the option as it was
+            Field<System.Web.UI.WebControls.CheckBox>(page, "chkOwnLaborOnly").Checked = before;
+            Call(page, "btnBack_Click", page, EventArgs.Empty);
+            Globals.Environment.ClosePageConnection();
         }
 
         private static int Probe(string action, string companyid)
