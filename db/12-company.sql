@@ -105,6 +105,31 @@ CREATE TABLE DBFileSettings (
     LocationPath VARCHAR(255) NOT NULL
 );
 
+-- Attachment files (stored in NetworkFilePath as <name>_<DBFileID>_0<ext>) and the records they
+-- are linked to (DBFileLinkTypeID = RemoteTechObj.LinkTypes, 2 service calls).
+CREATE TABLE DBFiles (
+    DBFileID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    DBFileTypeID INT NOT NULL DEFAULT 1,
+    FileName VARCHAR(255) NOT NULL,
+    Description VARCHAR(255) NULL,
+    NetworkFilePath VARCHAR(255) NOT NULL,
+    MimeHeader VARCHAR(100) NULL,
+    FileSize VARCHAR(20) NULL,
+    CreatorID VARCHAR(50) NULL,
+    CreateDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    UpdatorID VARCHAR(50) NULL,
+    LastUpdate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP
+);
+
+CREATE TABLE DBFileLinks (
+    DBFileLinkID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    DBFileID INT NOT NULL,
+    LinkID INT NOT NULL,
+    DBFileLinkTypeID INT NOT NULL,
+    KEY (LinkID, DBFileLinkTypeID),
+    KEY (DBFileID)
+);
+
 -- ---------------------------------------------------------------------------------------------
 -- Agents, employees, customers
 -- ---------------------------------------------------------------------------------------------
@@ -543,6 +568,7 @@ CREATE TABLE SCCalls (
     NoteFlag INT NOT NULL DEFAULT 0,
     SendInvoiceToTech INT NULL,
     CheckOutTime DATETIME NULL,
+    CheckOutByDevice TINYINT(1) NOT NULL DEFAULT 0,
     RescheduledCallID INT NULL,
     MasterCallID INT NULL,
     BadSynchData VARCHAR(1024) NULL,

@@ -338,7 +338,6 @@ WHERE hm.ReportID = [@ReportID]");
                 calldata.MACAddress = loResults.NZFieldValueString("MACAddress");
                 calldata.WorkOrderID = loResults.FieldValueInt("WorkOrderID");
                 calldata.WorkOrderNumber = loResults.FieldValueString("WorkOrderNumber");
-                calldata.EstStartDate = loResults.FieldValueDateTime("EstStartDate");
                 calldata.PONumber = loResults.NZFieldValueString("PONumber");
                 calldata.DueDate = loResults.NZFieldValueDateTime("ReqDate");
                 calldata.EstStartDate = loResults.NZFieldValueDateTime("EstStartDate");
