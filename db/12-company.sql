@@ -229,6 +229,35 @@ CREATE TABLE SHTimeZoneCodes (
     TimeZoneTransitionID INT NULL
 );
 
+-- Service-hour calendars (SCCalls.ServiceHourCodeID; code 1 prices labor): the business hours of
+-- each weekday (DayOfWeek as DAYOFWEEK(): 1 Sunday .. 7 Saturday; IsOpen 0 = closed all day) and
+-- holidays (closed, or open with their own hours). Time outside business hours is overtime.
+CREATE TABLE SHServiceHourCodes (
+    ServiceHourCodeID INT NOT NULL PRIMARY KEY,
+    ServiceHourCode VARCHAR(25) NOT NULL,
+    Description VARCHAR(100) NOT NULL,
+    Active TINYINT(1) NOT NULL DEFAULT 1
+);
+
+CREATE TABLE SHServiceHours (
+    ServiceHourCodeID INT NOT NULL,
+    DayOfWeek INT NOT NULL,
+    IsOpen TINYINT(1) NOT NULL DEFAULT 1,
+    StartHour TIME NULL,
+    EndHour TIME NULL,
+    PRIMARY KEY (ServiceHourCodeID, DayOfWeek)
+);
+
+CREATE TABLE SHHolidays (
+    ServiceHourCodeID INT NOT NULL,
+    HolidayDate DATE NOT NULL,
+    Description VARCHAR(100) NOT NULL,
+    IsOpen TINYINT(1) NOT NULL DEFAULT 0,
+    StartHour TIME NULL,
+    EndHour TIME NULL,
+    PRIMARY KEY (ServiceHourCodeID, HolidayDate)
+);
+
 -- The entities notes belong to (Globals.Constants.NoteEntities), for EntityTypeID.
 CREATE TABLE SHNoteEntities (
     EntityTypeID INT NOT NULL PRIMARY KEY,
@@ -621,7 +650,8 @@ CREATE TABLE SCQReports (
     LastUpdate DATETIME NULL
 );
 
--- ReportLaborID comes from the table counter or the dispatch procedures.
+-- ReportLaborID comes from the table counter or the dispatch procedures. Rates and amounts
+-- (regular and overtime labor in Amount, travel in TravelAmount) are RT_SCCallCalcReportLabors's.
 CREATE TABLE SCQReportLabors (
     ReportLaborID INT NOT NULL PRIMARY KEY,
     CallID INT NOT NULL,
@@ -638,6 +668,11 @@ CREATE TABLE SCQReportLabors (
     OvertimeHours DOUBLE NULL,
     ActualHours DOUBLE NULL,
     InterruptHours DOUBLE NULL,
+    LaborRate DOUBLE NULL,
+    OvertimeRate DOUBLE NULL,
+    TravelRate DOUBLE NULL,
+    Amount DOUBLE NULL,
+    TravelAmount DOUBLE NULL,
     ActivityCodeID INT NOT NULL,
     RecalcNeeded TINYINT(1) NOT NULL DEFAULT 1,
     Remarks VARCHAR(1024) NULL,
@@ -1204,6 +1239,17 @@ CREATE TABLE PRActivityCodes (
     RequireSalesRep TINYINT(1) NOT NULL DEFAULT 0,
     RequireDescription TINYINT(1) NOT NULL DEFAULT 0,
     DeptID INT NULL
+);
+
+-- Hourly labor rates by activity code (the row with ActivityCodeID NULL for every other code):
+-- regular, overtime and travel hours; RT_SCCallCalcReportLabors prices the labor rows with them.
+CREATE TABLE SCLaborRates (
+    LaborRateID INT NOT NULL PRIMARY KEY,
+    ActivityCodeID INT NULL,
+    LaborRate DOUBLE NOT NULL DEFAULT 0,
+    OvertimeRate DOUBLE NOT NULL DEFAULT 0,
+    TravelRate DOUBLE NOT NULL DEFAULT 0,
+    UNIQUE KEY (ActivityCodeID)
 );
 
 CREATE TABLE PRPayPeriods (
