@@ -1,0 +1,400 @@
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Net;
+using System.Web.Http;
+using System.Web.UI.WebControls;
+using prirorel.RemoteTechObj;
+using prirorel.RemoteTechWS;
+using prirorel.ServerBLObjects;
+using RT.UI.Controllers;
+using Xunit;
+using static RemoteTech.Tests.TestWeb;
+
+namespace RemoteTech.Tests
+{
+    /// <summary>
+    /// A call's labor (db/43-labor.sql, db/53-demo-labor.sql): dispatch, arrival, departure and
+    /// undispatch of tech2 (agent 3) on its calls 1301 (labor rows 1301 of tech2 and 1302 of
+    /// tech1, report totals labor 300 / travel 40) and 1302, odometers, labor remarks, and the
+    /// labor pages; business hours 08:00-17:00 on weekdays, rates 80 / 120 overtime / 40 travel.
+    /// </summary>
+    public class LaborTests
+    {
+        const string Tech2 = "tech2";
+        const int Agent2 = 3;
+
+        static TechRequest Tech2Request(string url = "http://localhost/online/pcalls.aspx") => new TechRequest(Tech2, Agent2, url);
+
+        static DateTime At(int day, int hour, int minute = 0) => new DateTime(2024, 1, day, hour, minute, 0, DateTimeKind.Local);
+
+        static double Number(string sql) => DG.DB.Connection.GetSingleDBValueNZDouble(sql);
+
+        static string Text(string sql) => DG.DB.Connection.GetSingleDBValueNZString(sql);
+
+        static void Option(int feature, string name, string value) =>
+            DG.DB.Connection.Execute("UPDATE RTFeatureOptions SET Value = '" + value + "' WHERE RTFeatureID = " + feature + " AND TechnicianID IS NULL AND Name = '" + name + "'");
+
+        static void HelpDesk(bool on) =>
+            DG.DB.Connection.Execute("UPDATE RTCoOptions SET Value = '" + (on ? "1" : "0") + "' WHERE Name = 'EnableHelpDesk'");
+
+        /// <summary>Columns of a labor row joined by '/', NULL as 0.</summary>
+        static string Labor(int id, string columns) =>
+            Text("SELECT CONCAT_WS('/', " + string.Join(", ", columns.Split(',').Select(c => "COALESCE(" + c.Trim() + ", 0)")) + ") FROM SCQReportLabors WHERE ReportLaborID = " + id);
+
+        static string Time(int id, string column) =>
+            Text("SELECT DATE_FORMAT(" + column + ", '%Y-%m-%d %H:%i') FROM SCQReportLabors WHERE ReportLaborID = " + id);
+
+        static string Report(int callID) =>
+            Text("SELECT CONCAT(LaborAmount, '/', TravelAmount) FROM SCQReports WHERE CallID = " + callID);
+
+        static int NewestLabor(int callID) =>
+            (int)Number("SELECT MAX(ReportLaborID) FROM SCQReportLabors WHERE CallID = " + callID);
+
+        static HttpResponseException Refusal(Action action) => Assert.Throws<HttpResponseException>(action);
+
+        static int Dispatch(CallsController calls, int callID, DateTime time, double? odometer = null)
+        {
+            Call call = calls.Dispatch(callID, new CallsController.TimeAndOdometer { Time = time, Odometer = odometer });
+            return call.LaborRecords.Last(l => l.TechnicianID == Agent2).ServerReportLaborID;
+        }
+
+        // ---- C4-C9: the API jobs -------------------------------------------------------------
+
+        [Fact]
+        public void DispatchOpensALaborRowAndDispatchesTheCall()
+        {
+            using (var r = Tech2Request())
+            {
+                var calls = r.Controller<CallsController>();
+                Call call = calls.Dispatch(1302, new CallsController.TimeAndOdometer { Time = At(3, 8), Odometer = 500 });
+
+                Labor labor = Assert.Single(call.LaborRecords);
+                Assert.Equal("D", call.Status);
+                Assert.Equal(At(3, 8), labor.Dispatch);
+                Assert.Equal("500", Labor(labor.ServerReportLaborID, "BeginOdometer"));
+                Assert.Equal("1302", Text("SELECT CallID FROM SCDispatches WHERE TechnicianID = 3"));
+                Technician tech = SBL_Utils.getTechStatus(Agent2);
+                Assert.Equal(labor.ServerReportLaborID, tech.DispatchedLaborID);
+            }
+        }
+
+        [Fact]
+        public void ArriveSetsTheArrivalTravelAndEndOdometer()
+        {
+            using (var r = Tech2Request())
+            {
+                var calls = r.Controller<CallsController>();
+                int laborID = Dispatch(calls, 1302, At(3, 8), 500);
+                calls.Arrive(1302, laborID, new CallsController.TimeAndOdometer { Time = At(3, 8, 45), Odometer = 512 });
+
+                Assert.Equal("2024-01-03 08:45", Time(laborID, "ArrivalDate"));
+                Assert.Equal("512/12/0.75/30", Labor(laborID, "EndOdometer, Mileage, TravelHours, TravelAmount"));
+                Assert.Equal("0/30", Report(1302));
+            }
+        }
+
+        [Fact]
+        public void DepartSetsTheHoursAndPricesTheLabor()
+        {
+            using (var r = Tech2Request())
+            {
+                var calls = r.Controller<CallsController>();
+                int laborID = Dispatch(calls, 1302, At(3, 8));
+                calls.Arrive(1302, laborID, new CallsController.TimeAndOdometer { Time = At(3, 8, 45) });
+                Call call = calls.Depart(1302, laborID, At(3, 12, 45));
+
+                Assert.Equal(At(3, 12, 45), call.LaborRecords.Single().Departure);
+                Assert.Equal("4/0/320", Labor(laborID, "LaborHours, OvertimeHours, Amount"));
+                Assert.Equal("320/30", Report(1302));
+                Assert.True(SBL_Utils.getTechStatus(Agent2).Departed);
+            }
+        }
+
+        [Fact]
+        public void UndispatchBeforeArrivalRemovesTheDispatchOnlyLabor()
+        {
+            using (var r = Tech2Request())
+            {
+                var calls = r.Controller<CallsController>();
+                int laborID = Dispatch(calls, 1302, At(3, 8));
+                Call call = calls.Undispatch(1302, laborID, At(3, 8, 10));
+
+                Assert.Empty(call.LaborRecords);
+                Assert.Equal("P", call.Status);
+                Assert.Equal(0, SBL_Utils.getTechStatus(Agent2).DispatchedCallID);
+            }
+        }
+
+        [Fact]
+        public void UpdateOdometersRecalculatesTheMileage()
+        {
+            using (var r = Tech2Request())
+            {
+                r.Controller<CallsController>().UpdateOdometers(1301, 1301, new CallsController.OdometerEntries { OdometerStart = 110, OdometerEnd = 150 });
+
+                Assert.Equal("110/150/40/160", Labor(1301, "BeginOdometer, EndOdometer, Mileage, Amount"));
+                Assert.Equal("300/40", Report(1301));
+            }
+        }
+
+        [Fact]
+        public void LaborRemarksAndNotesAreSavedWithTheHelpDesk()
+        {
+            using (var r = Tech2Request())
+            {
+                HelpDesk(true);
+                var calls = r.Controller<CallsController>();
+                calls.UpdateLaborRemarks(1301, 1301, " Feeder roller replaced ");
+                Call call = calls.UpdateLaborNotes(1301, 1301, "Customer asked for a quote");
+
+                Assert.Equal("Feeder roller replaced/Customer asked for a quote", Labor(1301, "Remarks, Notes"));
+                Assert.Equal("Feeder roller replaced", call.LaborRecords.Single(l => l.ServerReportLaborID == 1301).Remarks);
+            }
+        }
+
+        // ---- C1-C3: the labor pages ----------------------------------------------------------
+
+        static T CallPage<T>(TechRequest r) where T : System.Web.UI.Page, new()
+        {
+            T page = r.Page<T>();
+            Call(page, "acquireHiddenValues", new object[] { new[] { "CallID" } });
+            Call(page, "ReloadCall");
+            return page;
+        }
+
+        [Fact]
+        public void LaborListShowsTheRowsAndQuickAddsOne()
+        {
+            using (var r = Tech2Request("http://localhost/online/plabor.aspx?CallID=1301"))
+            {
+                plabor page = CallPage<plabor>(r);
+                string F(DateTime t) => Globals.Environment.Format.DateTime(t);
+                Field<TextBox>(page, "txtDispatch").Text = F(At(2, 13));
+                Field<TextBox>(page, "txtArrival").Text = F(At(2, 13, 30));
+                Field<TextBox>(page, "txtDeparture").Text = F(At(2, 15, 30));
+                Call(page, "btnQuickAddLabor_Click", null, EventArgs.Empty);
+
+                int laborID = NewestLabor(1301);
+                Assert.Equal("0.5/2/0/160/20", Labor(laborID, "TravelHours, LaborHours, OvertimeHours, Amount, TravelAmount"));
+                Assert.Equal("460/60", Report(1301));
+                var list = Field<WebControls.Controls.pListControl>(page, "lstLabor");
+                Assert.Equal(3, ((Labor[])list.Data).Length);
+                Assert.True(Field<Panel>(page, "pnlAddLabor").Visible);
+                Assert.Equal(RT.Localization.Strings.EDIT, list.HyperlinkText);
+            }
+        }
+        static plaboredit EditPage(TechRequest r, int laborID)
+        {
+            plaboredit page = CallPage<plaboredit>(r);
+            Call(page, "acquireHiddenValues", new object[] { new[] { "_iReportLaborID" } });
+            Call(page, "setPageHiddenValue", "_iReportLaborID", laborID.ToString());
+            Call(page, "LoadUI");
+            return page;
+        }
+
+        [Fact]
+        public void LaborEditSavesTheRecord()
+        {
+            using (var r = Tech2Request("http://localhost/online/plaboredit.aspx?ID=1301&CallID=1301"))
+            {
+                plaboredit page = EditPage(r, 1301);
+                Field<DropDownList>(page, "ddlActivityCode").SelectedValue = "1301";
+                Field<TextBox>(page, "txtDeparture").Text = Globals.Environment.Format.DateTime(At(2, 12));
+                Field<TextBox>(page, "txtOdoEnd").Text = "125";
+                Call(page, "btnOK_Click", null, EventArgs.Empty);
+
+                Assert.EndsWith("plabor.aspx?CallID=1301", r.Context.Response.RedirectLocation);
+                Assert.Equal("1301/3/25/240", Labor(1301, "ActivityCodeID, LaborHours, Mileage, Amount"));
+                Assert.Equal("380/40", Report(1301));
+            }
+        }
+
+        /// <summary>An interruption row of lstInterruptions as its template makes it.</summary>
+        static DataListCommandEventArgs InterruptionCommand(string command, int detailID, int codeID = 0, string description = "", string minutes = "")
+        {
+            var item = new DataListItem(0, ListItemType.Item);
+            var code = new DropDownList { ID = "ddlInterruptCode" };
+            code.Items.Add(new ListItem("", codeID.ToString()));
+            var button = new Button { ID = "btnAddInterrupt", CommandName = command, CommandArgument = detailID.ToString() };
+            item.Controls.Add(code);
+            item.Controls.Add(new TextBox { ID = "txtDescription", Text = description });
+            item.Controls.Add(new TextBox { ID = "txtMinutes", Text = minutes });
+            item.Controls.Add(button);
+            return new DataListCommandEventArgs(item, button, new CommandEventArgs(command, detailID.ToString()));
+        }
+
+        [Fact]
+        public void LaborEditAddsAndRemovesInterruptions()
+        {
+            using (var r = Tech2Request("http://localhost/online/plaboredit.aspx?ID=1302&CallID=1301"))
+            {
+                plaboredit page = EditPage(r, 1302);
+                Call(page, "lstInterruptions_ItemCommand", null, InterruptionCommand("+", 0, 1301, "Lunch", "30"));
+                Assert.Equal("2:1301:Lunch:0.5|0.75", Text("SELECT CONCAT(MAX(i.DetailID), ':', MAX(i.InterruptCodeID), ':', MAX(i.Description), ':', MAX(i.Hours), '|', MAX(l.InterruptHours)) FROM SCQReportInterrupts i INNER JOIN SCQReportLabors l ON l.ReportLaborID = i.ReportLaborID WHERE i.ReportLaborID = 1302 AND i.DetailID = 2"));
+
+                Call(page, "lstInterruptions_ItemCommand", null, InterruptionCommand("X", 1));
+                Assert.Equal("2", Text("SELECT GROUP_CONCAT(DetailID) FROM SCQReportInterrupts WHERE ReportLaborID = 1302"));
+                Assert.Equal("0.5", Labor(1302, "InterruptHours"));
+            }
+        }
+
+        [Fact]
+        public void LaborEditDeletesTheRecord()
+        {
+            using (var r = Tech2Request("http://localhost/online/plaboredit.aspx?ID=1302&CallID=1301"))
+            {
+                plaboredit page = EditPage(r, 1302);
+                Field<CheckBox>(page, "chkDelete").Checked = true;
+                Call(page, "btnOK_Click", null, EventArgs.Empty);
+
+                Assert.Equal("", Labor(1302, "ReportLaborID"));
+                Assert.Equal("0", Text("SELECT COUNT(*) FROM SCQReportInterrupts WHERE ReportLaborID = 1302"));
+                Assert.Equal("160/20", Report(1301));
+            }
+        }
+
+        [Fact]
+        public void QuickLaborAddsPhoneSupportAndTheCallRemarks()
+        {
+            using (var r = Tech2Request("http://localhost/online/pquicklabor.aspx?CallID=1301"))
+            {
+                pquicklabor page = CallPage<pquicklabor>(r);
+                Call(page, "acquireHiddenValues", new object[] { new[] { "_dtStart" } });
+                DateTime start = DateTime.Now.AddMinutes(-30);
+                Call(page, "setPageHiddenValue", "_dtStart", start.Ticks.ToString());
+                Call(page, "LoadUI");
+                var codes = Field<DropDownList>(page, "ddlActivityCode");
+                Assert.Equal(new[] { "1302", "1303" }, codes.Items.Cast<ListItem>().Select(i => i.Value));
+                codes.SelectedValue = "1303";
+                Field<TextBox>(page, "txtRemarks").Text = "Walked the customer through the scanner settings";
+                Call(page, "btnOK_Click", null, EventArgs.Empty);
+
+                int laborID = NewestLabor(1301);
+                Assert.Equal("1303/0", Labor(laborID, "ActivityCodeID, TravelHours"));
+                Assert.InRange(double.Parse(Labor(laborID, "ActualHours"), CultureInfo.InvariantCulture), 0.49, 0.51);
+                Assert.Equal("Walked the customer through the scanner settings", Text("SELECT Notes FROM SCCalls WHERE CallID = 1301"));
+                Assert.EndsWith("calldetails/#/1301", r.Context.Response.RedirectLocation);
+            }
+        }
+
+        // ---- the rules the jobs rest on -------------------------------------------------------
+
+        /// <summary>
+        /// Dispatching while dispatched to another call answers 409 ALREADY_DISPATCHED; a second
+        /// dispatch to a call with the technician's labor needs AdvancedLaborOptions.ReDispatch.
+        /// </summary>
+        [Theory]
+        [InlineData(true, "1", HttpStatusCode.Conflict, "ALREADY_DISPATCHED")]
+        [InlineData(false, "0", HttpStatusCode.Forbidden, "INSUFFICIENT_RIGHTS")]
+        public void DispatchIsRefused(bool dispatchedElsewhere, string reDispatch, HttpStatusCode status, string reason)
+        {
+            using (var r = Tech2Request())
+            {
+                var calls = r.Controller<CallsController>();
+                Option(47, "ReDispatch", reDispatch);
+                if (dispatchedElsewhere)
+                    Dispatch(calls, 1302, At(3, 8));
+                var refusal = Refusal(() => calls.Dispatch(1301, new CallsController.TimeAndOdometer { Time = At(3, 9) }));
+
+                Assert.Equal(status, refusal.Response.StatusCode);
+                Assert.Equal(reason, refusal.Response.ReasonPhrase);
+                Assert.Equal(dispatchedElsewhere ? "1302" : "", Text("SELECT GROUP_CONCAT(CallID) FROM SCDispatches WHERE TechnicianID = 3"));
+            }
+        }
+
+        [Fact]
+        public void ArrivalOnALaborRowThatIsNotTheDispatchedOneIsRefused()
+        {
+            using (var r = Tech2Request())
+            {
+                var calls = r.Controller<CallsController>();
+                Dispatch(calls, 1301, At(3, 8));
+                var refusal = Refusal(() => calls.Arrive(1301, 1301, new CallsController.TimeAndOdometer { Time = At(3, 9) }));
+
+                Assert.Equal(HttpStatusCode.Conflict, refusal.Response.StatusCode);
+                Assert.Equal("INCORRECT_LABOR_RECORD", refusal.Response.ReasonPhrase);
+                Assert.Equal("2024-01-02 09:00", Time(1301, "ArrivalDate"));
+            }
+        }
+
+        /// <summary>
+        /// Undispatch before arrival needs UndispatchPreArrival, after departure
+        /// UndispatchPostCompletion (off in the demo data); arrived and not departed never.
+        /// </summary>
+        [Theory]
+        [InlineData(0, "INSUFFICIENT_RIGHTS")]
+        [InlineData(1, "INCOMPATIBLE_STATUS")]
+        [InlineData(2, "INSUFFICIENT_RIGHTS")]
+        public void UndispatchIsRefused(int stage, string reason)
+        {
+            using (var r = Tech2Request())
+            {
+                var calls = r.Controller<CallsController>();
+                Option(47, "UndispatchPreArrival", "0");
+                int laborID = Dispatch(calls, 1302, At(3, 8));
+                if (stage >= 1)
+                    calls.Arrive(1302, laborID, new CallsController.TimeAndOdometer { Time = At(3, 8, 30) });
+                if (stage >= 2)
+                    calls.Depart(1302, laborID, At(3, 10));
+                var refusal = Refusal(() => calls.Undispatch(1302, laborID, At(3, 11)));
+
+                Assert.Equal(HttpStatusCode.Forbidden, refusal.Response.StatusCode);
+                Assert.Equal(reason, refusal.Response.ReasonPhrase);
+                Assert.Equal("1302", Text("SELECT CallID FROM SCDispatches WHERE TechnicianID = 3"));
+            }
+        }
+
+        [Fact]
+        public void LaborRemarksWithoutTheHelpDeskAreRefused()
+        {
+            using (var r = Tech2Request())
+            {
+                var refusal = Refusal(() => r.Controller<CallsController>().UpdateLaborRemarks(1301, 1301, "Not saved"));
+
+                Assert.Equal(HttpStatusCode.Forbidden, refusal.Response.StatusCode);
+                Assert.Equal("Feeder cleaned", Labor(1301, "Remarks"));
+            }
+        }
+
+        /// <summary>
+        /// Labor hours split along the calendar: regular inside 08:00-17:00 on weekdays, overtime
+        /// outside it, on Saturday and on the New Year's Day holiday; priced 80 / 120.
+        /// </summary>
+        [Theory]
+        [InlineData(2, 16, 18, "1/1/200")]
+        [InlineData(2, 7, 9, "1/1/200")]
+        [InlineData(6, 10, 12, "0/2/240")]
+        [InlineData(1, 10, 12, "0/2/240")]
+        public void HoursSplitIntoRegularAndOvertime(int day, int arrival, int departure, string expected)
+        {
+            using (var r = Tech2Request())
+            {
+                new SBL_Call().AddLabor(1301, At(1, 8), At(day, arrival), At(day, departure), 0, "", "");
+
+                Assert.Equal(expected, Labor(NewestLabor(1301), "LaborHours, OvertimeHours, Amount"));
+            }
+        }
+
+        /// <summary>The edit page's validations: an alert, and the labor row unchanged.</summary>
+        [Theory]
+        [InlineData("txtDeparture", "2024-01-02 08:00")]
+        [InlineData("txtOdoEnd", "90")]
+        [InlineData("txtOdoStart", "-5")]
+        public void LaborEditRefusesInvalidValues(string control, string value)
+        {
+            using (var r = Tech2Request("http://localhost/online/plaboredit.aspx?ID=1301&CallID=1301"))
+            {
+                plaboredit page = EditPage(r, 1301);
+                Field<TextBox>(page, control).Text = control == "txtDeparture"
+                    ? Globals.Environment.Format.DateTime(DateTime.ParseExact(value, "yyyy-MM-dd HH:mm", CultureInfo.InvariantCulture))
+                    : value;
+                Call(page, "btnOK_Click", null, EventArgs.Empty);
+
+                Assert.True(page.ClientScript.IsClientScriptBlockRegistered(page.GetType(), "msgbox"));
+                Assert.Null(r.Context.Response.RedirectLocation);
+                Assert.Equal("2/100/120", Labor(1301, "LaborHours, BeginOdometer, EndOdometer"));
+            }
+        }
+    }
+}
