@@ -231,8 +231,9 @@ BEGIN
 END //
 
 -- The labor rows of the call (SuperID = ReportLaborID, the key of the interruptions; LaborType
--- 0 the call's technician, 1 an assistant; DispatchHistoryID the dispatch that made the row) and
--- the interruptions of those rows.
+-- 0 the call's technician, 1 an assistant; DispatchHistoryID the dispatch that made the row;
+-- the amount of its regular and overtime hours in the home currency) and the interruptions of
+-- those rows.
 CREATE PROCEDURE RT_LoadCallLabors(
     IN vi_CallID INT)
 BEGIN
@@ -254,7 +255,7 @@ BEGIN
         l.LaborHours AS StandardHours,
         l.OvertimeHours,
         CAST(NULL AS DOUBLE) AS Amount,
-        CAST(NULL AS DOUBLE) AS AmountHome
+        l.Amount AS AmountHome
     FROM SCQReportLabors l
         LEFT JOIN SHAgents a ON a.AgentID = l.TechnicianID
     WHERE l.CallID = vi_CallID
@@ -405,6 +406,241 @@ BEGIN
     UPDATE SCCalls c
     SET c.CheckOutTime = NULL, c.CheckOutByDevice = 0
     WHERE c.CallID = CallID;
+END //
+
+-- One file by its id, as WebApp_Attachment_GetAllLinked gives it (its first link).
+CREATE PROCEDURE WebApp_Attachment_Get(
+    IN DBFileID INT)
+BEGIN
+    SELECT l.LinkID,
+        l.DBFileLinkTypeID AS LinkTypeID,
+        f.DBFileID,
+        f.FileName,
+        COALESCE(f.Description, '') AS Description,
+        f.NetworkFilePath,
+        COALESCE(f.MimeHeader, '') AS MimeHeader,
+        f.CreateDate,
+        f.LastUpdate
+    FROM DBFiles f
+        INNER JOIN DBFileLinks l ON l.DBFileLinkID =
+            (SELECT MIN(x.DBFileLinkID) FROM DBFileLinks x WHERE x.DBFileID = f.DBFileID)
+    WHERE f.DBFileID = DBFileID;
+END //
+
+-- The earlier work on what the call serves, newest first: the other closed, completed or
+-- invoiced calls and the archived reports (CallID = -ReportID) of the same equipment (mode
+-- 'entity', the default; a call without equipment: of its item at its location), of the same
+-- location ('location') or of the customer and all its locations ('customer'), at most
+-- vi_MaxCallsToShow (10) and, unless vi_MaxMonthsToShow is 0, of the last that many months.
+-- Then their problem codes, repair codes and materials, each with its CallID.
+CREATE PROCEDURE RT_LoadCallHistoryList(
+    IN vi_ReferentCallID INT,
+    IN vs_HistoryMode VARCHAR(20),
+    IN vi_MaxCallsToShow INT,
+    IN vi_MaxMonthsToShow INT)
+BEGIN
+    DECLARE sMode VARCHAR(20) DEFAULT LOWER(COALESCE(NULLIF(vs_HistoryMode, ''), 'entity'));
+    DECLARE iMax INT DEFAULT COALESCE(vi_MaxCallsToShow, 10);
+    DECLARE dSince DATETIME DEFAULT IF(COALESCE(vi_MaxMonthsToShow, 0) > 0,
+        DATE_SUB(NOW(), INTERVAL vi_MaxMonthsToShow MONTH), '1753-01-01');
+    DECLARE iEquipmentID INT;
+    DECLARE iItemID INT;
+    DECLARE iLocationID INT;
+    DECLARE iCustomerID INT;
+    SELECT c.EquipmentID, c.ItemID, c.LocationID, c.CustomerID
+        INTO iEquipmentID, iItemID, iLocationID, iCustomerID
+    FROM SCCalls c WHERE c.CallID = vi_ReferentCallID;
+
+    DROP TEMPORARY TABLE IF EXISTS tmpCallHistory;
+    CREATE TEMPORARY TABLE tmpCallHistory (
+        CallDate DATETIME NOT NULL,
+        CallID INT NOT NULL,
+        CallTypeID INT NULL,
+        CallType VARCHAR(100) NULL,
+        Status VARCHAR(4) NULL,
+        Description VARCHAR(255) NULL,
+        EquipmentID INT NULL,
+        MeterType VARCHAR(50) NULL,
+        MeterDisplay DECIMAL(18, 2) NULL,
+        Technician VARCHAR(100) NULL,
+        Remarks TEXT NULL,
+        CallNumber VARCHAR(25) NULL,
+        LocationName VARCHAR(100) NULL);
+
+    INSERT INTO tmpCallHistory
+    SELECT x.CallDate, x.CallID, x.CallTypeID, x.CallType, x.Status, x.Description, x.EquipmentID,
+        x.MeterType, x.MeterDisplay, x.Technician, x.Remarks, x.CallNumber, x.LocationName
+    FROM (
+        SELECT c.Date AS CallDate, c.CallID, c.CallTypeID, ct.CallType, c.Status, c.Description,
+            c.EquipmentID,
+            (SELECT mt.MeterType FROM MTMeters m INNER JOIN MTMeterTypes mt ON mt.MeterTypeID = m.MeterTypeID
+             WHERE m.EquipmentID = c.EquipmentID ORDER BY m.MeterID LIMIT 1) AS MeterType,
+            q.MeterDisplay,
+            a.PrefFullName AS Technician,
+            (SELECT GROUP_CONCAT(l.Remarks ORDER BY l.ReportLaborID SEPARATOR '; ') FROM SCQReportLabors l
+             WHERE l.CallID = c.CallID AND l.Remarks <> '') AS Remarks,
+            c.CallNumber,
+            lo.CustomerName AS LocationName
+        FROM SCCalls c
+            INNER JOIN SCCallTypes ct ON ct.CallTypeID = c.CallTypeID
+            LEFT JOIN SCQReports q ON q.CallID = c.CallID
+            LEFT JOIN SHAgents a ON a.AgentID = c.TechnicianID
+            LEFT JOIN ARCustomers lo ON lo.CustomerID = c.LocationID
+        WHERE c.CallID <> vi_ReferentCallID
+            AND c.Status IN ('CMP', 'C', 'OKB', 'I')
+            AND c.Date >= dSince
+            AND CASE sMode
+                WHEN 'location' THEN c.LocationID = iLocationID
+                WHEN 'customer' THEN c.CustomerID = iCustomerID
+                ELSE IF(iEquipmentID IS NOT NULL, c.EquipmentID = iEquipmentID,
+                        c.EquipmentID IS NULL AND c.ItemID = iItemID AND c.LocationID = iLocationID) END
+        UNION ALL
+        SELECT r.CallDate, -r.ReportID, NULL, r.CallTypeDescription, 'I', r.CallDescription,
+            r.EquipmentID, NULL, r.MeterDisplay, NULL, r.CallNotes, r.CallNumber, cu.CustomerName
+        FROM SCHReports r
+            LEFT JOIN ARCustomers cu ON cu.CustomerID = r.CustomerID
+        WHERE r.CallDate >= dSince
+            AND CASE sMode
+                WHEN 'location' THEN r.CustomerID = iLocationID
+                WHEN 'customer' THEN r.CustomerID = iCustomerID OR cu.LocationID = iCustomerID
+                ELSE r.EquipmentID = iEquipmentID END
+    ) x
+    ORDER BY x.CallDate DESC, x.CallID DESC
+    LIMIT iMax;
+
+    SELECT h.CallDate, h.CallID, h.CallTypeID, h.CallType, h.Status, h.Description, h.EquipmentID,
+        h.MeterType, h.MeterDisplay, h.Technician, h.Remarks, h.CallNumber, h.LocationName
+    FROM tmpCallHistory h
+    ORDER BY h.CallDate DESC, h.CallID DESC;
+
+    SELECT h.CallID, pc.ProblemCode
+    FROM tmpCallHistory h
+        INNER JOIN SCQReportProblemCodes p ON p.CallID = h.CallID
+        INNER JOIN SCProblemCodes pc ON pc.ProblemCodeID = p.ProblemCodeID
+    WHERE h.CallID > 0
+    UNION ALL
+    SELECT h.CallID, p.ProblemCode
+    FROM tmpCallHistory h
+        INNER JOIN SCHReportProblemCodes p ON p.ReportID = -h.CallID
+    WHERE h.CallID < 0;
+
+    SELECT h.CallID, rc.RepairCode
+    FROM tmpCallHistory h
+        INNER JOIN SCQReportRepairCodes p ON p.CallID = h.CallID
+        INNER JOIN SCRepairCodes rc ON rc.RepairCodeID = p.RepairCodeID
+    WHERE h.CallID > 0
+    UNION ALL
+    SELECT h.CallID, p.RepairCode
+    FROM tmpCallHistory h
+        INNER JOIN SCHReportRepairCodes p ON p.ReportID = -h.CallID
+    WHERE h.CallID < 0;
+
+    SELECT h.CallID, i.Item
+    FROM tmpCallHistory h
+        INNER JOIN SCQReportMaterials m ON m.CallID = h.CallID
+        INNER JOIN ICItems i ON i.ItemID = m.ItemID
+    WHERE h.CallID > 0
+    UNION ALL
+    SELECT h.CallID, m.Item
+    FROM tmpCallHistory h
+        INNER JOIN SCHReportMaterials m ON m.ReportID = -h.CallID
+    WHERE h.CallID < 0;
+
+    DROP TEMPORARY TABLE tmpCallHistory;
+END //
+
+-- The entries of a pay-period day (PRTimecardDays.DayID) in one result set, by their start:
+-- the technician's own time-card entries (Source 'TIME_CARD'), the travel (dispatch to arrival,
+-- 'SERVICE_TRAVEL') and work (arrival to departure, 'SERVICE_LABOR') of the technician's call
+-- labor begun that day, with TempEntryID 0, and the technician's unavailable times that day
+-- ('UNAVAILABLE'). Sources are resource keys.
+CREATE PROCEDURE RT_LoadTimecardEntries(
+    IN DayID INT)
+BEGIN
+    SELECT x.DayID, x.SalesRepID, x.CustomerID, x.Description, x.TimeCardID, x.TempEntryID,
+        x.TimeIn, x.TimeOut, x.ActivityCodeDescription, x.ActivityCode, x.ActivityCodeID,
+        x.PaidTime, x.Source, x.BeginOdometer, x.EndOdometer
+    FROM (
+        SELECT d.DayID, e.SalesRepID, e.CustomerID, COALESCE(e.Description, '') AS Description,
+            e.TimeCardID, e.TempEntryID, e.TimeIn, e.TimeOut,
+            ac.Description AS ActivityCodeDescription, ac.ActivityCode, e.ActivityCodeID,
+            COALESCE(acc.PaidTime, 0) AS PaidTime, 'TIME_CARD' AS Source,
+            e.BeginOdometer, e.EndOdometer, 1 AS Kind
+        FROM PRTimecardDays d
+            INNER JOIN PRTimeCardTempEntries e ON e.TimeCardID = d.TimecardID AND e.Day = d.Day
+            LEFT JOIN PRActivityCodes ac ON ac.ActivityCodeID = e.ActivityCodeID
+            LEFT JOIN PRActivityCodeCategories acc ON acc.ActivityCodeCategoryID = ac.ActivityCodeCategoryID
+        WHERE d.DayID = DayID
+        UNION ALL
+        SELECT d.DayID, NULL, c.CustomerID, CONCAT(c.CallNumber, ' ', cu.CustomerName),
+            d.TimecardID, 0, l.DispatchDate, l.ArrivalDate,
+            ac.Description, ac.ActivityCode, l.ActivityCodeID,
+            COALESCE(acc.PaidTime, 0), 'SERVICE_TRAVEL', l.BeginOdometer, l.EndOdometer, 2
+        FROM PRTimecardDays d
+            INNER JOIN PRPayPeriodTimecards t ON t.TimeCardID = d.TimecardID
+            INNER JOIN SCQReportLabors l ON l.TechnicianID = t.AgentID
+                AND l.DispatchDate >= d.Day AND l.DispatchDate < DATE_ADD(d.Day, INTERVAL 1 DAY)
+                AND l.ArrivalDate IS NOT NULL
+            INNER JOIN SCCalls c ON c.CallID = l.CallID
+            INNER JOIN ARCustomers cu ON cu.CustomerID = c.CustomerID
+            LEFT JOIN PRActivityCodes ac ON ac.ActivityCodeID = l.ActivityCodeID
+            LEFT JOIN PRActivityCodeCategories acc ON acc.ActivityCodeCategoryID = ac.ActivityCodeCategoryID
+        WHERE d.DayID = DayID
+        UNION ALL
+        SELECT d.DayID, NULL, c.CustomerID, CONCAT(c.CallNumber, ' ', cu.CustomerName),
+            d.TimecardID, 0, l.ArrivalDate, l.DepartureDate,
+            ac.Description, ac.ActivityCode, l.ActivityCodeID,
+            COALESCE(acc.PaidTime, 0), 'SERVICE_LABOR', NULL, NULL, 3
+        FROM PRTimecardDays d
+            INNER JOIN PRPayPeriodTimecards t ON t.TimeCardID = d.TimecardID
+            INNER JOIN SCQReportLabors l ON l.TechnicianID = t.AgentID
+                AND l.ArrivalDate >= d.Day AND l.ArrivalDate < DATE_ADD(d.Day, INTERVAL 1 DAY)
+                AND l.DepartureDate IS NOT NULL
+            INNER JOIN SCCalls c ON c.CallID = l.CallID
+            INNER JOIN ARCustomers cu ON cu.CustomerID = c.CustomerID
+            LEFT JOIN PRActivityCodes ac ON ac.ActivityCodeID = l.ActivityCodeID
+            LEFT JOIN PRActivityCodeCategories acc ON acc.ActivityCodeCategoryID = ac.ActivityCodeCategoryID
+        WHERE d.DayID = DayID
+        UNION ALL
+        SELECT d.DayID, NULL, NULL, COALESCE(u.Description, ''),
+            d.TimecardID, 0, GREATEST(u.UnavailableFrom, d.Day),
+            LEAST(u.UnavailableTo, DATE_ADD(d.Day, INTERVAL 1 DAY)),
+            COALESCE(ac.Description, ''), COALESCE(ac.ActivityCode, ''), COALESCE(u.ActivityCodeID, 0),
+            COALESCE(acc.PaidTime, 0), 'UNAVAILABLE', NULL, NULL, 4
+        FROM PRTimecardDays d
+            INNER JOIN PRPayPeriodTimecards t ON t.TimeCardID = d.TimecardID
+            INNER JOIN SHAgentUnavailableHistory u ON u.AgentID = t.AgentID
+                AND u.UnavailableFrom < DATE_ADD(d.Day, INTERVAL 1 DAY) AND u.UnavailableTo > d.Day
+            LEFT JOIN PRActivityCodes ac ON ac.ActivityCodeID = u.ActivityCodeID
+            LEFT JOIN PRActivityCodeCategories acc ON acc.ActivityCodeCategoryID = ac.ActivityCodeCategoryID
+        WHERE d.DayID = DayID
+    ) x
+    ORDER BY x.TimeIn, x.Kind, x.TempEntryID;
+END //
+
+-- The business hours of a date along the service-hour calendar vi_ServiceHourCodeID (code 1
+-- when NULL; agents have no calendar of their own): whether the date is a holiday and open, the
+-- weekday's standard hours, and the description of the holiday or of the calendar. One row, also
+-- for a calendar without hours (closed).
+CREATE PROCEDURE Sh_GetWorkHours(
+    IN vd_Date DATETIME,
+    IN vi_ServiceHourCodeID INT,
+    IN vi_AgentID INT)
+BEGIN
+    DECLARE iCode INT DEFAULT COALESCE(vi_ServiceHourCodeID, 1);
+    DECLARE dDay DATE DEFAULT DATE(COALESCE(vd_Date, NOW()));
+    SELECT hd.HolidayDate IS NOT NULL AS holiday,
+        COALESCE(hd.IsOpen, 0) AS holidayopen,
+        COALESCE(sh.IsOpen, 0) AS stdopen,
+        COALESCE(hd.Description, sc.Description, '') AS description,
+        TIMESTAMP(dDay, hd.StartHour) AS starthour,
+        TIMESTAMP(dDay, hd.EndHour) AS endhour,
+        TIMESTAMP(dDay, sh.StartHour) AS stdstart,
+        TIMESTAMP(dDay, sh.EndHour) AS stdend
+    FROM (SELECT 1 AS One) one
+        LEFT JOIN SHServiceHourCodes sc ON sc.ServiceHourCodeID = iCode
+        LEFT JOIN SHServiceHours sh ON sh.ServiceHourCodeID = iCode AND sh.DayOfWeek = DAYOFWEEK(dDay)
+        LEFT JOIN SHHolidays hd ON hd.ServiceHourCodeID = iCode AND hd.HolidayDate = dDay;
 END //
 
 DELIMITER ;

@@ -3,7 +3,8 @@ USE rt_demo;
 -- tech1's copier (equipment 1) with three earlier readings, a finished labor row and a used toner
 -- line on call 1, a file linked to call 1, call 1000 of tech1 on hold (a released and a current
 -- hold), and the invoiced report 1000 of an earlier call on the copier (historical call -1000)
--- with its material, labor, problem and repair rows.
+-- with its material, labor, problem and repair rows, and the earlier report 1001 of a preventive
+-- maintenance visit.
 
 INSERT INTO SCDelayCodes (DelayCodeID, DelayCode, Description, Active) VALUES
     (1000, 'TRAFFIC', 'Delayed by traffic', 1),
@@ -55,3 +56,10 @@ INSERT INTO SCHReportLabors (ReportID, DetailID, DispatchDate, ArrivalDate, Depa
     (1000, 1, DATE_ADD(DATE_SUB(CURDATE(), INTERVAL 60 DAY), INTERVAL 9 HOUR), DATE_ADD(DATE_SUB(CURDATE(), INTERVAL 60 DAY), INTERVAL 10 HOUR), DATE_ADD(DATE_SUB(CURDATE(), INTERVAL 60 DAY), INTERVAL 11 HOUR));
 INSERT INTO SCHReportProblemCodes (ReportID, ProblemCode) VALUES (1000, 'JAM');
 INSERT INTO SCHReportRepairCodes (ReportID, RepairCode) VALUES (1000, 'CLEAN');
+
+-- The copier's preventive maintenance five months ago (report 1001), without parts.
+INSERT INTO SCHReports (ReportID, CustomerID, EquipmentID, Contract, BillCode, CallDate, CallNumber, CallTypeDescription, CallDescription, PreventativeMaintenance, Term, PONumber, DueDate, MeterDisplay, CallNotes) VALUES
+    (1001, 2, 1, NULL, 'STD', DATE_SUB(CURDATE(), INTERVAL 150 DAY), 'SC0800', 'Service call', 'Preventive maintenance', 1, 'NET30', NULL, DATE_SUB(CURDATE(), INTERVAL 148 DAY), 12100, NULL);
+INSERT INTO SCHReportLabors (ReportID, DetailID, DispatchDate, ArrivalDate, DepartureDate) VALUES
+    (1001, 1, DATE_ADD(DATE_SUB(CURDATE(), INTERVAL 150 DAY), INTERVAL 13 HOUR), DATE_ADD(DATE_SUB(CURDATE(), INTERVAL 150 DAY), INTERVAL 14 HOUR), DATE_ADD(DATE_SUB(CURDATE(), INTERVAL 150 DAY), INTERVAL 15 HOUR));
+INSERT INTO SCHReportRepairCodes (ReportID, RepairCode) VALUES (1001, 'CLEAN');
