@@ -4,7 +4,7 @@ USE rt_demo;
 -- line on call 1, a file linked to call 1, call 1000 of tech1 on hold (a released and a current
 -- hold), and the invoiced report 1000 of an earlier call on the copier (historical call -1000)
 -- with its material, labor, problem and repair rows, and the earlier report 1001 of a preventive
--- maintenance visit.
+-- maintenance visit; a second call type, territory, problem and repair code; tech1's own tools-menu options.
 
 INSERT INTO SCDelayCodes (DelayCodeID, DelayCode, Description, Active) VALUES
     (1000, 'TRAFFIC', 'Delayed by traffic', 1),
@@ -63,3 +63,16 @@ INSERT INTO SCHReports (ReportID, CustomerID, EquipmentID, Contract, BillCode, C
 INSERT INTO SCHReportLabors (ReportID, DetailID, DispatchDate, ArrivalDate, DepartureDate) VALUES
     (1001, 1, DATE_ADD(DATE_SUB(CURDATE(), INTERVAL 150 DAY), INTERVAL 13 HOUR), DATE_ADD(DATE_SUB(CURDATE(), INTERVAL 150 DAY), INTERVAL 14 HOUR), DATE_ADD(DATE_SUB(CURDATE(), INTERVAL 150 DAY), INTERVAL 15 HOUR));
 INSERT INTO SCHReportRepairCodes (ReportID, RepairCode) VALUES (1001, 'CLEAN');
+
+-- More codes for the code lists: a second call type, territory, problem and repair code.
+INSERT INTO SCCallTypes (CallTypeID, CallType, Description, Category, ActivityCodeID, SortOrder) VALUES
+    (1000, 'PM', 'Preventive maintenance', 'Service', 1, 2);
+INSERT INTO SCTerritories (TerritoryID, Territory, Description, Active) VALUES (1000, 'SOUTH', 'South territory', 1);
+INSERT INTO SCProblemCodes (ProblemCodeID, ProblemCode, Description, Active, SortOrder) VALUES (1000, 'NOISE', 'Noisy operation', 1, 0);
+INSERT INTO SCRepairCodes (RepairCodeID, RepairCode, Description, Active, SortOrder) VALUES (1000, 'ROLLER', 'Replaced feed roller', 1, 0);
+
+-- tech1's own options of the tools menu: the administrator's pages and the call search without
+-- being a manager (tech2 keeps the global rows: neither).
+INSERT INTO RTFeatureOptions (RTFeatureID, TechnicianID, Name, Value) VALUES
+    (22, 2, 'Enabled', '1'),
+    (11, 2, 'Enabled', '1');
