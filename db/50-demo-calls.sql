@@ -34,8 +34,18 @@ INSERT INTO SCQReportMaterialBins (CallMaterialBinID, CallID, DetailID, ItemID, 
 
 -- A file linked to call 1 (stored as jam-report_1000_0.txt in the attachments folder).
 INSERT INTO DBFiles (DBFileID, DBFileTypeID, FileName, Description, NetworkFilePath, MimeHeader, FileSize, CreatorID, CreateDate, UpdatorID, LastUpdate) VALUES
-    (1000, 1, 'jam-report.txt', 'Jam report from the customer', '/tmp/remotetech-attachments', 'text/plain', '64', 'admin', NOW(), 'admin', NOW());
+    (1000, 1, 'jam-report.txt', 'Jam report from the customer', '/tmp/remotetech-attachments', 'text/plain', '48', 'admin', NOW(), 'admin', NOW());
 INSERT INTO DBFileLinks (DBFileLinkID, DBFileID, LinkID, DBFileLinkTypeID) VALUES (1000, 1000, 1, 2);
+-- Its file, written by the database server when the folder exists and the file does not yet.
+DELIMITER //
+BEGIN NOT ATOMIC
+    DECLARE CONTINUE HANDLER FOR SQLEXCEPTION BEGIN END;
+    IF LOAD_FILE('/tmp/remotetech-attachments/jam-report_1000_0.txt') IS NULL THEN
+        SELECT CONCAT('Tray 2 jams after about 20 sheets since Monday.', CHAR(10))
+        INTO DUMPFILE '/tmp/remotetech-attachments/jam-report_1000_0.txt';
+    END IF;
+END //
+DELIMITER ;
 
 -- Call 1000 of tech1 on hold: the customer's hold was released yesterday, the authorisation
 -- hold is current.
