@@ -155,8 +155,14 @@ namespace RemoteTech.Tests
 
         // ---- C1-C3: the labor pages ----------------------------------------------------------
 
+        /// <summary>
+        /// A call page (DGPDAPage_Call) after its load: the call from the query string, and the
+        /// session's culture and device the first page of a browser leaves.
+        /// </summary>
         static T CallPage<T>(TechRequest r) where T : System.Web.UI.Page, new()
         {
+            r.Context.Session["UserCultureName"] = "en-US";
+            r.Context.Session["IsBlackBerry"] = false;
             T page = r.Page<T>();
             Call(page, "acquireHiddenValues", new object[] { new[] { "CallID" } });
             Call(page, "ReloadCall");
@@ -179,18 +185,54 @@ namespace RemoteTech.Tests
                 Assert.Equal("0.5/2/0/160/20", Labor(laborID, "TravelHours, LaborHours, OvertimeHours, Amount, TravelAmount"));
                 Assert.Equal("460/60", Report(1301));
                 var list = Field<WebControls.Controls.pListControl>(page, "lstLabor");
-                Assert.Equal(3, ((Labor[])list.Data).Length);
+                Assert.Equal(3, ((System.Data.DataTable)list.Data).Rows.Count);
                 Assert.True(Field<Panel>(page, "pnlAddLabor").Visible);
                 Assert.Equal(RT.Localization.Strings.EDIT, list.HyperlinkText);
             }
         }
+        /// <summary>lstInterruptions' ItemTemplate as plaboredit.aspx declares it.</summary>
+        sealed class InterruptionTemplate : System.Web.UI.ITemplate
+        {
+            public void InstantiateIn(System.Web.UI.Control container)
+            {
+                var code = new DropDownList { ID = "ddlInterruptCode" };
+                var description = new TextBox { ID = "txtDescription" };
+                var minutes = new TextBox { ID = "txtMinutes" };
+                var button = new Button { ID = "btnAddInterrupt" };
+                container.DataBinding += (sender, e) =>
+                {
+                    var interruption = (Interruption)((DataListItem)container).DataItem;
+                    description.Text = interruption.Description;
+                    minutes.Text = interruption.Minutes.ToString();
+                    button.Text = button.CommandName = interruption.BtnText;
+                    button.CommandArgument = interruption.DetailID.ToString();
+                };
+                container.Controls.Add(code);
+                container.Controls.Add(description);
+                container.Controls.Add(minutes);
+                container.Controls.Add(button);
+            }
+        }
+
         static plaboredit EditPage(TechRequest r, int laborID)
         {
             plaboredit page = CallPage<plaboredit>(r);
+            var interruptions = Field<DataList>(page, "lstInterruptions");
+            interruptions.ItemTemplate = new InterruptionTemplate();
+            interruptions.ItemDataBound += (sender, e) => Call(page, "lstInterruptions_ItemDataBound", sender, e);
             Call(page, "acquireHiddenValues", new object[] { new[] { "_iReportLaborID" } });
             Call(page, "setPageHiddenValue", "_iReportLaborID", laborID.ToString());
             Call(page, "LoadUI");
             return page;
+        }
+
+        /// <summary>A click on the button of an interruption row ("+" on the empty row, "X" on a saved one).</summary>
+        static DataListCommandEventArgs InterruptionClick(plaboredit page, int detailID)
+        {
+            DataListItem item = Field<DataList>(page, "lstInterruptions").Items.Cast<DataListItem>()
+                .Single(i => ((Button)i.FindControl("btnAddInterrupt")).CommandArgument == detailID.ToString());
+            var button = (Button)item.FindControl("btnAddInterrupt");
+            return new DataListCommandEventArgs(item, button, new CommandEventArgs(button.CommandName, button.CommandArgument));
         }
 
         [Fact]
@@ -210,30 +252,21 @@ namespace RemoteTech.Tests
             }
         }
 
-        /// <summary>An interruption row of lstInterruptions as its template makes it.</summary>
-        static DataListCommandEventArgs InterruptionCommand(string command, int detailID, int codeID = 0, string description = "", string minutes = "")
-        {
-            var item = new DataListItem(0, ListItemType.Item);
-            var code = new DropDownList { ID = "ddlInterruptCode" };
-            code.Items.Add(new ListItem("", codeID.ToString()));
-            var button = new Button { ID = "btnAddInterrupt", CommandName = command, CommandArgument = detailID.ToString() };
-            item.Controls.Add(code);
-            item.Controls.Add(new TextBox { ID = "txtDescription", Text = description });
-            item.Controls.Add(new TextBox { ID = "txtMinutes", Text = minutes });
-            item.Controls.Add(button);
-            return new DataListCommandEventArgs(item, button, new CommandEventArgs(command, detailID.ToString()));
-        }
-
         [Fact]
         public void LaborEditAddsAndRemovesInterruptions()
         {
             using (var r = Tech2Request("http://localhost/online/plaboredit.aspx?ID=1302&CallID=1301"))
             {
                 plaboredit page = EditPage(r, 1302);
-                Call(page, "lstInterruptions_ItemCommand", null, InterruptionCommand("+", 0, 1301, "Lunch", "30"));
-                Assert.Equal("2:1301:Lunch:0.5|0.75", Text("SELECT CONCAT(MAX(i.DetailID), ':', MAX(i.InterruptCodeID), ':', MAX(i.Description), ':', MAX(i.Hours), '|', MAX(l.InterruptHours)) FROM SCQReportInterrupts i INNER JOIN SCQReportLabors l ON l.ReportLaborID = i.ReportLaborID WHERE i.ReportLaborID = 1302 AND i.DetailID = 2"));
+                DataListCommandEventArgs add = InterruptionClick(page, 0);
+                ((DropDownList)add.Item.FindControl("ddlInterruptCode")).SelectedValue = "1301";
+                ((TextBox)add.Item.FindControl("txtDescription")).Text = "Lunch";
+                ((TextBox)add.Item.FindControl("txtMinutes")).Text = "30";
+                Call(page, "lstInterruptions_ItemCommand", null, add);
+                Assert.Equal("1:1300:0.25,2:1301:0.5", Text("SELECT GROUP_CONCAT(CONCAT(DetailID, ':', InterruptCodeID, ':', Hours) ORDER BY DetailID) FROM SCQReportInterrupts WHERE ReportLaborID = 1302"));
+                Assert.Equal("0.75", Labor(1302, "InterruptHours"));
 
-                Call(page, "lstInterruptions_ItemCommand", null, InterruptionCommand("X", 1));
+                Call(page, "lstInterruptions_ItemCommand", null, InterruptionClick(page, 1));
                 Assert.Equal("2", Text("SELECT GROUP_CONCAT(DetailID) FROM SCQReportInterrupts WHERE ReportLaborID = 1302"));
                 Assert.Equal("0.5", Labor(1302, "InterruptHours"));
             }
