@@ -135,6 +135,8 @@ namespace RemoteTech.Tests
 
                 Assert.Equal("110/150/40/160", Labor(1301, "BeginOdometer, EndOdometer, Mileage, Amount"));
                 Assert.Equal("300/40", Report(1301));
+                object previous = r.Controller<RpcController>("http://localhost/rpc/GetPrevOdo").GetPrevOdo(At(1, 0), At(3, 0));
+                Assert.Equal(150.0, previous.GetType().GetProperty("value").GetValue(previous));
             }
         }
 
