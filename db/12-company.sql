@@ -120,6 +120,8 @@ CREATE TABLE SHAgents (
     ManagerID INT NULL,
     BranchID INT NOT NULL DEFAULT 1,
     WorkPhone VARCHAR(30) NULL,
+    Email VARCHAR(100) NULL,
+    TextMessageAddress VARCHAR(100) NULL,
     Remarks VARCHAR(255) NULL,
     NoteID INT NULL,
     NoteFlag INT NOT NULL DEFAULT 0,
@@ -429,9 +431,23 @@ CREATE TABLE SCContractCodes (
 CREATE TABLE SCContracts (
     ContractID INT NOT NULL PRIMARY KEY,
     ContractCodeID INT NOT NULL,
+    ContractNumber VARCHAR(25) NULL,
+    CustomerID INT NULL,
+    BillCodeID INT NULL,
+    StartDate DATETIME NULL,
+    ExpirationDate DATETIME NULL,
+    Active TINYINT(1) NOT NULL DEFAULT 1,
     RemarksInternal VARCHAR(255) NULL,
     NoteID INT NULL,
     NoteFlag INT NOT NULL DEFAULT 0
+);
+
+-- The equipment a contract covers.
+CREATE TABLE SCContractEquipments (
+    ContractID INT NOT NULL,
+    EquipmentID INT NOT NULL,
+    PRIMARY KEY (ContractID, EquipmentID),
+    KEY (EquipmentID)
 );
 
 -- Standard adjustment: Type bit 2 = credit; Flags 1 material, 2 labor, 4 travel.
@@ -521,6 +537,8 @@ CREATE TABLE SCCalls (
     EquipmentID INT NULL,
     ItemID INT NULL,
     EquipDescription VARCHAR(255) NULL,
+    UnknownModelID INT NULL,
+    UnknownSerialNumber VARCHAR(50) NULL,
     AutoGenerateEquipOnInvoice TINYINT(1) NULL,
     TechnicianID INT NOT NULL,
     Status CHAR(3) NOT NULL DEFAULT 'P',
@@ -574,6 +592,20 @@ CREATE TABLE SCCallTechnicians (
     UpdatorID VARCHAR(50) NULL,
     LastUpdate DATETIME NULL,
     PRIMARY KEY (CallID, TechnicianID)
+);
+
+-- The event history of a call (EventType = Globals.Constants.CallEventHistoryEntryTypes,
+-- SourceApp 2 = RemoteTech), written by SC_CallRecordEventHistory.
+CREATE TABLE SCCallEventHistory (
+    EventHistoryID INT NOT NULL AUTO_INCREMENT PRIMARY KEY,
+    CallID INT NOT NULL,
+    EventType INT NOT NULL,
+    SourceApp INT NOT NULL DEFAULT 2,
+    AdditionalNote VARCHAR(1024) NULL,
+    Status CHAR(3) NULL,
+    TechnicianID INT NULL,
+    EventDate DATETIME NOT NULL DEFAULT CURRENT_TIMESTAMP,
+    KEY (CallID)
 );
 
 -- The test fax requests that the dispatch fax service sends; VWTestFaxQueue is where the
