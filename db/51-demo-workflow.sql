@@ -3,7 +3,8 @@ USE rt_demo;
 -- activity code, a contract with its own bill code on the copier (equipment 1), a second copier
 -- without contract, an item that is serviced at a location, a hold code that technicians may set
 -- but not release, the technicians' message addresses, two calls of tech1 (1100 with a material
--- line, 1101 without), and the feature options that the workflow's rights read.
+-- line, 1101 without, with report amounts), the customer's standard adjustment, and the feature
+-- options that the workflow's rights read.
 
 INSERT INTO PRActivityCodes (ActivityCodeID, ActivityCode, Description, Active, ActivityCodeCategoryID) VALUES
     (1100, 'INSTALL', 'Installation labor', 1, 1);
@@ -35,7 +36,15 @@ INSERT INTO SCWorkOrders (WorkOrderID, WorkOrderNumber) VALUES (1100, 'WO2100'),
 INSERT INTO SCCalls (CallID, CallNumber, WorkOrderID, Date, ReqDate, EstStartDate, CreateDate, LastUpdate, Description, Caller, CustomerID, LocationID, EquipmentID, ItemID, TechnicianID, Status, CallOrder, CallTypeID, PriorityID, ContractID, BillCodeID, AddressStreet, AddressCity, AddressState, AddressZip, AddressCountry) VALUES
     (1100, 'SC2100', 1100, NOW(), DATE_ADD(NOW(), INTERVAL 1 DAY), NULL, NOW(), NOW(), 'Toner smears', 'Ann Office', 1, 2, 1, 1, 2, 'P', 1100, 1, 2, 1100, 1100, '1 Main Street, Floor 2', 'Springfield', 'IL', '62701', 'USA'),
     (1101, 'SC2101', 1101, NOW(), DATE_ADD(NOW(), INTERVAL 2 DAY), NULL, NOW(), NOW(), 'Second copier noisy', 'Ann Office', 1, 2, 1100, 1, 2, 'P', 1101, 1, 2, NULL, 1, '1 Main Street, Floor 2', 'Springfield', 'IL', '62701', 'USA');
-INSERT INTO SCQReports (CallID, ContractID, BillCodeID) VALUES (1100, 1100, 1100);
+INSERT INTO SCQReports (CallID, ContractID, BillCodeID, TravelAmount, LaborAmount, MaterialAmount) VALUES
+    (1100, 1100, 1100, NULL, NULL, NULL),
+    (1101, NULL, 1, 10, 100, 50);
+
+-- The customer's standard adjustment: 10 % of material and labor plus 5, between 0 and 100
+-- (call 1101: (50 + 100) * 0.1 + 5 = 20).
+INSERT INTO SCAdjustment (AdjustmentID, Description, Type, BaseRate, PercentOfTotal, MinimumFee, MaximumFee, Flags) VALUES
+    (1100, 'Service surcharge', 0, 5, 0.1, 0, 100, 3);
+UPDATE ARCustomers SET AdjustmentID = 1100 WHERE CustomerID = 1;
 INSERT INTO SCQReportMaterials (CallID, DetailID, ItemID, Quantity, UsageStatusID, Description, Price, PriceHome, Discount, Amount, AmountHome, Bill, CreatorID, CreateDate) VALUES
     (1100, 1, 2, 1, 1, 'Toner cartridge X100', 0, 0, 0, 0, 0, 0, 'tech1', NOW());
 INSERT INTO SCQReportMaterialBins (CallID, DetailID, ItemID, Quantity, WarehouseID, BinID) VALUES
