@@ -363,15 +363,58 @@ BEGIN
     END IF;
 END //
 
--- Adds Labor working hours to StartTime along the service-hour calendar vi_ServiceHourCodeID.
--- The demo company's calendars are open round the clock: the hours are added as they are.
+-- Adds vd_Labor working hours to vd_StartTime along the service-hour calendar
+-- vi_ServiceHourCodeID (default 1): only the open hours of each day count (a holiday's own
+-- hours, else its weekday's; SHServiceHours, SHHolidays). A code without a calendar is open
+-- round the clock.
 CREATE PROCEDURE Sh_AddWorkHours(
     IN vi_ServiceHourCodeID INT,
     IN vd_StartTime DATETIME,
     IN vd_Labor DOUBLE,
     OUT vd_EndTime DATETIME)
 BEGIN
-    SET vd_EndTime = DATE_ADD(COALESCE(vd_StartTime, NOW()), INTERVAL ROUND(COALESCE(vd_Labor, 0) * 3600) SECOND);
+    DECLARE iCode INT DEFAULT COALESCE(NULLIF(vi_ServiceHourCodeID, 0), 1);
+    DECLARE dCurrent DATETIME DEFAULT COALESCE(vd_StartTime, NOW());
+    DECLARE iLeft INT DEFAULT ROUND(COALESCE(vd_Labor, 0) * 60);
+    DECLARE iDays INT DEFAULT 0;
+    DECLARE dDay DATE;
+    DECLARE bOpen TINYINT(1);
+    DECLARE tStart, tEnd TIME;
+    DECLARE dOpen, dClose DATETIME;
+    IF NOT EXISTS (SELECT 1 FROM SHServiceHours s WHERE s.ServiceHourCodeID = iCode) THEN
+        SET vd_EndTime = DATE_ADD(dCurrent, INTERVAL iLeft MINUTE);
+    ELSE
+        WHILE iLeft > 0 AND iDays < 3660 DO
+            SET dDay = DATE(dCurrent);
+            IF EXISTS (SELECT 1 FROM SHHolidays h WHERE h.ServiceHourCodeID = iCode AND h.HolidayDate = dDay) THEN
+                SET bOpen = (SELECT h.IsOpen FROM SHHolidays h WHERE h.ServiceHourCodeID = iCode AND h.HolidayDate = dDay),
+                    tStart = (SELECT h.StartHour FROM SHHolidays h WHERE h.ServiceHourCodeID = iCode AND h.HolidayDate = dDay),
+                    tEnd = (SELECT h.EndHour FROM SHHolidays h WHERE h.ServiceHourCodeID = iCode AND h.HolidayDate = dDay);
+            ELSE
+                SET bOpen = (SELECT s.IsOpen FROM SHServiceHours s WHERE s.ServiceHourCodeID = iCode AND s.DayOfWeek = DAYOFWEEK(dDay)),
+                    tStart = (SELECT s.StartHour FROM SHServiceHours s WHERE s.ServiceHourCodeID = iCode AND s.DayOfWeek = DAYOFWEEK(dDay)),
+                    tEnd = (SELECT s.EndHour FROM SHServiceHours s WHERE s.ServiceHourCodeID = iCode AND s.DayOfWeek = DAYOFWEEK(dDay));
+            END IF;
+            IF COALESCE(bOpen, 0) = 1 THEN
+                SET dOpen = TIMESTAMP(dDay, COALESCE(tStart, '00:00:00')),
+                    dClose = IF(tEnd IS NULL, TIMESTAMP(DATE_ADD(dDay, INTERVAL 1 DAY)), TIMESTAMP(dDay, tEnd));
+                IF dCurrent < dOpen THEN
+                    SET dCurrent = dOpen;
+                END IF;
+                IF dCurrent < dClose THEN
+                    IF TIMESTAMPDIFF(MINUTE, dCurrent, dClose) >= iLeft THEN
+                        SET dCurrent = DATE_ADD(dCurrent, INTERVAL iLeft MINUTE), iLeft = 0;
+                    ELSE
+                        SET iLeft = iLeft - TIMESTAMPDIFF(MINUTE, dCurrent, dClose);
+                    END IF;
+                END IF;
+            END IF;
+            IF iLeft > 0 THEN
+                SET dCurrent = TIMESTAMP(DATE_ADD(dDay, INTERVAL 1 DAY)), iDays = iDays + 1;
+            END IF;
+        END WHILE;
+        SET vd_EndTime = dCurrent;
+    END IF;
 END //
 
 -- Recomputes the response time of the call: the report's ResponseHours from the call date (or
