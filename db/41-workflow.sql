@@ -58,7 +58,7 @@ BEGIN
 END //
 
 -- Removes any dispatch the technician holds on the call; a dispatched call that is left with no
--- dispatch goes back to pending. The labor rows stay.
+-- dispatch goes back to scheduled (with an estimated start) or pending. The labor rows stay.
 CREATE PROCEDURE RT_FixDispatch(
     IN UserID VARCHAR(50),
     IN CallID INT,
@@ -68,7 +68,7 @@ BEGIN
     WHERE d.CallID = CallID AND d.TechnicianID = TechnicianID;
 
     UPDATE SCCalls c
-    SET c.Status = 'P', c.UpdatorID = UserID, c.LastUpdate = NOW()
+    SET c.Status = IF(c.EstStartDate IS NULL, 'P', 'S'), c.UpdatorID = UserID, c.LastUpdate = NOW()
     WHERE c.CallID = CallID AND c.Status = 'D'
         AND NOT EXISTS (SELECT 1 FROM SCDispatches d WHERE d.CallID = c.CallID);
 END //

@@ -186,10 +186,8 @@ namespace RemoteTech.Tests
         {
             using (var r = new TechRequest())
             {
-                DG.DB.Connection.Execute($"INSERT INTO SCDispatches (TechnicianID, CallID) VALUES (2, {Call})");
-                int dispatchID = Int($"SELECT DispatchID FROM SCDispatches WHERE TechnicianID = 2 AND CallID = {Call}");
-                DG.DB.Connection.Execute($"INSERT INTO SCQReportLabors (ReportLaborID, CallID, TechnicianID, DispatchID, DispatchDate, ActivityCodeID) VALUES (1100, {Call}, 2, {dispatchID}, NOW(), 1)");
-                DG.DB.Connection.Execute($"UPDATE SCCalls SET Status = 'D' WHERE CallID = {Call}");
+                new prirorel.ServerBLObjects.SBL_Call().Dispatch(Call, DateTime.Now, 2);
+                Assert.Equal("D", Text($"SELECT Status FROM SCCalls WHERE CallID = {Call}"));
 
                 r.Controller<CallsController>().SetHold(Call, 3);
 
