@@ -23,7 +23,7 @@ BEGIN
 END //
 
 -- Creates the open report (SCQReports) of the call when it has none, with the call's contract
--- and bill code, and writes the header values. IncompleteCodeID, CloseDate and DelayCodeID are
+-- and bill code and zero amounts, and writes the header values. IncompleteCodeID, CloseDate and DelayCodeID are
 -- sent only when set: NULL keeps the stored value.
 CREATE PROCEDURE RT_CallEnsureReport(
     IN CallID INT,
@@ -37,8 +37,8 @@ CREATE PROCEDURE RT_CallEnsureReport(
     IN DelayCodeID INT,
     IN UserID VARCHAR(50))
 BEGIN
-    INSERT INTO SCQReports (CallID, ContractID, BillCodeID, UpdatorID, LastUpdate)
-    SELECT c.CallID, c.ContractID, c.BillCodeID, UserID, NOW()
+    INSERT INTO SCQReports (CallID, ContractID, BillCodeID, TravelAmount, LaborAmount, MaterialAmount, MiscAmount, Tax, UpdatorID, LastUpdate)
+    SELECT c.CallID, c.ContractID, c.BillCodeID, 0, 0, 0, 0, 0, UserID, NOW()
     FROM SCCalls c
     WHERE c.CallID = CallID
         AND NOT EXISTS (SELECT 1 FROM SCQReports r WHERE r.CallID = c.CallID);

@@ -34,22 +34,24 @@ namespace RemoteTech.Tests
         private static void SetOption(int feature, string name, string value) =>
             DG.DB.Connection.Execute($"INSERT INTO RTFeatureOptions (RTFeatureID, TechnicianID, Name, Value) VALUES ({feature}, 2, '{name}', '{value}')");
 
-        /// <summary>Waits for the local SMTP server's message with this subject.</summary>
-        private static string Mail(string subject)
+        private static bool HasSubject(string message, string subject) =>
+            message.Split('\n').Any(line => line.StartsWith("Subject: ") && line.TrimEnd().EndsWith(subject));
+
+        private static int MailCount(string subject) => TestMail.Messages().Count(m => HasSubject(m, subject));
+
+        /// <summary>Waits for a new message of the local SMTP server whose subject ends so (count =
+        /// how many it had before) and returns the newest.</summary>
+        private static string Mail(string subject, int count)
         {
-            for (int i = 0; i < 50; i++)
-            {
-                string message = TestMail.Messages().LastOrDefault(m => m.Contains("Subject: " + subject));
-                if (message != null) return message;
+            for (int i = 0; i < 50 && MailCount(subject) <= count; i++)
                 Thread.Sleep(100);
-            }
-            return null;
+            return TestMail.Messages().LastOrDefault(m => HasSubject(m, subject)) ?? "";
         }
 
         /// <summary>B4: NewCall for equipment, for an item at a location, for unknown equipment.</summary>
         [Theory]
         [InlineData("equipment", 1, 0, "", 1, 1, 1100, 1100)]
-        [InlineData("item", 0, 1100, "", 0, 1100, 0, 1)]
+        [InlineData("item", 0, 1100, "", 0, 1100, 0, 0)]
         [InlineData("unknown", 0, 0, "Old fax", 0, 0, 0, 0)]
         public void NewCallCreatesThePendingCallAndSendsCreated(string entity, int equipmentID, int itemID, string unknown,
             int expectedEquipmentID, int expectedItemID, int expectedContractID, int expectedBillCodeID)
@@ -63,6 +65,8 @@ namespace RemoteTech.Tests
                     EquipmentItemDescription = unknown, ModelNumber = "X100", SerialNumber = "FX-1", CreateEquipment = unknown != ""
                 };
 
+                int mails = MailCount(" Created");
+
                 int id = r.Controller<CallsController>().NewCall(newCall);
 
                 Assert.Equal("P", Text($"SELECT Status FROM SCCalls WHERE CallID = {id} AND TechnicianID = 2 AND CallTypeID = 1100 AND LocationID = 2"));
@@ -73,7 +77,9 @@ namespace RemoteTech.Tests
                 Assert.Equal(unknown, Text($"SELECT EquipDescription FROM SCCalls WHERE CallID = {id}"));
                 Assert.Equal(1, Int($"SELECT COUNT(*) FROM SCCallEventHistory WHERE CallID = {id} AND EventType = 1"));
                 string number = Text($"SELECT CallNumber FROM SCCalls WHERE CallID = {id}");
-                Assert.Contains("To: tom.sms@demo.example", Mail($"Call {number} Created"));
+                string mail = Mail(" Created", mails);
+                Assert.Contains($"Subject: Call {number} Created", mail);
+                Assert.Contains("To: tom.sms@demo.example", mail);
             }
         }
 
@@ -149,11 +155,12 @@ namespace RemoteTech.Tests
             {
                 var calls = r.Controller<CallsController>();
                 var date = new DateTime(2027, 2, 1, 8, 0, 0, DateTimeKind.Utc);
+                int mails = MailCount("Call SC2101 Scheduled");
 
                 calls.Schedule(Call, date);
                 Assert.Equal("S", Text($"SELECT Status FROM SCCalls WHERE CallID = {Call}"));
                 Assert.Equal(date.ToLocalTime(), DG.DB.Connection.GetSingleDBValueDateTime($"SELECT EstStartDate FROM SCCalls WHERE CallID = {Call}"));
-                Assert.Contains("Scheduled: 2027-02-01", Mail("Call SC2101 Scheduled"));
+                Assert.Contains("Scheduled: 2027-02-01", Mail("Call SC2101 Scheduled", mails));
 
                 calls.Unschedule(Call);
                 Assert.Equal("P", Text($"SELECT Status FROM SCCalls WHERE CallID = {Call}"));
@@ -206,17 +213,21 @@ namespace RemoteTech.Tests
                 var page = r.Page<ptech>();
                 TestWeb.Call(page, "acquireHiddenValues", (object)new[] { "CallID" });
                 TestWeb.Call(page, "ReloadCall");
-                TestWeb.Call(page, "Page_Load", page, EventArgs.Empty);
+                TestWeb.Call(page, "LoadUI");
+                TestWeb.Call(page, "LoadTechs");
                 var technicians = TestWeb.Field<DropDownList>(page, "ddlTechnicians");
                 Assert.Equal("3", technicians.SelectedValue);
                 Assert.DoesNotContain(technicians.Items.Cast<ListItem>(), i => i.Value == "2");
 
+                int mails = MailCount("Call SC2101 Reassigned");
+
                 TestWeb.Call(page, "btnOK_Click", page, EventArgs.Empty);
 
+                Assert.False(page.ClientScript.IsClientScriptBlockRegistered(page.GetType(), "msgbox"));
                 Assert.Equal(3, Int($"SELECT TechnicianID FROM SCCalls WHERE CallID = {Call}"));
                 Assert.Equal(1, Int($"SELECT COUNT(*) FROM SCCallEventHistory WHERE CallID = {Call} AND EventType = 5"));
                 Assert.EndsWith($"calldetails/#/{Call}", r.Context.Response.RedirectLocation);
-                Assert.Contains("To: tina.sms@demo.example", Mail("Call SC2101 Reassigned"));
+                Assert.Contains("To: tina.sms@demo.example", Mail("Call SC2101 Reassigned", mails));
             }
         }
 
@@ -365,11 +376,13 @@ namespace RemoteTech.Tests
                 var page = r.Page<ptech>();
                 TestWeb.Call(page, "acquireHiddenValues", (object)new[] { "CallID" });
                 TestWeb.Call(page, "ReloadCall");
-                TestWeb.Call(page, "Page_Load", page, EventArgs.Empty);
+                TestWeb.Call(page, "LoadUI");
+                TestWeb.Call(page, "LoadTechs");
                 TestWeb.Field<DropDownList>(page, "ddlTechnicians").SelectedValue = "3";
 
                 TestWeb.Call(page, "btnOK_Click", page, EventArgs.Empty);
 
+                Assert.True(page.ClientScript.IsClientScriptBlockRegistered(page.GetType(), "msgbox"));
                 Assert.Equal(2, Int("SELECT TechnicianID FROM SCCalls WHERE CallID = 1100"));
                 Assert.Null(r.Context.Response.RedirectLocation);
                 Assert.Equal(0, Int("SELECT COUNT(*) FROM SCCallEventHistory WHERE CallID = 1100"));
