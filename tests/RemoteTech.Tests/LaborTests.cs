@@ -111,16 +111,29 @@ namespace RemoteTech.Tests
             }
         }
 
-        [Fact]
-        public void UndispatchBeforeArrivalRemovesTheDispatchOnlyLabor()
+        /// <summary>
+        /// Undispatch before arrival removes the dispatch-only labor row (PartialLaborOption 3,
+        /// Remove); after departure (with UndispatchPostCompletion) the row stays. Either way the
+        /// technician is free and the call pending again.
+        /// </summary>
+        [Theory]
+        [InlineData(false, 0)]
+        [InlineData(true, 1)]
+        public void UndispatchFreesTheTechnician(bool departed, int rowsLeft)
         {
             using (var r = Tech2Request())
             {
                 var calls = r.Controller<CallsController>();
+                Option(47, "UndispatchPostCompletion", "1");
                 int laborID = Dispatch(calls, 1302, At(3, 8));
-                Call call = calls.Undispatch(1302, laborID, At(3, 8, 10));
+                if (departed)
+                {
+                    calls.Arrive(1302, laborID, new CallsController.TimeAndOdometer { Time = At(3, 8, 30) });
+                    calls.Depart(1302, laborID, At(3, 10));
+                }
+                Call call = calls.Undispatch(1302, laborID, At(3, 10, 10));
 
-                Assert.Empty(call.LaborRecords);
+                Assert.Equal(rowsLeft, call.LaborRecords.Length);
                 Assert.Equal("P", call.Status);
                 Assert.Equal(0, SBL_Utils.getTechStatus(Agent2).DispatchedCallID);
             }
@@ -350,6 +363,36 @@ namespace RemoteTech.Tests
                 Assert.Equal(HttpStatusCode.Conflict, refusal.Response.StatusCode);
                 Assert.Equal("INCORRECT_LABOR_RECORD", refusal.Response.ReasonPhrase);
                 Assert.Equal("2024-01-02 09:00", Time(1301, "ArrivalDate"));
+            }
+        }
+
+        /// <summary>
+        /// A second arrival or departure on the dispatched labor row needs
+        /// AdvancedLaborOptions.ReArrivalAndDeparture; with it the time is replaced.
+        /// </summary>
+        [Theory]
+        [InlineData(false, "0", "2024-01-03 08:30")]
+        [InlineData(false, "1", "2024-01-03 08:40")]
+        [InlineData(true, "0", "2024-01-03 10:00")]
+        [InlineData(true, "1", "2024-01-03 10:10")]
+        public void ArrivalOrDepartureAgainNeedsTheOption(bool depart, string option, string stored)
+        {
+            using (var r = Tech2Request())
+            {
+                var calls = r.Controller<CallsController>();
+                Option(47, "ReArrivalAndDeparture", option);
+                int laborID = Dispatch(calls, 1302, At(3, 8));
+                calls.Arrive(1302, laborID, new CallsController.TimeAndOdometer { Time = At(3, 8, 30) });
+                calls.Depart(1302, laborID, At(3, 10));
+                Action again = depart
+                    ? (Action)(() => calls.Depart(1302, laborID, At(3, 10, 10)))
+                    : () => calls.Arrive(1302, laborID, new CallsController.TimeAndOdometer { Time = At(3, 8, 40) });
+                if (option == "1")
+                    again();
+                else
+                    Assert.Equal(HttpStatusCode.Forbidden, Refusal(again).Response.StatusCode);
+
+                Assert.Equal(stored, Time(laborID, depart ? "DepartureDate" : "ArrivalDate"));
             }
         }
 
