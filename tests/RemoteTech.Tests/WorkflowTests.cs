@@ -20,7 +20,7 @@ namespace RemoteTech.Tests
     /// </summary>
     public class WorkflowTests
     {
-        // Call 1101: tech1's pending call on the second copier (1100), with report amounts;
+        // Call 1101: tech1's pending call on the second customer's copier (1100), with report amounts;
         // call 1100: tech1's pending call on the copier with a material line.
         private const int Call = 1101;
 
