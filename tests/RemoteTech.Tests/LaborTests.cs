@@ -35,8 +35,8 @@ namespace RemoteTech.Tests
         static void Option(int feature, string name, string value) =>
             DG.DB.Connection.Execute("UPDATE RTFeatureOptions SET Value = '" + value + "' WHERE RTFeatureID = " + feature + " AND TechnicianID IS NULL AND Name = '" + name + "'");
 
-        static void HelpDesk(bool on) =>
-            DG.DB.Connection.Execute("UPDATE RTCoOptions SET Value = '" + (on ? "1" : "0") + "' WHERE Name = 'EnableHelpDesk'");
+        static void HelpDesk(string value) =>
+            DG.DB.Connection.Execute("UPDATE RTCoOptions SET Value = '" + value + "' WHERE Name = 'EnableHelpDesk'");
 
         /// <summary>Columns of a labor row joined by '/', NULL as 0.</summary>
         static string Labor(int id, string columns) =>
@@ -158,7 +158,7 @@ namespace RemoteTech.Tests
         {
             using (var r = Tech2Request())
             {
-                HelpDesk(true);
+                HelpDesk("1");
                 var calls = r.Controller<CallsController>();
                 calls.UpdateLaborRemarks(1301, 1301, " Feeder roller replaced ");
                 Call call = calls.UpdateLaborNotes(1301, 1301, "Customer asked for a quote");
@@ -172,10 +172,12 @@ namespace RemoteTech.Tests
 
         /// <summary>
         /// A call page (DGPDAPage_Call) after its load: the call from the query string, and the
-        /// session's culture and device the first page of a browser leaves.
+        /// session's culture and device the first page of a browser leaves; labor of every
+        /// technician editable (OwnLaborOnly off, which SiteTests' feature page test toggles).
         /// </summary>
         static T CallPage<T>(TechRequest r) where T : System.Web.UI.Page, new()
         {
+            Option(1, "OwnLaborOnly", "0");
             r.Context.Session["UserCultureName"] = "en-US";
             r.Context.Session["IsBlackBerry"] = false;
             T page = r.Page<T>();
@@ -428,6 +430,7 @@ namespace RemoteTech.Tests
         {
             using (var r = Tech2Request())
             {
+                HelpDesk("0");
                 var refusal = Refusal(() => r.Controller<CallsController>().UpdateLaborRemarks(1301, 1301, "Not saved"));
 
                 Assert.Equal(HttpStatusCode.Forbidden, refusal.Response.StatusCode);
