@@ -169,6 +169,7 @@ CREATE TABLE ARCustomers (
     LocationID INT NULL,
     CompanyCustomer TINYINT(1) NOT NULL DEFAULT 0,
     OnSiteWarehouseID INT NULL,
+    PriceLevelID INT NULL,
     AdjustmentID INT NULL,
     Active TINYINT(1) NOT NULL DEFAULT 1,
     Remarks VARCHAR(255) NULL,
@@ -697,6 +698,8 @@ CREATE TABLE SCQReportMaterials (
     Bill TINYINT(1) NULL,
     MoveOrderDetail TINYINT(1) NOT NULL DEFAULT 0,
     MoveOrderLinkedDetailID INT NULL,
+    EquipmentID INT NULL,
+    DestLocationRemarks VARCHAR(255) NULL,
     CreatorID VARCHAR(50) NULL,
     CreateDate DATETIME NULL,
     UpdatorID VARCHAR(50) NULL,
@@ -920,6 +923,23 @@ CREATE TABLE ICItems (
     Active TINYINT(1) NOT NULL DEFAULT 1,
     ServiceableAsItem TINYINT(1) NOT NULL DEFAULT 0,
     KEY (Item)
+);
+
+-- Price levels of customers (ARCustomers.PriceLevelID) and item prices: a price without a
+-- price level is the item's list price; Quantity is the least quantity a price applies from.
+CREATE TABLE ICPriceLevels (
+    PriceLevelID INT NOT NULL PRIMARY KEY,
+    PriceLevel VARCHAR(25) NOT NULL,
+    Description VARCHAR(100) NULL
+);
+
+CREATE TABLE ICItemPrices (
+    ItemPriceID INT NOT NULL PRIMARY KEY,
+    ItemID INT NOT NULL,
+    PriceLevelID INT NULL,
+    Quantity DOUBLE NOT NULL DEFAULT 0,
+    Price DOUBLE NOT NULL,
+    KEY (ItemID)
 );
 
 CREATE TABLE ICItemVendors (
