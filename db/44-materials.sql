@@ -279,16 +279,20 @@ BEGIN
 END //
 
 -- Recalculates the call's material lines (Amount = Quantity x Price less the discount fraction
--- when billed, else 0; exchange lines 0) and the material total of its open report
--- (SCQReports.MaterialAmount, in the home currency; the report row is made when missing).
+-- when billed, else 0; exchange lines 0; calls are priced in the home currency, so PriceHome
+-- follows Price, which the price edit writes; a line without Price keeps only its home amount)
+-- and the material total of its open report (SCQReports.MaterialAmount, in the home currency;
+-- the report row is made when missing).
 CREATE PROCEDURE RT_SCCallCalcReportMaterials(
     IN vi_CallID INT)
 BEGIN
     UPDATE SCQReportMaterials m
-    SET m.Amount = CASE WHEN m.Bill = 1 AND m.MoveOrderDetail = 0
-                        THEN m.Quantity * COALESCE(m.Price, 0) * (1 - COALESCE(m.Discount, 0)) ELSE 0 END,
+    SET m.PriceHome = COALESCE(m.Price, m.PriceHome),
+        m.Amount = CASE WHEN m.Price IS NULL THEN NULL
+                        WHEN m.Bill = 1 AND m.MoveOrderDetail = 0
+                        THEN m.Quantity * m.Price * (1 - COALESCE(m.Discount, 0)) ELSE 0 END,
         m.AmountHome = CASE WHEN m.Bill = 1 AND m.MoveOrderDetail = 0
-                        THEN m.Quantity * COALESCE(m.PriceHome, m.Price, 0) * (1 - COALESCE(m.Discount, 0)) ELSE 0 END
+                        THEN m.Quantity * COALESCE(m.PriceHome, 0) * (1 - COALESCE(m.Discount, 0)) ELSE 0 END
     WHERE m.CallID = vi_CallID;
 
     INSERT IGNORE INTO SCQReports (CallID, ContractID, BillCodeID)

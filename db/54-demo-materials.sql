@@ -1,18 +1,19 @@
 -- Demo rows of a call's materials and equipment exchanges: a serialized part with serial numbers
 -- in tech1's truck (one of them used on call 2), prices (list prices and a price level of the
 -- customer), the coverage of bill code 1 (parts billed, supplies not), a second copier at the
--- customer and an exchange unit of the company, the move-order warehouse, an invoiced report with
--- materials, and the options of the material and exchange jobs.
+-- customer and an exchange unit of the company, the move-order warehouse, on-site stock at the
+-- customer's location, an invoiced report with materials, and the options of the material and
+-- exchange jobs.
 USE rt_demo;
 
--- The serialized part FUSER-X (a returnable part) with three serial numbers in tech1's truck bin.
+-- The serialized part LASER-X (a returnable laser unit) with three serial numbers in tech1's truck bin.
 INSERT INTO ICItems (ItemID, Item, Description, Serialized, IsReturnable, StandardQty, Allocated, PrefMfgNumber, InventoryCodeID, EquipmentCodeID, CategoryID, ServiceCodeID, UMID, ModelID, ServiceableAsItem) VALUES
-    (1400, 'FUSER-X', 'Fuser unit X100', 1, 1, 3, 0, 'AC-FU-100', 1, NULL, 2, 1, 1, NULL, 0);
+    (1400, 'LASER-X', 'Laser unit X100', 1, 1, 3, 0, 'AC-LU-100', 1, NULL, 2, 1, 1, NULL, 0);
 INSERT INTO ICItemWarehouses (ItemID, WarehouseID, StandardQty) VALUES (1400, 2, 3);
 INSERT INTO ICInventory (LookupID, ItemID, WarehouseID, BinID, SerialNumber, Quantity) VALUES
-    (1400, 1400, 2, 2, 'FUS1400', 1), (1401, 1400, 2, 2, 'FUS1401', 1), (1402, 1400, 2, 2, 'FUS1402', 1);
+    (1400, 1400, 2, 2, 'LSR1400', 1), (1401, 1400, 2, 2, 'LSR1401', 1), (1402, 1400, 2, 2, 'LSR1402', 1);
 INSERT INTO ICSerialNumbers (ItemID, SerialNumber, Substatus) VALUES
-    (1400, 'FUS1400', NULL), (1400, 'FUS1401', NULL), (1400, 'FUS1402', NULL);
+    (1400, 'LSR1400', NULL), (1400, 'LSR1401', NULL), (1400, 'LSR1402', NULL);
 
 -- List prices and the prices of the price level PREFERRED, which customer 1 has.
 INSERT INTO ICPriceLevels (PriceLevelID, PriceLevel, Description) VALUES (1400, 'PREFERRED', 'Preferred customers');
@@ -24,7 +25,7 @@ INSERT INTO ICItemPrices (ItemPriceID, ItemID, PriceLevelID, Quantity, Price) VA
     (1403, 1400, NULL, 0, 150.00),
     (1404, 1400, 1400, 0, 135.00);
 
--- Bill code 1 (STD) bills parts (service code 1, P: ROLLER-X, FUSER-X) and not supplies (service
+-- Bill code 1 (STD) bills parts (service code 1, P: ROLLER-X, LASER-X) and not supplies (service
 -- code 2, S: TONER-X).
 UPDATE SCBillCodes SET PartsCoverageCodeID = 1400, SupplyCoverageCodeID = 1400 WHERE BillCodeID = 1;
 INSERT INTO SCBillingPartsCoverageCodeServiceCodeOptions (PartsCoverageCodeID, ServiceCodeID, IsAllowed) VALUES (1400, 1, 1);
@@ -47,12 +48,23 @@ INSERT INTO CoRegValues (KeyID, Name, Type, Value) VALUES
     (3, 'MoveOrderWarehouseID', 'I', '1400'),
     (3, 'MoveOrderBinID', 'I', '1400');
 
--- Call 2 already uses the fuser FUS1402 from the truck (its serial number allocated).
+-- The customer's location keeps toner on site (its on-site warehouse), which tech1 may use on its
+-- calls.
+INSERT INTO ICWarehouses (WarehouseID, Warehouse, Description, BranchID, WarehouseTypeID) VALUES
+    (1401, 'ONSITE-ACME', 'Acme Offices on-site stock', 1, 1);
+INSERT INTO ICBins (BinID, Bin, Description, WarehouseID, StockTypeID) VALUES
+    (1401, 'ACME-CAB', 'Supply cabinet', 1401, 1);
+UPDATE ARCustomers SET OnSiteWarehouseID = 1401 WHERE CustomerID = 2;
+INSERT INTO ICItemWarehouses (ItemID, WarehouseID, StandardQty) VALUES (2, 1401, 2);
+INSERT INTO ICInventory (LookupID, ItemID, WarehouseID, BinID, SerialNumber, Quantity) VALUES
+    (1403, 2, 1401, 1401, '', 2);
+
+-- Call 2 already uses the laser unit LSR1402 from the truck (its serial number allocated).
 INSERT INTO SCQReportMaterials (CallID, DetailID, ItemID, Quantity, SerialNumber, UsageStatusID, BackOrdered, Description, UMID, UM, ConvFactor, Stocked, Price, PriceHome, Discount, Amount, AmountHome, SystemComputedPrice, Bill, CreatorID, CreateDate, UpdatorID, LastUpdate) VALUES
-    (2, 1400, 1400, 1, 'FUS1402', 1, 0, 'Fuser unit X100', 1, 'EA', 1, 1, 135.00, 135.00, 0, 135.00, 135.00, 135.00, 1, 'tech1', NOW(), 'tech1', NOW());
+    (2, 1400, 1400, 1, 'LSR1402', 1, 0, 'Laser unit X100', 1, 'EA', 1, 1, 135.00, 135.00, 0, 135.00, 135.00, 135.00, 1, 'tech1', NOW(), 'tech1', NOW());
 INSERT INTO SCQReportMaterialBins (CallMaterialBinID, CallID, DetailID, ItemID, Quantity, WarehouseID, BinID, Notes, BackOrdered) VALUES
     (1400, 2, 1400, 1400, 1, 2, 2, NULL, 0);
-UPDATE ICSerialNumbers SET Substatus = 'A' WHERE ItemID = 1400 AND SerialNumber = 'FUS1402';
+UPDATE ICSerialNumbers SET Substatus = 'A' WHERE ItemID = 1400 AND SerialNumber = 'LSR1402';
 
 -- An invoiced call of the copier (historical report 1400: call id -1400) with its materials.
 INSERT INTO SCHReports (ReportID, CustomerID, EquipmentID, Contract, BillCode, CallDate, CallNumber, CallTypeDescription, CallDescription, PreventativeMaintenance, Term, PONumber, DueDate, MeterDisplay, CallNotes) VALUES
