@@ -2,8 +2,7 @@
 -- in tech1's truck (one of them used on call 2), prices (list prices and a price level of the
 -- customer), the coverage of bill code 1 (parts billed, supplies not), a second copier at the
 -- customer and an exchange unit of the company, the move-order warehouse, on-site stock at the
--- customer's location, an invoiced report with materials, and the options of the material and
--- exchange jobs.
+-- customer's location, and the options of the material and exchange jobs.
 USE rt_demo;
 
 -- The serialized part LASER-X (a returnable laser unit) with three serial numbers in tech1's truck bin.
@@ -65,13 +64,6 @@ INSERT INTO SCQReportMaterials (CallID, DetailID, ItemID, Quantity, SerialNumber
 INSERT INTO SCQReportMaterialBins (CallMaterialBinID, CallID, DetailID, ItemID, Quantity, WarehouseID, BinID, Notes, BackOrdered) VALUES
     (1400, 2, 1400, 1400, 1, 2, 2, NULL, 0);
 UPDATE ICSerialNumbers SET Substatus = 'A' WHERE ItemID = 1400 AND SerialNumber = 'LSR1402';
-
--- An invoiced call of the copier (historical report 1400: call id -1400) with its materials.
-INSERT INTO SCHReports (ReportID, CustomerID, EquipmentID, Contract, BillCode, CallDate, CallNumber, CallTypeDescription, CallDescription, PreventativeMaintenance, Term, PONumber, DueDate, MeterDisplay, CallNotes) VALUES
-    (1400, 1, 1, NULL, 'STD', DATE_SUB(CURDATE(), INTERVAL 40 DAY), 'SC0914', 'Service call', 'Copies streaked', 0, 'NET30', 'PO-7781', DATE_SUB(CURDATE(), INTERVAL 10 DAY), 15200, NULL);
-INSERT INTO SCHReportMaterials (ReportID, DetailID, ItemID, Item, Quantity, SerialNumber, Description, Price, Discount, Amount, Bill, SystemComputedPrice) VALUES
-    (1400, 1, 3, 'ROLLER-X', 2, NULL, 'Feed roller X100', 22.50, 0, 45.00, 1, 22.50),
-    (1400, 2, 2, 'TONER-X', 1, NULL, 'Toner cartridge X100', 40.00, 0, 0, 0, 40.00);
 
 -- Options of the jobs (global rows): extended inventory with over-allocation refused ('2'),
 -- item prices shown (price, discount and bill computed), unknown materials allowed, equipment

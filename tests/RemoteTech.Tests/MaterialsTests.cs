@@ -48,8 +48,11 @@ namespace RemoteTech.Tests
 
         static HttpResponseMessage Refusal(Action action) => Assert.Throws<HttpResponseException>(action).Response;
 
+        /// <summary>A call page of the request's CallID as DGPDAPage_Call.OnLoad leaves it (the session
+        /// already knows the browser is no BlackBerry, which setControlFocus asks).</summary>
         static T CallPage<T>(TechRequest r) where T : System.Web.UI.Page, new()
         {
+            r.Context.Session["IsBlackBerry"] = false;
             T page = r.Page<T>();
             Call(page, "acquireHiddenValues", new object[] { new[] { "CallID" } });
             Call(page, "ReloadCall");
@@ -69,9 +72,9 @@ namespace RemoteTech.Tests
                     laser.Quantity, laser.WarehouseBin, laser.Price.Amount, laser.Amount.Amount, laser.Bill));
                 Assert.Equal(laser.ServerDetailID, materials.Get(2, 1400).ServerDetailID);
 
-                Material[] invoiced = materials.Get(-1400);
-                Assert.Equal(new[] { "ROLLER-X 2 45 True", "TONER-X 1 0 False" },
-                    invoiced.Select(m => m.Item + " " + m.Quantity + " " + m.Amount.Amount + " " + m.Bill));
+                // The invoiced call SC0900 (report 1000 of db/50-demo-calls.sql).
+                Material invoiced = Assert.Single(materials.Get(-1000));
+                Assert.Equal("ROLLER-X 1 30 True", invoiced.Item + " " + invoiced.Quantity + " " + invoiced.Amount.Amount + " " + invoiced.Bill);
 
                 Assert.Equal(materials.Get(2).Select(m => m.CallMaterialBinID), r.Controller<ItemsController>().Get(2).Select(m => m.CallMaterialBinID));
             }
