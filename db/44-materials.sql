@@ -306,11 +306,11 @@ END //
 
 -- Adds a material line to a call (DetailID 0 or NULL: a new line; else a bin of that line, made
 -- when missing, as device synchronisation writes them back): the line (SCQReportMaterials) and
--- its bin (SCQReportMaterialBins; none without a BinID), the serial number allocated for a line
--- that is not needed. Missing values come from the item (description, unit), the call (price:
--- RT_ComputePrice, bill flag: RT_IsItemCoveredByBillCode with the call's bill code) and the user;
--- a needed line (UsageStatusID 2) is back-ordered. IsReturnable tells whether the item is
--- returnable.
+-- its bin (SCQReportMaterialBins; none when BinID is 0 or NULL), the serial number allocated for
+-- a line that is not needed. Missing values come from the item (description, unit), the call
+-- (price: RT_ComputePrice, bill flag: RT_IsItemCoveredByBillCode with the call's bill code) and
+-- the user; a needed line (UsageStatusID 2) is back-ordered. IsReturnable tells whether the item
+-- is returnable.
 CREATE PROCEDURE RT_CallMaterialInsert(
     IN CallID INT,
     IN DetailID INT,
@@ -339,9 +339,9 @@ CREATE PROCEDURE RT_CallMaterialInsert(
     OUT IsReturnable TINYINT(1))
 BEGIN
     DECLARE iDetailID INT DEFAULT COALESCE(DetailID, 0);
-    DECLARE iUsageStatusID INT DEFAULT COALESCE(UsageStatusID, 1);
+    DECLARE iUsageStatusID INT DEFAULT COALESCE(NULLIF(UsageStatusID, 0), 1);
     DECLARE dQuantity DOUBLE DEFAULT COALESCE(Quantity, 1);
-    DECLARE dBackOrdered DOUBLE DEFAULT IF(COALESCE(UsageStatusID, 1) = 2, COALESCE(Quantity, 1), 0);
+    DECLARE dBackOrdered DOUBLE DEFAULT IF(UsageStatusID = 2, COALESCE(Quantity, 1), 0);
     DECLARE sSerialNumber VARCHAR(50) DEFAULT NULLIF(SerialNumber, '');
     DECLARE bSerialized TINYINT(1);
     DECLARE bReturnable TINYINT(1);
@@ -349,7 +349,8 @@ BEGIN
     DECLARE iUMID INT;
     DECLARE sUM VARCHAR(10);
     DECLARE bInventory TINYINT(1);
-    DECLARE iWarehouseID INT DEFAULT (SELECT b.WarehouseID FROM ICBins b WHERE b.BinID = BinID);
+    DECLARE iBinID INT DEFAULT NULLIF(BinID, 0);
+    DECLARE iWarehouseID INT DEFAULT (SELECT b.WarehouseID FROM ICBins b WHERE b.BinID = NULLIF(BinID, 0));
     DECLARE iBillCodeID INT;
     DECLARE sCallNumber VARCHAR(25);
     DECLARE dPrice DOUBLE DEFAULT 0;
@@ -384,7 +385,7 @@ BEGIN
             ConvFactor, Stocked, DeptID, Price, PriceHome, Discount, Amount, AmountHome,
             SystemComputedPrice, Bill, CreatorID, CreateDate, UpdatorID, LastUpdate)
         VALUES (CallID, iDetailID, ItemID, dQuantity, sSerialNumber,
-            iUsageStatusID, DeliveryMethodID, ReqDate, dBackOrdered,
+            iUsageStatusID, NULLIF(DeliveryMethodID, 0), ReqDate, dBackOrdered,
             COALESCE(Description, sDescription), COALESCE(UMID, iUMID), LEFT(COALESCE(UM, sUM), 4),
             COALESCE(ConvFactor, 1), COALESCE(Stocked, bInventory), DeptID,
             COALESCE(Price, dPriceHome), COALESCE(Price, dPriceHome), COALESCE(Discount, 0),
@@ -393,11 +394,11 @@ BEGIN
             dPriceHome, bBill, COALESCE(CreatorID, UserID), COALESCE(CreateDate, NOW()), UserID, NOW());
     END IF;
 
-    IF BinID IS NOT NULL THEN
+    IF iBinID IS NOT NULL THEN
         INSERT INTO SCQReportMaterialBins (CallMaterialBinID, CallID, DetailID, ItemID, Quantity,
             WarehouseID, BinID, Notes, BackOrdered)
         VALUES (NULLIF(CallMaterialBinID, 0), CallID, iDetailID, ItemID, dQuantity,
-            iWarehouseID, BinID, Notes, dBackOrdered);
+            iWarehouseID, iBinID, Notes, dBackOrdered);
         UPDATE SCQReportMaterials m
         SET m.Quantity = (SELECT SUM(mb.Quantity) FROM SCQReportMaterialBins mb
                           WHERE mb.CallID = CallID AND mb.DetailID = iDetailID)
