@@ -282,7 +282,7 @@ END //
 -- when billed, else 0; exchange lines 0; calls are priced in the home currency, so PriceHome
 -- follows Price, which the price edit writes; a line without Price keeps only its home amount)
 -- and the material total of its open report (SCQReports.MaterialAmount, in the home currency;
--- the report row is made when missing).
+-- the report row is made with zero totals when missing).
 CREATE PROCEDURE RT_SCCallCalcReportMaterials(
     IN vi_CallID INT)
 BEGIN
@@ -295,8 +295,9 @@ BEGIN
                         THEN m.Quantity * COALESCE(m.PriceHome, 0) * (1 - COALESCE(m.Discount, 0)) ELSE 0 END
     WHERE m.CallID = vi_CallID;
 
-    INSERT IGNORE INTO SCQReports (CallID, ContractID, BillCodeID)
-    SELECT c.CallID, c.ContractID, c.BillCodeID FROM SCCalls c WHERE c.CallID = vi_CallID;
+    INSERT IGNORE INTO SCQReports (CallID, ContractID, BillCodeID, TravelAmount, LaborAmount,
+        MaterialAmount, MiscAmount, Tax, LastUpdate)
+    SELECT c.CallID, c.ContractID, c.BillCodeID, 0, 0, 0, 0, 0, NOW() FROM SCCalls c WHERE c.CallID = vi_CallID;
 
     UPDATE SCQReports r
     SET r.MaterialAmount = COALESCE((SELECT SUM(m.AmountHome) FROM SCQReportMaterials m
