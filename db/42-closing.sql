@@ -237,6 +237,27 @@ BEGIN
     SELECT iNewCallID AS CallID;
 END //
 
+-- Registers a file of the attachments folder (DBFiles) and links it to a record (DBFileLinks:
+-- LinkID of link type DBFileLinkTypeID, 2 = service calls); DBFileID is the new file's id, which
+-- names the stored file <name>_<DBFileID>_0<ext>.
+CREATE PROCEDURE WebApp_Attachment_Add(
+    OUT DBFileID INT,
+    IN LinkID INT,
+    IN DBFileLinkTypeID INT,
+    IN UserID VARCHAR(50),
+    IN DBFileTypeID INT,
+    IN Filename VARCHAR(255),
+    IN ContentType VARCHAR(100),
+    IN FileSize VARCHAR(20),
+    IN NetworkFilePath VARCHAR(255))
+BEGIN
+    INSERT INTO DBFiles (DBFileTypeID, FileName, NetworkFilePath, MimeHeader, FileSize, CreatorID, CreateDate, UpdatorID, LastUpdate)
+    VALUES (COALESCE(DBFileTypeID, 1), Filename, NetworkFilePath, ContentType, FileSize, COALESCE(UserID, 'admin'), NOW(), COALESCE(UserID, 'admin'), NOW());
+    SET DBFileID = LAST_INSERT_ID();
+    INSERT INTO DBFileLinks (DBFileID, LinkID, DBFileLinkTypeID)
+    VALUES (DBFileID, LinkID, DBFileLinkTypeID);
+END //
+
 -- The call summary (option CompletionOptions.SQLProcedure names it): one row with the call, its
 -- customer and equipment, the technician, the report's close data, the readings and materials as
 -- text, the labor time and the home currency. The whole row set is the input of the template named

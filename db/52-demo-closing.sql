@@ -1,8 +1,8 @@
 -- Demo rows of closing a call: the completion options (signature, summary attachment and e-mail,
 -- subject, body, summary procedure and template), the meter features, a metered copier (equipment
 -- 1200) with a required black-and-white meter and a colour meter and their last readings, a call
--- type whose required readings may be bypassed, an incomplete code that puts the follow-up call
--- on hold, and three calls of tech1 on the copier with their finished labor: 1200 (read, to
+-- type whose required readings may be bypassed, incomplete codes that put the follow-up call on
+-- hold, and three calls of tech1 on the copier with their finished labor: 1200 (read, to
 -- complete), 1201 (read, to close incomplete), 1202 (required reading missing).
 USE rt_demo;
 
@@ -21,9 +21,11 @@ UPDATE RTFeatureOptions SET Value = '1' WHERE RTFeatureID = 48 AND TechnicianID 
 INSERT INTO SCCallTypes (CallTypeID, CallType, Description, Category, ActivityCodeID, BypassMeterReadings) VALUES
     (1200, 'INSTALL', 'Installation', 'Service', 1, 1);
 
--- An incomplete code whose follow-up call waits for parts (hold code 2, WP).
+-- Incomplete codes whose follow-up call waits for parts (hold code 2, WP) or for the customer
+-- (hold code 1, CH).
 INSERT INTO SCIncompleteCodes (IncompleteCodeID, IncompleteCode, Description, Active, OnHoldCodeID) VALUES
-    (1200, 'PARTS', 'Parts needed', 1, 2);
+    (1200, 'PARTS', 'Parts needed', 1, 2),
+    (1201, 'CUSTOMER', 'Customer not available', 1, 1);
 
 -- The metered copier EQ1200 at the customer's location, its meters and their last readings.
 INSERT INTO MTMeterTypes (MeterTypeID, MeterType) VALUES (1200, 'BW'), (1201, 'COLOR');

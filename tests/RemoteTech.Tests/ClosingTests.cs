@@ -1,0 +1,262 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Web.Http;
+using prirorel.RemoteTechObj;
+using prirorel.RemoteTechWS;
+using prirorel.ServerBLObjects;
+using RT.UI.Controllers;
+using Xunit;
+using DB = DG.DB.Connection;
+
+namespace RemoteTech.Tests
+{
+    // Closing a call (issue 12) on the demo company: meter readings, the can-close check, Complete in
+    // its three modes with the summary PDF, its attachment and e-mail, and e-mailing the summary.
+    // Demo rows: db/52-demo-closing.sql (copier EQ1200, calls 1200-1202 of tech1).
+    public class ClosingTests
+    {
+        const string Signature = "data:image/png;base64,iVBORw0KGgoAAAANSUhEUgAAAAEAAAABCAYAAAAfFcSJAAAADUlEQVR42mNkYPhfDwAChwGA60e6kgAAAABJRU5ErkJggg==";
+
+        static ClosingTests()
+        {
+            // The summary's template is read under the web root the requests run in.
+            string root = Path.Combine(Path.GetTempPath(), "remotetech-tests-web", "config", "xsl");
+            Directory.CreateDirectory(root);
+            string dir = Path.GetDirectoryName(typeof(ClosingTests).Assembly.Location);
+            while (!File.Exists(Path.Combine(dir, "RemoteTech.sln")))
+                dir = Path.GetDirectoryName(dir);
+            File.Copy(Path.Combine(dir, "006_prirorel", "web", "config", "xsl", "CallSummary.xslt"), Path.Combine(root, "CallSummary.xslt"), true);
+        }
+
+        static CompleteInfo Info(string mode = "", string signature = Signature, params string[] emails) => new CompleteInfo
+        {
+            Mode = mode,
+            SignatureImage = signature,
+            SignatureName = "Ann Office",
+            SignatureTime = new DateTime(2026, 12, 14, 9, 30, 0, DateTimeKind.Utc),
+            AddressesToEmail = emails.ToList(),
+            IncompleteMaterials = new List<CallMaterialInfo>(),
+            ErrorsToSkip = new List<string>()
+        };
+
+        // The attachments folder of the demo company (DBFileSettings.LocationPath), made when missing.
+        static void AttachmentsFolder() => Directory.CreateDirectory(SBL_Utils.GetAttachmentFileSettings().Path);
+
+        static string Value(string sql) => DB.GetSingleDBValueNZString(sql);
+
+        // The text lines of a PDF the Fonet stand-in wrote.
+        static string PdfText(byte[] pdf) =>
+            string.Join("\n", Regex.Matches(Encoding.GetEncoding(1252).GetString(pdf), @"\((.*)\) Tj").Cast<Match>().Select(m => m.Groups[1].Value));
+
+        // The messages received since `before` whose text names the call.
+        static List<string> NewMessages(int before, string callNumber) =>
+            TestMail.Messages().Skip(before).Where(m => m.Contains(callNumber)).ToList();
+
+        // The PDF attached to a received message.
+        static byte[] MailPdf(string message)
+        {
+            Match m = Regex.Match(message, @"Content-Disposition: attachment[^\n]*\n(?:[^\n]+\n)*?\r?\n(?<data>[A-Za-z0-9+/=\r\n]+)");
+            return Convert.FromBase64String(m.Groups["data"].Value.Replace("\r", "").Replace("\n", ""));
+        }
+
+        static HttpResponseException Refused(Action action) => Assert.Throws<HttpResponseException>(action);
+
+        [Fact]
+        public void Meters_ListOneAndSave_CopiesTheReadingIntoTheReport()
+        {
+            using (var r = new TechRequest())
+            {
+                var meters = r.Controller<MetersController>();
+                CallMeter[] list = meters.Get(1202);
+                Assert.Equal(new[] { 1200, 1201 }, list.Select(m => m.MeterID));
+                Assert.True(list[0].Delete);    // no reading yet
+
+                list[0].MeterDisplay = 15500;
+                list[0].Remarks = "Counter read";
+                list[0].Delete = false;
+                CallMeter[] saved = meters.Post(1202, new[] { list[0] });
+                Assert.Equal(15500, saved.Single(m => m.MeterID == 1200).MeterDisplay);
+
+                CallMeter colour = meters.Post(1202, 1201, new CallMeter { MeterID = 1201, MeterDisplay = 4100, Remarks = "" });
+                Assert.Equal(4100, colour.MeterDisplay);
+                Assert.Equal(15500, meters.Get(1202, 1200).MeterDisplay);
+
+                Assert.Equal("15500|Counter read", Value("SELECT CONCAT(Display, '|', Remarks) FROM SCQReportMeterReadings WHERE CallID = 1202 AND MeterID = 1200"));
+                Assert.Equal("15500|15500", Value("SELECT CONCAT(MeterDisplay, '|', MeterActual) FROM SCQReports WHERE CallID = 1202"));
+            }
+        }
+
+        [Fact]
+        public void Meters_ReadingBelowTheLastOnASequentialMeter_IsRefusedWith409()
+        {
+            using (var r = new TechRequest())
+            {
+                var ex = Refused(() => r.Controller<MetersController>().Post(1202, 1200, new CallMeter { MeterID = 1200, MeterDisplay = 14000, Remarks = "" }));
+                Assert.Equal(HttpStatusCode.Conflict, ex.Response.StatusCode);
+                Assert.Equal("APPLICATION_ERROR", ex.Response.ReasonPhrase);
+                Assert.Contains("14000", ex.Response.Content.ReadAsStringAsync().Result);
+                Assert.Equal("", Value("SELECT Display FROM SCQReportMeterReadings WHERE CallID = 1202"));
+            }
+        }
+
+        [Fact]
+        public void CheckCloseStatus_ReadCallWithFinishedLabor_HasNoErrors()
+        {
+            using (var r = new TechRequest())
+            {
+                dynamic status = r.Controller<CallsController>().CheckCloseStatus(1200);
+                Assert.Empty((string[])status.errors);
+                Assert.Empty((string[])status.warnings);
+            }
+        }
+
+        // Call 1202 lacks the reading its required meter needs on service calls; on a call type
+        // whose readings may be bypassed (1200) the same call may be closed, with a warning.
+        [Theory]
+        [InlineData(1, "errors", "REQUIRED_METER_READINGS_ARE_MISSING")]
+        [InlineData(1200, "warnings", "REQUIRED_METER_READINGS_ARE_BEING_BYPASSED_ON_THIS_CALL")]
+        public void CheckCloseStatus_RequiredMeterMissing_IsAnErrorUnlessTheCallTypeBypassesIt(int callTypeID, string list, string message)
+        {
+            using (var r = new TechRequest())
+            {
+                DB.Execute("UPDATE SCCalls SET CallTypeID = " + callTypeID + " WHERE CallID = 1202");
+                dynamic status = r.Controller<CallsController>().CheckCloseStatus(1202);
+                string[] errors = status.errors, warnings = status.warnings;
+                Assert.Contains((list == "errors" ? errors : warnings), s => s.StartsWith(message));
+                if (list == "warnings") Assert.Empty(errors);
+            }
+        }
+
+        [Fact]
+        public void Complete_WithSignature_ClosesAttachesAndEmailsTheSummary()
+        {
+            int before = TestMail.Messages().Count;
+            string file = null;
+            try
+            {
+                using (var r = new TechRequest())
+                {
+                    AttachmentsFolder();
+                    Dictionary<string, object> result = r.Controller<CallsController>().Complete(1200, Info("", Signature, "ann@acme.example"));
+                    Assert.Equal(new[] { "Call" }, result.Keys);
+                    Assert.Equal("OKB", ((Call)result["Call"]).Status.Trim());
+                    Assert.Equal("OKB|1", Value("SELECT CONCAT(Status, '|', CloseDate IS NOT NULL) FROM SCCalls WHERE CallID = 1200"));
+
+                    Attachment summary = SBL_Utils.GetLinkedAttachments(1200, LinkTypes.ServiceCalls).Single();
+                    Assert.Equal("SC1200.pdf", summary.FileName);
+                    file = summary.FullPath.Replace('\\', '/');
+                    string text = PdfText(File.ReadAllBytes(file));
+                    Assert.Contains("Service call summary SC1200", text);
+                    Assert.Contains("Meter readings: Black and white pages: 15420", text);
+                    Assert.Contains("Signed by Ann Office", text);
+
+                    string message = NewMessages(before, "SC1200").Single();
+                    Assert.Contains("Subject: Service call SC1200: summary", message);
+                    Assert.Contains("ann@acme.example", message);
+                    Assert.Equal(text, PdfText(MailPdf(message)));
+                    Assert.Equal("2", Value("SELECT COUNT(*) FROM SCCallEventHistory WHERE CallID = 1200"));
+                }
+            }
+            finally
+            {
+                if (file != null) File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void Complete_Incomplete_LeavesAFollowUpCallWaitingForItsParts()
+        {
+            using (var r = new TechRequest())
+            {
+                CompleteInfo info = Info("inc", Signature);
+                info.IncompleteCodeID = 1200;
+                info.IncompleteRemarks = "Feed roller worn";
+                info.IncompleteMaterials.Add(new CallMaterialInfo { ItemID = 3, Item = "ROLLER-X", Quantity = 1, DeliveryMethodID = 1, Notes = "" });
+                Dictionary<string, object> result = r.Controller<CallsController>().Complete(1201, info);
+
+                Assert.Equal("OKB", ((Call)result["Call"]).Status.Trim());
+                Assert.Equal("1200|Feed roller worn", Value("SELECT CONCAT(IncompleteCodeID, '|', IncompleteDescription) FROM SCQReports WHERE CallID = 1201"));
+                string followUp = Value("SELECT CallID FROM SCCalls WHERE RescheduledCallID = 1201");
+                Assert.Equal("SC1201-1|H|2|Feed roller worn - Feeder noise", Value("SELECT CONCAT(CallNumber, '|', Status, '|', OnHoldCodeID, '|', Description) FROM SCCalls WHERE CallID = " + followUp));
+                Assert.Equal("3|1|2", Value("SELECT CONCAT(ItemID, '|', Quantity, '|', UsageStatusID) FROM SCQReportMaterials WHERE CallID = " + followUp));
+            }
+        }
+
+        [Fact]
+        public void Complete_Historical_ResendsTheAttachedSummary()
+        {
+            int before = TestMail.Messages().Count;
+            string file = null;
+            try
+            {
+                using (var r = new TechRequest())
+                {
+                    AttachmentsFolder();
+                    var calls = r.Controller<CallsController>();
+                    calls.Complete(1200, Info("", Signature));
+                    file = SBL_Utils.GetLinkedAttachments(1200, LinkTypes.ServiceCalls).Single().FullPath.Replace('\\', '/');
+
+                    Dictionary<string, object> result = calls.Complete(1200, Info("historical", null, "office@acme.example"));
+                    Assert.Equal(new[] { "Call" }, result.Keys);
+                    string message = NewMessages(before, "SC1200").Single();
+                    Assert.Contains("office@acme.example", message);
+                    Assert.Equal(File.ReadAllBytes(file), MailPdf(message));
+                }
+            }
+            finally
+            {
+                if (file != null) File.Delete(file);
+            }
+        }
+
+        [Fact]
+        public void SendServiceCallSummary_EmailsThePdf()
+        {
+            int before = TestMail.Messages().Count;
+            using (var r = new TechRequest())
+            {
+                r.Controller<CallsController>().SendServiceCallSummary(1202, "ann@acme.example");
+                string message = NewMessages(before, "SC1202").Single();
+                Assert.Contains("Subject: Service call SC1202: summary", message);
+                Assert.Contains("Service call summary SC1202", PdfText(MailPdf(message)));
+            }
+        }
+
+        [Fact]
+        public void Complete_RequiredSignatureMissing_IsRefusedWith409()
+        {
+            using (var r = new TechRequest())
+            {
+                var ex = Refused(() => r.Controller<CallsController>().Complete(1200, Info("", null)));
+                Assert.Equal(HttpStatusCode.Conflict, ex.Response.StatusCode);
+                Assert.Equal("A_SIGNATURE_IS_REQUIRED", ex.Response.Content.ReadAsStringAsync().Result);
+                Assert.Equal("P", Value("SELECT Status FROM SCCalls WHERE CallID = 1200"));
+            }
+        }
+
+        // With the attachments folder missing the summary cannot be attached: Complete answers the
+        // error and leaves the call open, unless the client skips that error.
+        [Theory]
+        [InlineData(false, "P")]
+        [InlineData(true, "OKB")]
+        public void Complete_AttachmentFolderMissing_AnswersTheSkippableError(bool skip, string status)
+        {
+            using (var r = new TechRequest())
+            {
+                DB.Execute("UPDATE DBFileSettings SET LocationPath = '/nonexistent/remotetech-attachments'");
+                CompleteInfo info = Info("", Signature);
+                if (skip) info.ErrorsToSkip.Add("AttachToCall");
+                Dictionary<string, object> result = r.Controller<CallsController>().Complete(1200, info);
+                Assert.Contains("/nonexistent/remotetech-attachments", (string)result["AttachToCall"]);
+                Assert.Equal(skip, result.ContainsKey("Call"));
+                Assert.Equal(status, Value("SELECT Status FROM SCCalls WHERE CallID = 1200").Trim());
+                Assert.Empty(SBL_Utils.GetLinkedAttachments(1200, LinkTypes.ServiceCalls));
+            }
+        }
+    }
+}
