@@ -3,8 +3,11 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
+using System.Web;
+using System.Web.Hosting;
 using System.Web.Http;
 using prirorel.RemoteTechObj;
 using prirorel.RemoteTechWS;
@@ -33,6 +36,16 @@ namespace RemoteTech.Tests
             File.Copy(Path.Combine(dir, "006_prirorel", "web", "config", "xsl", "CallSummary.xslt"), Path.Combine(root, "CallSummary.xslt"), true);
         }
 
+        // tech1's request, with a worker request so that MapPath("~") finds the web root of the tests
+        // (where the summary's template was copied).
+        static TechRequest Request()
+        {
+            var r = new TechRequest();
+            typeof(HttpRequest).GetField("worker_request", BindingFlags.NonPublic | BindingFlags.Instance)
+                .SetValue(r.Context.Request, new SimpleWorkerRequest("", "", new StringWriter()));
+            return r;
+        }
+
         static CompleteInfo Info(string mode = "", string signature = Signature, params string[] emails) => new CompleteInfo
         {
             Mode = mode,
@@ -47,6 +60,13 @@ namespace RemoteTech.Tests
         // The attachments folder of the demo company (DBFileSettings.LocationPath), made when missing.
         static void AttachmentsFolder() => Directory.CreateDirectory(SBL_Utils.GetAttachmentFileSettings().Path);
 
+        // Deletes the files of the call's attachments (their rows go with the test's transaction).
+        static void DeleteAttachmentFiles(int callID)
+        {
+            foreach (Attachment a in SBL_Utils.GetLinkedAttachments(callID, LinkTypes.ServiceCalls))
+                File.Delete(a.FullPath.Replace('\\', '/'));
+        }
+
         static string Value(string sql) => DB.GetSingleDBValueNZString(sql);
 
         // The text lines of a PDF the Fonet stand-in wrote.
@@ -60,7 +80,7 @@ namespace RemoteTech.Tests
         // The PDF attached to a received message.
         static byte[] MailPdf(string message)
         {
-            Match m = Regex.Match(message, @"Content-Disposition: attachment[^\n]*\n(?:[^\n]+\n)*?\r?\n(?<data>[A-Za-z0-9+/=\r\n]+)");
+            Match m = Regex.Match(message, @"Content-Disposition: attachment[^\n]*\n(?:[^\n]+\n)*?\r?\n(?<data>[A-Za-z0-9+/=\r\n]+)", RegexOptions.IgnoreCase);
             return Convert.FromBase64String(m.Groups["data"].Value.Replace("\r", "").Replace("\n", ""));
         }
 
@@ -69,7 +89,7 @@ namespace RemoteTech.Tests
         [Fact]
         public void Meters_ListOneAndSave_CopiesTheReadingIntoTheReport()
         {
-            using (var r = new TechRequest())
+            using (var r = Request())
             {
                 var meters = r.Controller<MetersController>();
                 CallMeter[] list = meters.Get(1202);
@@ -94,7 +114,7 @@ namespace RemoteTech.Tests
         [Fact]
         public void Meters_ReadingBelowTheLastOnASequentialMeter_IsRefusedWith409()
         {
-            using (var r = new TechRequest())
+            using (var r = Request())
             {
                 var ex = Refused(() => r.Controller<MetersController>().Post(1202, 1200, new CallMeter { MeterID = 1200, MeterDisplay = 14000, Remarks = "" }));
                 Assert.Equal(HttpStatusCode.Conflict, ex.Response.StatusCode);
@@ -107,7 +127,7 @@ namespace RemoteTech.Tests
         [Fact]
         public void CheckCloseStatus_ReadCallWithFinishedLabor_HasNoErrors()
         {
-            using (var r = new TechRequest())
+            using (var r = Request())
             {
                 dynamic status = r.Controller<CallsController>().CheckCloseStatus(1200);
                 Assert.Empty((string[])status.errors);
@@ -122,7 +142,7 @@ namespace RemoteTech.Tests
         [InlineData(1200, "warnings", "REQUIRED_METER_READINGS_ARE_BEING_BYPASSED_ON_THIS_CALL")]
         public void CheckCloseStatus_RequiredMeterMissing_IsAnErrorUnlessTheCallTypeBypassesIt(int callTypeID, string list, string message)
         {
-            using (var r = new TechRequest())
+            using (var r = Request())
             {
                 DB.Execute("UPDATE SCCalls SET CallTypeID = " + callTypeID + " WHERE CallID = 1202");
                 dynamic status = r.Controller<CallsController>().CheckCloseStatus(1202);
@@ -136,10 +156,8 @@ namespace RemoteTech.Tests
         public void Complete_WithSignature_ClosesAttachesAndEmailsTheSummary()
         {
             int before = TestMail.Messages().Count;
-            string file = null;
-            try
-            {
-                using (var r = new TechRequest())
+            using (var r = Request())
+                try
                 {
                     AttachmentsFolder();
                     Dictionary<string, object> result = r.Controller<CallsController>().Complete(1200, Info("", Signature, "ann@acme.example"));
@@ -149,76 +167,76 @@ namespace RemoteTech.Tests
 
                     Attachment summary = SBL_Utils.GetLinkedAttachments(1200, LinkTypes.ServiceCalls).Single();
                     Assert.Equal("SC1200.pdf", summary.FileName);
-                    file = summary.FullPath.Replace('\\', '/');
-                    string text = PdfText(File.ReadAllBytes(file));
+                    string text = PdfText(File.ReadAllBytes(summary.FullPath.Replace('\\', '/')));
                     Assert.Contains("Service call summary SC1200", text);
                     Assert.Contains("Meter readings: Black and white pages: 15420", text);
                     Assert.Contains("Signed by Ann Office", text);
 
                     string message = NewMessages(before, "SC1200").Single();
                     Assert.Contains("Subject: Service call SC1200: summary", message);
-                    Assert.Contains("ann@acme.example", message);
+                    Assert.Contains("To: ann@acme.example", message);
                     Assert.Equal(text, PdfText(MailPdf(message)));
                     Assert.Equal("2", Value("SELECT COUNT(*) FROM SCCallEventHistory WHERE CallID = 1200"));
                 }
-            }
-            finally
-            {
-                if (file != null) File.Delete(file);
-            }
+                finally
+                {
+                    DeleteAttachmentFiles(1200);
+                }
         }
 
         [Fact]
         public void Complete_Incomplete_LeavesAFollowUpCallWaitingForItsParts()
         {
-            using (var r = new TechRequest())
-            {
-                CompleteInfo info = Info("inc", Signature);
-                info.IncompleteCodeID = 1200;
-                info.IncompleteRemarks = "Feed roller worn";
-                info.IncompleteMaterials.Add(new CallMaterialInfo { ItemID = 3, Item = "ROLLER-X", Quantity = 1, DeliveryMethodID = 1, Notes = "" });
-                Dictionary<string, object> result = r.Controller<CallsController>().Complete(1201, info);
+            using (var r = Request())
+                try
+                {
+                    CompleteInfo info = Info("inc", Signature);
+                    info.IncompleteCodeID = 1200;
+                    info.IncompleteRemarks = "Feed roller worn";
+                    info.IncompleteMaterials.Add(new CallMaterialInfo { ItemID = 3, Item = "ROLLER-X", Quantity = 1, DeliveryMethodID = 1, Notes = "" });
+                    Dictionary<string, object> result = r.Controller<CallsController>().Complete(1201, info);
 
-                Assert.Equal("OKB", ((Call)result["Call"]).Status.Trim());
-                Assert.Equal("1200|Feed roller worn", Value("SELECT CONCAT(IncompleteCodeID, '|', IncompleteDescription) FROM SCQReports WHERE CallID = 1201"));
-                string followUp = Value("SELECT CallID FROM SCCalls WHERE RescheduledCallID = 1201");
-                Assert.Equal("SC1201-1|H|2|Feed roller worn - Feeder noise", Value("SELECT CONCAT(CallNumber, '|', Status, '|', OnHoldCodeID, '|', Description) FROM SCCalls WHERE CallID = " + followUp));
-                Assert.Equal("3|1|2", Value("SELECT CONCAT(ItemID, '|', Quantity, '|', UsageStatusID) FROM SCQReportMaterials WHERE CallID = " + followUp));
-            }
+                    Assert.Equal("OKB", ((Call)result["Call"]).Status.Trim());
+                    Assert.Equal("1200|Feed roller worn", Value("SELECT CONCAT(IncompleteCodeID, '|', IncompleteDescription) FROM SCQReports WHERE CallID = 1201"));
+                    string followUp = Value("SELECT CallID FROM SCCalls WHERE RescheduledCallID = 1201");
+                    Assert.Equal("SC1201-1|H|2|Feed roller worn - Feeder noise", Value("SELECT CONCAT(CallNumber, '|', Status, '|', OnHoldCodeID, '|', Description) FROM SCCalls WHERE CallID = " + followUp));
+                    Assert.Equal("3|1|2", Value("SELECT CONCAT(ItemID, '|', Quantity, '|', UsageStatusID) FROM SCQReportMaterials WHERE CallID = " + followUp));
+                }
+                finally
+                {
+                    DeleteAttachmentFiles(1201);
+                }
         }
 
         [Fact]
         public void Complete_Historical_ResendsTheAttachedSummary()
         {
             int before = TestMail.Messages().Count;
-            string file = null;
-            try
-            {
-                using (var r = new TechRequest())
+            using (var r = Request())
+                try
                 {
                     AttachmentsFolder();
                     var calls = r.Controller<CallsController>();
                     calls.Complete(1200, Info("", Signature));
-                    file = SBL_Utils.GetLinkedAttachments(1200, LinkTypes.ServiceCalls).Single().FullPath.Replace('\\', '/');
+                    string file = SBL_Utils.GetLinkedAttachments(1200, LinkTypes.ServiceCalls).Single().FullPath.Replace('\\', '/');
 
                     Dictionary<string, object> result = calls.Complete(1200, Info("historical", null, "office@acme.example"));
                     Assert.Equal(new[] { "Call" }, result.Keys);
                     string message = NewMessages(before, "SC1200").Single();
-                    Assert.Contains("office@acme.example", message);
+                    Assert.Contains("To: office@acme.example", message);
                     Assert.Equal(File.ReadAllBytes(file), MailPdf(message));
                 }
-            }
-            finally
-            {
-                if (file != null) File.Delete(file);
-            }
+                finally
+                {
+                    DeleteAttachmentFiles(1200);
+                }
         }
 
         [Fact]
         public void SendServiceCallSummary_EmailsThePdf()
         {
             int before = TestMail.Messages().Count;
-            using (var r = new TechRequest())
+            using (var r = Request())
             {
                 r.Controller<CallsController>().SendServiceCallSummary(1202, "ann@acme.example");
                 string message = NewMessages(before, "SC1202").Single();
@@ -230,7 +248,7 @@ namespace RemoteTech.Tests
         [Fact]
         public void Complete_RequiredSignatureMissing_IsRefusedWith409()
         {
-            using (var r = new TechRequest())
+            using (var r = Request())
             {
                 var ex = Refused(() => r.Controller<CallsController>().Complete(1200, Info("", null)));
                 Assert.Equal(HttpStatusCode.Conflict, ex.Response.StatusCode);
@@ -246,7 +264,7 @@ namespace RemoteTech.Tests
         [InlineData(true, "OKB")]
         public void Complete_AttachmentFolderMissing_AnswersTheSkippableError(bool skip, string status)
         {
-            using (var r = new TechRequest())
+            using (var r = Request())
             {
                 DB.Execute("UPDATE DBFileSettings SET LocationPath = '/nonexistent/remotetech-attachments'");
                 CompleteInfo info = Info("", Signature);

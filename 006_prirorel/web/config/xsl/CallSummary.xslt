@@ -23,7 +23,7 @@
                 <fo:flow flow-name="xsl-region-body" font-family="Helvetica" font-size="10pt">
                     <xsl:for-each select="/*/*">
                         <fo:block font-size="14pt">Service call summary <xsl:value-of select="CallNumber" /></fo:block>
-                        <xsl:call-template name="field"><xsl:with-param name="label">Call date</xsl:with-param><xsl:with-param name="value" select="substring(CallDate, 1, 16)" /></xsl:call-template>
+                        <xsl:call-template name="field"><xsl:with-param name="label">Call date</xsl:with-param><xsl:with-param name="value" select="translate(substring(CallDate, 1, 16), 'T', ' ')" /></xsl:call-template>
                         <xsl:call-template name="field"><xsl:with-param name="label">Status</xsl:with-param><xsl:with-param name="value" select="Status" /></xsl:call-template>
                         <xsl:call-template name="field"><xsl:with-param name="label">Customer</xsl:with-param><xsl:with-param name="value" select="CustomerName" /></xsl:call-template>
                         <xsl:call-template name="field"><xsl:with-param name="label">Address</xsl:with-param><xsl:with-param name="value" select="Address" /></xsl:call-template>
