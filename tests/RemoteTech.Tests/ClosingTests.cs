@@ -84,6 +84,9 @@ namespace RemoteTech.Tests
             return Convert.FromBase64String(m.Groups["data"].Value.Replace("\r", "").Replace("\n", ""));
         }
 
+        // A list of CheckCloseStatus's answer ({errors, warnings}).
+        static string[] List(object status, string name) => (string[])status.GetType().GetProperty(name).GetValue(status);
+
         static HttpResponseException Refused(Action action) => Assert.Throws<HttpResponseException>(action);
 
         [Fact]
@@ -129,24 +132,24 @@ namespace RemoteTech.Tests
         {
             using (var r = Request())
             {
-                dynamic status = r.Controller<CallsController>().CheckCloseStatus(1200);
-                Assert.Empty((string[])status.errors);
-                Assert.Empty((string[])status.warnings);
+                object status = r.Controller<CallsController>().CheckCloseStatus(1200);
+                Assert.Empty(List(status, "errors"));
+                Assert.Empty(List(status, "warnings"));
             }
         }
 
         // Call 1202 lacks the reading its required meter needs on service calls; on a call type
         // whose readings may be bypassed (1200) the same call may be closed, with a warning.
         [Theory]
-        [InlineData(1, "errors", "REQUIRED_METER_READINGS_ARE_MISSING")]
+        [InlineData(1, "errors", "Required meter readings are missing and can not be bypassed")]
         [InlineData(1200, "warnings", "REQUIRED_METER_READINGS_ARE_BEING_BYPASSED_ON_THIS_CALL")]
         public void CheckCloseStatus_RequiredMeterMissing_IsAnErrorUnlessTheCallTypeBypassesIt(int callTypeID, string list, string message)
         {
             using (var r = Request())
             {
                 DB.Execute("UPDATE SCCalls SET CallTypeID = " + callTypeID + " WHERE CallID = 1202");
-                dynamic status = r.Controller<CallsController>().CheckCloseStatus(1202);
-                string[] errors = status.errors, warnings = status.warnings;
+                object status = r.Controller<CallsController>().CheckCloseStatus(1202);
+                string[] errors = List(status, "errors"), warnings = List(status, "warnings");
                 Assert.Contains((list == "errors" ? errors : warnings), s => s.StartsWith(message));
                 if (list == "warnings") Assert.Empty(errors);
             }
