@@ -3,7 +3,8 @@
 -- 1200) with a required black-and-white meter and a colour meter and their last readings, a call
 -- type whose required readings may be bypassed, incomplete codes that put the follow-up call on
 -- hold, and three calls of tech1 on the copier with their finished labor: 1200 (read, to
--- complete), 1201 (read, to close incomplete), 1202 (required reading missing).
+-- complete, with a cleaning kit used), 1201 (read, to close incomplete), 1202 (required reading
+-- missing).
 USE rt_demo;
 
 -- Completion options (CompletionOptions, feature 30) and the meter features.
@@ -54,3 +55,9 @@ INSERT INTO SCQReports (CallID, BillCodeID, ResponseHours, LastUpdate) VALUES
 INSERT INTO SCQReportMeterReadings (SCQMeterReadingID, CallID, MeterID, Display, Actual, Credits, Remarks, IsValid) VALUES
     (1200, 1200, 1200, 15420, 15420, 0, '', 1),
     (1201, 1201, 1200, 15380, 15380, 0, '', 1);
+
+-- A cleaning kit (an expense item, no stock) used on call 1200.
+INSERT INTO ICItems (ItemID, Item, Description, Serialized, IsReturnable, StandardQty, Allocated, InventoryCodeID, ExpenseCodeID, CategoryID, ServiceCodeID, UMID, ServiceableAsItem) VALUES
+    (1200, 'CLEAN-KIT', 'Cleaning kit', 0, 0, 0, 0, NULL, 1, 2, 1, 1, 0);
+INSERT INTO SCQReportMaterials (CallID, DetailID, ItemID, Quantity, UsageStatusID, DeliveryMethodID, Description, UMID, UM, ConvFactor, Price, PriceHome, Discount, Amount, AmountHome, SystemComputedPrice, Bill, CreatorID, CreateDate) VALUES
+    (1200, 1, 1200, 1, 1, 1, 'Cleaning kit', 1, 'EA', 1, 12.5, 12.5, 0, 12.5, 12.5, 12.5, 1, 'tech1', NOW());

@@ -274,14 +274,13 @@ namespace DG.DB
             rs.Close();
         }
 
-        /// <summary>INSERT returns the new identity, UPDATE and DELETE the rows affected. An INSERT that
-        /// affects no row throws unless told not to; an UPDATE or DELETE does not, since the callers set or
-        /// clear rows "that might exist" with them (a call's materials when it is closed) and pass the flag
-        /// only with INSERTs.</summary>
+        /// <summary>INSERT returns the new identity, UPDATE and DELETE the rows affected. An INSERT or UPDATE
+        /// that affects no row throws unless told not to; a DELETE does not, since the callers clear rows
+        /// "that might exist" with it and never pass the flag.</summary>
         public static int ExecuteStatement(SQLStatement st, SQLStatement.StatementType type, bool throwExceptionIfNoRecords = true)
         {
             int rows = NonQuery(st.ToSql(type), out long id);
-            if (rows == 0 && throwExceptionIfNoRecords && type == SQLStatement.StatementType.Insert)
+            if (rows == 0 && throwExceptionIfNoRecords && type != SQLStatement.StatementType.Delete)
                 throw new ApplicationException(string.Format("No record was affected by the {0} of {1}.", type.ToString().ToLowerInvariant(), st.Table));
             return type == SQLStatement.StatementType.Insert ? (int)id : rows;
         }

@@ -173,6 +173,7 @@ namespace RemoteTech.Tests
                     string text = PdfText(File.ReadAllBytes(summary.FullPath.Replace('\\', '/')));
                     Assert.Contains("Service call summary SC1200", text);
                     Assert.Contains("Meter readings: Black and white pages: 15420", text);
+                    Assert.Contains("Materials: CLEAN-KIT x 1", text);
                     Assert.Contains("Signed by Ann Office", text);
 
                     string message = NewMessages(before, "SC1200").Single();
