@@ -96,13 +96,13 @@ BEGIN
     END IF;
 END //
 
--- The report row of a call (SCQReports), made from the call's contract and bill code when the
--- call has none yet.
+-- The report row of a call (SCQReports), made from the call's contract and bill code with zero
+-- totals when the call has none yet.
 CREATE PROCEDURE RT_CallEnsureReportRow(
     IN CallID INT)
 BEGIN
-    INSERT INTO SCQReports (CallID, ContractID, BillCodeID, LastUpdate)
-    SELECT c.CallID, c.ContractID, c.BillCodeID, NOW()
+    INSERT INTO SCQReports (CallID, ContractID, BillCodeID, TravelAmount, LaborAmount, MaterialAmount, MiscAmount, Tax, LastUpdate)
+    SELECT c.CallID, c.ContractID, c.BillCodeID, 0, 0, 0, 0, 0, NOW()
     FROM SCCalls c
     WHERE c.CallID = CallID
         AND NOT EXISTS (SELECT 1 FROM SCQReports q WHERE q.CallID = c.CallID);

@@ -39,19 +39,19 @@ INSERT INTO MTMeters (MeterID, EquipmentID, Description, MeterTypeID, MeterDigit
     (1200, 1200, 'Black and white pages', 1200, 6, 1, 1, 1, 1200),
     (1201, 1200, 'Colour pages', 1201, 6, 1, 0, 0, 1201);
 
--- Calls of tech1 on the copier, each with a finished labor (dispatched, arrived, departed) and
--- its report.
+-- Calls of tech1 on the copier, each with a finished labor (dispatched, arrived, departed; no
+-- odometer, so tech1's previous odometer stays as the other demo rows make it) and its report.
 INSERT INTO SCWorkOrders (WorkOrderID, WorkOrderNumber) VALUES (1200, 'WO1200'), (1201, 'WO1201'), (1202, 'WO1202');
 INSERT INTO SCCalls (CallID, CallNumber, WorkOrderID, Date, ReqDate, EstStartDate, CreateDate, LastUpdate, Description, Caller, CustomerID, LocationID, EquipmentID, ItemID, TechnicianID, Status, CallOrder, CallTypeID, PriorityID, BillCodeID, AddressStreet, AddressCity, AddressState, AddressZip, AddressCountry) VALUES
     (1200, 'SC1200', 1200, DATE_SUB(NOW(), INTERVAL 4 HOUR), DATE_ADD(NOW(), INTERVAL 1 DAY), NULL, DATE_SUB(NOW(), INTERVAL 4 HOUR), NOW(), 'Streaks on copies', 'Ann Office', 1, 2, 1200, 1, 2, 'P', 1200, 1, 2, 1, '1 Main Street, Floor 2', 'Springfield', 'IL', '62701', 'USA'),
     (1201, 'SC1201', 1201, DATE_SUB(NOW(), INTERVAL 4 HOUR), DATE_ADD(NOW(), INTERVAL 1 DAY), NULL, DATE_SUB(NOW(), INTERVAL 4 HOUR), NOW(), 'Feeder noise', 'Ann Office', 1, 2, 1200, 1, 2, 'P', 1201, 1, 2, 1, '1 Main Street, Floor 2', 'Springfield', 'IL', '62701', 'USA'),
     (1202, 'SC1202', 1202, DATE_SUB(NOW(), INTERVAL 4 HOUR), DATE_ADD(NOW(), INTERVAL 1 DAY), NULL, DATE_SUB(NOW(), INTERVAL 4 HOUR), NOW(), 'Toner low warning', 'Ann Office', 1, 2, 1200, 1, 2, 'P', 1202, 1, 2, 1, '1 Main Street, Floor 2', 'Springfield', 'IL', '62701', 'USA');
 INSERT INTO SCQReportLabors (ReportLaborID, CallID, TechnicianID, DispatchDate, ArrivalDate, DepartureDate, BeginOdometer, EndOdometer, ActivityCodeID, RecalcNeeded, CreatorID, CreateDate) VALUES
-    (1200, 1200, 2, DATE_SUB(NOW(), INTERVAL 3 HOUR), DATE_SUB(NOW(), INTERVAL 150 MINUTE), DATE_SUB(NOW(), INTERVAL 90 MINUTE), 1000, 1012, 1, 1, 'tech1', DATE_SUB(NOW(), INTERVAL 3 HOUR)),
-    (1201, 1201, 2, DATE_SUB(NOW(), INTERVAL 3 HOUR), DATE_SUB(NOW(), INTERVAL 150 MINUTE), DATE_SUB(NOW(), INTERVAL 90 MINUTE), 1012, 1020, 1, 1, 'tech1', DATE_SUB(NOW(), INTERVAL 3 HOUR)),
-    (1202, 1202, 2, DATE_SUB(NOW(), INTERVAL 3 HOUR), DATE_SUB(NOW(), INTERVAL 150 MINUTE), DATE_SUB(NOW(), INTERVAL 90 MINUTE), 1020, 1025, 1, 1, 'tech1', DATE_SUB(NOW(), INTERVAL 3 HOUR));
-INSERT INTO SCQReports (CallID, BillCodeID, ResponseHours, LastUpdate) VALUES
-    (1200, 1, 1.5, NOW()), (1201, 1, 1.5, NOW()), (1202, 1, 1.5, NOW());
+    (1200, 1200, 2, DATE_SUB(NOW(), INTERVAL 3 HOUR), DATE_SUB(NOW(), INTERVAL 150 MINUTE), DATE_SUB(NOW(), INTERVAL 90 MINUTE), NULL, NULL, 1, 1, 'tech1', DATE_SUB(NOW(), INTERVAL 3 HOUR)),
+    (1201, 1201, 2, DATE_SUB(NOW(), INTERVAL 3 HOUR), DATE_SUB(NOW(), INTERVAL 150 MINUTE), DATE_SUB(NOW(), INTERVAL 90 MINUTE), NULL, NULL, 1, 1, 'tech1', DATE_SUB(NOW(), INTERVAL 3 HOUR)),
+    (1202, 1202, 2, DATE_SUB(NOW(), INTERVAL 3 HOUR), DATE_SUB(NOW(), INTERVAL 150 MINUTE), DATE_SUB(NOW(), INTERVAL 90 MINUTE), NULL, NULL, 1, 1, 'tech1', DATE_SUB(NOW(), INTERVAL 3 HOUR));
+INSERT INTO SCQReports (CallID, BillCodeID, TravelAmount, LaborAmount, MaterialAmount, MiscAmount, Tax, ResponseHours, LastUpdate) VALUES
+    (1200, 1, 0, 0, 12.5, 0, 0, 1.5, NOW()), (1201, 1, 0, 0, 0, 0, 0, 1.5, NOW()), (1202, 1, 0, 0, 0, 0, 0, 1.5, NOW());
 INSERT INTO SCQReportMeterReadings (SCQMeterReadingID, CallID, MeterID, Display, Actual, Credits, Remarks, IsValid) VALUES
     (1200, 1200, 1200, 15420, 15420, 0, '', 1),
     (1201, 1201, 1200, 15380, 15380, 0, '', 1);
