@@ -261,24 +261,39 @@ namespace RemoteTech.Tests
             }
         }
 
-        // With the attachments folder missing the summary cannot be attached: Complete answers the
-        // error and leaves the call open, unless the client skips that error.
+        // Each summary step that fails (the template missing, the address refused, the attachments
+        // folder missing) answers its error and leaves the call open, unless the client skips that
+        // error: then the call is closed without the summary's attachment and the skip is recorded.
         [Theory]
-        [InlineData(false, "P")]
-        [InlineData(true, "OKB")]
-        public void Complete_AttachmentFolderMissing_AnswersTheSkippableError(bool skip, string status)
+        [InlineData("GenerateSummary", false, "P")]
+        [InlineData("GenerateSummary", true, "OKB")]
+        [InlineData("SendSummaryToCustomer", false, "P")]
+        [InlineData("SendSummaryToCustomer", true, "OKB")]
+        [InlineData("AttachToCall", false, "P")]
+        [InlineData("AttachToCall", true, "OKB")]
+        public void Complete_SummaryStepFails_AnswersTheErrorUnlessSkipped(string error, bool skip, string status)
         {
+            string template = Path.Combine(Path.GetTempPath(), "remotetech-tests-web", "config", "xsl", "CallSummary.xslt");
             using (var r = Request())
-            {
-                DB.Execute("UPDATE DBFileSettings SET LocationPath = '/nonexistent/remotetech-attachments'");
-                CompleteInfo info = Info("", Signature);
-                if (skip) info.ErrorsToSkip.Add("AttachToCall");
-                Dictionary<string, object> result = r.Controller<CallsController>().Complete(1200, info);
-                Assert.Contains("/nonexistent/remotetech-attachments", (string)result["AttachToCall"]);
-                Assert.Equal(skip, result.ContainsKey("Call"));
-                Assert.Equal(status, Value("SELECT Status FROM SCCalls WHERE CallID = 1200").Trim());
-                Assert.Empty(SBL_Utils.GetLinkedAttachments(1200, LinkTypes.ServiceCalls));
-            }
+                try
+                {
+                    AttachmentsFolder();
+                    CompleteInfo info = Info("", Signature, error == "SendSummaryToCustomer" ? "not an address" : "ann@acme.example");
+                    if (error == "GenerateSummary") File.Move(template, template + ".away");
+                    if (error == "AttachToCall") DB.Execute("UPDATE DBFileSettings SET LocationPath = '/nonexistent/remotetech-attachments'");
+                    if (skip) info.ErrorsToSkip.Add(error);
+
+                    Dictionary<string, object> result = r.Controller<CallsController>().Complete(1200, info);
+                    Assert.Equal(!(skip && error == "GenerateSummary"), result.ContainsKey(error));
+                    Assert.Equal(skip, result.ContainsKey("Call"));
+                    Assert.Equal(status, Value("SELECT Status FROM SCCalls WHERE CallID = 1200").Trim());
+                    Assert.Empty(SBL_Utils.GetLinkedAttachments(1200, LinkTypes.ServiceCalls));
+                    Assert.Equal(skip ? "Skipping completion error: " + error : "", Value("SELECT AdditionalNote FROM SCCallEventHistory WHERE CallID = 1200 AND EventType = 18"));
+                }
+                finally
+                {
+                    if (File.Exists(template + ".away")) File.Move(template + ".away", template);
+                }
         }
     }
 }
