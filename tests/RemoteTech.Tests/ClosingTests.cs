@@ -122,7 +122,7 @@ namespace RemoteTech.Tests
                 var ex = Refused(() => r.Controller<MetersController>().Post(1202, 1200, new CallMeter { MeterID = 1200, MeterDisplay = 14000, Remarks = "" }));
                 Assert.Equal(HttpStatusCode.Conflict, ex.Response.StatusCode);
                 Assert.Equal("APPLICATION_ERROR", ex.Response.ReasonPhrase);
-                Assert.Contains("14000", ex.Response.Content.ReadAsStringAsync().Result);
+                Assert.Contains("BW 14000 is less than the previous meter", ex.Response.Content.ReadAsStringAsync().Result);
                 Assert.Equal("", Value("SELECT Display FROM SCQReportMeterReadings WHERE CallID = 1202"));
             }
         }
