@@ -43,6 +43,9 @@ public abstract class DGPDAPage : NoCachePage
 			case "System.Web.UI.WebControls.RadioButton":
 				((RadioButton)control).Text = text;
 				break;
+			case "System.Web.UI.WebControls.TextBox":
+				((TextBox)control).Text = text;
+				break;
 		}
 	}
 
