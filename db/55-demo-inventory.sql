@@ -6,7 +6,7 @@
 USE rt_demo;
 
 INSERT INTO ICItems (ItemID, Item, Description, Serialized, IsReturnable, StandardQty, Allocated, PrefMfgNumber, InventoryCodeID, CategoryID, ServiceCodeID, UMID, ServiceableAsItem) VALUES
-    (1500, 'FUSER-X', 'Fuser unit X100', 1, 1, 3, 0, 'AC-FU100', 1, 2, 1, 1, 0),
+    (1500, 'FUSER-X', 'Fuser unit X100', 1, 1, 4, 0, 'AC-FU100', 1, 2, 1, 1, 0),
     (1501, 'DRUM-X', 'Drum unit X100', 0, 0, 14, 0, 'AC-DR100', 1, 2, 1, 1, 0);
 INSERT INTO ICItemVendors (ItemID, MfgNumber) VALUES (1501, 'VN-DRUM-77');
 INSERT INTO ICItemVendorMfgNumbers (ItemID, MfgNumber) VALUES (1500, 'VN-FUSER-88');
@@ -17,7 +17,7 @@ INSERT INTO ICBins (BinID, Bin, Description, WarehouseID, StockTypeID) VALUES
     (1500, 'SHELF-A', 'Parts shelf A', 1, 1),
     (1501, 'RETURNS', 'Defective returns', 1, 2);
 
--- Stock: toner 20, drum 10 and fuser FU-1503 on the main shelf; drum 4 and fusers FU-1501,
+-- Stock: toner 20, drum 10 and fusers FU-1503, FU-1504 on the main shelf; drum 4 and fusers FU-1501,
 -- FU-1502 on tech2's truck (the toner's company total grows by the shelf's 20).
 INSERT INTO ICInventory (LookupID, ItemID, WarehouseID, BinID, SerialNumber, Quantity) VALUES
     (1500, 2, 1, 1500, '', 20),
@@ -25,11 +25,12 @@ INSERT INTO ICInventory (LookupID, ItemID, WarehouseID, BinID, SerialNumber, Qua
     (1502, 1500, 1, 1500, 'FU-1503', 1),
     (1503, 1501, 3, 3, '', 4),
     (1504, 1500, 3, 3, 'FU-1501', 1),
-    (1505, 1500, 3, 3, 'FU-1502', 1);
+    (1505, 1500, 3, 3, 'FU-1502', 1),
+    (1506, 1500, 1, 1500, 'FU-1504', 1);
 INSERT INTO ICSerialNumbers (ItemID, SerialNumber, Substatus) VALUES
-    (1500, 'FU-1501', NULL), (1500, 'FU-1502', NULL), (1500, 'FU-1503', NULL);
+    (1500, 'FU-1501', NULL), (1500, 'FU-1502', NULL), (1500, 'FU-1503', NULL), (1500, 'FU-1504', NULL);
 INSERT INTO ICItemWarehouses (ItemID, WarehouseID, StandardQty) VALUES
-    (2, 1, 20), (1501, 1, 10), (1500, 1, 1), (1501, 3, 4), (1500, 3, 2);
+    (2, 1, 20), (1501, 1, 10), (1500, 1, 2), (1501, 3, 4), (1500, 3, 2);
 UPDATE ICItems SET StandardQty = 25 WHERE ItemID = 2;
 
 -- An open transfer order: tech1 (agent 2) asked tech2 (agent 3) for two drum units.

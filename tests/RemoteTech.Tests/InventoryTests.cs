@@ -290,7 +290,7 @@ namespace RemoteTech.Tests
                 Follow(r);
                 var serials = r.Page<pfindser>();
                 Click(serials, "Page_Load");
-                Assert.Equal(new[] { "FU-1503" }, Rows(serials, "lstSerials").Rows.Cast<DataRow>().Select(x => (string)x["SerialNumber"]));
+                Assert.Equal(new[] { "FU-1503", "FU-1504" }, Rows(serials, "lstSerials").Rows.Cast<DataRow>().Select(x => (string)x["SerialNumber"]).OrderBy(x => x));
                 string back = Field<pListControl>(serials, "lstSerials").URL.Replace("{0}", "FU-1503");
                 edit = Load<ptransferdetailedit>(r, back);
                 Assert.Equal("FU-1503", Field<TextBox>(edit, "txtSerialNumber").Text);
@@ -307,7 +307,11 @@ namespace RemoteTech.Tests
                 Click(edit, "btnOK_Click");
                 Assert.Equal(5, SBL_Inventory.LoadPendingTransferInfo().Items.Single(i => i.Item == "DRUM-X").Quantity);
 
-                // the serialized line removed
+                // the serialized line's serial changed, then the line removed
+                edit = Load<ptransferdetailedit>(r, "ptransferdetailedit.aspx?fs=FU-1504&id=" + fuser + "&sbin=1500&dbin=2");
+                Assert.Equal("FU-1504", Field<TextBox>(edit, "txtSerialNumber").Text);
+                Click(edit, "btnOK_Click");
+                Assert.Equal("FU-1504", SBL_Inventory.LoadPendingTransferInfo().Items.Single(i => i.Item == "FUSER-X").SerialNumber);
                 edit = Load<ptransferdetailedit>(r, "ptransferdetailedit.aspx?id=" + fuser);
                 Field<CheckBox>(edit, "chkDelete").Checked = true;
                 Click(edit, "btnOK_Click");
