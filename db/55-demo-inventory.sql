@@ -17,10 +17,9 @@ INSERT INTO ICBins (BinID, Bin, Description, WarehouseID, StockTypeID) VALUES
     (1500, 'SHELF-A', 'Parts shelf A', 1, 1),
     (1501, 'RETURNS', 'Defective returns', 1, 2);
 
--- Stock: toner 20, drum 10 and fusers FU-1503, FU-1504 on the main shelf; drum 4 and fusers FU-1501,
--- FU-1502 on tech2's truck (the toner's company total grows by the shelf's 20).
+-- Stock: drum 10 and fusers FU-1503, FU-1504 on the main shelf; drum 4 and fusers FU-1501,
+-- FU-1502 on tech2's truck.
 INSERT INTO ICInventory (LookupID, ItemID, WarehouseID, BinID, SerialNumber, Quantity) VALUES
-    (1500, 2, 1, 1500, '', 20),
     (1501, 1501, 1, 1500, '', 10),
     (1502, 1500, 1, 1500, 'FU-1503', 1),
     (1503, 1501, 3, 3, '', 4),
@@ -30,8 +29,7 @@ INSERT INTO ICInventory (LookupID, ItemID, WarehouseID, BinID, SerialNumber, Qua
 INSERT INTO ICSerialNumbers (ItemID, SerialNumber, Substatus) VALUES
     (1500, 'FU-1501', NULL), (1500, 'FU-1502', NULL), (1500, 'FU-1503', NULL), (1500, 'FU-1504', NULL);
 INSERT INTO ICItemWarehouses (ItemID, WarehouseID, StandardQty) VALUES
-    (2, 1, 20), (1501, 1, 10), (1500, 1, 2), (1501, 3, 4), (1500, 3, 2);
-UPDATE ICItems SET StandardQty = 25 WHERE ItemID = 2;
+    (1501, 1, 10), (1500, 1, 2), (1501, 3, 4), (1500, 3, 2);
 
 -- An open transfer order: tech1 (agent 2) asked tech2 (agent 3) for two drum units.
 INSERT INTO ICTransferOrders (TOID, TONumber, AgentID, BranchID, SourceWarehouseID, DestWarehouseID, Date, Description, ReqDate, Remarks, RTSourceTechnicianID, RTDestTechnicianID, CreatorID, UpdatorID) VALUES
