@@ -145,9 +145,10 @@ namespace RemoteTech.Tests
                 Assert.Equal(14.0, Convert.ToDouble(drum["Available"]));
                 Assert.Equal("ppartinfo.aspx?s=ptools.aspx&id={0}", Field<pListControl>(results, "lstParts").URL);
 
-                // my bins only: tech1's truck holds toner and roller, not the drum; related to call 1's copier: fuser and drum
+                // my bins only: tech1's truck (laser, roller, toner) and call 1's on-site cabinet (toner), not the drum;
+                // related to call 1's copier: fuser and drum
                 results = Load<pfindpartresults>(r, "pfindpartresults.aspx?r=false&s=pswap.aspx%3ffp%3d%7b0%7d&q=X&bin=true&rel=false&ai=false&t=part&b=0&CallID=1");
-                Assert.Equal(new[] { "ROLLER-X", "TONER-X" }, Rows(results, "lstParts").Rows.Cast<DataRow>().Select(x => (string)x["Item"]));
+                Assert.Equal(new[] { "LASER-X", "ROLLER-X", "TONER-X" }, Rows(results, "lstParts").Rows.Cast<DataRow>().Select(x => (string)x["Item"]).Distinct());
                 Assert.Equal("pswap.aspx?fp={0}", Field<pListControl>(results, "lstParts").URL);
                 results = Load<pfindpartresults>(r, "pfindpartresults.aspx?r=false&s=pswap.aspx%3ffp%3d%7b0%7d&q=X&bin=false&rel=true&ai=false&t=part&b=0&CallID=1");
                 Assert.Equal(new[] { "DRUM-X", "FUSER-X" }, Rows(results, "lstParts").Rows.Cast<DataRow>().Select(x => (string)x["Item"]));
