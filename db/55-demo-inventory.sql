@@ -1,8 +1,9 @@
 -- Demo rows of the inventory jobs: two more parts of the copier X100 (1500 the fuser unit,
--- serialized; 1501 the drum unit) with their manufacturer and vendor numbers and as related items
--- of the copier; the main warehouse's shelf and returns bins with stock; tech2's truck holding
--- both parts, which tech1 lacks; an open transfer order of drum units from tech2 to tech1; every
--- technician may transfer with the main warehouse; and the options of the inventory menu's jobs.
+-- serialized; 1501 the drum unit) with their manufacturer and vendor numbers, list prices and as
+-- related items of the copier; the main warehouse's shelf and returns bins with stock; tech2's
+-- truck holding both parts, which tech1 lacks; an open transfer order of drum units from tech2 to
+-- tech1; every technician may transfer with the main warehouse; and the options of the inventory
+-- menu's jobs.
 USE rt_demo;
 
 INSERT INTO ICItems (ItemID, Item, Description, Serialized, IsReturnable, StandardQty, Allocated, PrefMfgNumber, InventoryCodeID, CategoryID, ServiceCodeID, UMID, ServiceableAsItem) VALUES
@@ -11,6 +12,9 @@ INSERT INTO ICItems (ItemID, Item, Description, Serialized, IsReturnable, Standa
 INSERT INTO ICItemVendors (ItemID, MfgNumber) VALUES (1501, 'VN-DRUM-77');
 INSERT INTO ICItemVendorMfgNumbers (ItemID, MfgNumber) VALUES (1500, 'VN-FUSER-88');
 INSERT INTO ICItemRelatedItems (ItemID, RelatedItemID) VALUES (1, 1500), (1, 1501);
+INSERT INTO ICItemPrices (ItemPriceID, ItemID, PriceLevelID, Quantity, Price) VALUES
+    (1500, 1500, NULL, 0, 210.00),
+    (1501, 1501, NULL, 0, 89.00);
 
 -- The main warehouse (1, bin 1 MAIN) gets a shelf and a returns bin for defective parts.
 INSERT INTO ICBins (BinID, Bin, Description, WarehouseID, StockTypeID) VALUES

@@ -156,7 +156,7 @@ namespace RemoteTech.Tests
                 var info = Load<ppartinfo>(r, "ppartinfo.aspx?ID=1501&s=ptools.aspx");
                 Assert.Equal("DRUM-X", Field<Label>(info, "lblItem").Text);
                 Assert.Equal("14", Field<Label>(info, "lblAvailable").Text);
-                Assert.True(Field<Label>(info, "lblPrice").Visible);
+                Assert.Equal("$89.00", Field<Label>(info, "lblPrice").Text);
                 DataTable locations = Rows(info, "lstLocations");
                 Assert.Equal(new[] { "MAIN:10", "TRUCK2:4" }, locations.Rows.Cast<DataRow>().OrderBy(x => (string)x["Warehouse"]).Select(x => x["Warehouse"] + ":" + Convert.ToDouble(x["Available"])));
             }
