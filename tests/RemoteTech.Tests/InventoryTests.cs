@@ -261,12 +261,18 @@ namespace RemoteTech.Tests
             {
                 var page = Load<ptransferdetails>(r, "ptransferdetails.aspx?sbin=1500&dbin=2");
                 Assert.Equal("MAIN - SHELF-A", Field<Label>(page, "lblSource").Text);
-                Call(page, "AddPart", "VN-DRUM-77", 3);
-                Call(page, "AddPart", "DRUM-X", 1);
-                Call(page, "AddPart", "FUSER-X", 1);
+                // each postback with a part number adds it (the bins come back as hidden fields)
+                TestWeb.Post(r.Context, ("_iSrcBinID", "1500"), ("_iDestBinID", "2"));
+                foreach (var (part, quantity) in new[] { ("VN-DRUM-77", "3"), ("DRUM-X", "1"), ("FUSER-X", "1") })
+                {
+                    page = r.Page<ptransferdetails>();
+                    typeof(System.Web.UI.Page).GetField("isPostBack", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(page, true);
+                    Field<TextBox>(page, "txtPartNumber").Text = part;
+                    Field<TextBox>(page, "txtQuantity").Text = quantity;
+                    Click(page, "Page_Load");
+                }
                 Assert.Equal("ptransferdetailedit.aspx?sbin=1500&dbin=2&it=FUSER-X", Location(r));
-                Open(r.Context, "ptransferdetails.aspx?sbin=1500&dbin=2");
-                Call(page, "LoadUI");
+                page = Load<ptransferdetails>(r, "ptransferdetails.aspx?sbin=1500&dbin=2");
                 DataRow line = Rows(page, "lstParts").Rows.Cast<DataRow>().Single();
                 Assert.Equal("DRUM-X:4", line["Item"] + ":" + line["Quantity"]);
 
