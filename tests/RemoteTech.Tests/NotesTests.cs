@@ -32,7 +32,7 @@ namespace RemoteTech.Tests
         {
             string back = "pCOEquipmentMoveDetailEdit.aspx?id=0&CustID=1&COID=1600&fe={fe}";
             string results;
-            using (var r = new TechRequest(url: Online + "pfindequip.aspx?r=false&t=" + type + flags + "&s=" + Uri.EscapeDataString(back)))
+            using (var r = Tech(Online + "pfindequip.aspx?r=false&t=" + type + flags + "&s=" + Uri.EscapeDataString(back)))
             {
                 var search = r.Page<pfindequip>();
                 TestWeb.Call(search, "Page_Load", search, EventArgs.Empty);
@@ -42,11 +42,12 @@ namespace RemoteTech.Tests
             }
             Assert.StartsWith("pfindequipresults.aspx?r=false&s=", results);
 
-            using (var r = new TechRequest(url: Online + results))
+            using (var r = Tech(Online + results))
             {
                 var page = r.Page<pfindequipresults>();
                 TestWeb.Call(page, "Page_Load", page, EventArgs.Empty);
                 var list = TestWeb.Field<pListControl>(page, "lstEquipment");
+                Assert.Equal("", Alert(page));
                 string[] numbers = Column(list, "EquipmentNumber");
                 Assert.All(found, n => Assert.Contains(n, numbers));
                 Assert.All(notFound, n => Assert.DoesNotContain(n, numbers));
@@ -59,7 +60,7 @@ namespace RemoteTech.Tests
         {
             string back = "pChangeOrder.aspx?T=1&S=1&D=Move&R=&fcu={fcu}";
             string results;
-            using (var r = new TechRequest(url: Online + "pfindcust.aspx?r=false&CustID=1&s=" + Uri.EscapeDataString(back)))
+            using (var r = Tech(Online + "pfindcust.aspx?r=false&CustID=1&s=" + Uri.EscapeDataString(back)))
             {
                 var search = r.Page<pfindcust>();
                 TestWeb.Call(search, "Page_Load", search, EventArgs.Empty);
@@ -69,11 +70,12 @@ namespace RemoteTech.Tests
             }
             Assert.StartsWith("pfindcustresults.aspx?r=false&s=", results);
 
-            using (var r = new TechRequest(url: Online + results))
+            using (var r = Tech(Online + results))
             {
                 var page = r.Page<pfindcustresults>();
                 TestWeb.Call(page, "Page_Load", page, EventArgs.Empty);
                 var list = TestWeb.Field<pListControl>(page, "lstCustomers");
+                Assert.Equal("", Alert(page));
                 Assert.Equal(new[] { "C0001", "C0001-01", "C0001-02" }, Column(list, "CustomerNumber").OrderBy(n => n));
                 Assert.Contains("pChangeOrder.aspx?T=1&S=1&D=Move&R=&fcu=C0001-02", Links(list));
             }
@@ -86,12 +88,12 @@ namespace RemoteTech.Tests
         [InlineData("1600", "", null)]
         public void H1_CreateChangeOrderForTheTypedOrFoundCustomer(string type, string query, string next)
         {
-            using (var r = new TechRequest(url: Online + "pChangeOrder.aspx?" + query))
+            using (var r = Tech(Online + "pChangeOrder.aspx?" + query))
             {
                 var page = r.Page<pChangeOrder>();
                 TestWeb.Call(page, "Page_Load", page, EventArgs.Empty);
                 var types = TestWeb.Field<DropDownList>(page, "ddlChangeOrderType");
-                Assert.Equal(new[] { "1", "1600" }, types.Items.Cast<ListItem>().Select(i => i.Value));
+                Assert.Equal(new[] { "1600", "1" }, types.Items.Cast<ListItem>().Select(i => i.Value));
                 if (query == "")
                 {
                     TestWeb.Field<TextBox>(page, "txtCustomerNumber").Text = "C0001";
@@ -119,7 +121,7 @@ namespace RemoteTech.Tests
         [InlineData("C9999")]
         public void H1_ChangeOrderWithoutAKnownCustomerIsRefused(string customer)
         {
-            using (var r = new TechRequest(url: Online + "pChangeOrder.aspx"))
+            using (var r = Tech(Online + "pChangeOrder.aspx"))
             {
                 var page = r.Page<pChangeOrder>();
                 TestWeb.Call(page, "Page_Load", page, EventArgs.Empty);
@@ -137,7 +139,7 @@ namespace RemoteTech.Tests
         [Fact]
         public void H2_EquipmentMovesOfAChangeOrderLinkToTheirEditPage()
         {
-            using (var r = new TechRequest(url: Online + "pCOEquipmentMoveDetails.aspx?CustID=1&COID=1600"))
+            using (var r = Tech(Online + "pCOEquipmentMoveDetails.aspx?CustID=1&COID=1600"))
             {
                 var page = r.Page<pCOEquipmentMoveDetails>();
                 TestWeb.Call(page, "Page_Load", page, EventArgs.Empty);
@@ -156,7 +158,7 @@ namespace RemoteTech.Tests
         {
             const string moves = "SELECT EquipmentMoveDetailID, DetailID, EquipmentID, Status, SrcLocationID, SrcLocationRemarks, DestLocationID, DestLocationRemarks, ConjugateLinkedDetailID FROM SHCOEquipmentMoveDetails WHERE ChangeOrderID = 1600 ORDER BY DetailID";
             // add: the printer, found by the look-up (fe) with its destination (fcu, lr), linked to the fax
-            using (var r = new TechRequest(url: Online + "pCOEquipmentMoveDetailEdit.aspx?id=0&CustID=1&COID=1600&fe=EQ1601&eq=&fcu=C0001-01&lr=Reception"))
+            using (var r = Tech(Online + "pCOEquipmentMoveDetailEdit.aspx?id=0&CustID=1&COID=1600&fe=EQ1601&eq=&fcu=C0001-01&lr=Reception"))
             {
                 var page = r.Page<pCOEquipmentMoveDetailEdit>();
                 TestWeb.Call(page, "Page_Load", page, EventArgs.Empty);
@@ -171,7 +173,7 @@ namespace RemoteTech.Tests
                 Assert.Equal("2 1601 Pending 1 Front desk 2 Reception 1", string.Join(" ", added.ItemArray.Skip(1)));
             }
             // edit: the fax goes to floor 2 instead
-            using (var r = new TechRequest(url: Online + "pCOEquipmentMoveDetailEdit.aspx?id=1600&CustID=1&COID=1600"))
+            using (var r = Tech(Online + "pCOEquipmentMoveDetailEdit.aspx?id=1600&CustID=1&COID=1600"))
             {
                 var page = r.Page<pCOEquipmentMoveDetailEdit>();
                 TestWeb.Call(page, "Page_Load", page, EventArgs.Empty);
@@ -185,7 +187,7 @@ namespace RemoteTech.Tests
                 Assert.Equal("1600 1 1602 Pending 1 Mail room 2 Copy room ", string.Join(" ", Rows(moves).Rows[0].ItemArray));
             }
             // delete
-            using (var r = new TechRequest(url: Online + "pCOEquipmentMoveDetailEdit.aspx?id=1600&CustID=1&COID=1600"))
+            using (var r = Tech(Online + "pCOEquipmentMoveDetailEdit.aspx?id=1600&CustID=1&COID=1600"))
             {
                 var page = r.Page<pCOEquipmentMoveDetailEdit>();
                 TestWeb.Call(page, "Page_Load", page, EventArgs.Empty);
@@ -203,7 +205,7 @@ namespace RemoteTech.Tests
         [Fact]
         public void J2_InvoiceRequestsOfTheTechniciansCallsByState()
         {
-            using (var r = new TechRequest(url: Online + "pinvoicerequestinfo.aspx"))
+            using (var r = Tech(Online + "pinvoicerequestinfo.aspx"))
             {
                 var page = r.Page<pinvoicerequestinfo>();
                 TestWeb.Call(page, "Page_Load", page, EventArgs.Empty);
@@ -219,7 +221,7 @@ namespace RemoteTech.Tests
         [Fact]
         public void J3_TestFaxIsQueued()
         {
-            using (var r = new TechRequest(url: Online + "pfaxtest.aspx"))
+            using (var r = Tech(Online + "pfaxtest.aspx"))
             {
                 var page = r.Page<pfaxtest>();
                 TestWeb.Call(page, "Page_Load", page, EventArgs.Empty);
@@ -237,6 +239,16 @@ namespace RemoteTech.Tests
         }
 
         // ---- helpers -----------------------------------------------------------------------
+
+        /// <summary>tech1's request for the page, with what the session learnt from the browser's
+        /// user agent (no Blackberry, Palm, Windows Mobile, Moto Q).</summary>
+        static TechRequest Tech(string url)
+        {
+            var r = new TechRequest(url: url);
+            foreach (string device in new[] { "IsBlackBerry", "IsPalm", "IsWindowsMobile", "IsMOTOQ" })
+                r.Context.Session[device] = false;
+            return r;
+        }
 
         /// <summary>Where the handler redirected, relative to online/ (null when it did not).</summary>
         static string Redirected(TechRequest r)

@@ -611,8 +611,7 @@ WHERE EquipmentNumber = [@EquipmentNumber]");
 				SQLStatement sqlDelete = new SQLStatement();
 
 				sqlDelete.Reset("SHCOEquipmentMoveDetails");
-				// This matches DetailID, whereas the update above matches EquipmentMoveDetailID.
-				sqlDelete.Where.Append("ChangeOrderID = [@ChangeOrderID] AND DetailID = [@EquipmentMoveDetailID]");
+				sqlDelete.Where.Append("ChangeOrderID = [@ChangeOrderID] AND EquipmentMoveDetailID = [@EquipmentMoveDetailID]");
 				sqlDelete.Where.addInt("@ChangeOrderID", iChangeOrderID);
 				sqlDelete.Where.addInt("@EquipmentMoveDetailID", iEquipmentMoveDetailID);
 				
