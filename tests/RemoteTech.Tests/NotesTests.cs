@@ -21,6 +21,196 @@ namespace RemoteTech.Tests
     {
         const string Online = "http://localhost/online/";
 
+        // ---- E1-E3: notes of a call --------------------------------------------------------
+
+        [Fact]
+        public void E1_PrimaryNotesOfEveryEntityOfTheCallAreShownAndSavedBeforeAddingANote()
+        {
+            using (var r = Tech(Online + "pnotes.aspx?CallID=1"))
+            {
+                var page = CallPage<pnotes>(r);
+                string[] panels = { "Call", "WorkOrder", "Equipment", "Model", "Make", "Customer", "CallerContact", "Contract", "Technician" };
+                Assert.All(panels, p => Assert.True(TestWeb.Field<Panel>(page, "pnl" + p + "Notes").Visible, p));
+                Assert.Equal("Customer asks for a call 30 minutes before arrival.", Text(page, "txtCallPrimaryNote"));
+                Assert.Equal("Reception on floor 2 signs the service report.", Text(page, "txtCustomerPrimaryNote"));
+                Assert.Equal("Toner included, paper excluded.", Text(page, "txtContractPrimaryNote"));
+                Assert.Equal("PO pending from the customer.", Text(page, "txtWorkOrderRemarks"));
+                Assert.Contains("4", TestWeb.Field<Label>(page, "lblCallNoteCount").Text);
+                // the latest two of the four notes tech1 may see (tech2's billing note is not among them)
+                var latest = TestWeb.Field<pListControl>(page, "lstCallNotes");
+                Assert.Equal(new[] { "1604", "1602" }, Column(latest, "NoteDetailID"));
+                Assert.Equal("Door code 4711 for the copy room.", Column(latest, "Note")[0]);
+                Assert.Equal("pnotecategory.aspx?type=1&CallID=1", TestWeb.Field<HyperLink>(page, "lnkCallNoteShowAll").NavigateUrl);
+                Assert.Equal(new[] { "Edit pnoteedit.aspx?id=1604&type=1&CallID=1", "View pnoteedit.aspx?id=1602&type=1&CallID=1" }, Anchors(latest));
+                Assert.True(TestWeb.Field<Button>(page, "btnCallNoteAdd").Enabled);
+                Assert.False(TestWeb.Field<TextBox>(page, "txtTechnicianPrimaryNote").Enabled);
+                Assert.False(TestWeb.Field<Button>(page, "btnTechnicianNoteAdd").Enabled);
+
+                // the technician edits notes and the remarks, then adds a note to the contract
+                TestWeb.Field<TextBox>(page, "txtCallPrimaryNote").Text = "Call 15 minutes before arrival.";
+                TestWeb.Field<TextBox>(page, "txtEquipmentPrimaryNote").Text = "Tray 2 guide and rollers replaced.";
+                TestWeb.Field<TextBox>(page, "txtModelPrimaryNote").Text = "Check the fuser at every visit.";
+                TestWeb.Field<TextBox>(page, "txtWorkOrderRemarks").Text = "PO 4711 received.";
+                var add = TestWeb.Field<Button>(page, "btnContractNoteAdd");
+                add.ID = "btnContractNoteAdd";  // as the markup names it
+                TestWeb.Call(page, "btnNoteAdd_OnClick", add, EventArgs.Empty);
+
+                Assert.Equal("pnoteedit.aspx?mode=a&type=8&CallID=1", Redirected(r));
+                Assert.Equal("Call 15 minutes before arrival. tech1", string.Join(" ", Rows("SELECT Note, UpdatorID FROM SCCallNotes WHERE NoteID = 1600").Rows[0].ItemArray));
+                // the replaced primary note is kept as a detail of type 1
+                Assert.Equal("Customer asks for a call 30 minutes before arrival. dispatch", string.Join(" ", Rows("SELECT Note, CreatorID FROM SCCallNoteDetails WHERE NoteID = 1600 AND NoteDetailID > 1604").Rows[0].ItemArray));
+                Assert.Equal("Tray 2 guide and rollers replaced. 1", string.Join(" ", Rows("SELECT Remarks, NoteFlag FROM SCEquipments WHERE EquipmentID = 1").Rows[0].ItemArray));
+                Assert.Equal("Check the fuser at every visit. Check the fuser at every visit. 1", string.Join(" ", Rows("SELECT n.Note, m.Remarks, m.NoteFlag FROM ICModels m JOIN ICModelNotes n ON n.NoteID = m.NoteID WHERE m.ModelID = 1").Rows[0].ItemArray));
+                Assert.Equal("PO 4711 received. tech1", string.Join(" ", Rows("SELECT Remarks, UpdatorID FROM SCWorkOrders WHERE WorkOrderID = 1").Rows[0].ItemArray));
+                Assert.Equal("Toner included, paper excluded.", Rows("SELECT Note FROM SCContractNotes WHERE NoteID = 1600").Rows[0][0]);
+            }
+        }
+
+        [Theory]
+        [InlineData(1, "Edit 1604; View 1602; Edit 1601; Edit 1600", true)]
+        [InlineData(3, "Edit 1600", true)]
+        [InlineData(9, "", false)]
+        public void E2_AllNotesOfOneEntityWithTheRightsItsOptionsGive(int type, string notes, bool canAdd)
+        {
+            using (var r = Tech(Online + "pnotecategory.aspx?CallID=1&type=" + type))
+            {
+                var page = CallPage<pnotecategory>(r);
+                var list = TestWeb.Field<pListControl>(page, "lstNotes");
+                Assert.Equal(notes, string.Join("; ", Anchors(list).Select(a => a.Substring(0, a.IndexOf("&type=")).Replace(" pnoteedit.aspx?id=", " "))));
+                Assert.Equal(canAdd, TestWeb.Field<Button>(page, "btnNoteAdd").Enabled);
+
+                TestWeb.Call(page, "btnNoteAdd_OnClick", page, EventArgs.Empty);
+                Assert.Equal("pnoteedit.aspx?mode=a&type=" + type + "&CallID=1", Redirected(r));
+            }
+        }
+
+        [Theory]
+        [InlineData("1600", "Called Ann, no answer.")]
+        [InlineData("1603", "New door code 0815.")]
+        public void E3_AddANoteOfASelectableType(string type, string text)
+        {
+            using (var r = Tech(Online + "pnoteedit.aspx?mode=a&type=1&CallID=1"))
+            {
+                var page = CallPage<pnoteedit>(r);
+                var types = TestWeb.Field<DropDownList>(page, "ddlNoteType");
+                Assert.Equal(new[] { "1603", "1600", "1" }, types.Items.Cast<ListItem>().Select(i => i.Value));
+                types.SelectedValue = type;
+                TestWeb.Field<TextBox>(page, "txtNote").Text = text;
+
+                TestWeb.Call(page, "btnOK_Click", page, EventArgs.Empty);
+
+                Assert.Equal("pnotes.aspx?CallID=1", Redirected(r));
+                DataRow added = Rows("SELECT NoteDetailID, Note, TypeID, CreatorID FROM SCCallNoteDetails WHERE NoteDetailID > 1604").Rows.Cast<DataRow>().Single();
+                Assert.Equal(type + " tech1", added["TypeID"] + " " + added["CreatorID"]);
+                // an encrypted type's text is stored encrypted and read back as written
+                Assert.Equal(type == "1603", text != (string)added["Note"]);
+                Assert.Equal(text, prirorel.ServerBLObjects.SBL_Utils.LoadNoteDetail(Globals.Constants.NoteEntities.Call, Convert.ToInt32(added["NoteDetailID"])).Note);
+            }
+        }
+
+        [Fact]
+        public void E3_EditANote()
+        {
+            using (var r = Tech(Online + "pnoteedit.aspx?id=1601&type=1&CallID=1"))
+            {
+                var page = CallPage<pnoteedit>(r);
+                Assert.Equal("Call Ann on 555-0202 when done.", Text(page, "txtNote"));
+                Assert.True(TestWeb.Field<Button>(page, "btnOK").Visible);
+                Assert.Equal("1600", TestWeb.Field<DropDownList>(page, "ddlNoteType").SelectedValue);
+                TestWeb.Field<TextBox>(page, "txtNote").Text = "Call Ann on 555-0202 when done, or Bob on 555-0200.";
+
+                TestWeb.Call(page, "btnOK_Click", page, EventArgs.Empty);
+
+                Assert.Equal("pnotes.aspx?CallID=1", Redirected(r));
+                Assert.Equal("Call Ann on 555-0202 when done, or Bob on 555-0200. 1600 dispatch tech1",
+                    string.Join(" ", Rows("SELECT Note, TypeID, CreatorID, UpdatorID FROM SCCallNoteDetails WHERE NoteDetailID = 1601").Rows[0].ItemArray));
+            }
+        }
+
+        [Fact]
+        public void E3_ANoteThatIsNotEditableIsOnlyShown()
+        {
+            using (var r = Tech(Online + "pnoteedit.aspx?id=1602&type=1&CallID=1"))
+            {
+                var page = CallPage<pnoteedit>(r);
+                Assert.Equal("Customer approved up to 2 hours labour.", Text(page, "txtNote"));
+                Assert.True(TestWeb.Field<TextBox>(page, "txtNote").ReadOnly);
+                Assert.False(TestWeb.Field<Button>(page, "btnOK").Visible);
+                Assert.False(TestWeb.Field<DropDownList>(page, "ddlNoteType").Enabled);
+                Assert.Equal(new[] { "1601" }, TestWeb.Field<DropDownList>(page, "ddlNoteType").Items.Cast<ListItem>().Select(i => i.Value));
+            }
+        }
+
+        [Theory]
+        [InlineData(9999)]  // no such note
+        [InlineData(1603)]  // tech2's billing note: a type tech1 may not use
+        public void E3_ANoteTheTechnicianMayNotSeeAnswers403(int id)
+        {
+            using (var r = Tech(Online + "pnoteedit.aspx?id=" + id + "&type=1&CallID=1"))
+            {
+                CallPage<pnoteedit>(r);
+                Assert.Equal(403, r.Context.Response.StatusCode);
+            }
+        }
+
+        [Fact]
+        public void E3_ANoteOfATypeTheTechnicianMayNotUseIsNotSaved()
+        {
+            using (var r = Tech(Online + "pnoteedit.aspx?mode=a&type=1&CallID=1"))
+            {
+                var page = CallPage<pnoteedit>(r);
+                Assert.DoesNotContain("1602", TestWeb.Field<DropDownList>(page, "ddlNoteType").Items.Cast<ListItem>().Select(i => i.Value));
+                // a posted type that the list does not offer
+                TestWeb.Field<DropDownList>(page, "ddlNoteType").Items.Add(new ListItem("BILLING", "1602"));
+                TestWeb.Field<DropDownList>(page, "ddlNoteType").SelectedValue = "1602";
+                TestWeb.Field<TextBox>(page, "txtNote").Text = "Customer pays next week.";
+
+                TestWeb.Call(page, "btnOK_Click", page, EventArgs.Empty);
+
+                Assert.Equal(0, Rows("SELECT NoteDetailID FROM SCCallNoteDetails WHERE NoteDetailID > 1604").Rows.Count);
+            }
+        }
+
+        // ---- J1: invoice method of a call --------------------------------------------------
+
+        [Theory]
+        [InlineData("radFax", "txtFax", "(555) 020-0288", 3)]
+        [InlineData("radEmail", "txtEmail", "ann@acme.example", 2)]
+        public void J1_InvoiceMethodOfTheCallIsRequested(string method, string field, string address, int invoiceMethod)
+        {
+            using (var r = Tech(Online + "pinvoicerequest.aspx?CallID=1"))
+            {
+                var page = CallPage<pinvoicerequest>(r);
+                TestWeb.Field<RadioButton>(page, method).Checked = true;
+                TestWeb.Field<TextBox>(page, field).Text = address;
+
+                TestWeb.Call(page, "btnOK_Click", page, EventArgs.Empty);
+
+                Assert.Equal("pcalls.aspx", Redirected(r));
+                Assert.Equal(invoiceMethod + " " + address + " 1", string.Join(" ",
+                    Rows("SELECT wo.InvoiceMethod, wo.InvoiceTo, c.SendInvoiceToTech FROM SCCalls c JOIN SCWorkOrders wo ON wo.WorkOrderID = c.WorkOrderID WHERE c.CallID = 1").Rows[0].ItemArray));
+            }
+        }
+
+        [Theory]
+        [InlineData("radEmail", "txtEmail", "ann@acme", "Email address is invalid")]
+        [InlineData("radFax", "txtFax", "555-01", "Fax number is invalid")]
+        public void J1_AnInvalidAddressIsRefused(string method, string field, string address, string message)
+        {
+            using (var r = Tech(Online + "pinvoicerequest.aspx?CallID=1"))
+            {
+                var page = CallPage<pinvoicerequest>(r);
+                TestWeb.Field<RadioButton>(page, method).Checked = true;
+                TestWeb.Field<TextBox>(page, field).Text = address;
+
+                TestWeb.Call(page, "btnOK_Click", page, EventArgs.Empty);
+
+                Assert.Contains(message, Alert(page), StringComparison.OrdinalIgnoreCase);
+                Assert.Null(Redirected(r));
+                Assert.Equal("2 office@acme.example", string.Join(" ", Rows("SELECT InvoiceMethod, InvoiceTo FROM SCWorkOrders WHERE WorkOrderID = 1").Rows[0].ItemArray));
+            }
+        }
+
         // ---- F1, F2: look-ups --------------------------------------------------------------
 
         [Theory]
@@ -270,6 +460,27 @@ namespace RemoteTech.Tests
                 entry = type.GetField("Next").GetValue(entry);
             }
             return string.Join("\n", scripts.Where(s => s.Contains("window.alert")));
+        }
+
+        /// <summary>A call page as its request runs it: DGPDAPage_Call.OnLoad (the CallID hidden
+        /// value, the call loaded) and then the page's Page_Load.</summary>
+        static T CallPage<T>(TechRequest r) where T : Page, new()
+        {
+            var page = r.Page<T>();
+            TestWeb.Call(page, "OnLoad", EventArgs.Empty);
+            if (r.Context.Response.StatusCode == 200)
+                TestWeb.Call(page, "Page_Load", page, EventArgs.Empty);
+            return page;
+        }
+
+        static string Text(Page page, string textBox) => TestWeb.Field<TextBox>(page, textBox).Text;
+
+        /// <summary>The row links the list renders, as "text url".</summary>
+        static string[] Anchors(pListControl list)
+        {
+            Links(list);
+            return list.Rows.Cast<TableRow>().SelectMany(row => row.Cells.Cast<TableCell>())
+                .SelectMany(cell => cell.Controls.OfType<HyperLink>()).Select(link => link.Text + " " + link.NavigateUrl).ToArray();
         }
 
         static string[] Column(pListControl list, string column) =>
