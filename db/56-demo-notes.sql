@@ -63,17 +63,17 @@ INSERT INTO ARCustomers (CustomerID, CustomerNumber, CustomerName, Address, City
     (1600, 'STOCK', 'Demo Service Co. - stock', '9 Depot Road', 'Springfield', 'IL', '62702', 'USA', '555-0900', 1, 1, NULL, NULL, 1),
     (1601, 'C0001-02', 'Acme Offices - Floor 3', '1 Main Street, Floor 3', 'Springfield', 'IL', '62701', 'USA', '555-0203', 1, 1, 2, 1, 0);
 
--- An exchange copier X200 in tech1's truck (company stock, serialized, unmetered), a printer and a
--- fax at customer 1 (the fax is on change order 1600).
+-- A loaner copier C2 in tech2's truck (company stock, serialized, unmetered: equipment to exchange),
+-- a printer and a fax at customer 1 (the fax is on change order 1600).
 INSERT INTO ICModels (ModelID, Model, Description, MakeID, ModelCategoryID, IsHost, IsMetered) VALUES
-    (1600, 'X200', 'Copier X200', 1, 1, 1, 0);
+    (1600, 'C2', 'Loaner copier C2', 1, 1, 1, 0);
 INSERT INTO ICItems (ItemID, Item, Description, Serialized, IsReturnable, StandardQty, Allocated, InventoryCodeID, EquipmentCodeID, CategoryID, ServiceCodeID, UMID, ModelID, ServiceableAsItem) VALUES
-    (1600, 'X200', 'Copier X200', 1, 0, 1, 0, 1, 1, 1, 2, 1, 1600, 0);
-INSERT INTO ICItemWarehouses (ItemID, WarehouseID, StandardQty) VALUES (1600, 2, 1);
-INSERT INTO ICInventory (ItemID, WarehouseID, BinID, SerialNumber, Quantity) VALUES (1600, 2, 2, 'SN1600', 1);
+    (1600, 'LOANER-C2', 'Loaner copier C2', 1, 0, 1, 0, 1, 1, 1, 2, 1, 1600, 0);
+INSERT INTO ICItemWarehouses (ItemID, WarehouseID, StandardQty) VALUES (1600, 3, 1);
+INSERT INTO ICInventory (ItemID, WarehouseID, BinID, SerialNumber, Quantity) VALUES (1600, 3, 3, 'SN1600', 1);
 INSERT INTO ICSerialNumbers (ItemID, SerialNumber, Substatus) VALUES (1600, 'SN1600', 'I');
 INSERT INTO SCEquipments (EquipmentID, EquipmentNumber, SerialNumber, ItemID, ModelID, CustomerID, LocationID, Location, Address, City, State, Zip, Contact, ContactPhone, TechnicianID, InstallDate, Active, BillCodeID) VALUES
-    (1600, 'EQ1600', 'SN1600', 1600, 1600, 1600, 1600, 'Truck TRUCK1', '9 Depot Road', 'Springfield', 'IL', '62702', NULL, NULL, 2, NULL, 1, 1),
+    (1600, 'EQ1600', 'SN1600', 1600, 1600, 1600, 1600, 'Truck TRUCK2', '9 Depot Road', 'Springfield', 'IL', '62702', NULL, NULL, 3, NULL, 1, 1),
     (1601, 'EQ1601', 'SN1601', 1, 1, 1, 1, 'Front desk', '1 Main Street', 'Springfield', 'IL', '62701', 'Bob Front', '555-0200', 2, DATE_SUB(CURDATE(), INTERVAL 2 YEAR), 1, 1),
     (1602, 'EQ1602', 'SN1602', 1, 1, 1, 1, 'Mail room', '1 Main Street', 'Springfield', 'IL', '62701', 'Bob Front', '555-0200', 2, DATE_SUB(CURDATE(), INTERVAL 2 YEAR), 1, 1);
 

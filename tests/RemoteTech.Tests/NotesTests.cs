@@ -214,15 +214,16 @@ namespace RemoteTech.Tests
         // ---- F1, F2: look-ups --------------------------------------------------------------
 
         [Theory]
-        [InlineData("cust", "&all=false&xe=false&CallID=1", new[] { "EQ1601" }, new[] { "EQ1600", "EQ1602" })]
-        [InlineData("exch", "&xe=true&CallID=1", new[] { "EQ1600" }, new[] { "EQ1001", "EQ1601" })]
-        [InlineData("coExch", "&custID=1&all=false", new[] { "EQ1600", "EQ1601", "EQ1602" }, new[] { "EQ1001" })]
-        [InlineData("", "", new[] { "EQ1001", "EQ1600", "EQ1601", "EQ1602" }, new string[0])]
-        public void F1_FindEquipmentListsTheTypesEquipmentAndReturnsItsNumber(string type, string flags, string[] found, string[] notFound)
+        [InlineData("cust", "&all=false&xe=false&CallID=1", 2, new[] { "EQ1601" }, new[] { "EQ1600", "EQ1602" })]
+        [InlineData("exch", "&xe=true&CallID=1", 3, new[] { "EQ1600" }, new[] { "EQ1001", "EQ1601" })]  // tech2's truck
+        [InlineData("coExch", "&custID=1&all=false", 2, new[] { "EQ1600", "EQ1601", "EQ1602" }, new[] { "EQ1001" })]
+        [InlineData("", "", 2, new[] { "EQ1001", "EQ1600", "EQ1601", "EQ1602" }, new string[0])]
+        public void F1_FindEquipmentListsTheTypesEquipmentAndReturnsItsNumber(string type, string flags, int agentID, string[] found, string[] notFound)
         {
+            string user = agentID == 2 ? "tech1" : "tech2";
             string back = "pCOEquipmentMoveDetailEdit.aspx?id=0&CustID=1&COID=1600&fe={fe}";
             string results;
-            using (var r = Tech(Online + "pfindequip.aspx?r=false&t=" + type + flags + "&s=" + Uri.EscapeDataString(back)))
+            using (var r = Tech(Online + "pfindequip.aspx?r=false&t=" + type + flags + "&s=" + Uri.EscapeDataString(back), user, agentID))
             {
                 var search = r.Page<pfindequip>();
                 TestWeb.Call(search, "Page_Load", search, EventArgs.Empty);
@@ -232,7 +233,7 @@ namespace RemoteTech.Tests
             }
             Assert.StartsWith("pfindequipresults.aspx?r=false&s=", results);
 
-            using (var r = Tech(Online + results))
+            using (var r = Tech(Online + results, user, agentID))
             {
                 var page = r.Page<pfindequipresults>();
                 TestWeb.Call(page, "Page_Load", page, EventArgs.Empty);
@@ -432,9 +433,9 @@ namespace RemoteTech.Tests
 
         /// <summary>tech1's request for the page, with what the session learnt from the browser's
         /// user agent (no Blackberry, Palm, Windows Mobile, Moto Q).</summary>
-        static TechRequest Tech(string url)
+        static TechRequest Tech(string url, string user = "tech1", int agentID = 2)
         {
-            var r = new TechRequest(url: url);
+            var r = new TechRequest(user, agentID, url);
             foreach (string device in new[] { "IsBlackBerry", "IsPalm", "IsWindowsMobile", "IsMOTOQ" })
                 r.Context.Session[device] = false;
             return r;
