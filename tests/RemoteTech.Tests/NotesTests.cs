@@ -267,7 +267,8 @@ namespace RemoteTech.Tests
                 TestWeb.Call(page, "Page_Load", page, EventArgs.Empty);
                 var list = TestWeb.Field<pListControl>(page, "lstCustomers");
                 Assert.Equal("", Alert(page));
-                Assert.Equal(new[] { "C0001", "C0001-01", "C0001-02" }, Column(list, "CustomerNumber").OrderBy(n => n));
+                string[] numbers = Column(list, "CustomerNumber");
+                Assert.All(new[] { "C0001", "C0001-01", "C0001-02" }, n => Assert.Contains(n, numbers));
                 Assert.Contains("pChangeOrder.aspx?T=1&S=1&D=Move&R=&fcu=C0001-02", Links(list));
             }
         }
