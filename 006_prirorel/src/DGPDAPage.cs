@@ -46,6 +46,11 @@ public abstract class DGPDAPage : NoCachePage
 			case "System.Web.UI.WebControls.TextBox":
 				((TextBox)control).Text = text;
 				break;
+			case "System.Web.UI.WebControls.DropDownList":
+				ListItem item = ((DropDownList)control).Items.FindByValue(text) ?? ((DropDownList)control).Items.FindByText(text);
+				if (item != null)
+					((DropDownList)control).SelectedValue = item.Value;
+				break;
 		}
 	}
 

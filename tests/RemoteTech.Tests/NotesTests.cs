@@ -349,14 +349,15 @@ namespace RemoteTech.Tests
         public void H3_AddEditAndDeleteAnEquipmentMove()
         {
             const string moves = "SELECT EquipmentMoveDetailID, DetailID, EquipmentID, Status, SrcLocationID, SrcLocationRemarks, DestLocationID, DestLocationRemarks, ConjugateLinkedDetailID FROM SHCOEquipmentMoveDetails WHERE ChangeOrderID = 1600 ORDER BY DetailID";
-            // add: the printer, found by the look-up (fe) with its destination (fcu, lr), linked to the fax
-            using (var r = Tech(Online + "pCOEquipmentMoveDetailEdit.aspx?id=0&CustID=1&COID=1600&fe=EQ1601&eq=&fcu=C0001-01&lr=Reception"))
+            // add: the printer, found by the look-up (fe) with its destination (fcu, lr) and the link to the
+            // fax chosen before the look-up (eq)
+            using (var r = Tech(Online + "pCOEquipmentMoveDetailEdit.aspx?id=0&CustID=1&COID=1600&fe=EQ1601&eq=1602&fcu=C0001-01&lr=Reception"))
             {
                 var page = r.Page<pCOEquipmentMoveDetailEdit>();
                 TestWeb.Call(page, "Page_Load", page, EventArgs.Empty);
                 Assert.Equal(("EQ1601", "X100", "C0001", "C0001-01"), (TestWeb.Field<TextBox>(page, "txtEquipmentNumber").Text,
                     TestWeb.Field<Label>(page, "lblItem").Text, TestWeb.Field<Label>(page, "lblSourceLocation").Text, TestWeb.Field<TextBox>(page, "txtDestinationLocation").Text));
-                TestWeb.Field<DropDownList>(page, "ddlLinkedEquipmentNumber").SelectedValue = "1602";
+                Assert.Equal("1602", TestWeb.Field<DropDownList>(page, "ddlLinkedEquipmentNumber").SelectedValue);
 
                 TestWeb.Call(page, "btnOK_Click", page, EventArgs.Empty);
 
