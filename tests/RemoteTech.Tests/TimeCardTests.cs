@@ -1,0 +1,294 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using DG.DB;
+using prirorel.RemoteTechWS;
+using prirorel.ServerBLObjects;
+using WebControls.Controls;
+using Xunit;
+using Xunit.Abstractions;
+
+namespace RemoteTech.Tests
+{
+    /// <summary>
+    /// The time-card jobs of tech1 (K1-K7) on the demo company (db/57-demo-timecards.sql): card
+    /// 1700 on the current month (its first Monday has overlapping entries, the Tuesday after it a
+    /// gap at 12:00-13:00), card 1701 on the week before (complete), pay period 1700 (next month)
+    /// without a card. Each page job runs its handlers with the page's own inputs.
+    /// </summary>
+    public class TimeCardTests
+    {
+        private readonly ITestOutputHelper output;
+
+        public TimeCardTests(ITestOutputHelper output) { this.output = output; }
+
+        private const string Online = "http://localhost/online/";
+
+        private static object Call(object target, string method, params object[] args) => TestWeb.Call(target, method, args);
+
+        private static T Field<T>(object page, string name) => TestWeb.Field<T>(page, name);
+
+        private static readonly DateTime FirstMonday = FirstMondayOfMonth();
+
+        private static DateTime FirstMondayOfMonth()
+        {
+            var first = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
+            return first.AddDays((8 - (int)first.DayOfWeek) % 7);
+        }
+
+        // DayIDs of card 1700 follow the day of the month.
+        private static int DayID(DateTime day) => 1700 + day.Day - 1;
+
+        private static readonly int ConflictDayID = DayID(FirstMonday);
+        private static readonly int GapDayID = DayID(FirstMonday.AddDays(1));
+
+        /// <summary>A page on a request of tech1 to url, with its handlers' event arguments.</summary>
+        private static T Open<T>(TechRequest r) where T : Page, new()
+        {
+            T page = r.Page<T>();
+            // Controls that draw on the page (the time pickers) need it.
+            foreach (var field in typeof(T).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
+                if (field.GetValue(page) is Control c && c is ThreePartTimePicker)
+                    c.Page = page;
+            return page;
+        }
+
+        private static void Load(Page page) => Call(page, "Page_Load", page, EventArgs.Empty);
+
+        private static void Click(Page page, string handler) => Call(page, handler, page, EventArgs.Empty);
+
+        private static int Count(string sql) => Connection.GetSingleDBValueNZInt(sql);
+
+        private static DataTable Rows(pListControl list) => (DataTable)list.Data;
+
+        private static string RedirectLocation => HttpContext.Current.Response.RedirectLocation;
+
+        private static bool HasMessage(Page page) => page.ClientScript.IsClientScriptBlockRegistered(page.GetType(), "msgbox");
+
+        // K1 ------------------------------------------------------------------------------------
+
+        [Fact]
+        public void K1_TimeSummaryListsTheOpenCardsOfTheTechnician()
+        {
+            using (var r = new TechRequest(url: Online + "ptimesummary.aspx"))
+            {
+                var page = Open<ptimesummary>(r);
+                Load(page);
+
+                DataTable cards = Rows(Field<pListControl>(page, "lstTimeCards"));
+                Assert.Equal(new[] { 1701, 1700 }, cards.Rows.Cast<DataRow>().Select(x => (int)x["TimeCardID"]));
+                Assert.All(cards.Rows.Cast<DataRow>(), x => Assert.Equal("OPEN", x["Status"]));
+                output.WriteLine(string.Join("; ", cards.Rows.Cast<DataRow>().Select(x => x["TimeCardID"] + " " + x["Description"] + " " + x["Status"])));
+            }
+        }
+
+        // K2 ------------------------------------------------------------------------------------
+
+        [Fact]
+        public void K2_CreatePayPeriodOffersTheOpenPeriodWithoutACardAndCreatesIt()
+        {
+            using (var r = new TechRequest(url: Online + "pcreatepayperiod.aspx"))
+            {
+                var page = Open<pcreatepayperiod>(r);
+                Load(page);
+                var ddl = Field<DropDownList>(page, "ddlPayPeriod");
+                Assert.Equal(new[] { "1700" }, ddl.Items.Cast<ListItem>().Select(i => i.Value));
+                Assert.True(Field<Button>(page, "btnOK").Enabled);
+
+                ddl.SelectedValue = "1700";
+                Click(page, "btnOK_Click");
+
+                Assert.EndsWith("ptimesummary.aspx", RedirectLocation);
+                int card = Count("SELECT TimeCardID FROM PRPayPeriodTimecards WHERE AgentID = 2 AND PayPeriodID = 1700 AND Status = 'Open'");
+                Assert.NotEqual(0, card);
+                int days = DateTime.DaysInMonth(DateTime.Today.AddMonths(1).Year, DateTime.Today.AddMonths(1).Month);
+                Assert.Equal(days, Count("SELECT COUNT(*) FROM PRTimecardDays WHERE TimecardID = " + card));
+                output.WriteLine($"card {card}, {days} days");
+
+                // Now no open period is left without a card.
+                var again = Open<pcreatepayperiod>(r);
+                Load(again);
+                Assert.Empty(Field<DropDownList>(again, "ddlPayPeriod").Items);
+                Assert.True(Field<Label>(again, "lblNoneAvailable").Visible);
+                Assert.False(Field<Button>(again, "btnOK").Enabled);
+            }
+        }
+
+        // K3 ------------------------------------------------------------------------------------
+
+        [Fact]
+        public void K3_TimeCardSummaryShowsTheDaysAndSubmitsACompleteCard()
+        {
+            using (var r = new TechRequest(url: Online + "ptimecardsummary.aspx?tcid=1701"))
+            {
+                var page = Open<ptimecardsummary>(r);
+                Load(page);
+
+                DataTable days = Rows(Field<pListControl>(page, "lstTimecardSummary"));
+                Assert.Equal(7, days.Rows.Count);
+                DataRow[] workdays = days.Rows.Cast<DataRow>().Where(x => (bool)x["IsWorkDay"]).ToArray();
+                Assert.Equal(5, workdays.Length);
+                Assert.All(workdays, x => Assert.Equal(8.5, (double)x["PaidHours"]));
+                Assert.All(workdays, x => Assert.Equal("8:00 AM - 5:00 PM", x["BusinessHoursString"]));
+                Assert.True(Field<Button>(page, "btnSubmit").Visible);
+                Assert.True(Field<Button>(page, "btnSubmit").Enabled);
+                output.WriteLine(Field<Label>(page, "lblFromDate").Text + " - " + Field<Label>(page, "lblToDate").Text + " " + Field<Label>(page, "lblStatus").Text);
+
+                Click(page, "btnSubmit_Click");
+
+                Assert.True(HasMessage(page));
+                Assert.Equal(15, Count("SELECT COUNT(*) FROM PRTimeCards WHERE PayPeriodTimecardID = 1701 AND EmployeeID = 2"));
+                Assert.Equal(1, Count("SELECT COUNT(*) FROM PRPayPeriodTimecards WHERE TimeCardID = 1701 AND Status = 'Submitted'"));
+            }
+        }
+
+        // K4 ------------------------------------------------------------------------------------
+
+        [Fact]
+        public void K4_TimeCardDayShowsEntriesAndGapAndQuickAddFillsIt()
+        {
+            using (var r = new TechRequest(url: Online + $"ptimecardday.aspx?dayid={GapDayID}&tcid=1700"))
+            {
+                var page = Open<ptimecardday>(r);
+                Load(page);
+
+                DataTable entries = Rows(Field<pListControl>(page, "lstTimeList"));
+                Assert.Equal(new[] { "8:00 AM-12:00 PM False", "12:00 PM-1:00 PM True", "1:00 PM-5:00 PM False" },
+                    entries.Rows.Cast<DataRow>().Select(x => x["TimeInString"] + "-" + x["TimeOutString"] + " " + x["IsGap"]));
+                Assert.Equal(RT.Localization.Strings.ONE_MISSING_ENTRY, Field<Label>(page, "lblNotes").Text);
+                var codes = Field<DropDownList>(page, "ddlActivityCode");
+                Assert.Contains(codes.Items.Cast<ListItem>(), i => i.Value == "1700");
+
+                Field<ThreePartTimePicker>(page, "tpStart").Time = new TimeSpan(12, 0, 0);
+                Field<ThreePartTimePicker>(page, "tpEnd").Time = new TimeSpan(13, 0, 0);
+                codes.SelectedValue = "1701";
+                page.Validate();
+                Click(page, "btnQuickAdd_Click");
+
+                Assert.Equal(1, Count($"SELECT COUNT(*) FROM PRTimeCardTempEntries e JOIN PRTimecardDays d ON d.TimecardID = e.TimeCardID AND d.Day = e.Day WHERE d.DayID = {GapDayID} AND e.ActivityCodeID = 1701 AND TIME(e.TimeIn) = '12:00' AND TIME(e.TimeOut) = '13:00'"));
+                Assert.Equal(0, Count($"SELECT Gaps FROM PRTimecardDays WHERE DayID = {GapDayID}"));
+                Assert.Equal("", Field<Label>(page, "lblNotes").Text);
+                Assert.Equal("8.00", Field<Label>(page, "lblPaid").Text);
+                Assert.Equal("1.00", Field<Label>(page, "lblUnpaid").Text);
+            }
+        }
+
+        // K5 ------------------------------------------------------------------------------------
+
+        [Fact]
+        public void K5_TimeCardDayEntryAddsEditsAndDeletesEntries()
+        {
+            using (var r = new TechRequest(url: Online + $"ptimecarddayentry.aspx?entryid=1702&dayid={GapDayID}&tcid=1700"))
+            {
+                // Edit: the morning entry now runs until 13:00, with the car's odometer.
+                var page = Open<ptimecarddayentry>(r);
+                Load(page);
+                Assert.Equal("Parts order", Field<TextBox>(page, "txtDescription").Text);
+                Assert.Equal("1700", Field<DropDownList>(page, "ddlActivityCode").SelectedValue);
+                Field<ThreePartTimePicker>(page, "tpEnd").Time = new TimeSpan(13, 0, 0);
+                Field<TextBox>(page, "beginOdometer").Text = "1012";
+                Field<TextBox>(page, "endOdometer").Text = "1030";
+                Field<DropDownList>(page, "ddlSalesRep").SelectedValue = "2";
+                Field<TextBox>(page, "txtCustomerNumber").Text = "C0001";
+                page.Validate();
+                Click(page, "btnAdd_Click");
+
+                Assert.EndsWith($"ptimecardday.aspx?dayid={GapDayID}&tcid=1700", RedirectLocation);
+                Assert.Equal(1, Count("SELECT COUNT(*) FROM PRTimeCardTempEntries WHERE TempEntryID = 1702 AND TIME(TimeOut) = '13:00' AND BeginOdometer = 1012 AND EndOdometer = 1030 AND SalesRepID = 2 AND CustomerID = 1"));
+                Assert.Equal(0, Count($"SELECT Gaps FROM PRTimecardDays WHERE DayID = {GapDayID}"));
+
+            }
+
+            // Delete: the afternoon entry goes, and the afternoon is a gap again.
+            using (var r = new TechRequest(url: Online + $"ptimecarddayentry.aspx?entryid=1703&dayid={GapDayID}&tcid=1700"))
+            {
+                var page = Open<ptimecarddayentry>(r);
+                Load(page);
+                Field<CheckBox>(page, "chkDelete").Checked = true;
+                page.Validate();
+                Click(page, "btnAdd_Click");
+
+                Assert.EndsWith($"ptimecardday.aspx?dayid={GapDayID}&tcid=1700", RedirectLocation);
+                Assert.Equal(0, Count("SELECT COUNT(*) FROM PRTimeCardTempEntries WHERE TempEntryID = 1703"));
+                Assert.Equal(1, Count($"SELECT Gaps FROM PRTimecardDays WHERE DayID = {GapDayID}"));
+            }
+        }
+
+        // K6 ------------------------------------------------------------------------------------
+
+        private static string WebRoot()
+        {
+            var dir = new DirectoryInfo(Path.GetDirectoryName(typeof(TimeCardTests).Assembly.Location));
+            while (!Directory.Exists(Path.Combine(dir.FullName, "006_prirorel")))
+                dir = dir.Parent;
+            return Path.Combine(dir.FullName, "006_prirorel", "web");
+        }
+
+        /// <summary>The text lines of the PDF the Fonet stand-in writes ("(text) Tj" per line).</summary>
+        private static string[] PdfText(MemoryStream pdf)
+        {
+            string raw = Encoding.GetEncoding(1252).GetString(pdf.ToArray());
+            return Regex.Matches(raw, @"\((.*)\) Tj").Cast<Match>()
+                .Select(m => m.Groups[1].Value.Replace("\\(", "(").Replace("\\)", ")").Replace("\\\\", "\\")).ToArray();
+        }
+
+        [Fact]
+        public void K6_TimeCardSummaryPreviewRendersTheTimeSheetPdf()
+        {
+            using (var r = new TechRequest(url: Online + "pTimeCardSummaryPreview.aspx?TCID=1700"))
+            {
+                // What pTimeCardSummaryPreview's Page_Load calls, with TCID and the site's folder.
+                string procedure = Globals.Configuration.GetOption(Globals.Constants.RTFeatures.PrintActivitiesTimesheet, "SQLProcedure");
+                Assert.Equal("RT_PrintActivitiesTimesheet", procedure);
+                MemoryStream pdf;
+                string name = SBL_Utils.GetTimeSummaryPdf(procedure, int.Parse(r.Context.Request.QueryString["TCID"]), WebRoot(), out pdf);
+
+                Assert.Equal("TechName", name);
+                Assert.StartsWith("%PDF-1.4", Encoding.ASCII.GetString(pdf.ToArray(), 0, 8));
+                string[] lines = PdfText(pdf);
+                output.WriteLine(string.Join("\n", lines));
+                Assert.Contains("Technician: T001 - Tom Tech", lines);
+                Assert.Contains("Status: Open", lines);
+                Assert.Contains(lines, l => l.StartsWith("Monday " + FirstMonday.ToString("d", Globals.Environment.UserCulture)) && l.Contains("conflicts 1"));
+                Assert.Contains(lines, l => l.Contains("8:00 AM - 12:30 PM") && l.Contains("OFFICE") && l.Contains("Reports and mail"));
+                Assert.Contains(lines, l => l.Contains("LUNCH") && l.Contains("0.50 h unpaid"));
+                Assert.Contains(lines, l => l.Contains("TRAVEL") && l.Contains("(odometer 1000 - 1012)"));
+            }
+        }
+
+        // K7 ------------------------------------------------------------------------------------
+
+        [Fact]
+        public void K7_ShowGapsFillsTheGapBeforeTheDispatchAndDispatches()
+        {
+            DateTime dispatch = FirstMonday.AddDays(1).AddHours(12).AddMinutes(30);
+            using (var r = new TechRequest(url: Online + "pshowgaps.aspx?CallID=1&dt=" + dispatch.Ticks))
+            {
+                var page = Open<pshowgaps>(r);
+                // DGPDAPage_Call.OnLoad takes the call from the query string.
+                Call(page, "acquireHiddenValues", new object[] { new[] { "CallID" } });
+                Load(page);
+
+                Assert.Equal(string.Format(RT.Localization.Strings.A_GAP_OF__MINUTES_EXISTS_FOR_THE_CURRENT_PAY_PERIOD_DAY_CHOOSE, 30), Field<Label>(page, "lblMessage1").Text);
+                Assert.Equal(new TimeSpan(12, 0, 0), Field<ThreePartTimePicker>(page, "tpStart").Time);
+                Assert.Equal(new TimeSpan(12, 30, 0), Field<ThreePartTimePicker>(page, "tpEnd").Time);
+                Assert.True(Field<Button>(page, "btnCancel").Visible);
+
+                Field<DropDownList>(page, "ddlActivityCode").SelectedValue = "1700";
+                Field<TextBox>(page, "txtDescription").Text = "Phone calls";
+                Click(page, "btnUpdate_Click");
+
+                Assert.Equal(1, Count($"SELECT COUNT(*) FROM PRTimeCardTempEntries e JOIN PRTimecardDays d ON d.TimecardID = e.TimeCardID AND d.Day = e.Day WHERE d.DayID = {GapDayID} AND e.Description = 'Phone calls' AND TIME(e.TimeIn) = '12:00' AND TIME(e.TimeOut) = '12:30'"));
+                Assert.Equal(1, Count("SELECT COUNT(*) FROM SCDispatches WHERE TechnicianID = 2 AND CallID = 1"));
+                Assert.EndsWith("calldetails/#/odo/1?t=start", RedirectLocation);
+            }
+        }
+    }
+}
