@@ -221,6 +221,36 @@ namespace RemoteTech.Tests
             }
         }
 
+        [Fact]
+        public void K5_EntryFromTheMainPageWhileDispatchedEndsTheCallLabor()
+        {
+            int today = DayID(DateTime.Today);
+            using (var r = new TechRequest(url: Online + $"ptimecarddayentry.aspx?entryid=0&dayid={today}&tcid=1700&Main=true"))
+            {
+                // tech1 is dispatched to call 1 a minute ago (RT_DispatchCall), then opens a time
+                // entry from the main page: the start is now, the start odometer his last one.
+                DateTime now = DateTime.Now;
+                DateTime dispatched = now.Date.AddHours(now.Hour).AddMinutes(now.Minute - 1);
+                new SBL_Call().Dispatch(1, dispatched, 2);
+                var page = Open<ptimecarddayentry>(r);
+                Load(page);
+                TimeSpan start = Field<ThreePartTimePicker>(page, "tpStart").Time;
+                Assert.Equal(new TimeSpan(now.Hour, now.Minute, 0), start);
+                Assert.Equal("1012", Field<TextBox>(page, "beginOdometer").Text);
+                Field<DropDownList>(page, "ddlActivityCode").SelectedValue = "1700";
+                page.Validate();
+                Click(page, "btnAdd_Click");
+
+                int entry = Count($"SELECT TempEntryID FROM PRTimeCardTempEntries WHERE TimeCardID = 1700 AND Day = '{DateTime.Today:yyyy-MM-dd}' AND ActivityCodeID = 1700 AND BeginOdometer = 1012 AND TimeIn = '{DateTime.Today.Add(start):yyyy-MM-dd HH:mm}' AND TimeOut = '{DateTime.Today:yyyy-MM-dd}'");
+                Assert.NotEqual(0, entry);
+                Assert.EndsWith($"pcalls.aspx?TimeEntryID={entry}&RoundTrip=true", RedirectLocation);
+                // RT_ArriveCall, RT_DepartCall at the entry's start and RT_UndispatchCall.
+                Assert.Equal(0, Count("SELECT COUNT(*) FROM SCDispatches WHERE TechnicianID = 2"));
+                Assert.Equal(1, Count($"SELECT COUNT(*) FROM SCQReportLabors WHERE CallID = 1 AND TechnicianID = 2 AND ArrivalDate = '{DateTime.Today.Add(start):yyyy-MM-dd HH:mm}' AND DepartureDate = ArrivalDate"));
+                output.WriteLine($"entry {entry} from {start}");
+            }
+        }
+
         // K6 ------------------------------------------------------------------------------------
 
         private static string WebRoot()
@@ -288,6 +318,110 @@ namespace RemoteTech.Tests
                 Assert.Equal(1, Count($"SELECT COUNT(*) FROM PRTimeCardTempEntries e JOIN PRTimecardDays d ON d.TimecardID = e.TimeCardID AND d.Day = e.Day WHERE d.DayID = {GapDayID} AND e.Description = 'Phone calls' AND TIME(e.TimeIn) = '12:00' AND TIME(e.TimeOut) = '12:30'"));
                 Assert.Equal(1, Count("SELECT COUNT(*) FROM SCDispatches WHERE TechnicianID = 2 AND CallID = 1"));
                 Assert.EndsWith("calldetails/#/odo/1?t=start", RedirectLocation);
+
+                // No gap is left before the dispatch time: the page goes back to the call.
+                var again = Open<pshowgaps>(r);
+                Call(again, "acquireHiddenValues", new object[] { new[] { "CallID" } });
+                Load(again);
+                Assert.EndsWith("calldetails/#/1", RedirectLocation);
+            }
+        }
+            // Rules --------------------------------------------------------------------------------
+
+        [Fact]
+        public void SubmitIsRefusedWhileADayHasAGap()
+        {
+            using (var r = new TechRequest(url: Online + "ptimecardsummary.aspx?tcid=1700"))
+            {
+                var page = Open<ptimecardsummary>(r);
+                Load(page);
+                DataRow gapDay = Rows(Field<pListControl>(page, "lstTimecardSummary")).Rows.Cast<DataRow>().Single(x => (int)x["DayID"] == GapDayID);
+                Assert.Equal(RT.Localization.Strings.ONE_MISSING_ENTRY, gapDay["Notes"]);
+                Assert.True(Field<Button>(page, "btnSubmit").Visible);
+                Assert.False(Field<Button>(page, "btnSubmit").Enabled);
+
+                // What the button would run refuses the card and writes nothing.
+                Assert.False(new SBL_TimeCard().SubmitTimeCard(1700));
+                Assert.Equal(0, Count("SELECT COUNT(*) FROM PRTimeCards WHERE PayPeriodTimecardID = 1700"));
+                Assert.Equal(1, Count("SELECT COUNT(*) FROM PRPayPeriodTimecards WHERE TimeCardID = 1700 AND Status = 'Open'"));
+            }
+        }
+
+        [Fact]
+        public void OverlappingEntriesAreShownAsAConflict()
+        {
+            using (var r = new TechRequest(url: Online + $"ptimecardday.aspx?dayid={ConflictDayID}&tcid=1700"))
+            {
+                var page = Open<ptimecardday>(r);
+                Load(page);
+
+                DataTable entries = Rows(Field<pListControl>(page, "lstTimeList"));
+                Assert.Equal(new[] { "8:00 AM-12:30 PM False", "12:00 PM-12:30 PM True", "12:00 PM-5:00 PM False" },
+                    entries.Rows.Cast<DataRow>().Select(x => x["TimeInString"] + "-" + x["TimeOutString"] + " " + x["IsConflict"]));
+                Assert.Equal(RT.Localization.Strings.ONE_UNRESOLVED_CONFLICT, Field<Label>(page, "lblNotes").Text);
+                Assert.Equal(1, Count($"SELECT Conflicts FROM PRTimecardDays WHERE DayID = {ConflictDayID}"));
+            }
+        }
+
+        /// <summary>
+        /// Quick add of ptimecardday with an end before the start: its validator fails and the
+        /// handler refuses the entry.
+        /// </summary>
+        [Fact]
+        public void QuickAddOfAnEntryThatEndsBeforeItStartsIsRefused()
+        {
+            using (var r = new TechRequest(url: Online + $"ptimecardday.aspx?dayid={GapDayID}&tcid=1700"))
+            {
+                var page = Open<ptimecardday>(r);
+                Load(page);
+                Field<ThreePartTimePicker>(page, "tpStart").Time = new TimeSpan(13, 0, 0);
+                Field<ThreePartTimePicker>(page, "tpEnd").Time = new TimeSpan(12, 0, 0);
+                Field<DropDownList>(page, "ddlActivityCode").SelectedValue = "1700";
+                var args = new ServerValidateEventArgs("", true);
+                Call(page, "ServerValidateDates", page, args);
+                Assert.False(args.IsValid);
+
+                page.Validate();
+                Click(page, "btnQuickAdd_Click");
+
+                Assert.True(HasMessage(page));
+                Assert.Equal(2, Count("SELECT COUNT(*) FROM PRTimeCardTempEntries WHERE TimeCardID = 1700 AND Day = (SELECT Day FROM PRTimecardDays WHERE DayID = " + GapDayID + ")"));
+            }
+        }
+
+        /// <summary>
+        /// A new entry on ptimecarddayentry that breaks a rule of SaveData is refused with the
+        /// rule's message and nothing is saved: an end before the start, no activity code (the
+        /// codes that need a customer, a description or a sales rep are not offered), no
+        /// odometers while odometers are on.
+        /// </summary>
+        [Theory]
+        [InlineData(13, 12, "1700", "1012", "1020", "START_TIME_CANNOT_BE_LATER_THAN_END_TIME")]
+        [InlineData(12, 13, "0", "1012", "1020", "ACTIVITY_CODE_IS_REQUIRED")]
+        [InlineData(12, 13, "1700", "", "", "ODOMETER_REQUIRED")]
+        public void NewEntryBreakingARuleIsRefused(int startHour, int endHour, string code, string beginOdometer, string endOdometer, string message)
+        {
+            using (var r = new TechRequest(url: Online + $"ptimecarddayentry.aspx?entryid=0&dayid={GapDayID}&tcid=1700"))
+            {
+                var page = Open<ptimecarddayentry>(r);
+                Load(page);
+                var codes = Field<DropDownList>(page, "ddlActivityCode");
+                Assert.Contains(codes.Items.Cast<ListItem>(), i => i.Value == "1700");
+                // VISIT (1702) needs a customer, TRAINING (1703) a description, SALES (1704) a
+                // sales rep: the page offers none of them.
+                Assert.DoesNotContain(codes.Items.Cast<ListItem>(), i => i.Value == "1702" || i.Value == "1703" || i.Value == "1704");
+                new SBL_TimeCard().LoadActivityCodes(out ArrayList all, false, true);
+                Assert.Contains(all.Cast<ActivityCode>(), c => c.ActivityCodeID == 1702 && c.RequireCustomer);
+
+                Field<ThreePartTimePicker>(page, "tpStart").Time = new TimeSpan(startHour, 0, 0);
+                Field<ThreePartTimePicker>(page, "tpEnd").Time = new TimeSpan(endHour, 0, 0);
+                codes.SelectedValue = code;
+                Field<TextBox>(page, "beginOdometer").Text = beginOdometer;
+                Field<TextBox>(page, "endOdometer").Text = endOdometer;
+                // What btnAdd_Click runs (it shows the message in an alert).
+                var refused = Assert.Throws<System.Reflection.TargetInvocationException>(() => Call(page, "SaveData"));
+                Assert.Equal(RT.Localization.Strings.ResourceManager.GetString(message), refused.InnerException.Message);
+                Assert.Equal(2, Count("SELECT COUNT(*) FROM PRTimeCardTempEntries WHERE TimeCardID = 1700 AND Day = (SELECT Day FROM PRTimecardDays WHERE DayID = " + GapDayID + ")"));
             }
         }
     }

@@ -192,7 +192,8 @@ WHERE ac.ActivityCodeID = [@ActivityCodeID]");
         }
 
         private void RecalculateDay() {
-            // Totals and counts are rebuilt from scratch on every call.
+            // Totals, counts and the gap and conflict rows are rebuilt from scratch on every call.
+            _Entries.RemoveAll(e => e.IsGap || e.IsConflict);
             PaidHours = UnpaidHours = 0;
             Gaps = Conflicts = 0;
             if(_Entries.Count > 0) {
