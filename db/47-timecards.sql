@@ -16,14 +16,17 @@ END //
 -- FOR XML gives): <TimeSheet> with the technician, the pay period and the card's status; one
 -- <Day> per day of the card with its paid, unpaid and total hours, gaps and conflicts; in each
 -- day one <Entry> per activity, in order of time: the submitted entries once the card is
--- submitted, else the time-card entries, with time in and out, activity code and description,
--- hours, whether they are paid, and odometers. Times are ISO (yyyy-mm-ddThh:mm:ss), numbers
+-- submitted, else the time-card entries, the travel and work of the technician's call labor
+-- begun that day (the call number as description) and his unavailable times that day, with
+-- time in and out, activity code and description, hours, whether they are paid, the source
+-- (a resource key while open) and odometers. Times are ISO (yyyy-mm-ddThh:mm:ss), numbers
 -- invariant. For a card that does not exist, the result set has no row.
 CREATE PROCEDURE RT_PrintActivitiesTimesheet(
     IN TimeCardID INT)
 BEGIN
     DECLARE iCardID INT DEFAULT COALESCE(TimeCardID, 0);
     DECLARE bSubmitted TINYINT(1);
+    DECLARE iAgentID INT;
     DECLARE sXml LONGTEXT;
     DECLARE dDay DATETIME;
     DECLARE dLastDay DATETIME DEFAULT NULL;
@@ -56,6 +59,31 @@ BEGIN
                 FROM PRTimeCardTempEntries te
                 WHERE te.TimeCardID = iCardID AND bSubmitted = 0
                 UNION ALL
+                SELECT dd.Day, l.DispatchDate, l.ArrivalDate, l.ActivityCodeID, c.CallNumber,
+                    'SERVICE_TRAVEL', l.BeginOdometer, l.EndOdometer
+                FROM PRTimecardDays dd
+                    INNER JOIN SCQReportLabors l ON l.TechnicianID = iAgentID
+                        AND l.DispatchDate >= dd.Day AND l.DispatchDate < DATE_ADD(dd.Day, INTERVAL 1 DAY)
+                        AND l.ArrivalDate IS NOT NULL
+                    INNER JOIN SCCalls c ON c.CallID = l.CallID
+                WHERE dd.TimecardID = iCardID AND bSubmitted = 0
+                UNION ALL
+                SELECT dd.Day, l.ArrivalDate, l.DepartureDate, l.ActivityCodeID, c.CallNumber,
+                    'SERVICE_LABOR', NULL, NULL
+                FROM PRTimecardDays dd
+                    INNER JOIN SCQReportLabors l ON l.TechnicianID = iAgentID
+                        AND l.ArrivalDate >= dd.Day AND l.ArrivalDate < DATE_ADD(dd.Day, INTERVAL 1 DAY)
+                        AND l.DepartureDate IS NOT NULL
+                    INNER JOIN SCCalls c ON c.CallID = l.CallID
+                WHERE dd.TimecardID = iCardID AND bSubmitted = 0
+                UNION ALL
+                SELECT dd.Day, GREATEST(u.UnavailableFrom, dd.Day), LEAST(u.UnavailableTo, DATE_ADD(dd.Day, INTERVAL 1 DAY)),
+                    u.ActivityCodeID, u.Description, 'UNAVAILABLE', NULL, NULL
+                FROM PRTimecardDays dd
+                    INNER JOIN SHAgentUnavailableHistory u ON u.AgentID = iAgentID
+                        AND u.UnavailableFrom < DATE_ADD(dd.Day, INTERVAL 1 DAY) AND u.UnavailableTo > dd.Day
+                WHERE dd.TimecardID = iCardID AND bSubmitted = 0
+                UNION ALL
                 SELECT CAST(DATE(s.TimeIn) AS DATETIME), s.TimeIn, s.TimeOut, s.ActivityCodeID, s.Description,
                     s.Source, s.BeginOdometer, s.EndOdometer
                 FROM PRTimeCards s
@@ -67,7 +95,7 @@ BEGIN
         ORDER BY d.Day, e.TimeIn, e.TimeOut;
     DECLARE CONTINUE HANDLER FOR NOT FOUND SET bDone = 1;
 
-    SELECT tc.Status = 'Submitted',
+    SELECT tc.Status = 'Submitted', tc.AgentID,
         CONCAT('<TimeSheet TimeCardID="', tc.TimeCardID,
             '" Status="', fnRT_XmlAttr(tc.Status),
             '" TechnicianID="', tc.AgentID,
@@ -79,7 +107,7 @@ BEGIN
             '" PaidHours="', COALESCE((SELECT ROUND(SUM(x.NormalHours), 2) FROM PRTimecardDays x WHERE x.TimecardID = tc.TimeCardID), 0),
             '" UnpaidHours="', COALESCE((SELECT ROUND(SUM(x.NonPayHours), 2) FROM PRTimecardDays x WHERE x.TimecardID = tc.TimeCardID), 0),
             '">')
-    INTO bSubmitted, sXml
+    INTO bSubmitted, iAgentID, sXml
     FROM PRPayPeriodTimecards tc
         INNER JOIN PRPayPeriods pp ON pp.PayPeriodID = tc.PayPeriodID
         LEFT JOIN SHAgents a ON a.AgentID = tc.AgentID

@@ -97,9 +97,11 @@ namespace RemoteTech.Tests
             using (var r = new TechRequest(url: Online + "pcreatepayperiod.aspx"))
             {
                 var page = Open<pcreatepayperiod>(r);
+                Field<Label>(page, "lblNoneAvailable").Visible = false;     // as the markup has it
                 Load(page);
                 var ddl = Field<DropDownList>(page, "ddlPayPeriod");
                 Assert.Equal(new[] { "1700" }, ddl.Items.Cast<ListItem>().Select(i => i.Value));
+                Assert.False(Field<Label>(page, "lblNoneAvailable").Visible);
                 Assert.True(Field<Button>(page, "btnOK").Enabled);
 
                 ddl.SelectedValue = "1700";
@@ -114,6 +116,7 @@ namespace RemoteTech.Tests
 
                 // Now no open period is left without a card.
                 var again = Open<pcreatepayperiod>(r);
+                Field<Label>(again, "lblNoneAvailable").Visible = false;
                 Load(again);
                 Assert.Empty(Field<DropDownList>(again, "ddlPayPeriod").Items);
                 Assert.True(Field<Label>(again, "lblNoneAvailable").Visible);
