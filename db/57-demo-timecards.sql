@@ -112,11 +112,12 @@ UPDATE PRTimecardDays d
 SET d.NormalHours = 9, d.Gaps = 0
 WHERE d.TimecardID = 1700 AND d.Day = DATE_ADD(@M, INTERVAL 3 DAY);
 
--- Feature options: time entry on (the tools page's button, the time pickers of the main page's
--- entry) with skipping of gap filling before a dispatch; odometers on time entries required
--- (PopupOdometers.Enabled, what ptimecarddayentry reads); the time sheet PDF made by
--- RT_PrintActivitiesTimesheet and config/xsl/timesheet.xslt.
-UPDATE RTFeatureOptions SET Value = '1' WHERE RTFeatureID = 42 AND TechnicianID IS NULL AND Name IN ('Enabled', 'AllowGapFillSkipping');
+-- Feature options: skipping of gap filling before a dispatch allowed (pshowgaps' Skip);
+-- odometers on time entries required (PopupOdometers.Enabled, what ptimecarddayentry reads); the
+-- time sheet PDF made by RT_PrintActivitiesTimesheet and config/xsl/timesheet.xslt. Time entry
+-- itself (AllowTimeEntry.Enabled: the tools page's button, the time pickers of an entry from the
+-- main page) stays as the reference rows have it.
+UPDATE RTFeatureOptions SET Value = '1' WHERE RTFeatureID = 42 AND TechnicianID IS NULL AND Name = 'AllowGapFillSkipping';
 UPDATE RTFeatureOptions SET Value = '1' WHERE RTFeatureID = 2 AND TechnicianID IS NULL AND Name = 'Enabled';
 UPDATE RTFeatureOptions SET Value = '1' WHERE RTFeatureID = 59 AND TechnicianID IS NULL AND Name = 'Enabled';
 UPDATE RTFeatureOptions SET Value = 'RT_PrintActivitiesTimesheet' WHERE RTFeatureID = 59 AND TechnicianID IS NULL AND Name = 'SQLProcedure';
