@@ -49,11 +49,10 @@ namespace RemoteTech.Tests
         private static readonly int ConflictDayID = DayID(FirstMonday);
         private static readonly int GapDayID = DayID(FirstMonday.AddDays(1));
 
-        /// <summary>A page on a request of tech1 to url, with its handlers' event arguments.</summary>
+        /// <summary>The page of the request, its time pickers placed on it (they register a script with it).</summary>
         private static T Open<T>(TechRequest r) where T : Page, new()
         {
             T page = r.Page<T>();
-            // Controls that draw on the page (the time pickers) need it.
             foreach (var field in typeof(T).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic))
                 if (field.GetValue(page) is Control c && c is ThreePartTimePicker)
                     c.Page = page;
