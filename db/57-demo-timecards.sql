@@ -1,6 +1,6 @@
 -- Demo rows of the time cards of tech1 (employee 2, payroll group 1): the open pay periods of
--- group 1 (1 = the current month with card 1700, 1701 = the week before it with the complete card
--- 1701, 1700 = next month without a card), the days of both cards, time-card entries (a day with
+-- group 1 (1 = the current month with card 1700, 1701 = a past week with the complete card 1701,
+-- 1700 = next month without a card), the days of both cards, time-card entries (a day with
 -- overlapping entries, a day with a gap, a complete day, an unavailable day), activity codes that
 -- need a customer, a description or a sales rep and ones that need none (with an unpaid break
 -- category), the technicians' business hours, and the feature options of the time-card pages.
@@ -28,12 +28,13 @@ INSERT INTO PRActivityCodes (ActivityCodeID, ActivityCode, Description, Active, 
     (1704, 'SALES', 'Sales support', 1, 1, 0, 1, 0);
 
 -- Pay periods of payroll group 1 besides the current month (1): next month, open and without a
--- card (the one pcreatepayperiod offers), and the week before the current month.
+-- card (the one pcreatepayperiod offers), and a past week (the second week before the current
+-- month: clear of the call labor that other demo rows give tech1 yesterday and today).
 INSERT INTO PRPayPeriods (PayPeriodID, PayFromDate, PayToDate, Active, Description, PayrollGroupID) VALUES
     (1700, DATE_ADD(LAST_DAY(CURDATE()), INTERVAL 1 DAY), LAST_DAY(DATE_ADD(LAST_DAY(CURDATE()), INTERVAL 1 DAY)), 1, 'Next month', 1),
-    (1701, DATE_SUB(DATE_FORMAT(CURDATE(), '%Y-%m-01'), INTERVAL 7 DAY), DATE_SUB(DATE_FORMAT(CURDATE(), '%Y-%m-01'), INTERVAL 1 DAY), 1, 'Week before the current month', 1);
+    (1701, DATE_SUB(DATE_FORMAT(CURDATE(), '%Y-%m-01'), INTERVAL 14 DAY), DATE_SUB(DATE_FORMAT(CURDATE(), '%Y-%m-01'), INTERVAL 8 DAY), 1, 'A past week', 1);
 
--- The open time cards of tech1: 1700 on the current month, 1701 on the week before.
+-- The open time cards of tech1: 1700 on the current month, 1701 on the past week.
 INSERT INTO PRPayPeriodTimecards (TimeCardID, AgentID, PayPeriodID, Status, CreatorID, CreateDate, UpdatorID, LastUpdate) VALUES
     (1700, 2, 1, 'Open', 'tech1', NOW(), 'tech1', NOW()),
     (1701, 2, 1701, 'Open', 'tech1', NOW(), 'tech1', NOW());
@@ -54,13 +55,15 @@ FROM n INNER JOIN PRPayPeriods p ON p.PayPeriodID = 1701
 WHERE DATE_ADD(p.PayFromDate, INTERVAL n.i DAY) <= p.PayToDate
 ORDER BY 1;
 
--- Card 1700, the first Monday of the month (@M) and the days after it:
+-- Card 1700, the first Monday of the month (@M; two weeks later when today or yesterday is one
+-- of these four days, which other demo rows give call labor of tech1) and the days after it:
 --   M     08:00-12:30 office, 12:00-17:00 service labor: one conflict (12:00-12:30);
 --   M+1   08:00-12:00 office, 13:00-17:00 service labor: one gap (12:00-13:00);
 --   M+2   08:00-12:00 office, 12:00-12:30 lunch (unpaid), 12:30-13:00 travel (odometer
 --         1000-1012), 13:00-17:00 service labor with a sales rep and a customer: complete;
 --   M+3   unavailable all day (doctor's appointment, holiday code: paid absence).
 SET @M = DATE_ADD(DATE_FORMAT(CURDATE(), '%Y-%m-01'), INTERVAL (9 - DAYOFWEEK(DATE_FORMAT(CURDATE(), '%Y-%m-01'))) % 7 DAY);
+SET @M = IF(DATEDIFF(CURDATE(), @M) BETWEEN 0 AND 4, DATE_ADD(@M, INTERVAL 14 DAY), @M);
 INSERT INTO PRTimeCardTempEntries (TempEntryID, TimeCardID, Day, TimeIn, TimeOut, ActivityCodeID, DeptID, CustomerID, SalesRepID, Description, BeginOdometer, EndOdometer)
 SELECT e.ID, 1700, d.Day, ADDTIME(d.Day, e.TimeIn), ADDTIME(d.Day, e.TimeOut), e.ActivityCodeID, NULL, e.CustomerID, e.SalesRepID, e.Description, e.BeginOdometer, e.EndOdometer
 FROM (

@@ -19,8 +19,8 @@ namespace RemoteTech.Tests
 {
     /// <summary>
     /// The time-card jobs of tech1 (K1-K7) on the demo company (db/57-demo-timecards.sql): card
-    /// 1700 on the current month (its first Monday has overlapping entries, the Tuesday after it a
-    /// gap at 12:00-13:00), card 1701 on the week before (complete), pay period 1700 (next month)
+    /// 1700 on the current month (a Monday with overlapping entries, the Tuesday after it with a
+    /// gap at 12:00-13:00), card 1701 on a past week (complete), pay period 1700 (next month)
     /// without a card. Each page job runs its handlers with the page's own inputs.
     /// </summary>
     public class TimeCardTests
@@ -35,19 +35,28 @@ namespace RemoteTech.Tests
 
         private static T Field<T>(object page, string name) => TestWeb.Field<T>(page, name);
 
-        private static readonly DateTime FirstMonday = FirstMondayOfMonth();
+        // The days of card 1700 with overlapping entries (entry 1700's), with a gap (entry 1702's)
+        // and today, as the demo rows have them.
+        private static readonly int ConflictDayID, GapDayID, TodayDayID;
+        private static readonly DateTime ConflictDay, GapDay;
 
-        private static DateTime FirstMondayOfMonth()
+        static TimeCardTests()
         {
-            var first = new DateTime(DateTime.Today.Year, DateTime.Today.Month, 1);
-            return first.AddDays((8 - (int)first.DayOfWeek) % 7);
+            TestDb.OpenCompanyDatabase();
+            try
+            {
+                string day = "SELECT d.{0} FROM PRTimeCardTempEntries e JOIN PRTimecardDays d ON d.TimecardID = e.TimeCardID AND d.Day = e.Day WHERE e.TempEntryID = {1}";
+                ConflictDayID = Connection.GetSingleDBValueNZInt(string.Format(day, "DayID", 1700));
+                GapDayID = Connection.GetSingleDBValueNZInt(string.Format(day, "DayID", 1702));
+                ConflictDay = Connection.GetSingleDBValueNZDateTime("Day", "PRTimecardDays", "DayID = " + ConflictDayID);
+                GapDay = Connection.GetSingleDBValueNZDateTime("Day", "PRTimecardDays", "DayID = " + GapDayID);
+                TodayDayID = Connection.GetSingleDBValueNZInt("SELECT DayID FROM PRTimecardDays WHERE TimecardID = 1700 AND Day = CURDATE()");
+            }
+            finally
+            {
+                Connection.CloseConnection();
+            }
         }
-
-        // DayIDs of card 1700 follow the day of the month.
-        private static int DayID(DateTime day) => 1700 + day.Day - 1;
-
-        private static readonly int ConflictDayID = DayID(FirstMonday);
-        private static readonly int GapDayID = DayID(FirstMonday.AddDays(1));
 
         /// <summary>The page of the request, its time pickers placed on it (they register a script with it).</summary>
         private static T Open<T>(TechRequest r) where T : Page, new()
@@ -226,8 +235,7 @@ namespace RemoteTech.Tests
         [Fact]
         public void K5_EntryFromTheMainPageWhileDispatchedEndsTheCallLabor()
         {
-            int today = DayID(DateTime.Today);
-            using (var r = new TechRequest(url: Online + $"ptimecarddayentry.aspx?entryid=0&dayid={today}&tcid=1700&Main=true"))
+            using (var r = new TechRequest(url: Online + $"ptimecarddayentry.aspx?entryid=0&dayid={TodayDayID}&tcid=1700&Main=true"))
             {
                 // tech1 is dispatched to call 1 a minute ago (RT_DispatchCall), then opens a time
                 // entry from the main page: the start is now, the start odometer his last one.
@@ -238,12 +246,13 @@ namespace RemoteTech.Tests
                 Load(page);
                 TimeSpan start = Field<ThreePartTimePicker>(page, "tpStart").Time;
                 Assert.Equal(new TimeSpan(now.Hour, now.Minute, 0), start);
-                Assert.Equal("1012", Field<TextBox>(page, "beginOdometer").Text);
+                string odometer = SBL_TimeCard.LoadLastOdometerForTech(2).ToString("0.#");
+                Assert.Equal(odometer, Field<TextBox>(page, "beginOdometer").Text);
                 Field<DropDownList>(page, "ddlActivityCode").SelectedValue = "1700";
                 page.Validate();
                 Click(page, "btnAdd_Click");
 
-                int entry = Count($"SELECT TempEntryID FROM PRTimeCardTempEntries WHERE TimeCardID = 1700 AND Day = '{DateTime.Today:yyyy-MM-dd}' AND ActivityCodeID = 1700 AND BeginOdometer = 1012 AND TimeIn = '{DateTime.Today.Add(start):yyyy-MM-dd HH:mm}' AND TimeOut = '{DateTime.Today:yyyy-MM-dd}'");
+                int entry = Count($"SELECT TempEntryID FROM PRTimeCardTempEntries WHERE TimeCardID = 1700 AND Day = '{DateTime.Today:yyyy-MM-dd}' AND ActivityCodeID = 1700 AND BeginOdometer = {odometer} AND TimeIn = '{DateTime.Today.Add(start):yyyy-MM-dd HH:mm}' AND TimeOut = '{DateTime.Today:yyyy-MM-dd}'");
                 Assert.NotEqual(0, entry);
                 Assert.EndsWith($"pcalls.aspx?TimeEntryID={entry}&RoundTrip=true", RedirectLocation);
                 // RT_ArriveCall, RT_DepartCall at the entry's start and RT_UndispatchCall.
@@ -288,7 +297,7 @@ namespace RemoteTech.Tests
                 output.WriteLine(string.Join("\n", lines));
                 Assert.Contains("Technician: T001 - Tom Tech", lines);
                 Assert.Contains("Status: Open", lines);
-                Assert.Contains(lines, l => l.StartsWith("Monday " + FirstMonday.ToString("d", Globals.Environment.UserCulture)) && l.Contains("conflicts 1"));
+                Assert.Contains(lines, l => l.StartsWith("Monday " + ConflictDay.ToString("d", Globals.Environment.UserCulture)) && l.Contains("conflicts 1"));
                 Assert.Contains(lines, l => l.Contains("8:00 AM - 12:30 PM") && l.Contains("OFFICE") && l.Contains("Reports and mail"));
                 Assert.Contains(lines, l => l.Contains("LUNCH") && l.Contains("0.50 h unpaid"));
                 Assert.Contains(lines, l => l.Contains("TRAVEL") && l.Contains("(odometer 1000 - 1012)"));
@@ -300,7 +309,7 @@ namespace RemoteTech.Tests
         [Fact]
         public void K7_ShowGapsFillsTheGapBeforeTheDispatchAndDispatches()
         {
-            DateTime dispatch = FirstMonday.AddDays(1).AddHours(12).AddMinutes(30);
+            DateTime dispatch = GapDay.AddHours(12).AddMinutes(30);
             using (var r = new TechRequest(url: Online + "pshowgaps.aspx?CallID=1&dt=" + dispatch.Ticks))
             {
                 var page = Open<pshowgaps>(r);
