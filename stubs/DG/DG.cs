@@ -274,13 +274,13 @@ namespace DG.DB
             rs.Close();
         }
 
-        /// <summary>INSERT returns the new identity, UPDATE and DELETE the rows affected. An INSERT or UPDATE
-        /// that affects no row throws unless told not to; a DELETE does not, since the callers clear rows
-        /// "that might exist" with it and never pass the flag.</summary>
-        public static int ExecuteStatement(SQLStatement st, SQLStatement.StatementType type, bool throwExceptionIfNoRecords = true)
+        /// <summary>INSERT returns the new identity, UPDATE and DELETE the rows affected. A statement that
+        /// affects no row throws only when told to: the callers clear rows "that might exist" with a DELETE,
+        /// and update rows that may not be there (a call's materials when it is closed).</summary>
+        public static int ExecuteStatement(SQLStatement st, SQLStatement.StatementType type, bool throwExceptionIfNoRecords = false)
         {
             int rows = NonQuery(st.ToSql(type), out long id);
-            if (rows == 0 && throwExceptionIfNoRecords && type != SQLStatement.StatementType.Delete)
+            if (rows == 0 && throwExceptionIfNoRecords)
                 throw new ApplicationException(string.Format("No record was affected by the {0} of {1}.", type.ToString().ToLowerInvariant(), st.Table));
             return type == SQLStatement.StatementType.Insert ? (int)id : rows;
         }

@@ -69,8 +69,8 @@ namespace RemoteTech.Tests
                 st.addZNString("CreatorID", "");
                 st.Where.Append("FaxQueueID = [@ID]");
                 st.Where.addInt("@ID", -1);
-                Assert.Throws<ApplicationException>(() => Connection.ExecuteStatement(st, SQLStatement.StatementType.Update));
-                Assert.Equal(0, Connection.ExecuteStatement(st, SQLStatement.StatementType.update, throwExceptionIfNoRecords: false));
+                Assert.Throws<ApplicationException>(() => Connection.ExecuteStatement(st, SQLStatement.StatementType.Update, throwExceptionIfNoRecords: true));
+                Assert.Equal(0, Connection.ExecuteStatement(st, SQLStatement.StatementType.update));
                 Assert.Equal(0, Connection.ExecuteStatement(st, SQLStatement.StatementType.Delete));
                 st.Where.addInt("@ID", second);
                 Assert.Equal(1, Connection.ExecuteStatement(st, SQLStatement.StatementType.Update));
