@@ -5,12 +5,15 @@ set -euo pipefail
 cd "$(dirname "$0")"
 
 export RT_DB_PORT="${RT_DB_PORT:-3307}"
+# Mono maps the code's Windows paths (attachments, XSLT) onto this file system.
+export MONO_IOMAP=all
 trap './start.sh stop' EXIT
 # start.sh sets up what is missing, builds the solution and starts the site, which the tests that
 # GET its pages use (RT_WEB_PORT, RT_FCGI_PORT).
 ./start.sh
-# The tests run against a private MariaDB created anew from db/.
+# The tests run against a private MariaDB created anew from db/, and an empty mailbox.
 db/server.sh reset
+rm -f .run/mailbox/new/*
 
 runner="$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe"
 results="tests/results.xml"

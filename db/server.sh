@@ -37,6 +37,8 @@ start() {
     for _ in $(seq 100); do client -e "SELECT 1" >/dev/null 2>&1 && break; sleep 0.2; done
     client -e "SELECT 1" >/dev/null
     if [ $fresh = 1 ]; then
+        # the demo company's attachments folder (DBFileSettings in db/14-demo.sql)
+        mkdir -p /tmp/remotetech-attachments
         for f in "$root"/db/[0-9]*.sql; do
             [ -e "$f" ] || continue
             client < "$f" || { echo "db/server.sh: $f failed" >&2; exit 1; }

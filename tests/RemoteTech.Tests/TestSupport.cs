@@ -184,10 +184,13 @@ namespace RemoteTech.Tests
             return dir;
         }
 
-        /// <summary>The raw text of every message received, oldest first.</summary>
+        /// <summary>The raw text of every message received, oldest first (within a second, by the
+        /// Maildir name's counter "Q<n>" of the server).</summary>
         public static List<string> Messages() =>
             Directory.Exists(Mailbox)
-                ? Directory.GetFiles(Mailbox).OrderBy(File.GetLastWriteTimeUtc).Select(File.ReadAllText).ToList()
+                ? Directory.GetFiles(Mailbox).OrderBy(File.GetLastWriteTimeUtc)
+                    .ThenBy(f => int.Parse(System.Text.RegularExpressions.Regex.Match(Path.GetFileName(f), @"Q(\d+)").Groups[1].Value))
+                    .Select(File.ReadAllText).ToList()
                 : new List<string>();
     }
 }
