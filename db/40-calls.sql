@@ -619,7 +619,7 @@ BEGIN
 END //
 
 -- The business hours of a date along the service-hour calendar vi_ServiceHourCodeID (code 1
--- when NULL; agents have no calendar of their own): whether the date is a holiday and open, the
+-- when NULL or the code's IDNull 0; agents have no calendar of their own): whether the date is a holiday and open, the
 -- weekday's standard hours, and the description of the holiday or of the calendar. One row, also
 -- for a calendar without hours (closed).
 CREATE PROCEDURE Sh_GetWorkHours(
@@ -627,7 +627,7 @@ CREATE PROCEDURE Sh_GetWorkHours(
     IN vi_ServiceHourCodeID INT,
     IN vi_AgentID INT)
 BEGIN
-    DECLARE iCode INT DEFAULT COALESCE(vi_ServiceHourCodeID, 1);
+    DECLARE iCode INT DEFAULT COALESCE(NULLIF(vi_ServiceHourCodeID, 0), 1);
     DECLARE dDay DATE DEFAULT DATE(COALESCE(vd_Date, NOW()));
     SELECT hd.HolidayDate IS NOT NULL AS holiday,
         COALESCE(hd.IsOpen, 0) AS holidayopen,

@@ -3,17 +3,9 @@
 -- 1700 = next month without a card), the days of both cards, time-card entries (a day with
 -- overlapping entries, a day with a gap, a complete day, an unavailable day), activity codes that
 -- need a customer, a description or a sales rep and ones that need none (with an unpaid break
--- category), the technicians' business hours, and the feature options of the time-card pages.
+-- category), and the feature options of the time-card pages.
 -- Dates follow the day the database is made.
 USE rt_demo;
-
--- The technicians' business hours: the time-card pages ask Sh_GetWorkHours for them with no
--- service-hour code (Basic.IDNull, which reaches the procedure as 0), so they are calendar 0:
--- Monday-Friday 08:00-17:00 like calendar 1, weekends closed.
-INSERT INTO SHServiceHourCodes (ServiceHourCodeID, ServiceHourCode, Description) VALUES
-    (0, 'TECHNICIANS', 'Technicians'' business hours 8-17, Monday to Friday');
-INSERT INTO SHServiceHours (ServiceHourCodeID, DayOfWeek, IsOpen, StartHour, EndHour)
-SELECT 0, DayOfWeek, IsOpen, StartHour, EndHour FROM SHServiceHours WHERE ServiceHourCodeID = 1;
 
 -- Activity codes of time entry: office work (paid, category 1), a lunch break (unpaid category
 -- 1700), and codes that need a customer, a description or a sales rep (only the detailed entry
