@@ -53,9 +53,8 @@ INSERT INTO SCQReportMaterialBins (CallID, DetailID, ItemID, Quantity, Warehouse
     (1100, 1, 2, 1, 2, 2);
 
 -- The rights of the workflow's jobs, as the administrator sets them with FeatureConfig.
--- AllowCallCreate (3) stays off, as the tools menu of the call jobs' tests expects (no "Create
--- call" button); the create-call tests switch it on for tech1.
 UPDATE RTFeatureOptions SET Value = '1' WHERE TechnicianID IS NULL AND Name = 'Enabled' AND RTFeatureID IN (
+    3,   -- AllowCallCreate
     10,  -- AllowCallReassignment
     12,  -- AllowLocationRemarksEdit
     13,  -- AllowEquipmentReplace

@@ -320,7 +320,7 @@ namespace RemoteTech.Tests
 
                 Assert.Equal(admin, B("btnAdmin").Visible);
                 Assert.Equal(callSearch, B("btnCallSearch").Enabled);
-                Assert.False(B("btnCreateCall").Visible);
+                Assert.True(B("btnCreateCall").Visible);
                 Assert.False(B("btnTimeEntry").Visible);
                 Assert.True(B("btnPartsLookup").Visible);
             }

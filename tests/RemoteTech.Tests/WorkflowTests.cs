@@ -48,8 +48,7 @@ namespace RemoteTech.Tests
             return TestMail.Messages().LastOrDefault(m => HasSubject(m, subject)) ?? "";
         }
 
-        /// <summary>B4: NewCall for equipment, for an item at a location, for unknown equipment
-        /// (with AllowCallCreate switched on for tech1).</summary>
+        /// <summary>B4: NewCall for equipment, for an item at a location, for unknown equipment.</summary>
         [Theory]
         [InlineData("equipment", 1, 0, "", 1, 1, 1100, 1100)]
         [InlineData("item", 0, 1100, "", 0, 1100, 0, 0)]
@@ -59,7 +58,6 @@ namespace RemoteTech.Tests
         {
             using (var r = new TechRequest())
             {
-                SetOption(3, "Enabled", "1");
                 var newCall = new prirorel.RemoteTechObj.Call
                 {
                     CallDate = DateTime.UtcNow, EquipmentID = equipmentID, ItemID = itemID, LocationID = 2,
@@ -303,7 +301,6 @@ namespace RemoteTech.Tests
             using (var r = new TechRequest())
             {
                 SetOption(feature, option, "0");
-                if (feature != 3) SetOption(3, "Enabled", "1");
                 var calls = r.Controller<CallsController>();
                 int before = Int("SELECT COUNT(*) FROM SCCalls");
                 Action job = null;
