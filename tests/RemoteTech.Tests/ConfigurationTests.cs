@@ -22,17 +22,25 @@ namespace RemoteTech.Tests
         private const string Option = "SendEmailIfNoMessagingDevice";
         private const string OtherOption = "MessageTechTriggeringEvent";
 
+        // The global rows of both options as the demo data has them (the workflow's text messages
+        // read MessageTechTriggeringEvent), put back after each test.
+        private readonly Dictionary<string, string> _globalOptions;
+
         public ConfigurationTests()
         {
             TestDb.ConfigureAppSettings();
             TestWeb.SignedIn("tech1", Tech1);
             Globals.Environment.OpenPageConnection();
+            _globalOptions = new Dictionary<string, string>
+            {
+                { Option, Configuration.GetOption(0, Feature, Option) }, { OtherOption, Configuration.GetOption(0, Feature, OtherOption) }
+            };
         }
 
         public void Dispose()
         {
             Connection.Execute("DELETE FROM RTFeatureOptions WHERE RTFeatureID = " + (int)Feature + " AND TechnicianID = " + Tech1);
-            Configuration.SaveFeatureOptions(Feature, 0, new Dictionary<string, string> { { Option, "0" }, { OtherOption, "0" } });
+            Configuration.SaveFeatureOptions(Feature, 0, _globalOptions);
             Globals.Environment.ClosePageConnection();
         }
 
@@ -48,7 +56,7 @@ namespace RemoteTech.Tests
             Assert.Equal("0", Configuration.GetOption(0, Feature, Option));
             Assert.True(overridden);
             Assert.Equal("1", options[Option]);
-            Assert.Equal("0", options[OtherOption]);
+            Assert.Equal(_globalOptions[OtherOption], options[OtherOption]);
 
             Configuration.ClearFeatureOptions(Feature, Tech1);
             Configuration.LoadFeatureOptions(Feature, Tech1, out options, out overridden);
