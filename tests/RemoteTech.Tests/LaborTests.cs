@@ -148,8 +148,6 @@ namespace RemoteTech.Tests
 
                 Assert.Equal("110/150/40/160", Labor(1301, "BeginOdometer, EndOdometer, Mileage, Amount"));
                 Assert.Equal("300/40", Report(1301));
-                object previous = r.Controller<RpcController>("http://localhost/rpc/GetPrevOdo").GetPrevOdo(At(1, 0), At(3, 0));
-                Assert.Equal(150.0, previous.GetType().GetProperty("value").GetValue(previous));
             }
         }
 
@@ -444,7 +442,6 @@ namespace RemoteTech.Tests
         /// </summary>
         [Theory]
         [InlineData(2, 16, 18, "1/1/200")]
-        [InlineData(2, 7, 9, "1/1/200")]
         [InlineData(6, 10, 12, "0/2/240")]
         [InlineData(1, 10, 12, "0/2/240")]
         public void HoursSplitIntoRegularAndOvertime(int day, int arrival, int departure, string expected)

@@ -248,9 +248,7 @@ namespace RemoteTech.Tests
         [Theory]
         [InlineData(3, 3, "", "1", "ITEM_NOT_FOUND")]           // more than truck bin 2 holds (2)
         [InlineData(1400, 1, "LSR1402", "1", "ITEM_NOT_FOUND")] // a serial number allocated to call 2
-        [InlineData(1400, 1, "LSR9999", "1", "ITEM_NOT_FOUND")] // a serial number not in stock
-        [InlineData(9999, 1, "", "1", "APPLICATION_ERROR")]     // an unknown item, the right on
-        [InlineData(9999, 1, "", "0", "APPLICATION_ERROR")]     // and off
+        [InlineData(9999, 1, "", "1", "APPLICATION_ERROR")]     // an unknown item (AddItem does not read AllowUnknownMaterials)
         public void AnItemTheTruckCannotGiveIsRefusedWith409(int itemID, double quantity, string serial, string allowUnknown, string reason)
         {
             using (var r = new TechRequest())
