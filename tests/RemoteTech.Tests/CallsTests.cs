@@ -28,23 +28,7 @@ namespace RemoteTech.Tests
 
         static Dictionary<string, object> Editability(Call call) => call.callEditability;
 
-        // The device checks of a page (Environment.PDA) read the browser's User-Agent once and keep
-        // the answer in the session: a desktop browser's, as an earlier page left it.
-        static void DesktopBrowser(TechRequest r)
-        {
-            foreach (string device in new[] { "IsBlackBerry", "IsPalm", "IsWindowsMobile" })
-                r.Context.Session[device] = false;
-        }
-
         static HttpStatusCode Status(Action action) => Assert.Throws<HttpResponseException>(action).Response.StatusCode;
-
-        static string WebRoot()
-        {
-            string dir = Path.GetDirectoryName(typeof(CallsTests).Assembly.Location);
-            while (!File.Exists(Path.Combine(dir, "RemoteTech.sln")))
-                dir = Path.GetDirectoryName(dir);
-            return Path.Combine(dir, "006_prirorel", "web");
-        }
 
         // ---- B1, B2, B15: the call API ---------------------------------------------------------
 
@@ -216,7 +200,7 @@ namespace RemoteTech.Tests
             string from = DateTime.Today.AddDays(-7).ToString("yyyy-MM-dd"), to = DateTime.Today.AddDays(1).ToString("yyyy-MM-dd");
             using (var r = new TechRequest("tech1", 2, "http://localhost/online/pfindcallresults.aspx?sdq=" + from + "&edq=" + to + "&" + filters))
             {
-                DesktopBrowser(r);
+                TestWeb.DesktopBrowser(r.Context);
                 pfindcallresults page = r.Page<pfindcallresults>();
                 TestWeb.Call(page, "Page_Load", null, EventArgs.Empty);
 
@@ -224,7 +208,7 @@ namespace RemoteTech.Tests
                 var rows = ((DataTable)list.Data).Rows.Cast<DataRow>().Select(row => (int)row["CallID"]);
                 Assert.Equal(calls, rows.Where(id => id < 1100).OrderBy(id => id));
                 Assert.True(new WebControls.Controls.pListControl().ConfigureXML("pfindcallresults.aspx", "lstCalls",
-                    Path.Combine(WebRoot(), "config", "lists", "custom.xml")));
+                    Path.Combine(TestWeb.WebRoot(), "config", "lists", "custom.xml")));
             }
         }
 

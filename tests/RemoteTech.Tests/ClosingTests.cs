@@ -14,6 +14,7 @@ using prirorel.RemoteTechWS;
 using prirorel.ServerBLObjects;
 using RT.UI.Controllers;
 using Xunit;
+using static RemoteTech.Tests.TestDb;
 using DB = DG.DB.Connection;
 
 namespace RemoteTech.Tests
@@ -30,10 +31,7 @@ namespace RemoteTech.Tests
             // The summary's template is read under the web root the requests run in.
             string root = Path.Combine(Path.GetTempPath(), "remotetech-tests-web", "config", "xsl");
             Directory.CreateDirectory(root);
-            string dir = Path.GetDirectoryName(typeof(ClosingTests).Assembly.Location);
-            while (!File.Exists(Path.Combine(dir, "RemoteTech.sln")))
-                dir = Path.GetDirectoryName(dir);
-            File.Copy(Path.Combine(dir, "006_prirorel", "web", "config", "xsl", "CallSummary.xslt"), Path.Combine(root, "CallSummary.xslt"), true);
+            File.Copy(Path.Combine(TestWeb.WebRoot(), "config", "xsl", "CallSummary.xslt"), Path.Combine(root, "CallSummary.xslt"), true);
         }
 
         // tech1's request, with a worker request so that MapPath("~") finds the web root of the tests
@@ -66,8 +64,6 @@ namespace RemoteTech.Tests
             foreach (Attachment a in SBL_Utils.GetLinkedAttachments(callID, LinkTypes.ServiceCalls))
                 File.Delete(a.FullPath.Replace('\\', '/'));
         }
-
-        static string Value(string sql) => DB.GetSingleDBValueNZString(sql);
 
         // The text lines of a PDF the Fonet stand-in wrote.
         static string PdfText(byte[] pdf) =>
@@ -109,8 +105,8 @@ namespace RemoteTech.Tests
                 Assert.Equal(4100, colour.MeterDisplay);
                 Assert.Equal(15500, meters.Get(1202, 1200).MeterDisplay);
 
-                Assert.Equal("15500|Counter read", Value("SELECT CONCAT(Display, '|', Remarks) FROM SCQReportMeterReadings WHERE CallID = 1202 AND MeterID = 1200"));
-                Assert.Equal("15500|15500", Value("SELECT CONCAT(MeterDisplay, '|', MeterActual) FROM SCQReports WHERE CallID = 1202"));
+                Assert.Equal("15500|Counter read", ReadString("SELECT CONCAT(Display, '|', Remarks) FROM SCQReportMeterReadings WHERE CallID = 1202 AND MeterID = 1200"));
+                Assert.Equal("15500|15500", ReadString("SELECT CONCAT(MeterDisplay, '|', MeterActual) FROM SCQReports WHERE CallID = 1202"));
             }
         }
 
@@ -123,7 +119,7 @@ namespace RemoteTech.Tests
                 Assert.Equal(HttpStatusCode.Conflict, ex.Response.StatusCode);
                 Assert.Equal("APPLICATION_ERROR", ex.Response.ReasonPhrase);
                 Assert.Contains("BW 14000 is less than the previous meter", ex.Response.Content.ReadAsStringAsync().Result);
-                Assert.Equal("", Value("SELECT Display FROM SCQReportMeterReadings WHERE CallID = 1202"));
+                Assert.Equal("", ReadString("SELECT Display FROM SCQReportMeterReadings WHERE CallID = 1202"));
             }
         }
 
@@ -166,7 +162,7 @@ namespace RemoteTech.Tests
                     Dictionary<string, object> result = r.Controller<CallsController>().Complete(1200, Info("", Signature, "ann@acme.example"));
                     Assert.Equal(new[] { "Call" }, result.Keys);
                     Assert.Equal("OKB", ((Call)result["Call"]).Status.Trim());
-                    Assert.Equal("OKB|1", Value("SELECT CONCAT(Status, '|', CloseDate IS NOT NULL) FROM SCCalls WHERE CallID = 1200"));
+                    Assert.Equal("OKB|1", ReadString("SELECT CONCAT(Status, '|', CloseDate IS NOT NULL) FROM SCCalls WHERE CallID = 1200"));
 
                     Attachment summary = SBL_Utils.GetLinkedAttachments(1200, LinkTypes.ServiceCalls).Single();
                     Assert.Equal("SC1200.pdf", summary.FileName);
@@ -180,7 +176,7 @@ namespace RemoteTech.Tests
                     Assert.Contains("Subject: Service call SC1200: summary", message);
                     Assert.Contains("To: ann@acme.example", message);
                     Assert.Equal(text, PdfText(MailPdf(message)));
-                    Assert.Equal("2", Value("SELECT COUNT(*) FROM SCCallEventHistory WHERE CallID = 1200"));
+                    Assert.Equal("2", ReadString("SELECT COUNT(*) FROM SCCallEventHistory WHERE CallID = 1200"));
                 }
                 finally
                 {
@@ -201,10 +197,10 @@ namespace RemoteTech.Tests
                     Dictionary<string, object> result = r.Controller<CallsController>().Complete(1201, info);
 
                     Assert.Equal("OKB", ((Call)result["Call"]).Status.Trim());
-                    Assert.Equal("1200|Feed roller worn", Value("SELECT CONCAT(IncompleteCodeID, '|', IncompleteDescription) FROM SCQReports WHERE CallID = 1201"));
-                    string followUp = Value("SELECT CallID FROM SCCalls WHERE RescheduledCallID = 1201");
-                    Assert.Equal("SC1201-1|H|2|Feed roller worn - Feeder noise", Value("SELECT CONCAT(CallNumber, '|', Status, '|', OnHoldCodeID, '|', Description) FROM SCCalls WHERE CallID = " + followUp));
-                    Assert.Equal("3|1|2", Value("SELECT CONCAT(ItemID, '|', Quantity, '|', UsageStatusID) FROM SCQReportMaterials WHERE CallID = " + followUp));
+                    Assert.Equal("1200|Feed roller worn", ReadString("SELECT CONCAT(IncompleteCodeID, '|', IncompleteDescription) FROM SCQReports WHERE CallID = 1201"));
+                    string followUp = ReadString("SELECT CallID FROM SCCalls WHERE RescheduledCallID = 1201");
+                    Assert.Equal("SC1201-1|H|2|Feed roller worn - Feeder noise", ReadString("SELECT CONCAT(CallNumber, '|', Status, '|', OnHoldCodeID, '|', Description) FROM SCCalls WHERE CallID = " + followUp));
+                    Assert.Equal("3|1|2", ReadString("SELECT CONCAT(ItemID, '|', Quantity, '|', UsageStatusID) FROM SCQReportMaterials WHERE CallID = " + followUp));
                 }
                 finally
                 {
@@ -257,7 +253,7 @@ namespace RemoteTech.Tests
                 var ex = Refused(() => r.Controller<CallsController>().Complete(1200, Info("", null)));
                 Assert.Equal(HttpStatusCode.Conflict, ex.Response.StatusCode);
                 Assert.Equal("A_SIGNATURE_IS_REQUIRED", ex.Response.Content.ReadAsStringAsync().Result);
-                Assert.Equal("P", Value("SELECT Status FROM SCCalls WHERE CallID = 1200"));
+                Assert.Equal("P", ReadString("SELECT Status FROM SCCalls WHERE CallID = 1200"));
             }
         }
 
@@ -286,9 +282,9 @@ namespace RemoteTech.Tests
                     Dictionary<string, object> result = r.Controller<CallsController>().Complete(1200, info);
                     Assert.Equal(!(skip && error == "GenerateSummary"), result.ContainsKey(error));
                     Assert.Equal(skip, result.ContainsKey("Call"));
-                    Assert.Equal(status, Value("SELECT Status FROM SCCalls WHERE CallID = 1200").Trim());
+                    Assert.Equal(status, ReadString("SELECT Status FROM SCCalls WHERE CallID = 1200").Trim());
                     Assert.Empty(SBL_Utils.GetLinkedAttachments(1200, LinkTypes.ServiceCalls));
-                    Assert.Equal(skip ? "Skipping completion error: " + error : "", Value("SELECT AdditionalNote FROM SCCallEventHistory WHERE CallID = 1200 AND EventType = 18"));
+                    Assert.Equal(skip ? "Skipping completion error: " + error : "", ReadString("SELECT AdditionalNote FROM SCCallEventHistory WHERE CallID = 1200 AND EventType = 18"));
                 }
                 finally
                 {

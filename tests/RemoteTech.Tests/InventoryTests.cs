@@ -9,6 +9,7 @@ using prirorel.RemoteTechWS;
 using prirorel.ServerBLObjects;
 using WebControls.Controls;
 using Xunit;
+using static RemoteTech.Tests.TestDb;
 
 namespace RemoteTech.Tests
 {
@@ -59,8 +60,7 @@ namespace RemoteTech.Tests
         private static TechRequest Tech(string user = "tech1", int agentID = 2)
         {
             var r = new TechRequest(user, agentID, "http://localhost/online/ptools.aspx");
-            foreach (string device in new[] { "IsBlackBerry", "IsPalm", "IsWindowsMobile", "IsMOTOQ" })
-                r.Context.Session[device] = false;
+            TestWeb.DesktopBrowser(r.Context);
             return r;
         }
 
@@ -79,8 +79,6 @@ namespace RemoteTech.Tests
 
         private static double Stock(int itemID, int binID, string serial = "") =>
             DG.DB.Connection.GetSingleDBValueNZDouble("SELECT SUM(Quantity) FROM ICInventory WHERE ItemID = " + itemID + " AND BinID = " + binID + " AND SerialNumber = '" + serial + "'");
-
-        private static int Count(string sql) => DG.DB.Connection.GetSingleDBValueNZInt(sql);
 
         private static string AlertOf(Action job)
         {
@@ -116,7 +114,7 @@ namespace RemoteTech.Tests
             using (var r = Tech())
             {
                 foreach (int feature in new[] { 5, 15, 16, 19 })
-                    DG.DB.Connection.Execute("INSERT INTO RTFeatureOptions (RTFeatureID, TechnicianID, Name, Value) VALUES (" + feature + ", 2, 'Enabled', '0')");
+                    SetTechnicianFeatureOption(2, feature, "Enabled", "0");
                 var page = r.Page<pinventorymenu>();
                 Call(page, "OnLoad", EventArgs.Empty);
                 Assert.Equal(403, r.Context.Response.StatusCode);
@@ -186,7 +184,7 @@ namespace RemoteTech.Tests
                 Click(page, "btnOK_Click");
                 Assert.Equal("ptools.aspx", Location(r));
 
-                Assert.Equal(1, Count("SELECT COUNT(*) FROM ICRequests WHERE AgentID = 2 AND Remarks = 'For the X100 service'"));
+                Assert.Equal(1, ReadInt("SELECT COUNT(*) FROM ICRequests WHERE AgentID = 2 AND Remarks = 'For the X100 service'"));
                 Assert.Equal(3.0, DG.DB.Connection.GetSingleDBValueNZDouble(
                     "SELECT SUM(d.Quantity) FROM ICRequestDetails d INNER JOIN ICRequests q ON q.RequestID = d.RequestID WHERE q.AgentID = 2 AND d.BinID = 2 AND d.ItemID IN (1500, 1501)"));
             }
@@ -248,8 +246,8 @@ namespace RemoteTech.Tests
                 Load<ptransfersource>(r, "ptransfersource.aspx");
                 Assert.Equal("ptransferdetails.aspx?sbin=2&dbin=1500", Location(r));
                 Click(r.Page<ptransfersource>(), "btnCancel_Click");
-                Assert.Equal(0, Count("SELECT COUNT(*) FROM ICQTransfers WHERE UserID = 'tech1'"));
-                Assert.Equal(0, Count("SELECT COUNT(*) FROM ICQTransferSources"));
+                Assert.Equal(0, ReadInt("SELECT COUNT(*) FROM ICQTransfers WHERE UserID = 'tech1'"));
+                Assert.Equal(0, ReadInt("SELECT COUNT(*) FROM ICQTransferSources"));
             }
         }
 
@@ -280,7 +278,7 @@ namespace RemoteTech.Tests
                 Assert.Equal("ptools.aspx", Location(r));
                 Assert.Equal(6.0, Stock(1501, 1500));
                 Assert.Equal(4.0, Stock(1501, 2));
-                Assert.Equal(0, Count("SELECT COUNT(*) FROM ICQTransfers WHERE UserID = 'tech1'"));
+                Assert.Equal(0, ReadInt("SELECT COUNT(*) FROM ICQTransfers WHERE UserID = 'tech1'"));
             }
         }
 
@@ -348,7 +346,7 @@ namespace RemoteTech.Tests
                 Click(request, "btnOK_Click");
                 Assert.Equal("ptools.aspx", Location(r));
 
-                Assert.Equal(1, Count("SELECT COUNT(*) FROM ICTransferOrders o INNER JOIN ICTransferOrderDetails d ON d.TOID = o.TOID " +
+                Assert.Equal(1, ReadInt("SELECT COUNT(*) FROM ICTransferOrders o INNER JOIN ICTransferOrderDetails d ON d.TOID = o.TOID " +
                     "WHERE o.RTSourceTechnicianID = 3 AND o.RTDestTechnicianID = 2 AND d.ItemID = 1500 AND d.SerialNumber = 'FU-1502' AND d.Quantity = 1 AND d.BinID = 2 AND d.SourceWarehouseID = 3"));
             }
         }
@@ -409,7 +407,7 @@ namespace RemoteTech.Tests
                 Assert.Equal("The source bin holds only 10 of item DRUM-X.", message);
             }
             using (var r = Tech())
-                Assert.Equal(0, Count("SELECT COUNT(*) FROM ICQTransferSources"));
+                Assert.Equal(0, ReadInt("SELECT COUNT(*) FROM ICQTransferSources"));
         }
 
         [Fact]
@@ -430,7 +428,7 @@ namespace RemoteTech.Tests
             {
                 Assert.Equal(RT.Localization.Strings.AT_LEAST_ONE_BIN_MUST_RESIDE_IN_THE_TECHNICIANS_WAREHOUSE,
                     AlertOf(() => SBL_Inventory.AddTransferItem("DRUM-X", 1, 1500, 3)));
-                Assert.Equal(0, Count("SELECT COUNT(*) FROM ICQTransferSources"));
+                Assert.Equal(0, ReadInt("SELECT COUNT(*) FROM ICQTransferSources"));
 
                 // the details page drops such a transfer and goes back to the destination
                 Load<ptransferdetails>(r, "ptransferdetails.aspx?sbin=1500&dbin=3");

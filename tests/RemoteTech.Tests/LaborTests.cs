@@ -9,6 +9,7 @@ using prirorel.RemoteTechWS;
 using prirorel.ServerBLObjects;
 using RT.UI.Controllers;
 using Xunit;
+using static RemoteTech.Tests.TestDb;
 using static RemoteTech.Tests.TestWeb;
 
 namespace RemoteTech.Tests
@@ -28,28 +29,21 @@ namespace RemoteTech.Tests
 
         static DateTime At(int day, int hour, int minute = 0) => new DateTime(2024, 1, day, hour, minute, 0, DateTimeKind.Local);
 
-        static double Number(string sql) => DG.DB.Connection.GetSingleDBValueNZDouble(sql);
-
-        static string Text(string sql) => DG.DB.Connection.GetSingleDBValueNZString(sql);
-
-        static void Option(int feature, string name, string value) =>
-            DG.DB.Connection.Execute("UPDATE RTFeatureOptions SET Value = '" + value + "' WHERE RTFeatureID = " + feature + " AND TechnicianID IS NULL AND Name = '" + name + "'");
-
         static void HelpDesk(string value) =>
             DG.DB.Connection.Execute("UPDATE RTCoOptions SET Value = '" + value + "' WHERE Name = 'EnableHelpDesk'");
 
         /// <summary>Columns of a labor row joined by '/', NULL as 0.</summary>
         static string Labor(int id, string columns) =>
-            Text("SELECT CONCAT_WS('/', " + string.Join(", ", columns.Split(',').Select(c => "COALESCE(" + c.Trim() + ", 0)")) + ") FROM SCQReportLabors WHERE ReportLaborID = " + id);
+            ReadString("SELECT CONCAT_WS('/', " + string.Join(", ", columns.Split(',').Select(c => "COALESCE(" + c.Trim() + ", 0)")) + ") FROM SCQReportLabors WHERE ReportLaborID = " + id);
 
         static string Time(int id, string column) =>
-            Text("SELECT DATE_FORMAT(" + column + ", '%Y-%m-%d %H:%i') FROM SCQReportLabors WHERE ReportLaborID = " + id);
+            ReadString("SELECT DATE_FORMAT(" + column + ", '%Y-%m-%d %H:%i') FROM SCQReportLabors WHERE ReportLaborID = " + id);
 
         static string Report(int callID) =>
-            Text("SELECT CONCAT(LaborAmount, '/', TravelAmount) FROM SCQReports WHERE CallID = " + callID);
+            ReadString("SELECT CONCAT(LaborAmount, '/', TravelAmount) FROM SCQReports WHERE CallID = " + callID);
 
         static int NewestLabor(int callID) =>
-            (int)Number("SELECT MAX(ReportLaborID) FROM SCQReportLabors WHERE CallID = " + callID);
+            (int)ReadDouble("SELECT MAX(ReportLaborID) FROM SCQReportLabors WHERE CallID = " + callID);
 
         static HttpResponseException Refusal(Action action) => Assert.Throws<HttpResponseException>(action);
 
@@ -73,7 +67,7 @@ namespace RemoteTech.Tests
                 Assert.Equal("D", call.Status);
                 Assert.Equal(At(3, 8), labor.Dispatch);
                 Assert.Equal("500", Labor(labor.ServerReportLaborID, "BeginOdometer"));
-                Assert.Equal("1302", Text("SELECT CallID FROM SCDispatches WHERE TechnicianID = 3"));
+                Assert.Equal("1302", ReadString("SELECT CallID FROM SCDispatches WHERE TechnicianID = 3"));
                 Technician tech = SBL_Utils.getTechStatus(Agent2);
                 Assert.Equal(labor.ServerReportLaborID, tech.DispatchedLaborID);
             }
@@ -124,7 +118,7 @@ namespace RemoteTech.Tests
             using (var r = Tech2Request())
             {
                 var calls = r.Controller<CallsController>();
-                Option(47, "UndispatchPostCompletion", "1");
+                SetGlobalFeatureOption(47, "UndispatchPostCompletion", "1");
                 int laborID = Dispatch(calls, 1302, At(3, 8));
                 if (departed)
                 {
@@ -175,7 +169,7 @@ namespace RemoteTech.Tests
         /// </summary>
         static T CallPage<T>(TechRequest r) where T : System.Web.UI.Page, new()
         {
-            Option(1, "OwnLaborOnly", "0");
+            SetGlobalFeatureOption(1, "OwnLaborOnly", "0");
             r.Context.Session["UserCultureName"] = "en-US";
             r.Context.Session["IsBlackBerry"] = false;
             T page = r.Page<T>();
@@ -278,11 +272,11 @@ namespace RemoteTech.Tests
                 ((TextBox)add.Item.FindControl("txtDescription")).Text = "Lunch";
                 ((TextBox)add.Item.FindControl("txtMinutes")).Text = "30";
                 Call(page, "lstInterruptions_ItemCommand", null, add);
-                Assert.Equal("1:1300:0.25,2:1301:0.5", Text("SELECT GROUP_CONCAT(CONCAT(DetailID, ':', InterruptCodeID, ':', Hours) ORDER BY DetailID) FROM SCQReportInterrupts WHERE ReportLaborID = 1302"));
+                Assert.Equal("1:1300:0.25,2:1301:0.5", ReadString("SELECT GROUP_CONCAT(CONCAT(DetailID, ':', InterruptCodeID, ':', Hours) ORDER BY DetailID) FROM SCQReportInterrupts WHERE ReportLaborID = 1302"));
                 Assert.Equal("0.75", Labor(1302, "InterruptHours"));
 
                 Call(page, "lstInterruptions_ItemCommand", null, InterruptionClick(page, 1));
-                Assert.Equal("2", Text("SELECT GROUP_CONCAT(DetailID) FROM SCQReportInterrupts WHERE ReportLaborID = 1302"));
+                Assert.Equal("2", ReadString("SELECT GROUP_CONCAT(DetailID) FROM SCQReportInterrupts WHERE ReportLaborID = 1302"));
                 Assert.Equal("0.5", Labor(1302, "InterruptHours"));
             }
         }
@@ -297,7 +291,7 @@ namespace RemoteTech.Tests
                 Call(page, "btnOK_Click", null, EventArgs.Empty);
 
                 Assert.Equal("", Labor(1302, "ReportLaborID"));
-                Assert.Equal("0", Text("SELECT COUNT(*) FROM SCQReportInterrupts WHERE ReportLaborID = 1302"));
+                Assert.Equal("0", ReadString("SELECT COUNT(*) FROM SCQReportInterrupts WHERE ReportLaborID = 1302"));
                 Assert.Equal("160/20", Report(1301));
             }
         }
@@ -321,7 +315,7 @@ namespace RemoteTech.Tests
                 int laborID = NewestLabor(1301);
                 Assert.Equal("1303/0", Labor(laborID, "ActivityCodeID, TravelHours"));
                 Assert.InRange(double.Parse(Labor(laborID, "ActualHours"), CultureInfo.InvariantCulture), 0.49, 0.51);
-                Assert.Equal("Walked the customer through the scanner settings", Text("SELECT Notes FROM SCCalls WHERE CallID = 1301"));
+                Assert.Equal("Walked the customer through the scanner settings", ReadString("SELECT Notes FROM SCCalls WHERE CallID = 1301"));
                 Assert.EndsWith("calldetails/#/1301", r.Context.Response.RedirectLocation);
             }
         }
@@ -340,14 +334,14 @@ namespace RemoteTech.Tests
             using (var r = Tech2Request())
             {
                 var calls = r.Controller<CallsController>();
-                Option(47, "ReDispatch", reDispatch);
+                SetGlobalFeatureOption(47, "ReDispatch", reDispatch);
                 if (dispatchedElsewhere)
                     Dispatch(calls, 1302, At(3, 8));
                 var refusal = Refusal(() => calls.Dispatch(1301, new CallsController.TimeAndOdometer { Time = At(3, 9) }));
 
                 Assert.Equal(status, refusal.Response.StatusCode);
                 Assert.Equal(reason, refusal.Response.ReasonPhrase);
-                Assert.Equal(dispatchedElsewhere ? "1302" : "", Text("SELECT GROUP_CONCAT(CallID) FROM SCDispatches WHERE TechnicianID = 3"));
+                Assert.Equal(dispatchedElsewhere ? "1302" : "", ReadString("SELECT GROUP_CONCAT(CallID) FROM SCDispatches WHERE TechnicianID = 3"));
             }
         }
 
@@ -380,7 +374,7 @@ namespace RemoteTech.Tests
             using (var r = Tech2Request())
             {
                 var calls = r.Controller<CallsController>();
-                Option(47, "ReArrivalAndDeparture", option);
+                SetGlobalFeatureOption(47, "ReArrivalAndDeparture", option);
                 int laborID = Dispatch(calls, 1302, At(3, 8));
                 calls.Arrive(1302, laborID, new CallsController.TimeAndOdometer { Time = At(3, 8, 30) });
                 calls.Depart(1302, laborID, At(3, 10));
@@ -409,7 +403,7 @@ namespace RemoteTech.Tests
             using (var r = Tech2Request())
             {
                 var calls = r.Controller<CallsController>();
-                Option(47, "UndispatchPreArrival", "0");
+                SetGlobalFeatureOption(47, "UndispatchPreArrival", "0");
                 int laborID = Dispatch(calls, 1302, At(3, 8));
                 if (stage >= 1)
                     calls.Arrive(1302, laborID, new CallsController.TimeAndOdometer { Time = At(3, 8, 30) });
@@ -419,7 +413,7 @@ namespace RemoteTech.Tests
 
                 Assert.Equal(HttpStatusCode.Forbidden, refusal.Response.StatusCode);
                 Assert.Equal(reason, refusal.Response.ReasonPhrase);
-                Assert.Equal("1302", Text("SELECT CallID FROM SCDispatches WHERE TechnicianID = 3"));
+                Assert.Equal("1302", ReadString("SELECT CallID FROM SCDispatches WHERE TechnicianID = 3"));
             }
         }
 

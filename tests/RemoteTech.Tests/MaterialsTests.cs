@@ -10,6 +10,7 @@ using prirorel.RemoteTechWS;
 using prirorel.ServerBLObjects;
 using RT.UI.Controllers;
 using Xunit;
+using static RemoteTech.Tests.TestDb;
 using static RemoteTech.Tests.TestWeb;
 
 namespace RemoteTech.Tests
@@ -23,21 +24,14 @@ namespace RemoteTech.Tests
     /// </summary>
     public class MaterialsTests
     {
-        static string Text(string sql) => DG.DB.Connection.GetSingleDBValueNZString(sql);
-
-        static double Number(string sql) => DG.DB.Connection.GetSingleDBValueNZDouble(sql);
-
-        static void Option(int feature, string name, string value) =>
-            DG.DB.Connection.Execute("UPDATE RTFeatureOptions SET Value = '" + value + "' WHERE RTFeatureID = " + feature + " AND TechnicianID IS NULL AND Name = '" + name + "'");
-
         static double Allocated(int itemID, int warehouseID) =>
-            Number("SELECT Allocated FROM ICItemWarehouses WHERE ItemID = " + itemID + " AND WarehouseID = " + warehouseID);
+            ReadDouble("SELECT Allocated FROM ICItemWarehouses WHERE ItemID = " + itemID + " AND WarehouseID = " + warehouseID);
 
         static string Substatus(string serial) =>
-            Text("SELECT COALESCE(Substatus, '') FROM ICSerialNumbers WHERE ItemID = 1400 AND SerialNumber = '" + serial + "'");
+            ReadString("SELECT COALESCE(Substatus, '') FROM ICSerialNumbers WHERE ItemID = 1400 AND SerialNumber = '" + serial + "'");
 
         static double MaterialAmount(int callID) =>
-            Number("SELECT MaterialAmount FROM SCQReports WHERE CallID = " + callID);
+            ReadDouble("SELECT MaterialAmount FROM SCQReports WHERE CallID = " + callID);
 
         static Material NewMaterial(int itemID, double quantity, int binID, string serial = "", int usage = 1) =>
             new Material
@@ -93,8 +87,8 @@ namespace RemoteTech.Tests
                 Assert.Equal("1/22.5/22.5/True", string.Join("/", roller.Quantity, roller.Price.Amount, roller.Amount.Amount, roller.Bill));
                 Assert.Equal(1, Allocated(3, 2));
                 // The report's material total is recalculated: the toner line of call 1 (45) and this one.
-                Assert.Equal(Number("SELECT SUM(AmountHome) FROM SCQReportMaterials WHERE CallID = 1"), MaterialAmount(1));
-                Assert.Equal(22.5, Number("SELECT AmountHome FROM SCQReportMaterials WHERE CallID = 1 AND ItemID = 3"));
+                Assert.Equal(ReadDouble("SELECT SUM(AmountHome) FROM SCQReportMaterials WHERE CallID = 1"), MaterialAmount(1));
+                Assert.Equal(22.5, ReadDouble("SELECT AmountHome FROM SCQReportMaterials WHERE CallID = 1 AND ItemID = 3"));
             }
         }
 
@@ -142,7 +136,7 @@ namespace RemoteTech.Tests
                 Assert.Equal("2/22.5/45", string.Join("/", roller.Quantity, roller.Price.Amount, roller.Amount.Amount));
                 Assert.Equal(2, Allocated(3, 2));
 
-                Option(35, "EditPrice", "1");
+                SetGlobalFeatureOption(35, "EditPrice", "1");
                 roller.Price.Amount = 20;
                 roller = materials.Post(1, roller.CallMaterialBinID, roller);
                 Assert.Equal("20/40", string.Join("/", roller.Price.Amount, roller.Amount.Amount));
@@ -191,7 +185,7 @@ namespace RemoteTech.Tests
 
                 Call(page, "btnQuickAddEquipment_Click", null, EventArgs.Empty);
 
-                int binID = (int)Number("SELECT mb.CallMaterialBinID FROM SCQReportMaterialBins mb INNER JOIN SCQReportMaterials m ON m.CallID = mb.CallID AND m.DetailID = mb.DetailID WHERE m.CallID = 1 AND m.MoveOrderDetail = 1 AND m.EquipmentID = 1");
+                int binID = (int)ReadDouble("SELECT mb.CallMaterialBinID FROM SCQReportMaterialBins mb INNER JOIN SCQReportMaterials m ON m.CallID = mb.CallID AND m.DetailID = mb.DetailID WHERE m.CallID = 1 AND m.MoveOrderDetail = 1 AND m.EquipmentID = 1");
                 Assert.EndsWith("pequipexchangedetail.aspx?id=" + binID + "&CallID=1", r.Context.Response.RedirectLocation);
                 var order = new MoveOrder { CallID = 1 };
                 new SBL_Call().LoadMoveOrderDetails(ref order);
@@ -225,12 +219,12 @@ namespace RemoteTech.Tests
                 page = EditPage(r, linked.CallMaterialBinID);
                 Field<TextBox>(page, "txtLocationRemarks").Text = "On the desk";
                 Call(page, "btnOK_Click", null, EventArgs.Empty);
-                Assert.Equal("On the desk", Text("SELECT DestLocationRemarks FROM SCQReportMaterials WHERE CallID = 1 AND EquipmentID = 1401"));
+                Assert.Equal("On the desk", ReadString("SELECT DestLocationRemarks FROM SCQReportMaterials WHERE CallID = 1 AND EquipmentID = 1401"));
 
                 page = EditPage(r, linked.CallMaterialBinID);
                 Field<CheckBox>(page, "chkDelete").Checked = true;
                 Call(page, "btnOK_Click", null, EventArgs.Empty);
-                Assert.Equal(0, Number("SELECT COUNT(*) FROM SCQReportMaterials WHERE CallID = 1 AND EquipmentID = 1401"));
+                Assert.Equal(0, ReadDouble("SELECT COUNT(*) FROM SCQReportMaterials WHERE CallID = 1 AND EquipmentID = 1401"));
             }
         }
 
@@ -253,12 +247,12 @@ namespace RemoteTech.Tests
         {
             using (var r = new TechRequest())
             {
-                Option(34, "Enabled", allowUnknown);
+                SetGlobalFeatureOption(34, "Enabled", allowUnknown);
                 HttpResponseMessage response = Refusal(() => r.Controller<MaterialsController>().Post(1, NewMaterial(itemID, quantity, 2, serial)));
 
                 Assert.Equal(HttpStatusCode.Conflict, response.StatusCode);
                 Assert.Equal(reason, response.ReasonPhrase);
-                Assert.Equal(0, Number("SELECT COUNT(*) FROM SCQReportMaterials WHERE CallID = 1 AND ItemID = " + itemID));
+                Assert.Equal(0, ReadDouble("SELECT COUNT(*) FROM SCQReportMaterials WHERE CallID = 1 AND ItemID = " + itemID));
             }
         }
 
@@ -288,7 +282,7 @@ namespace RemoteTech.Tests
                 Assert.Equal(HttpStatusCode.Forbidden, response.StatusCode);
                 Assert.Equal("INSUFFICIENT_RIGHTS", response.ReasonPhrase);
 
-                Option(17, "Enabled", "0");
+                SetGlobalFeatureOption(17, "Enabled", "0");
                 pequipexchange page = r.Page<pequipexchange>();
                 Call(page, "OnLoad", EventArgs.Empty);
                 Assert.Equal(403, r.Context.Response.StatusCode);

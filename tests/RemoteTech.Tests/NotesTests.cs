@@ -438,8 +438,7 @@ namespace RemoteTech.Tests
         static TechRequest Tech(string url, string user = "tech1", int agentID = 2)
         {
             var r = new TechRequest(user, agentID, url);
-            foreach (string device in new[] { "IsBlackBerry", "IsPalm", "IsWindowsMobile", "IsMOTOQ" })
-                r.Context.Session[device] = false;
+            TestWeb.DesktopBrowser(r.Context);
             return r;
         }
 

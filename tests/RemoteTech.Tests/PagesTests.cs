@@ -16,13 +16,7 @@ namespace RemoteTech.Tests
     {
         private static readonly string Site = "http://127.0.0.1:" + (System.Environment.GetEnvironmentVariable("RT_WEB_PORT") ?? "8080");
 
-        private static string OnlineFolder()
-        {
-            var dir = new DirectoryInfo(Path.GetDirectoryName(typeof(PagesTests).Assembly.Location));
-            while (!Directory.Exists(Path.Combine(dir.FullName, "006_prirorel")))
-                dir = dir.Parent;
-            return Path.Combine(dir.FullName, "006_prirorel", "web", "online");
-        }
+        private static string OnlineFolder() => Path.Combine(TestWeb.WebRoot(), "online");
 
         public static IEnumerable<object[]> Pages() =>
             Directory.GetFiles(OnlineFolder(), "*.aspx").Select(f => new object[] { Path.GetFileName(f) });

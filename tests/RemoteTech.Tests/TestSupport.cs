@@ -47,6 +47,24 @@ namespace RemoteTech.Tests
             settings["SqlUser"] = User;
             settings["SqlPassword"] = TA.Core.Utils.Crypt.Tools.SimpleCrypt(Password, true);
         }
+
+        /// <summary>The first value of a query on the open connection as an int (0 for NULL or no row).</summary>
+        public static int ReadInt(string sql) => DG.DB.Connection.GetSingleDBValueNZInt(sql);
+
+        /// <summary>The first value of a query on the open connection as a string ("" for NULL or no row).</summary>
+        public static string ReadString(string sql) => DG.DB.Connection.GetSingleDBValueNZString(sql);
+
+        /// <summary>The first value of a query on the open connection as a double (0 for NULL or no row).</summary>
+        public static double ReadDouble(string sql) => DG.DB.Connection.GetSingleDBValueNZDouble(sql);
+
+        /// <summary>Sets the global row (TechnicianID NULL) of a feature option, which every technician
+        /// without a row of his own reads.</summary>
+        public static void SetGlobalFeatureOption(int feature, string name, string value) =>
+            DG.DB.Connection.Execute("UPDATE RTFeatureOptions SET Value = '" + value + "' WHERE RTFeatureID = " + feature + " AND TechnicianID IS NULL AND Name = '" + name + "'");
+
+        /// <summary>Gives the technician his own row of a feature option (it wins over the global row).</summary>
+        public static void SetTechnicianFeatureOption(int technicianID, int feature, string name, string value) =>
+            DG.DB.Connection.Execute("INSERT INTO RTFeatureOptions (RTFeatureID, TechnicianID, Name, Value) VALUES (" + feature + ", " + technicianID + ", '" + name + "', '" + value + "')");
     }
 
     /// <summary>
@@ -114,6 +132,29 @@ namespace RemoteTech.Tests
             return page;
         }
 
+        /// <summary>
+        /// The session of a desktop browser: the device checks of the pages (Environment.PDA) read
+        /// the browser's User-Agent once and keep the answer in the session, as the first page left
+        /// it (no BlackBerry, Palm, Windows Mobile, Moto Q).
+        /// </summary>
+        public static void DesktopBrowser(HttpContext context)
+        {
+            foreach (string device in new[] { "IsBlackBerry", "IsPalm", "IsWindowsMobile", "IsMOTOQ" })
+                context.Session[device] = false;
+        }
+
+        /// <summary>The folder of this repository (where RemoteTech.sln is).</summary>
+        public static string RepositoryRoot()
+        {
+            string dir = Path.GetDirectoryName(typeof(TestWeb).Assembly.Location);
+            while (!File.Exists(Path.Combine(dir, "RemoteTech.sln")))
+                dir = Path.GetDirectoryName(dir);
+            return dir;
+        }
+
+        /// <summary>The site's folder in this repository (006_prirorel/web).</summary>
+        public static string WebRoot() => Path.Combine(RepositoryRoot(), "006_prirorel", "web");
+
         public static TField Field<TField>(object page, string name) =>
             (TField)page.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page);
 
@@ -174,15 +215,7 @@ namespace RemoteTech.Tests
     /// <summary>The messages the local SMTP server of start.sh has received (.run/mailbox).</summary>
     public static class TestMail
     {
-        static readonly string Mailbox = Path.Combine(RepositoryRoot(), ".run", "mailbox", "new");
-
-        static string RepositoryRoot()
-        {
-            string dir = Path.GetDirectoryName(typeof(TestMail).Assembly.Location);
-            while (!File.Exists(Path.Combine(dir, "RemoteTech.sln")))
-                dir = Path.GetDirectoryName(dir);
-            return dir;
-        }
+        static readonly string Mailbox = Path.Combine(TestWeb.RepositoryRoot(), ".run", "mailbox", "new");
 
         /// <summary>The raw text of every message received, oldest first (within a second, by the
         /// Maildir name's counter "Q<n>" of the server).</summary>

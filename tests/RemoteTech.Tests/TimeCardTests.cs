@@ -14,6 +14,7 @@ using prirorel.ServerBLObjects;
 using WebControls.Controls;
 using Xunit;
 using Xunit.Abstractions;
+using static RemoteTech.Tests.TestDb;
 
 namespace RemoteTech.Tests
 {
@@ -72,8 +73,6 @@ namespace RemoteTech.Tests
 
         private static void Click(Page page, string handler) => Call(page, handler, page, EventArgs.Empty);
 
-        private static int Count(string sql) => Connection.GetSingleDBValueNZInt(sql);
-
         private static DataTable Rows(pListControl list) => (DataTable)list.Data;
 
         private static string RedirectLocation => HttpContext.Current.Response.RedirectLocation;
@@ -116,10 +115,10 @@ namespace RemoteTech.Tests
                 Click(page, "btnOK_Click");
 
                 Assert.EndsWith("ptimesummary.aspx", RedirectLocation);
-                int card = Count("SELECT TimeCardID FROM PRPayPeriodTimecards WHERE AgentID = 2 AND PayPeriodID = 1700 AND Status = 'Open'");
+                int card = ReadInt("SELECT TimeCardID FROM PRPayPeriodTimecards WHERE AgentID = 2 AND PayPeriodID = 1700 AND Status = 'Open'");
                 Assert.NotEqual(0, card);
                 int days = DateTime.DaysInMonth(DateTime.Today.AddMonths(1).Year, DateTime.Today.AddMonths(1).Month);
-                Assert.Equal(days, Count("SELECT COUNT(*) FROM PRTimecardDays WHERE TimecardID = " + card));
+                Assert.Equal(days, ReadInt("SELECT COUNT(*) FROM PRTimecardDays WHERE TimecardID = " + card));
                 output.WriteLine($"card {card}, {days} days");
 
                 // Now no open period is left without a card.
@@ -155,8 +154,8 @@ namespace RemoteTech.Tests
                 Click(page, "btnSubmit_Click");
 
                 Assert.True(HasMessage(page));
-                Assert.Equal(15, Count("SELECT COUNT(*) FROM PRTimeCards WHERE PayPeriodTimecardID = 1701 AND EmployeeID = 2"));
-                Assert.Equal(1, Count("SELECT COUNT(*) FROM PRPayPeriodTimecards WHERE TimeCardID = 1701 AND Status = 'Submitted'"));
+                Assert.Equal(15, ReadInt("SELECT COUNT(*) FROM PRTimeCards WHERE PayPeriodTimecardID = 1701 AND EmployeeID = 2"));
+                Assert.Equal(1, ReadInt("SELECT COUNT(*) FROM PRPayPeriodTimecards WHERE TimeCardID = 1701 AND Status = 'Submitted'"));
             }
         }
 
@@ -183,8 +182,8 @@ namespace RemoteTech.Tests
                 page.Validate();
                 Click(page, "btnQuickAdd_Click");
 
-                Assert.Equal(1, Count($"SELECT COUNT(*) FROM PRTimeCardTempEntries e JOIN PRTimecardDays d ON d.TimecardID = e.TimeCardID AND d.Day = e.Day WHERE d.DayID = {GapDayID} AND e.ActivityCodeID = 1701 AND TIME(e.TimeIn) = '12:00' AND TIME(e.TimeOut) = '13:00'"));
-                Assert.Equal(0, Count($"SELECT Gaps FROM PRTimecardDays WHERE DayID = {GapDayID}"));
+                Assert.Equal(1, ReadInt($"SELECT COUNT(*) FROM PRTimeCardTempEntries e JOIN PRTimecardDays d ON d.TimecardID = e.TimeCardID AND d.Day = e.Day WHERE d.DayID = {GapDayID} AND e.ActivityCodeID = 1701 AND TIME(e.TimeIn) = '12:00' AND TIME(e.TimeOut) = '13:00'"));
+                Assert.Equal(0, ReadInt($"SELECT Gaps FROM PRTimecardDays WHERE DayID = {GapDayID}"));
                 Assert.Equal("", Field<Label>(page, "lblNotes").Text);
                 Assert.Equal("8.00", Field<Label>(page, "lblPaid").Text);
                 Assert.Equal("1.00", Field<Label>(page, "lblUnpaid").Text);
@@ -212,8 +211,8 @@ namespace RemoteTech.Tests
                 Click(page, "btnAdd_Click");
 
                 Assert.EndsWith($"ptimecardday.aspx?dayid={GapDayID}&tcid=1700", RedirectLocation);
-                Assert.Equal(1, Count("SELECT COUNT(*) FROM PRTimeCardTempEntries WHERE TempEntryID = 1702 AND TIME(TimeOut) = '13:00' AND BeginOdometer = 1012 AND EndOdometer = 1030 AND SalesRepID = 2 AND CustomerID = 1"));
-                Assert.Equal(0, Count($"SELECT Gaps FROM PRTimecardDays WHERE DayID = {GapDayID}"));
+                Assert.Equal(1, ReadInt("SELECT COUNT(*) FROM PRTimeCardTempEntries WHERE TempEntryID = 1702 AND TIME(TimeOut) = '13:00' AND BeginOdometer = 1012 AND EndOdometer = 1030 AND SalesRepID = 2 AND CustomerID = 1"));
+                Assert.Equal(0, ReadInt($"SELECT Gaps FROM PRTimecardDays WHERE DayID = {GapDayID}"));
 
             }
 
@@ -227,8 +226,8 @@ namespace RemoteTech.Tests
                 Click(page, "btnAdd_Click");
 
                 Assert.EndsWith($"ptimecardday.aspx?dayid={GapDayID}&tcid=1700", RedirectLocation);
-                Assert.Equal(0, Count("SELECT COUNT(*) FROM PRTimeCardTempEntries WHERE TempEntryID = 1703"));
-                Assert.Equal(1, Count($"SELECT Gaps FROM PRTimecardDays WHERE DayID = {GapDayID}"));
+                Assert.Equal(0, ReadInt("SELECT COUNT(*) FROM PRTimeCardTempEntries WHERE TempEntryID = 1703"));
+                Assert.Equal(1, ReadInt($"SELECT Gaps FROM PRTimecardDays WHERE DayID = {GapDayID}"));
             }
         }
 
@@ -252,25 +251,17 @@ namespace RemoteTech.Tests
                 page.Validate();
                 Click(page, "btnAdd_Click");
 
-                int entry = Count($"SELECT TempEntryID FROM PRTimeCardTempEntries WHERE TimeCardID = 1700 AND Day = '{DateTime.Today:yyyy-MM-dd}' AND ActivityCodeID = 1700 AND BeginOdometer = {odometer} AND TimeIn = '{DateTime.Today.Add(start):yyyy-MM-dd HH:mm}' AND TimeOut = '{DateTime.Today:yyyy-MM-dd}'");
+                int entry = ReadInt($"SELECT TempEntryID FROM PRTimeCardTempEntries WHERE TimeCardID = 1700 AND Day = '{DateTime.Today:yyyy-MM-dd}' AND ActivityCodeID = 1700 AND BeginOdometer = {odometer} AND TimeIn = '{DateTime.Today.Add(start):yyyy-MM-dd HH:mm}' AND TimeOut = '{DateTime.Today:yyyy-MM-dd}'");
                 Assert.NotEqual(0, entry);
                 Assert.EndsWith($"pcalls.aspx?TimeEntryID={entry}&RoundTrip=true", RedirectLocation);
                 // RT_ArriveCall, RT_DepartCall at the entry's start and RT_UndispatchCall.
-                Assert.Equal(0, Count("SELECT COUNT(*) FROM SCDispatches WHERE TechnicianID = 2"));
-                Assert.Equal(1, Count($"SELECT COUNT(*) FROM SCQReportLabors WHERE CallID = 1 AND TechnicianID = 2 AND ArrivalDate = '{DateTime.Today.Add(start):yyyy-MM-dd HH:mm}' AND DepartureDate = ArrivalDate"));
+                Assert.Equal(0, ReadInt("SELECT COUNT(*) FROM SCDispatches WHERE TechnicianID = 2"));
+                Assert.Equal(1, ReadInt($"SELECT COUNT(*) FROM SCQReportLabors WHERE CallID = 1 AND TechnicianID = 2 AND ArrivalDate = '{DateTime.Today.Add(start):yyyy-MM-dd HH:mm}' AND DepartureDate = ArrivalDate"));
                 output.WriteLine($"entry {entry} from {start}");
             }
         }
 
         // K6 ------------------------------------------------------------------------------------
-
-        private static string WebRoot()
-        {
-            var dir = new DirectoryInfo(Path.GetDirectoryName(typeof(TimeCardTests).Assembly.Location));
-            while (!Directory.Exists(Path.Combine(dir.FullName, "006_prirorel")))
-                dir = dir.Parent;
-            return Path.Combine(dir.FullName, "006_prirorel", "web");
-        }
 
         /// <summary>The text lines of the PDF the Fonet stand-in writes ("(text) Tj" per line).</summary>
         private static string[] PdfText(MemoryStream pdf)
@@ -289,7 +280,7 @@ namespace RemoteTech.Tests
                 string procedure = Globals.Configuration.GetOption(Globals.Constants.RTFeatures.PrintActivitiesTimesheet, "SQLProcedure");
                 Assert.Equal("RT_PrintActivitiesTimesheet", procedure);
                 MemoryStream pdf;
-                string name = SBL_Utils.GetTimeSummaryPdf(procedure, int.Parse(r.Context.Request.QueryString["TCID"]), WebRoot(), out pdf);
+                string name = SBL_Utils.GetTimeSummaryPdf(procedure, int.Parse(r.Context.Request.QueryString["TCID"]), TestWeb.WebRoot(), out pdf);
 
                 Assert.Equal("TechName", name);
                 Assert.StartsWith("%PDF-1.4", Encoding.ASCII.GetString(pdf.ToArray(), 0, 8));
@@ -326,8 +317,8 @@ namespace RemoteTech.Tests
                 Field<TextBox>(page, "txtDescription").Text = "Phone calls";
                 Click(page, "btnUpdate_Click");
 
-                Assert.Equal(1, Count($"SELECT COUNT(*) FROM PRTimeCardTempEntries e JOIN PRTimecardDays d ON d.TimecardID = e.TimeCardID AND d.Day = e.Day WHERE d.DayID = {GapDayID} AND e.Description = 'Phone calls' AND TIME(e.TimeIn) = '12:00' AND TIME(e.TimeOut) = '12:30'"));
-                Assert.Equal(1, Count("SELECT COUNT(*) FROM SCDispatches WHERE TechnicianID = 2 AND CallID = 1"));
+                Assert.Equal(1, ReadInt($"SELECT COUNT(*) FROM PRTimeCardTempEntries e JOIN PRTimecardDays d ON d.TimecardID = e.TimeCardID AND d.Day = e.Day WHERE d.DayID = {GapDayID} AND e.Description = 'Phone calls' AND TIME(e.TimeIn) = '12:00' AND TIME(e.TimeOut) = '12:30'"));
+                Assert.Equal(1, ReadInt("SELECT COUNT(*) FROM SCDispatches WHERE TechnicianID = 2 AND CallID = 1"));
                 Assert.EndsWith("calldetails/#/odo/1?t=start", RedirectLocation);
 
                 // No gap is left before the dispatch time: the page goes back to the call.
@@ -353,8 +344,8 @@ namespace RemoteTech.Tests
 
                 // What the button would run refuses the card and writes nothing.
                 Assert.False(new SBL_TimeCard().SubmitTimeCard(1700));
-                Assert.Equal(0, Count("SELECT COUNT(*) FROM PRTimeCards WHERE PayPeriodTimecardID = 1700"));
-                Assert.Equal(1, Count("SELECT COUNT(*) FROM PRPayPeriodTimecards WHERE TimeCardID = 1700 AND Status = 'Open'"));
+                Assert.Equal(0, ReadInt("SELECT COUNT(*) FROM PRTimeCards WHERE PayPeriodTimecardID = 1700"));
+                Assert.Equal(1, ReadInt("SELECT COUNT(*) FROM PRPayPeriodTimecards WHERE TimeCardID = 1700 AND Status = 'Open'"));
             }
         }
 
@@ -370,7 +361,7 @@ namespace RemoteTech.Tests
                 Assert.Equal(new[] { "8:00 AM-12:30 PM False", "12:00 PM-12:30 PM True", "12:00 PM-5:00 PM False" },
                     entries.Rows.Cast<DataRow>().Select(x => x["TimeInString"] + "-" + x["TimeOutString"] + " " + x["IsConflict"]));
                 Assert.Equal(RT.Localization.Strings.ONE_UNRESOLVED_CONFLICT, Field<Label>(page, "lblNotes").Text);
-                Assert.Equal(1, Count($"SELECT Conflicts FROM PRTimecardDays WHERE DayID = {ConflictDayID}"));
+                Assert.Equal(1, ReadInt($"SELECT Conflicts FROM PRTimecardDays WHERE DayID = {ConflictDayID}"));
             }
         }
 
@@ -396,7 +387,7 @@ namespace RemoteTech.Tests
                 Click(page, "btnQuickAdd_Click");
 
                 Assert.True(HasMessage(page));
-                Assert.Equal(2, Count("SELECT COUNT(*) FROM PRTimeCardTempEntries WHERE TimeCardID = 1700 AND Day = (SELECT Day FROM PRTimecardDays WHERE DayID = " + GapDayID + ")"));
+                Assert.Equal(2, ReadInt("SELECT COUNT(*) FROM PRTimeCardTempEntries WHERE TimeCardID = 1700 AND Day = (SELECT Day FROM PRTimecardDays WHERE DayID = " + GapDayID + ")"));
             }
         }
 
@@ -432,7 +423,7 @@ namespace RemoteTech.Tests
                 // What btnAdd_Click runs (it shows the message in an alert).
                 var refused = Assert.Throws<System.Reflection.TargetInvocationException>(() => Call(page, "SaveData"));
                 Assert.Equal(RT.Localization.Strings.ResourceManager.GetString(message), refused.InnerException.Message);
-                Assert.Equal(2, Count("SELECT COUNT(*) FROM PRTimeCardTempEntries WHERE TimeCardID = 1700 AND Day = (SELECT Day FROM PRTimecardDays WHERE DayID = " + GapDayID + ")"));
+                Assert.Equal(2, ReadInt("SELECT COUNT(*) FROM PRTimeCardTempEntries WHERE TimeCardID = 1700 AND Day = (SELECT Day FROM PRTimecardDays WHERE DayID = " + GapDayID + ")"));
             }
         }
     }

@@ -9,6 +9,7 @@ using prirorel.RemoteTechObj;
 using prirorel.RemoteTechWS;
 using RT.UI.Controllers;
 using Xunit;
+using static RemoteTech.Tests.TestDb;
 
 namespace RemoteTech.Tests
 {
@@ -24,15 +25,7 @@ namespace RemoteTech.Tests
         // call 1100: tech1's pending call on the copier with a material line.
         private const int Call = 1101;
 
-        private static int Int(string sql) => DG.DB.Connection.GetSingleDBValueNZInt(sql);
-
-        private static string Text(string sql) => DG.DB.Connection.GetSingleDBValueNZString(sql);
-
         private static HttpStatusCode Refused(Action action) => Assert.Throws<HttpResponseException>(action).Response.StatusCode;
-
-        /// <summary>The technician's own value of an option (it wins over the global row).</summary>
-        private static void SetOption(int feature, string name, string value) =>
-            DG.DB.Connection.Execute($"INSERT INTO RTFeatureOptions (RTFeatureID, TechnicianID, Name, Value) VALUES ({feature}, 2, '{name}', '{value}')");
 
         private static bool HasSubject(string message, string subject) =>
             message.Split('\n').Any(line => line.StartsWith("Subject: ") && line.TrimEnd().EndsWith(subject));
@@ -69,14 +62,14 @@ namespace RemoteTech.Tests
 
                 int id = r.Controller<CallsController>().NewCall(newCall);
 
-                Assert.Equal("P", Text($"SELECT Status FROM SCCalls WHERE CallID = {id} AND TechnicianID = 2 AND CallTypeID = 1100 AND LocationID = 2"));
-                Assert.Equal(expectedEquipmentID, Int($"SELECT EquipmentID FROM SCCalls WHERE CallID = {id}"));
-                Assert.Equal(expectedItemID, Int($"SELECT ItemID FROM SCCalls WHERE CallID = {id}"));
-                Assert.Equal(expectedContractID, Int($"SELECT ContractID FROM SCCalls WHERE CallID = {id}"));
-                Assert.Equal(expectedBillCodeID, Int($"SELECT BillCodeID FROM SCCalls WHERE CallID = {id}"));
-                Assert.Equal(unknown, Text($"SELECT EquipDescription FROM SCCalls WHERE CallID = {id}"));
-                Assert.Equal(1, Int($"SELECT COUNT(*) FROM SCCallEventHistory WHERE CallID = {id} AND EventType = 1"));
-                string number = Text($"SELECT CallNumber FROM SCCalls WHERE CallID = {id}");
+                Assert.Equal("P", ReadString($"SELECT Status FROM SCCalls WHERE CallID = {id} AND TechnicianID = 2 AND CallTypeID = 1100 AND LocationID = 2"));
+                Assert.Equal(expectedEquipmentID, ReadInt($"SELECT EquipmentID FROM SCCalls WHERE CallID = {id}"));
+                Assert.Equal(expectedItemID, ReadInt($"SELECT ItemID FROM SCCalls WHERE CallID = {id}"));
+                Assert.Equal(expectedContractID, ReadInt($"SELECT ContractID FROM SCCalls WHERE CallID = {id}"));
+                Assert.Equal(expectedBillCodeID, ReadInt($"SELECT BillCodeID FROM SCCalls WHERE CallID = {id}"));
+                Assert.Equal(unknown, ReadString($"SELECT EquipDescription FROM SCCalls WHERE CallID = {id}"));
+                Assert.Equal(1, ReadInt($"SELECT COUNT(*) FROM SCCallEventHistory WHERE CallID = {id} AND EventType = 1"));
+                string number = ReadString($"SELECT CallNumber FROM SCCalls WHERE CallID = {id}");
                 string mail = Mail(" Created", mails);
                 Assert.Contains($"Subject: Call {number} Created", mail);
                 Assert.Contains("To: tom.sms@demo.example", mail);
@@ -103,10 +96,10 @@ namespace RemoteTech.Tests
                 });
 
                 Assert.Equal(estStart.ToLocalTime(), DG.DB.Connection.GetSingleDBValueDateTime($"SELECT EstStartDate FROM SCCalls WHERE CallID = {Call}"));
-                Assert.Equal("Noisy feeder", Text($"SELECT Description FROM SCCalls WHERE CallID = {Call}"));
-                Assert.Equal("10.0.0.15|00:11:22:33:44:55|Mail room, left", Text("SELECT CONCAT(IPAddress, '|', MACAddress, '|', Location) FROM SCEquipments WHERE EquipmentID = 1100"));
-                Assert.Equal("Service surcharge|20|1", Text($"SELECT CONCAT(MiscDescription, '|', MiscAmount, '|', PreventativeMaintenance) FROM SCQReports WHERE CallID = {Call}"));
-                Assert.Equal("Call the office first", Text($"SELECT Notes FROM SCCalls WHERE CallID = {Call}"));
+                Assert.Equal("Noisy feeder", ReadString($"SELECT Description FROM SCCalls WHERE CallID = {Call}"));
+                Assert.Equal("10.0.0.15|00:11:22:33:44:55|Mail room, left", ReadString("SELECT CONCAT(IPAddress, '|', MACAddress, '|', Location) FROM SCEquipments WHERE EquipmentID = 1100"));
+                Assert.Equal("Service surcharge|20|1", ReadString($"SELECT CONCAT(MiscDescription, '|', MiscAmount, '|', PreventativeMaintenance) FROM SCQReports WHERE CallID = {Call}"));
+                Assert.Equal("Call the office first", ReadString($"SELECT Notes FROM SCCalls WHERE CallID = {Call}"));
                 Assert.Equal(Call, updated.CallID);
             }
         }
@@ -119,7 +112,7 @@ namespace RemoteTech.Tests
             {
                 prirorel.RemoteTechObj.Call call = r.Controller<CallsController>().ChangeCallType(Call, 1100);
 
-                Assert.Equal(1100, Int($"SELECT CallTypeID FROM SCCalls WHERE CallID = {Call}"));
+                Assert.Equal(1100, ReadInt($"SELECT CallTypeID FROM SCCalls WHERE CallID = {Call}"));
                 Assert.Equal(1100, call.CallTypeID);
             }
         }
@@ -142,8 +135,8 @@ namespace RemoteTech.Tests
                 });
 
                 Assert.Equal($"{expectedEquipmentID}|{expectedItemID}|{expectedContractID}|{expectedBillCodeID}|{unknown}",
-                    Text($"SELECT CONCAT(COALESCE(EquipmentID, 0), '|', COALESCE(ItemID, 0), '|', COALESCE(ContractID, 0), '|', COALESCE(BillCodeID, 0), '|', COALESCE(EquipDescription, '')) FROM SCCalls WHERE CallID = {Call}"));
-                Assert.Equal(expectedBillCodeID, Int($"SELECT BillCodeID FROM SCQReports WHERE CallID = {Call}"));
+                    ReadString($"SELECT CONCAT(COALESCE(EquipmentID, 0), '|', COALESCE(ItemID, 0), '|', COALESCE(ContractID, 0), '|', COALESCE(BillCodeID, 0), '|', COALESCE(EquipDescription, '')) FROM SCCalls WHERE CallID = {Call}"));
+                Assert.Equal(expectedBillCodeID, ReadInt($"SELECT BillCodeID FROM SCQReports WHERE CallID = {Call}"));
             }
         }
 
@@ -158,12 +151,12 @@ namespace RemoteTech.Tests
                 int mails = MailCount("Call SC2101 Scheduled");
 
                 calls.Schedule(Call, date);
-                Assert.Equal("S", Text($"SELECT Status FROM SCCalls WHERE CallID = {Call}"));
+                Assert.Equal("S", ReadString($"SELECT Status FROM SCCalls WHERE CallID = {Call}"));
                 Assert.Equal(date.ToLocalTime(), DG.DB.Connection.GetSingleDBValueDateTime($"SELECT EstStartDate FROM SCCalls WHERE CallID = {Call}"));
                 Assert.Contains("Scheduled: 2027-02-01", Mail("Call SC2101 Scheduled", mails));
 
                 calls.Unschedule(Call);
-                Assert.Equal("P", Text($"SELECT Status FROM SCCalls WHERE CallID = {Call}"));
+                Assert.Equal("P", ReadString($"SELECT Status FROM SCCalls WHERE CallID = {Call}"));
             }
         }
 
@@ -176,14 +169,14 @@ namespace RemoteTech.Tests
                 var calls = r.Controller<CallsController>();
 
                 calls.SetHold(Call, 1);
-                Assert.Equal("H|1", Text($"SELECT CONCAT(Status, '|', OnHoldCodeID) FROM SCCalls WHERE CallID = {Call}"));
-                int holdID = Int($"SELECT ReportHoldID FROM SCQReportHolds WHERE CallID = {Call} AND OnHoldCodeID = 1 AND SetByUser = 'tech1' AND ReleaseTime IS NULL");
+                Assert.Equal("H|1", ReadString($"SELECT CONCAT(Status, '|', OnHoldCodeID) FROM SCCalls WHERE CallID = {Call}"));
+                int holdID = ReadInt($"SELECT ReportHoldID FROM SCQReportHolds WHERE CallID = {Call} AND OnHoldCodeID = 1 AND SetByUser = 'tech1' AND ReleaseTime IS NULL");
                 Assert.NotEqual(0, holdID);
 
                 calls.ReleaseHold(Call, holdID);
-                Assert.Equal("P", Text($"SELECT Status FROM SCCalls WHERE CallID = {Call}"));
-                Assert.Equal("tech1", Text($"SELECT ReleasedByUser FROM SCQReportHolds WHERE ReportHoldID = {holdID} AND ReleaseTime IS NOT NULL"));
-                Assert.Equal(2, Int($"SELECT COUNT(*) FROM SCCallEventHistory WHERE CallID = {Call} AND EventType = 7"));
+                Assert.Equal("P", ReadString($"SELECT Status FROM SCCalls WHERE CallID = {Call}"));
+                Assert.Equal("tech1", ReadString($"SELECT ReleasedByUser FROM SCQReportHolds WHERE ReportHoldID = {holdID} AND ReleaseTime IS NOT NULL"));
+                Assert.Equal(2, ReadInt($"SELECT COUNT(*) FROM SCCallEventHistory WHERE CallID = {Call} AND EventType = 7"));
             }
         }
 
@@ -194,12 +187,12 @@ namespace RemoteTech.Tests
             using (var r = new TechRequest())
             {
                 new prirorel.ServerBLObjects.SBL_Call().Dispatch(Call, DateTime.Now, 2);
-                Assert.Equal("D", Text($"SELECT Status FROM SCCalls WHERE CallID = {Call}"));
+                Assert.Equal("D", ReadString($"SELECT Status FROM SCCalls WHERE CallID = {Call}"));
 
                 r.Controller<CallsController>().SetHold(Call, 3);
 
-                Assert.Equal(0, Int("SELECT COUNT(*) FROM SCDispatches WHERE TechnicianID = 2"));
-                Assert.Equal("H|3", Text($"SELECT CONCAT(Status, '|', OnHoldCodeID) FROM SCCalls WHERE CallID = {Call}"));
+                Assert.Equal(0, ReadInt("SELECT COUNT(*) FROM SCDispatches WHERE TechnicianID = 2"));
+                Assert.Equal("H|3", ReadString($"SELECT CONCAT(Status, '|', OnHoldCodeID) FROM SCCalls WHERE CallID = {Call}"));
             }
         }
 
@@ -224,8 +217,8 @@ namespace RemoteTech.Tests
                 TestWeb.Call(page, "btnOK_Click", page, EventArgs.Empty);
 
                 Assert.False(page.ClientScript.IsClientScriptBlockRegistered(page.GetType(), "msgbox"));
-                Assert.Equal(3, Int($"SELECT TechnicianID FROM SCCalls WHERE CallID = {Call}"));
-                Assert.Equal(1, Int($"SELECT COUNT(*) FROM SCCallEventHistory WHERE CallID = {Call} AND EventType = 5"));
+                Assert.Equal(3, ReadInt($"SELECT TechnicianID FROM SCCalls WHERE CallID = {Call}"));
+                Assert.Equal(1, ReadInt($"SELECT COUNT(*) FROM SCCallEventHistory WHERE CallID = {Call} AND EventType = 5"));
                 Assert.EndsWith($"calldetails/#/{Call}", r.Context.Response.RedirectLocation);
                 Assert.Contains("To: tina.sms@demo.example", Mail("Call SC2101 Reassigned", mails));
             }
@@ -259,11 +252,11 @@ namespace RemoteTech.Tests
                 ((CheckBox)tina.FindControl("chkAction")).Checked = true;
 
                 TestWeb.Call(page, "btnAction_Click", page, EventArgs.Empty);
-                Assert.Equal(1, Int($"SELECT COUNT(*) FROM SCCallTechnicians WHERE CallID = {Call} AND TechnicianID = 3 AND Assist = 1 AND CreatorID = 'tech1'"));
+                Assert.Equal(1, ReadInt($"SELECT COUNT(*) FROM SCCallTechnicians WHERE CallID = {Call} AND TechnicianID = 3 AND Assist = 1 AND CreatorID = 'tech1'"));
                 Assert.EndsWith($"calldetails/#/{Call}", r.Context.Response.RedirectLocation);
 
                 prirorel.RemoteTechObj.Call call = r.Controller<CallsController>().RemoveAssistant(Call, 3);
-                Assert.Equal(0, Int($"SELECT COUNT(*) FROM SCCallTechnicians WHERE CallID = {Call}"));
+                Assert.Equal(0, ReadInt($"SELECT COUNT(*) FROM SCCallTechnicians WHERE CallID = {Call}"));
                 Assert.Empty(call.Assistants);
             }
         }
@@ -278,7 +271,7 @@ namespace RemoteTech.Tests
 
                 Assert.Equal(new[] { "JAM" }, codes.AddProblem(Call, 1).Select(c => c.Code));
                 Assert.Equal(new[] { "CLEAN" }, codes.AddRepair(Call, 1).Select(c => c.Code));
-                Assert.Equal("tech1|tech1", Text($"SELECT CONCAT(p.CreatorID, '|', r.CreatorID) FROM SCQReportProblemCodes p INNER JOIN SCQReportRepairCodes r ON r.CallID = p.CallID WHERE p.CallID = {Call}"));
+                Assert.Equal("tech1|tech1", ReadString($"SELECT CONCAT(p.CreatorID, '|', r.CreatorID) FROM SCQReportProblemCodes p INNER JOIN SCQReportRepairCodes r ON r.CallID = p.CallID WHERE p.CallID = {Call}"));
                 Assert.Single(codes.GetProblems(Call));
                 Assert.Single(codes.GetRepairs(Call));
                 Assert.Equal(HttpStatusCode.Conflict, Refused(() => codes.AddProblem(Call, 1)));
@@ -300,9 +293,9 @@ namespace RemoteTech.Tests
         {
             using (var r = new TechRequest())
             {
-                SetOption(feature, option, "0");
+                SetTechnicianFeatureOption(2, feature, option, "0");
                 var calls = r.Controller<CallsController>();
-                int before = Int("SELECT COUNT(*) FROM SCCalls");
+                int before = ReadInt("SELECT COUNT(*) FROM SCCalls");
                 Action job = null;
                 switch (action)
                 {
@@ -315,8 +308,8 @@ namespace RemoteTech.Tests
                 }
 
                 Assert.Equal(HttpStatusCode.Forbidden, Refused(job));
-                Assert.Equal(before, Int("SELECT COUNT(*) FROM SCCalls"));
-                Assert.Equal("Second copier noisy|1|1100", Text($"SELECT CONCAT(Description, '|', CallTypeID, '|', EquipmentID) FROM SCCalls WHERE CallID = {Call}"));
+                Assert.Equal(before, ReadInt("SELECT COUNT(*) FROM SCCalls"));
+                Assert.Equal("Second copier noisy|1|1100", ReadString($"SELECT CONCAT(Description, '|', CallTypeID, '|', EquipmentID) FROM SCCalls WHERE CallID = {Call}"));
             }
         }
 
@@ -343,7 +336,7 @@ namespace RemoteTech.Tests
                 var refusal = Assert.Throws<HttpResponseException>(job).Response;
                 Assert.Equal(HttpStatusCode.Forbidden, refusal.StatusCode);
                 Assert.Equal("INVALID_STATE", refusal.ReasonPhrase);
-                Assert.Equal(status, Text($"SELECT Status FROM SCCalls WHERE CallID = {callID}"));
+                Assert.Equal(status, ReadString($"SELECT Status FROM SCCalls WHERE CallID = {callID}"));
             }
         }
 
@@ -362,7 +355,7 @@ namespace RemoteTech.Tests
 
                 Assert.Equal(HttpStatusCode.Forbidden, refusal.StatusCode);
                 Assert.Equal("THE_SELECTED_HOLD_CANNOT_BE_RELEASED", refusal.Content.ReadAsStringAsync().Result);
-                Assert.Equal("H|1100", Text($"SELECT CONCAT(Status, '|', OnHoldCodeID) FROM SCCalls WHERE CallID = {Call}"));
+                Assert.Equal("H|1100", ReadString($"SELECT CONCAT(Status, '|', OnHoldCodeID) FROM SCCalls WHERE CallID = {Call}"));
             }
         }
 
@@ -383,9 +376,9 @@ namespace RemoteTech.Tests
                 TestWeb.Call(page, "btnOK_Click", page, EventArgs.Empty);
 
                 Assert.True(page.ClientScript.IsClientScriptBlockRegistered(page.GetType(), "msgbox"));
-                Assert.Equal(2, Int("SELECT TechnicianID FROM SCCalls WHERE CallID = 1100"));
+                Assert.Equal(2, ReadInt("SELECT TechnicianID FROM SCCalls WHERE CallID = 1100"));
                 Assert.Null(r.Context.Response.RedirectLocation);
-                Assert.Equal(0, Int("SELECT COUNT(*) FROM SCCallEventHistory WHERE CallID = 1100"));
+                Assert.Equal(0, ReadInt("SELECT COUNT(*) FROM SCCallEventHistory WHERE CallID = 1100"));
             }
         }
     }
