@@ -10,6 +10,7 @@ using prirorel.ServerBLObjects;
 using WebControls.Controls;
 using Xunit;
 using static RemoteTech.Tests.TestDb;
+using static RemoteTech.Tests.TestWeb;
 
 namespace RemoteTech.Tests
 {
@@ -21,10 +22,6 @@ namespace RemoteTech.Tests
     /// </summary>
     public class InventoryTests
     {
-        private static TField Field<TField>(object page, string name) => TestWeb.Field<TField>(page, name);
-
-        private static object Call(object target, string method, params object[] args) => TestWeb.Call(target, method, args);
-
         private static void Click(object page, string handler) => Call(page, handler, page, EventArgs.Empty);
 
         /// <summary>The next request of the same session asks for this page and query string.</summary>

@@ -15,6 +15,7 @@ using WebControls.Controls;
 using Xunit;
 using Xunit.Abstractions;
 using static RemoteTech.Tests.TestDb;
+using static RemoteTech.Tests.TestWeb;
 
 namespace RemoteTech.Tests
 {
@@ -31,10 +32,6 @@ namespace RemoteTech.Tests
         public TimeCardTests(ITestOutputHelper output) { this.output = output; }
 
         private const string Online = "http://localhost/online/";
-
-        private static object Call(object target, string method, params object[] args) => TestWeb.Call(target, method, args);
-
-        private static T Field<T>(object page, string name) => TestWeb.Field<T>(page, name);
 
         // The days of card 1700 with overlapping entries (entry 1700's), with a gap (entry 1702's)
         // and today, as the demo rows have them.
