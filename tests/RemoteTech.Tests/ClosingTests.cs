@@ -29,7 +29,7 @@ namespace RemoteTech.Tests
         static ClosingTests()
         {
             // The summary's template is read under the web root the requests run in.
-            string root = Path.Combine(Path.GetTempPath(), "remotetech-tests-web", "config", "xsl");
+            string root = Path.Combine(TestWeb.ApplicationFolder, "config", "xsl");
             Directory.CreateDirectory(root);
             File.Copy(Path.Combine(TestWeb.WebRoot(), "config", "xsl", "CallSummary.xslt"), Path.Combine(root, "CallSummary.xslt"), true);
         }
@@ -269,7 +269,7 @@ namespace RemoteTech.Tests
         [InlineData("AttachToCall", true, "OKB")]
         public void Complete_SummaryStepFails_AnswersTheErrorUnlessSkipped(string error, bool skip, string status)
         {
-            string template = Path.Combine(Path.GetTempPath(), "remotetech-tests-web", "config", "xsl", "CallSummary.xslt");
+            string template = Path.Combine(TestWeb.ApplicationFolder, "config", "xsl", "CallSummary.xslt");
             using (var r = Request())
                 try
                 {

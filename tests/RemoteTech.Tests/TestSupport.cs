@@ -72,13 +72,18 @@ namespace RemoteTech.Tests
     /// </summary>
     public static class TestWeb
     {
+        /// <summary>
+        /// The application folder of the tests' requests: this checkout's own (.run/tests-web), so
+        /// that what a test puts there (ClosingTests' summary template) is not another checkout's.
+        /// </summary>
+        public static readonly string ApplicationFolder = Path.Combine(RepositoryRoot(), ".run", "tests-web");
+
         // Within a request, ConfigurationManager.AppSettings is the web configuration, which needs an
         // application folder: an empty one gives the machine-wide settings that ConfigureAppSettings fills.
         static TestWeb()
         {
-            string root = Path.Combine(Path.GetTempPath(), "remotetech-tests-web");
-            Directory.CreateDirectory(root);
-            AppDomain.CurrentDomain.SetData(".appPath", root + Path.DirectorySeparatorChar);
+            Directory.CreateDirectory(ApplicationFolder);
+            AppDomain.CurrentDomain.SetData(".appPath", ApplicationFolder + Path.DirectorySeparatorChar);
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
         }
 
