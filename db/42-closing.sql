@@ -139,7 +139,8 @@ BEGIN
 END //
 
 -- Recomputes the whole report of the call: labor and travel, materials and meters (each by its
--- own procedure), the response time (call date to the first arrival) and the close date.
+-- own procedure), the response time (call date, or the response override date a hold's release
+-- sets, to the first arrival after it) and the close date.
 CREATE PROCEDURE RT_CallCalcReport(
     IN CallID INT)
 BEGIN
@@ -150,9 +151,9 @@ BEGIN
     UPDATE SCQReports q
         INNER JOIN SCCalls c ON c.CallID = q.CallID
     SET q.ResponseHours = (
-            SELECT COALESCE(TIMESTAMPDIFF(MINUTE, c.Date, MIN(l.ArrivalDate)) / 60.0, 0)
+            SELECT COALESCE(TIMESTAMPDIFF(MINUTE, COALESCE(c.ResponseCalcOverrideDate, c.Date), MIN(l.ArrivalDate)) / 60.0, 0)
             FROM SCQReportLabors l
-            WHERE l.CallID = q.CallID AND l.ArrivalDate IS NOT NULL),
+            WHERE l.CallID = q.CallID AND l.ArrivalDate >= COALESCE(c.ResponseCalcOverrideDate, c.Date)),
         q.CloseDate = COALESCE(c.CloseDate, q.CloseDate),
         q.LastUpdate = NOW()
     WHERE q.CallID = CallID;

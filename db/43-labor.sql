@@ -205,7 +205,7 @@ END //
 
 -- Records the technician's arrival on the labor row (again on a re-arrival): the arrival time,
 -- travel hours to be recalculated, and the report's response hours from the call's received time
--- to its first arrival. The row is then priced.
+-- (or the response override date a hold's release sets) to its first arrival after it. The row is then priced.
 CREATE PROCEDURE RT_ArriveCall(
     IN UserID VARCHAR(50),
     IN CallID INT,
@@ -222,9 +222,9 @@ BEGIN
     CALL RT_SCCallCalcReportLabors(CallID);
 
     UPDATE SCQReports q
-    SET q.ResponseHours = (SELECT TIMESTAMPDIFF(SECOND, c.Date, MIN(l.ArrivalDate)) / 3600.0
+    SET q.ResponseHours = (SELECT TIMESTAMPDIFF(SECOND, COALESCE(c.ResponseCalcOverrideDate, c.Date), MIN(l.ArrivalDate)) / 3600.0
                            FROM SCCalls c INNER JOIN SCQReportLabors l ON l.CallID = c.CallID
-                           WHERE c.CallID = CallID AND l.ArrivalDate IS NOT NULL)
+                           WHERE c.CallID = CallID AND l.ArrivalDate >= COALESCE(c.ResponseCalcOverrideDate, c.Date))
     WHERE q.CallID = CallID;
 END //
 
