@@ -147,7 +147,7 @@ BEGIN
 END //
 
 -- Dispatches the technician to the call: any dispatch the technician still holds is ended (its
--- call goes back to pending when nobody else is dispatched to it), a new SCDispatches row, the
+-- call goes back to scheduled or pending, as on undispatch, when nobody else is dispatched to it), a new SCDispatches row, the
 -- call's status D, and a new labor row (ID from the SCQReportLabors counter, as GetCounter
 -- hands them out) with the dispatch time, the call type's activity code and the dispatch it
 -- belongs to; its ID comes back in ReportLaborID.
@@ -163,7 +163,7 @@ BEGIN
     DECLARE iActivityCodeID INT;
 
     UPDATE SCCalls c
-    SET c.Status = 'P', c.LastUpdate = NOW(), c.UpdatorID = UserID
+    SET c.Status = IF(c.EstStartDate IS NULL, 'P', 'S'), c.LastUpdate = NOW(), c.UpdatorID = UserID
     WHERE c.Status = 'D' AND c.CallID <> CallID
         AND c.CallID IN (SELECT d.CallID FROM SCDispatches d WHERE d.TechnicianID = TechnicianID)
         AND NOT EXISTS (SELECT 1 FROM SCDispatches o
