@@ -18,7 +18,7 @@ CREATE PROCEDURE RT_SCLoadCallHeader(
 BEGIN
     SELECT c.AddressStreet AS Address,
         c.ContractID,
-        cc.ContractCode AS ContractNumber,
+        COALESCE(k.ContractNumber, cc.ContractCode) AS ContractNumber,
         b.BillCode,
         c.Date,
         c.CallerContactID AS CallerID,
