@@ -18,9 +18,8 @@ UPDATE RTFeatureOptions SET Value = 'Service call [@CallNumber]: summary' WHERE 
 UPDATE RTFeatureOptions SET Value = 'Attached is the summary of service call [@CallNumber]. Thank you.' WHERE RTFeatureID = 30 AND TechnicianID IS NULL AND Name = 'Body';
 UPDATE RTFeatureOptions SET Value = '1' WHERE RTFeatureID = 48 AND TechnicianID IS NULL AND Name = 'Enabled';
 
--- A call type whose required meter readings may be bypassed.
-INSERT INTO SCCallTypes (CallTypeID, CallType, Description, Category, ActivityCodeID, BypassMeterReadings) VALUES
-    (1200, 'INSTALL', 'Installation', 'Service', 1, 1);
+-- A call type whose required meter readings may be bypassed: the installation call (1100).
+UPDATE SCCallTypes SET BypassMeterReadings = 1 WHERE CallTypeID = 1100;
 
 -- Incomplete codes whose follow-up call waits for parts (hold code 2, WP) or for the customer
 -- (hold code 1, CH).

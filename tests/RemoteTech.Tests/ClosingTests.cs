@@ -139,10 +139,10 @@ namespace RemoteTech.Tests
         }
 
         // Call 1202 lacks the reading its required meter needs on service calls; on a call type
-        // whose readings may be bypassed (1200) the same call may be closed, with a warning.
+        // whose readings may be bypassed (1100) the same call may be closed, with a warning.
         [Theory]
         [InlineData(1, "errors", "Required meter readings are missing and can not be bypassed")]
-        [InlineData(1200, "warnings", "REQUIRED_METER_READINGS_ARE_BEING_BYPASSED_ON_THIS_CALL")]
+        [InlineData(1100, "warnings", "REQUIRED_METER_READINGS_ARE_BEING_BYPASSED_ON_THIS_CALL")]
         public void CheckCloseStatus_RequiredMeterMissing_IsAnErrorUnlessTheCallTypeBypassesIt(int callTypeID, string list, string message)
         {
             using (var r = Request())
