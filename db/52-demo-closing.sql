@@ -1,10 +1,9 @@
 -- Demo rows of closing a call: the completion options (signature, summary attachment and e-mail,
 -- subject, body, summary procedure and template), the meter features, a metered copier (equipment
 -- 1200) with a required black-and-white meter and a colour meter and their last readings, a call
--- type whose required readings may be bypassed, incomplete codes that put the follow-up call on
--- hold, and three calls of tech1 on the copier with their finished labor: 1200 (read, to
--- complete, with a cleaning kit used), 1201 (read, to close incomplete), 1202 (required reading
--- missing).
+-- type whose required readings may be bypassed, and three calls of tech1 on the copier with their
+-- finished labor: 1200 (read, to complete, with a cleaning kit used), 1201 (read, to close
+-- incomplete with the calls' incomplete code PARTS, 1000), 1202 (required reading missing).
 USE rt_demo;
 
 -- Completion options (CompletionOptions, feature 30) and the meter features.
@@ -20,12 +19,6 @@ UPDATE RTFeatureOptions SET Value = '1' WHERE RTFeatureID = 48 AND TechnicianID 
 
 -- A call type whose required meter readings may be bypassed: the installation call (1100).
 UPDATE SCCallTypes SET BypassMeterReadings = 1 WHERE CallTypeID = 1100;
-
--- Incomplete codes whose follow-up call waits for parts (hold code 2, WP) or for the customer
--- (hold code 1, CH).
-INSERT INTO SCIncompleteCodes (IncompleteCodeID, IncompleteCode, Description, Active, OnHoldCodeID) VALUES
-    (1200, 'PARTS', 'Parts needed', 1, 2),
-    (1201, 'CUSTOMER', 'Customer not available', 1, 1);
 
 -- The metered copier EQ1200 at the customer's location, its meters and their last readings.
 INSERT INTO MTMeterTypes (MeterTypeID, MeterType) VALUES (1200, 'BW'), (1201, 'COLOR');

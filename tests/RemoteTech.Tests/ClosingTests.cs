@@ -195,13 +195,13 @@ namespace RemoteTech.Tests
                 try
                 {
                     CompleteInfo info = Info("inc", Signature);
-                    info.IncompleteCodeID = 1200;
+                    info.IncompleteCodeID = 1000;
                     info.IncompleteRemarks = "Feed roller worn";
                     info.IncompleteMaterials.Add(new CallMaterialInfo { ItemID = 3, Item = "ROLLER-X", Quantity = 1, DeliveryMethodID = 1, Notes = "" });
                     Dictionary<string, object> result = r.Controller<CallsController>().Complete(1201, info);
 
                     Assert.Equal("OKB", ((Call)result["Call"]).Status.Trim());
-                    Assert.Equal("1200|Feed roller worn", Value("SELECT CONCAT(IncompleteCodeID, '|', IncompleteDescription) FROM SCQReports WHERE CallID = 1201"));
+                    Assert.Equal("1000|Feed roller worn", Value("SELECT CONCAT(IncompleteCodeID, '|', IncompleteDescription) FROM SCQReports WHERE CallID = 1201"));
                     string followUp = Value("SELECT CallID FROM SCCalls WHERE RescheduledCallID = 1201");
                     Assert.Equal("SC1201-1|H|2|Feed roller worn - Feeder noise", Value("SELECT CONCAT(CallNumber, '|', Status, '|', OnHoldCodeID, '|', Description) FROM SCCalls WHERE CallID = " + followUp));
                     Assert.Equal("3|1|2", Value("SELECT CONCAT(ItemID, '|', Quantity, '|', UsageStatusID) FROM SCQReportMaterials WHERE CallID = " + followUp));
