@@ -171,7 +171,8 @@ END //
 
 -- Creates a call (SCCalls) and returns its CallID as the first column. A follow-up of ParentCallID
 -- takes the parent's work order, contract and bill code and the parent's number with the next
--- "-n" suffix; CallOrder -1 places the call after the technician's open calls.
+-- "-n" suffix, another call SC + (1000 + id) as RT_SCInsertServiceCall numbers them; CallOrder -1
+-- places the call after the technician's open calls.
 CREATE PROCEDURE RT_ServiceCallInsert(
     IN ParentCallID INT,
     IN EstStartDate DATETIME,
@@ -233,7 +234,7 @@ BEGIN
         AddressCountry, Notes);
     SET iNewCallID = LAST_INSERT_ID();
     IF sNumber IS NULL THEN
-        UPDATE SCCalls c SET c.CallNumber = CONCAT('SC', iNewCallID) WHERE c.CallID = iNewCallID;
+        UPDATE SCCalls c SET c.CallNumber = CONCAT('SC', 1000 + iNewCallID) WHERE c.CallID = iNewCallID;
     END IF;
     SELECT iNewCallID AS CallID;
 END //
