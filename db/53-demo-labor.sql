@@ -25,13 +25,12 @@ INSERT INTO SCLaborRates (LaborRateID, ActivityCodeID, LaborRate, OvertimeRate, 
     (1300, NULL, 80, 120, 40),
     (1301, 1302, 60, 90, 0);
 
--- Activity codes of service work (category 1) and of phone support (category 1300, the quick
--- labor page's).
+-- Activity codes of service work (category 1; installation is the workflow's INSTALL, 1100) and
+-- of phone support (category 1300, the quick labor page's).
 INSERT INTO PRActivityCodeCategories (ActivityCodeCategoryID, ActivityCodeCategory, Description, Active, UseInServiceCalls, UseInTimeCardEntry, PaidTime, Billable, WorkTime) VALUES
     (1300, 'PHONE', 'Phone support', 1, 1, 1, 1, 1, 1);
 INSERT INTO PRActivityCodes (ActivityCodeID, ActivityCode, Description, Active, ActivityCodeCategoryID) VALUES
     (1300, 'REPAIR', 'Repair on site', 1, 1),
-    (1301, 'INSTALL', 'Installation', 1, 1),
     (1302, 'PHONE', 'Phone support', 1, 1300),
     (1303, 'REMOTE', 'Remote session', 1, 1300);
 

@@ -258,13 +258,13 @@ namespace RemoteTech.Tests
             using (var r = Tech2Request("http://localhost/online/plaboredit.aspx?ID=1301&CallID=1301"))
             {
                 plaboredit page = EditPage(r, 1301);
-                Field<DropDownList>(page, "ddlActivityCode").SelectedValue = "1301";
+                Field<DropDownList>(page, "ddlActivityCode").SelectedValue = "1100";
                 Field<TextBox>(page, "txtDeparture").Text = Globals.Environment.Format.DateTime(At(2, 12));
                 Field<TextBox>(page, "txtOdoEnd").Text = "125";
                 Call(page, "btnOK_Click", null, EventArgs.Empty);
 
                 Assert.EndsWith("plabor.aspx?CallID=1301", r.Context.Response.RedirectLocation);
-                Assert.Equal("1301/3/25/240", Labor(1301, "ActivityCodeID, LaborHours, Mileage, Amount"));
+                Assert.Equal("1100/3/25/240", Labor(1301, "ActivityCodeID, LaborHours, Mileage, Amount"));
                 Assert.Equal("380/40", Report(1301));
             }
         }
