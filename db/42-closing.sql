@@ -172,7 +172,8 @@ END //
 -- Creates a call (SCCalls) and returns its CallID as the first column. A follow-up of ParentCallID
 -- takes the parent's work order, contract and bill code and the parent's number with the next
 -- "-n" suffix, another call SC + (1000 + id) as RT_SCInsertServiceCall numbers them; CallOrder -1
--- places the call after the technician's open calls.
+-- places the call after the technician's open calls. A call made on hold (OnHoldCode) gets its
+-- open hold row, as WebApp_CallHoldSet gives one.
 CREATE PROCEDURE RT_ServiceCallInsert(
     IN ParentCallID INT,
     IN EstStartDate DATETIME,
@@ -233,6 +234,9 @@ BEGIN
         PriorityID, iContractID, iBillCodeID, AddressStreet, AddressCity, AddressState, AddressZip,
         AddressCountry, Notes);
     SET iNewCallID = LAST_INSERT_ID();
+    IF OnHoldCode IS NOT NULL THEN
+        INSERT INTO SCQReportHolds (CallID, OnHoldCodeID, SetTime, SetByUser) VALUES (iNewCallID, OnHoldCode, NOW(), UserID);
+    END IF;
     IF sNumber IS NULL THEN
         UPDATE SCCalls c SET c.CallNumber = CONCAT('SC', 1000 + iNewCallID) WHERE c.CallID = iNewCallID;
     END IF;
