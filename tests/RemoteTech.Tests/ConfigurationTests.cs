@@ -22,17 +22,23 @@ namespace RemoteTech.Tests
         private const string Option = "SendEmailIfNoMessagingDevice";
         private const string OtherOption = "MessageTechTriggeringEvent";
 
+        // The global values as the demo data sets them (db/51-demo-workflow.sql turns OtherOption
+        // on for the workflow's messages), put back after each test.
+        private readonly Dictionary<string, string> found = new Dictionary<string, string>();
+
         public ConfigurationTests()
         {
             TestDb.ConfigureAppSettings();
             TestWeb.SignedIn("tech1", Tech1);
             Globals.Environment.OpenPageConnection();
+            foreach (string name in new[] { Option, OtherOption })
+                found[name] = Connection.GetSingleDBValueNZString("SELECT Value FROM RTFeatureOptions WHERE RTFeatureID = " + (int)Feature + " AND TechnicianID IS NULL AND Name = '" + name + "'");
         }
 
         public void Dispose()
         {
             Connection.Execute("DELETE FROM RTFeatureOptions WHERE RTFeatureID = " + (int)Feature + " AND TechnicianID = " + Tech1);
-            Configuration.SaveFeatureOptions(Feature, 0, new Dictionary<string, string> { { Option, "0" }, { OtherOption, "0" } });
+            Configuration.SaveFeatureOptions(Feature, 0, found);
             Globals.Environment.ClosePageConnection();
         }
 
@@ -48,7 +54,7 @@ namespace RemoteTech.Tests
             Assert.Equal("0", Configuration.GetOption(0, Feature, Option));
             Assert.True(overridden);
             Assert.Equal("1", options[Option]);
-            Assert.Equal("0", options[OtherOption]);
+            Assert.Equal(found[OtherOption], options[OtherOption]);
 
             Configuration.ClearFeatureOptions(Feature, Tech1);
             Configuration.LoadFeatureOptions(Feature, Tech1, out options, out overridden);
