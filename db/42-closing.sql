@@ -139,7 +139,8 @@ BEGIN
 END //
 
 -- Recomputes the whole report of the call: labor and travel, materials and meters (each by its
--- own procedure), the response time (call date to the first arrival) and the close date.
+-- own procedure), the response time (call date, or the response override date a hold's release
+-- sets, to the first arrival after it) and the close date.
 CREATE PROCEDURE RT_CallCalcReport(
     IN CallID INT)
 BEGIN
@@ -150,9 +151,9 @@ BEGIN
     UPDATE SCQReports q
         INNER JOIN SCCalls c ON c.CallID = q.CallID
     SET q.ResponseHours = (
-            SELECT COALESCE(TIMESTAMPDIFF(MINUTE, c.Date, MIN(l.ArrivalDate)) / 60.0, 0)
+            SELECT COALESCE(TIMESTAMPDIFF(MINUTE, COALESCE(c.ResponseCalcOverrideDate, c.Date), MIN(l.ArrivalDate)) / 60.0, 0)
             FROM SCQReportLabors l
-            WHERE l.CallID = q.CallID AND l.ArrivalDate IS NOT NULL),
+            WHERE l.CallID = q.CallID AND l.ArrivalDate >= COALESCE(c.ResponseCalcOverrideDate, c.Date)),
         q.CloseDate = COALESCE(c.CloseDate, q.CloseDate),
         q.LastUpdate = NOW()
     WHERE q.CallID = CallID;
@@ -170,7 +171,9 @@ END //
 
 -- Creates a call (SCCalls) and returns its CallID as the first column. A follow-up of ParentCallID
 -- takes the parent's work order, contract and bill code and the parent's number with the next
--- "-n" suffix; CallOrder -1 places the call after the technician's open calls.
+-- "-n" suffix, another call SC + (1000 + id) as RT_SCInsertServiceCall numbers them; CallOrder -1
+-- places the call after the technician's open calls. A call made on hold (OnHoldCode) gets its
+-- open hold row, as WebApp_CallHoldSet gives one.
 CREATE PROCEDURE RT_ServiceCallInsert(
     IN ParentCallID INT,
     IN EstStartDate DATETIME,
@@ -231,8 +234,11 @@ BEGIN
         PriorityID, iContractID, iBillCodeID, AddressStreet, AddressCity, AddressState, AddressZip,
         AddressCountry, Notes);
     SET iNewCallID = LAST_INSERT_ID();
+    IF OnHoldCode IS NOT NULL THEN
+        INSERT INTO SCQReportHolds (CallID, OnHoldCodeID, SetTime, SetByUser) VALUES (iNewCallID, OnHoldCode, NOW(), UserID);
+    END IF;
     IF sNumber IS NULL THEN
-        UPDATE SCCalls c SET c.CallNumber = CONCAT('SC', iNewCallID) WHERE c.CallID = iNewCallID;
+        UPDATE SCCalls c SET c.CallNumber = CONCAT('SC', 1000 + iNewCallID) WHERE c.CallID = iNewCallID;
     END IF;
     SELECT iNewCallID AS CallID;
 END //

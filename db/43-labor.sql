@@ -147,7 +147,7 @@ BEGIN
 END //
 
 -- Dispatches the technician to the call: any dispatch the technician still holds is ended (its
--- call goes back to pending when nobody else is dispatched to it), a new SCDispatches row, the
+-- call goes back to scheduled or pending, as on undispatch, when nobody else is dispatched to it), a new SCDispatches row, the
 -- call's status D, and a new labor row (ID from the SCQReportLabors counter, as GetCounter
 -- hands them out) with the dispatch time, the call type's activity code and the dispatch it
 -- belongs to; its ID comes back in ReportLaborID.
@@ -163,7 +163,7 @@ BEGIN
     DECLARE iActivityCodeID INT;
 
     UPDATE SCCalls c
-    SET c.Status = 'P', c.LastUpdate = NOW(), c.UpdatorID = UserID
+    SET c.Status = IF(c.EstStartDate IS NULL, 'P', 'S'), c.LastUpdate = NOW(), c.UpdatorID = UserID
     WHERE c.Status = 'D' AND c.CallID <> CallID
         AND c.CallID IN (SELECT d.CallID FROM SCDispatches d WHERE d.TechnicianID = TechnicianID)
         AND NOT EXISTS (SELECT 1 FROM SCDispatches o
@@ -205,7 +205,7 @@ END //
 
 -- Records the technician's arrival on the labor row (again on a re-arrival): the arrival time,
 -- travel hours to be recalculated, and the report's response hours from the call's received time
--- to its first arrival. The row is then priced.
+-- (or the response override date a hold's release sets) to its first arrival after it. The row is then priced.
 CREATE PROCEDURE RT_ArriveCall(
     IN UserID VARCHAR(50),
     IN CallID INT,
@@ -222,9 +222,9 @@ BEGIN
     CALL RT_SCCallCalcReportLabors(CallID);
 
     UPDATE SCQReports q
-    SET q.ResponseHours = (SELECT TIMESTAMPDIFF(SECOND, c.Date, MIN(l.ArrivalDate)) / 3600.0
+    SET q.ResponseHours = (SELECT TIMESTAMPDIFF(SECOND, COALESCE(c.ResponseCalcOverrideDate, c.Date), MIN(l.ArrivalDate)) / 3600.0
                            FROM SCCalls c INNER JOIN SCQReportLabors l ON l.CallID = c.CallID
-                           WHERE c.CallID = CallID AND l.ArrivalDate IS NOT NULL)
+                           WHERE c.CallID = CallID AND l.ArrivalDate >= COALESCE(c.ResponseCalcOverrideDate, c.Date))
     WHERE q.CallID = CallID;
 END //
 

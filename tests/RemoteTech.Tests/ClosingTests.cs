@@ -135,10 +135,10 @@ namespace RemoteTech.Tests
         }
 
         // Call 1202 lacks the reading its required meter needs on service calls; on a call type
-        // whose readings may be bypassed (1200) the same call may be closed, with a warning.
+        // whose readings may be bypassed (1100) the same call may be closed, with a warning.
         [Theory]
         [InlineData(1, "errors", "Required meter readings are missing and can not be bypassed")]
-        [InlineData(1200, "warnings", "REQUIRED_METER_READINGS_ARE_BEING_BYPASSED_ON_THIS_CALL")]
+        [InlineData(1100, "warnings", "REQUIRED_METER_READINGS_ARE_BEING_BYPASSED_ON_THIS_CALL")]
         public void CheckCloseStatus_RequiredMeterMissing_IsAnErrorUnlessTheCallTypeBypassesIt(int callTypeID, string list, string message)
         {
             using (var r = Request())
@@ -191,13 +191,13 @@ namespace RemoteTech.Tests
                 try
                 {
                     CompleteInfo info = Info("inc", Signature);
-                    info.IncompleteCodeID = 1200;
+                    info.IncompleteCodeID = 1000;
                     info.IncompleteRemarks = "Feed roller worn";
                     info.IncompleteMaterials.Add(new CallMaterialInfo { ItemID = 3, Item = "ROLLER-X", Quantity = 1, DeliveryMethodID = 1, Notes = "" });
                     Dictionary<string, object> result = r.Controller<CallsController>().Complete(1201, info);
 
                     Assert.Equal("OKB", ((Call)result["Call"]).Status.Trim());
-                    Assert.Equal("1200|Feed roller worn", ReadString("SELECT CONCAT(IncompleteCodeID, '|', IncompleteDescription) FROM SCQReports WHERE CallID = 1201"));
+                    Assert.Equal("1000|Feed roller worn", ReadString("SELECT CONCAT(IncompleteCodeID, '|', IncompleteDescription) FROM SCQReports WHERE CallID = 1201"));
                     string followUp = ReadString("SELECT CallID FROM SCCalls WHERE RescheduledCallID = 1201");
                     Assert.Equal("SC1201-1|H|2|Feed roller worn - Feeder noise", ReadString("SELECT CONCAT(CallNumber, '|', Status, '|', OnHoldCodeID, '|', Description) FROM SCCalls WHERE CallID = " + followUp));
                     Assert.Equal("3|1|2", ReadString("SELECT CONCAT(ItemID, '|', Quantity, '|', UsageStatusID) FROM SCQReportMaterials WHERE CallID = " + followUp));
