@@ -683,6 +683,7 @@ CREATE VIEW VWTestFaxQueue AS
 -- Service: the open call's report (SCQ*), invoiced (SCR*) and historical (SCH*) reports
 -- ---------------------------------------------------------------------------------------------
 
+-- A report row starts with zero totals and response hours, whoever makes it.
 CREATE TABLE SCQReports (
     CallID INT NOT NULL PRIMARY KEY,
     ContractID INT NULL,
@@ -693,12 +694,12 @@ CREATE TABLE SCQReports (
     MeterActual DOUBLE NULL,
     MeterOverride TINYINT(1) NOT NULL DEFAULT 0,
     CopyCredits DOUBLE NOT NULL DEFAULT 0,
-    TravelAmount DOUBLE NULL,
-    LaborAmount DOUBLE NULL,
-    MaterialAmount DOUBLE NULL,
-    MiscAmount DOUBLE NULL,
-    Tax DOUBLE NULL,
-    ResponseHours DOUBLE NULL,
+    TravelAmount DOUBLE NULL DEFAULT 0,
+    LaborAmount DOUBLE NULL DEFAULT 0,
+    MaterialAmount DOUBLE NULL DEFAULT 0,
+    MiscAmount DOUBLE NULL DEFAULT 0,
+    Tax DOUBLE NULL DEFAULT 0,
+    ResponseHours DOUBLE NULL DEFAULT 0,
     DelayCodeID INT NULL,
     IncompleteCodeID INT NULL,
     IncompleteDescription VARCHAR(255) NULL,

@@ -146,7 +146,8 @@ END //
 -- number EquipModel, EquipSN; EquipCreate = create the equipment when invoicing). The customer,
 -- location and address come from the equipment or the location; the contract covering the
 -- equipment gives the bill code (else the equipment's own). Call type: CallTypeID, else the
--- first active type; priority: the lowest ranked one. Numbers: SC/WO + (1000 + id).
+-- first active type; priority: the lowest ranked one. Numbers: SC/WO + (1000 + id). The call gets
+-- its report row (RT_CallEnsureReportRow).
 CREATE PROCEDURE RT_SCInsertServiceCall(
     IN CallDate DATETIME,
     IN EquipmentID INT,
@@ -231,6 +232,7 @@ BEGIN
         sStreet, sCity, sState, sZip, sCountry);
     SET CallID = LAST_INSERT_ID();
     UPDATE SCCalls c SET c.CallNumber = CONCAT('SC', 1000 + c.CallID) WHERE c.CallID = CallID;
+    CALL RT_CallEnsureReportRow(CallID);
 END //
 
 -- The e-mails and text messages for an event of the call (EventTypeID =
@@ -296,7 +298,9 @@ END //
 -- contract covering it and its bill code, else the equipment's bill code; the report's meter
 -- values and readings of the old equipment are dropped); or the item ItemID serviced at
 -- LocationID; or unknown equipment (UnknownDesc, UnknownModelID, UnknownSN, UnknownEquipCreate)
--- at LocationID. Without equipment the call has no contract and keeps its bill code.
+-- at LocationID. Without equipment the call has no contract and keeps its bill code. The call's
+-- address is then its location's (the equipment's own address first), as RT_SCInsertServiceCall
+-- fills it.
 CREATE PROCEDURE WebApp_ChangeServiceableEntity(
     IN CallID INT,
     IN EquipmentID INT,
@@ -349,6 +353,12 @@ BEGIN
             c.ContractID = NULL, c.LastUpdate = NOW()
         WHERE c.CallID = CallID;
     END IF;
+    UPDATE SCCalls c
+        INNER JOIN ARCustomers l ON l.CustomerID = c.LocationID
+        LEFT JOIN SCEquipments e ON e.EquipmentID = c.EquipmentID
+    SET c.AddressStreet = COALESCE(e.Address, l.Address), c.AddressCity = COALESCE(e.City, l.City),
+        c.AddressState = COALESCE(e.State, l.State), c.AddressZip = COALESCE(e.Zip, l.Zip), c.AddressCountry = l.Country
+    WHERE c.CallID = CallID;
 
     UPDATE SCQReports r
         INNER JOIN SCCalls c ON c.CallID = r.CallID
@@ -419,13 +429,13 @@ END //
 
 -- Recomputes the response time of the call: the report's ResponseHours from the call date (or
 -- the response override date, set when a hold's release restarts the count) to the first
--- arrival, and the date of this calculation.
+-- arrival (0 before any), and the date of this calculation.
 CREATE PROCEDURE SC_CallUpdateResponseTime(
     IN CallID INT)
 BEGIN
     UPDATE SCQReports r
         INNER JOIN SCCalls c ON c.CallID = r.CallID
-    SET r.ResponseHours = (SELECT TIMESTAMPDIFF(MINUTE, COALESCE(c.ResponseCalcOverrideDate, c.Date), MIN(l.ArrivalDate)) / 60.0
+    SET r.ResponseHours = (SELECT COALESCE(TIMESTAMPDIFF(MINUTE, COALESCE(c.ResponseCalcOverrideDate, c.Date), MIN(l.ArrivalDate)) / 60.0, 0)
                            FROM SCQReportLabors l
                            WHERE l.CallID = c.CallID AND l.ArrivalDate >= COALESCE(c.ResponseCalcOverrideDate, c.Date))
     WHERE r.CallID = CallID;

@@ -173,7 +173,7 @@ END //
 -- takes the parent's work order, contract and bill code and the parent's number with the next
 -- "-n" suffix, another call SC + (1000 + id) as RT_SCInsertServiceCall numbers them; CallOrder -1
 -- places the call after the technician's open calls. A call made on hold (OnHoldCode) gets its
--- open hold row, as WebApp_CallHoldSet gives one.
+-- open hold row, as WebApp_CallHoldSet gives one; every call gets its report row.
 CREATE PROCEDURE RT_ServiceCallInsert(
     IN ParentCallID INT,
     IN EstStartDate DATETIME,
@@ -240,6 +240,7 @@ BEGIN
     IF sNumber IS NULL THEN
         UPDATE SCCalls c SET c.CallNumber = CONCAT('SC', 1000 + iNewCallID) WHERE c.CallID = iNewCallID;
     END IF;
+    CALL RT_CallEnsureReportRow(iNewCallID);
     SELECT iNewCallID AS CallID;
 END //
 

@@ -103,7 +103,7 @@ END //
 -- not set, mileage from the odometers, the rates of the row's activity code (SCLaborRates, else
 -- the default row), Amount = regular x rate + overtime x overtime rate, TravelAmount = travel x
 -- travel rate. Then the report's LaborAmount and TravelAmount are the sums over all labor rows of
--- the call (the SCQReports row is created when missing).
+-- the call (RT_CallEnsureReportRow makes the report row when missing).
 CREATE PROCEDURE RT_SCCallCalcReportLabors(
     IN vi_CallID INT)
 BEGIN
@@ -134,10 +134,7 @@ BEGIN
         l.TravelAmount = ROUND(COALESCE(l.TravelHours, 0) * l.TravelRate, 2)
     WHERE l.CallID = vi_CallID AND l.RecalcNeeded = 1;
 
-    INSERT INTO SCQReports (CallID, LaborAmount, TravelAmount, LastUpdate)
-    SELECT c.CallID, 0, 0, NOW() FROM SCCalls c
-    WHERE c.CallID = vi_CallID
-        AND NOT EXISTS (SELECT 1 FROM SCQReports q WHERE q.CallID = vi_CallID);
+    CALL RT_CallEnsureReportRow(vi_CallID);
 
     UPDATE SCQReports q
     SET q.LaborAmount = COALESCE((SELECT SUM(l.Amount) FROM SCQReportLabors l WHERE l.CallID = vi_CallID), 0),

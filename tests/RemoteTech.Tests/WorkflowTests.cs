@@ -76,6 +76,47 @@ namespace RemoteTech.Tests
             }
         }
 
+        private static int NewCall(TechRequest r, int equipmentID) =>
+            r.Controller<CallsController>().NewCall(new prirorel.RemoteTechObj.Call
+            {
+                CallDate = DateTime.UtcNow.AddHours(-3), EquipmentID = equipmentID, LocationID = 2, Caller = "Bea Desk", Description = "Report row", CallTypeID = 1100
+            });
+
+        /// <summary>A new call has its report row with zero totals: the standard adjustment of
+        /// customer Beta is stored on the first save, and the call is dispatched and read.</summary>
+        [Fact]
+        public void NewCallHasItsReportFromTheStart()
+        {
+            using (var r = new TechRequest())
+            {
+                var calls = r.Controller<CallsController>();
+                int id = NewCall(r, 1100);
+
+                calls.UpdateMisc(id, new prirorel.RemoteTechObj.Call { UseStandardAdjustment = true, MiscAmount = new CurrencyAmount() });
+                Assert.Equal("Service surcharge|5", ReadString($"SELECT CONCAT(MiscDescription, '|', MiscAmount) FROM SCQReports WHERE CallID = {id}"));
+
+                calls.Dispatch(id, new CallsController.TimeAndOdometer { Time = DateTime.Now.AddMinutes(-30), Odometer = 8800 });
+                Assert.Equal("D", calls.GetHeader(id).Status);
+                Assert.Equal(5m, calls.Get(id).MiscAmount.HomeAmount);
+            }
+        }
+
+        /// <summary>A call whose only labor comes from the labor pages (SBL_Call.AddLabor) can be
+        /// checked for closing.</summary>
+        [Fact]
+        public void CallWithPageLaborIsCheckedForClosing()
+        {
+            using (var r = new TechRequest())
+            {
+                int id = NewCall(r, 1);
+                new prirorel.ServerBLObjects.SBL_Call().AddLabor(id, DateTime.Now.AddHours(-2), DateTime.Now.AddHours(-2), DateTime.Now.AddHours(-1), 0, "", "");
+
+                object status = r.Controller<CallsController>().CheckCloseStatus(id);
+
+                Assert.Empty((string[])status.GetType().GetProperty("errors").GetValue(status));
+            }
+        }
+
         /// <summary>B5: the six edits of the call details, UpdateMisc with the standard adjustment.</summary>
         [Fact]
         public void UpdatesChangeTheCallAndItsEquipment()
@@ -137,6 +178,8 @@ namespace RemoteTech.Tests
                 Assert.Equal($"{expectedEquipmentID}|{expectedItemID}|{expectedContractID}|{expectedBillCodeID}|{unknown}",
                     ReadString($"SELECT CONCAT(COALESCE(EquipmentID, 0), '|', COALESCE(ItemID, 0), '|', COALESCE(ContractID, 0), '|', COALESCE(BillCodeID, 0), '|', COALESCE(EquipDescription, '')) FROM SCCalls WHERE CallID = {Call}"));
                 Assert.Equal(expectedBillCodeID, ReadInt($"SELECT BillCodeID FROM SCQReports WHERE CallID = {Call}"));
+                // The call's address is the new location's (the Beta call was at 9 Mill Road).
+                Assert.Equal("1 Main Street, Floor 2", ReadString($"SELECT AddressStreet FROM SCCalls WHERE CallID = {Call}"));
             }
         }
 
