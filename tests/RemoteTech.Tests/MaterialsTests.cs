@@ -161,6 +161,7 @@ namespace RemoteTech.Tests
                 Assert.Equal("", Substatus("LSR1402"));
                 Assert.Equal(0, Allocated(1400, 2));
                 Assert.Equal(2, SBL_Inventory.CheckTechSerializedInventory(1, 1400, "LSR1402", 2));
+                Assert.Equal(0, MaterialAmount(2));
             }
         }
 

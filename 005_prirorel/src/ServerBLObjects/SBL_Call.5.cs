@@ -725,6 +725,13 @@ SELECT mat.SerialNumber, mat.ItemID, call.CallNumber
                     #endregion
                 }
 
+                //Recalculate report materials values
+                (new prirorel.SynchObjects.Synch_Material()
+                {
+                    CallID = iCallID,
+                    UserID = Globals.Environment.User
+                }).CalcReportMaterials();
+
                 Connection.CommitTrans("SBL_Call.RemoveItem()");
             }
             catch
