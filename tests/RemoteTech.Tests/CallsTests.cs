@@ -307,6 +307,14 @@ namespace RemoteTech.Tests
                 Assert.True(B("btnCreateCall").Visible);
                 Assert.False(B("btnTimeEntry").Visible);
                 Assert.True(B("btnPartsLookup").Visible);
+
+                if (admin)
+                {
+                    // The Admin button leads to a page of online/ as this host's case-sensitive file names have it.
+                    TestWeb.Call(page, "btnAdmin_Click", null, EventArgs.Empty);
+                    string target = r.Context.Response.RedirectLocation.Split('/').Last();
+                    Assert.True(File.Exists(Path.Combine(TestWeb.WebRoot(), "online", target)), target);
+                }
             }
         }
 

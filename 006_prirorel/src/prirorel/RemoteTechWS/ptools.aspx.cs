@@ -171,7 +171,7 @@ namespace prirorel.RemoteTechWS
         [System.Reflection.Obfuscation(Feature="renaming", Exclude=true, StripAfterObfuscation=true)]
         protected void btnAdmin_Click(object sender, System.EventArgs e)
         {
-            Globals.Environment.Redirect("adminpage.aspx");
+            Globals.Environment.Redirect("AdminPage.aspx");
         }
 
         [System.Reflection.Obfuscation(Feature="renaming", Exclude=true, StripAfterObfuscation=true)]
