@@ -70,6 +70,16 @@ namespace RemoteTech.Tests
 
         private static void Click(Page page, string handler) => Call(page, handler, page, EventArgs.Empty);
 
+        /// <summary>A handler run as the host runs it: Response.End (Redirect(url, true)) aborts the
+        /// request's thread, whose abort ends here.</summary>
+        private static void ClickAsHosted(Page page, string handler)
+        {
+            Call(HttpContext.Current, "BeginTimeoutPossible");
+            try { Click(page, handler); }
+            catch (System.Reflection.TargetInvocationException e) when (e.InnerException is System.Threading.ThreadAbortException) { System.Threading.Thread.ResetAbort(); }
+            finally { Call(HttpContext.Current, "EndTimeoutPossible"); }
+        }
+
         private static DataTable Rows(pListControl list) => (DataTable)list.Data;
 
         private static string RedirectLocation => HttpContext.Current.Response.RedirectLocation;
@@ -312,7 +322,7 @@ namespace RemoteTech.Tests
 
                 Field<DropDownList>(page, "ddlActivityCode").SelectedValue = "1700";
                 Field<TextBox>(page, "txtDescription").Text = "Phone calls";
-                Click(page, "btnUpdate_Click");
+                ClickAsHosted(page, "btnUpdate_Click");
 
                 Assert.Equal(1, ReadInt($"SELECT COUNT(*) FROM PRTimeCardTempEntries e JOIN PRTimecardDays d ON d.TimecardID = e.TimeCardID AND d.Day = e.Day WHERE d.DayID = {GapDayID} AND e.Description = 'Phone calls' AND TIME(e.TimeIn) = '12:00' AND TIME(e.TimeOut) = '12:30'"));
                 Assert.Equal(1, ReadInt("SELECT COUNT(*) FROM SCDispatches WHERE TechnicianID = 2 AND CallID = 1"));

@@ -167,11 +167,11 @@ namespace prirorel.RemoteTechWS
                     call.Dispatch(this.CallID, Globals.Environment.TranslateToSQLServer(this._dtDispatchTime), Globals.Environment.AgentID);
                     if (Globals.Configuration.GetOption(Globals.Constants.RTFeatures.PopupOdometers, "Enabled") == "1")
                     {
-                        Response.Redirect("../calldetails/#/odo/" + this.CallID + "?t=start");
+                        Response.Redirect("../calldetails/#/odo/" + this.CallID + "?t=start", false);
                     }
                     else
                     {
-                        Response.Redirect("../calldetails/#/" + this.CallID);
+                        Response.Redirect("../calldetails/#/" + this.CallID, false);
                     }
                 }
             }
