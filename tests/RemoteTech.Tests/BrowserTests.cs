@@ -77,6 +77,13 @@ namespace RemoteTech.Tests
         }
 
         [Fact]
+        public void HomeServesTheCallDetailsPage()
+        {
+            Assert.Equal(HttpStatusCode.OK, Send(HttpMethod.Get, "/Home/CallDetails").StatusCode);
+            Assert.Contains("calldetails/#/", _page);
+        }
+
+        [Fact]
         public void EmailSettingsAreSavedAndTheTestMessageArrives()
         {
             SignInAsAdmin();

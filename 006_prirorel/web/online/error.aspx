@@ -8,6 +8,7 @@
 <body>
     <form id="form1" runat="server">
         <rt:pTitlebar ID="PTitlebar1" runat="server" />
+        <p>The call could not be opened.</p>
         <p><a href="../calldetails/#/">&lt;&lt; Calls</a></p>
     </form>
 </body>
