@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Specialized;
 using System.Data;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Web;
+using System.Web.SessionState;
+using System.Web.UI;
+using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using prirorel.RemoteTechWS;
 using prirorel.ServerBLObjects;
@@ -184,6 +188,65 @@ namespace RemoteTech.Tests
                 Assert.Equal(1, ReadInt("SELECT COUNT(*) FROM ICRequests WHERE AgentID = 2 AND Remarks = 'For the X100 service'"));
                 Assert.Equal(3.0, DG.DB.Connection.GetSingleDBValueNZDouble(
                     "SELECT SUM(d.Quantity) FROM ICRequestDetails d INNER JOIN ICRequests q ON q.RequestID = d.RequestID WHERE q.AgentID = 2 AND d.BinID = 2 AND d.ItemID IN (1500, 1501)"));
+            }
+        }
+
+        /// <summary>
+        /// One request of the stock request page through its whole cycle (Page.ProcessRequest) on
+        /// the session: a POST of these fields, a GET when there are none. The controls stand in
+        /// the form as the markup places them, their handlers wired as it wires them (both Add
+        /// buttons to btnAddPart_Click), and event validation is off as in Web.config.
+        /// </summary>
+        private static pinventoryrequest RequestCycle(IHttpSessionState session, string url, params (string Name, string Value)[] form)
+        {
+            var context = new HttpContext(new HttpRequest("", url, new Uri(url).Query.TrimStart('?')), new HttpResponse(new StringWriter()));
+            HttpContext.Current = context;
+            SessionStateUtility.AddHttpSessionStateToContext(context, session);
+            if (form.Length > 0)
+            {
+                typeof(HttpRequest).GetField("http_method", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(context.Request, "POST");
+                Post(context, form);
+            }
+            var page = new pinventoryrequest { EnableEventValidation = false };
+            var html = new HtmlForm { ID = "form1" };
+            page.Controls.Add(html);
+            foreach (FieldInfo field in typeof(pinventoryrequest).GetFields(BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (typeof(Control).IsAssignableFrom(field.FieldType) && field.FieldType != typeof(pTitlebar))
+                {
+                    Control control = field.Name == "form1" ? html : (Control)Activator.CreateInstance(field.FieldType);
+                    field.SetValue(page, control);
+                    if (control == html)
+                        continue;
+                    control.ID = field.Name;
+                    html.Controls.Add(control);
+                    if (control is Button button)
+                        button.Click += (sender, e) => Call(page, field.Name == "btnAddPart2" ? "btnAddPart_Click" : field.Name + "_Click", sender, e);
+                }
+            page.ProcessRequest(context);
+            return page;
+        }
+
+        /// <summary>I3: the lines listed before the trip through Find part are there on the return
+        /// (GET with fp, read as a postback) and are saved.</summary>
+        [Fact]
+        public void StockRequestKeepsItsLinesOverTheTripToFindPart()
+        {
+            const string Url = "http://localhost/online/pinventoryrequest.aspx";
+            HttpContext signedIn = SignedIn("tech1", 2, Url);
+            DesktopBrowser(signedIn);
+            var session = (IHttpSessionState)typeof(HttpSessionState).GetField("container", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(signedIn.Session);
+
+            RequestCycle(session, Url, ("__VIEWSTATE", ""), ("txtNeededPart", "TONER-X"), ("txtQty", "3"), ("btnAddPart", "Add"));
+            RequestCycle(session, Url, ("__VIEWSTATE", ""), ("txtRemarks", "For the X100 service"), ("btnFindPart", "Find"));
+            pinventoryrequest back = RequestCycle(session, Url + "?fp=DRUM-X");
+
+            Assert.Equal(new[] { "TONER-X (3)" }, Field<ListBox2>(back, "lstPartsNeeded").Items.Cast<ListItem>().Select(i => i.Text));
+            Assert.Equal("DRUM-X|For the X100 service", Field<TextBox>(back, "txtNeededPart").Text + "|" + Field<TextBox>(back, "txtRemarks").Text);
+            using (var r = Tech())
+            {
+                Click(back, "btnOK_Click");
+                Assert.Equal(3.0, DG.DB.Connection.GetSingleDBValueNZDouble(
+                    "SELECT SUM(d.Quantity) FROM ICRequestDetails d INNER JOIN ICRequests q ON q.RequestID = d.RequestID WHERE q.AgentID = 2 AND q.Remarks = 'For the X100 service' AND d.ItemID = 2"));
             }
         }
 

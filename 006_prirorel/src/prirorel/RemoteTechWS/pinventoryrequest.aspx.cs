@@ -61,16 +61,18 @@ namespace prirorel.RemoteTechWS
 
         /// <summary>
         /// When returning from part search with "fp" on a GET, form values are read as a postback
-        /// so the restored view state is applied.
+        /// so the restored view state is applied. The base method runs either way: Mono's page
+        /// loads a saved view state only after it has run.
         /// </summary>
         protected override NameValueCollection DeterminePostBackMode()
         {
+            NameValueCollection postBack = base.DeterminePostBackMode();
             // Need to capture all form values even 
             // If querystring posted back
             if(fp!=null)
                 return Request.Form;
             else
-                return base.DeterminePostBackMode();
+                return postBack;
         }
 
         /// <summary>
