@@ -39,11 +39,30 @@ BEGIN
                 AND inv.SerialNumber = COALESCE(vs_SerialNumber, ''));
 END //
 
+-- The part of fnRT_BinQuantity that is not allocated to open calls, as the transfer pages count
+-- it: none of a serial number allocated to a call (ICSerialNumbers.Substatus 'A'), and of an
+-- item's standard stock at most its warehouse's unallocated quantity (StandardQty - Allocated).
+CREATE FUNCTION fnRT_BinUnallocatedQuantity(vi_ItemID INT, vi_BinID INT, vs_SerialNumber VARCHAR(50)) RETURNS DOUBLE
+    READS SQL DATA
+BEGIN
+    DECLARE dOnHand DOUBLE DEFAULT fnRT_BinQuantity(vi_ItemID, vi_BinID, vs_SerialNumber);
+    IF EXISTS (SELECT 1 FROM ICSerialNumbers s
+               WHERE s.ItemID = vi_ItemID AND s.SerialNumber = vs_SerialNumber AND s.Substatus = 'A') THEN
+        RETURN 0;
+    END IF;
+    RETURN LEAST(dOnHand, COALESCE((
+        SELECT GREATEST(w.StandardQty - w.Allocated, 0)
+        FROM ICBins b
+            INNER JOIN ICStockTypes st ON st.StockTypeID = b.StockTypeID AND st.StockType = 'Standard'
+            INNER JOIN ICItemWarehouses w ON w.WarehouseID = b.WarehouseID AND w.ItemID = vi_ItemID
+        WHERE b.BinID = vi_BinID), dOnHand));
+END //
+
 -- Adds an item line (Quantity units, or the one unit of SerialNumber for a serialized item) to
 -- the user's pending transfer from SourceBinID to DestinationBinID, creating the transfer on the
 -- first line; a further quantity of an item already on it is added to its line. The source bin
--- must hold the transfer's whole quantity of the item, and the pending transfer's bins must be
--- these two.
+-- must hold the transfer's whole quantity of the item unallocated, and the pending transfer's
+-- bins must be these two.
 CREATE PROCEDURE RT_TransferItemAdd(
     IN UserID VARCHAR(50),
     IN Item VARCHAR(50),
@@ -108,7 +127,7 @@ proc: BEGIN
         LEAVE proc;
     END IF;
 
-    SET dOnHand = fnRT_BinQuantity(iItemID, iSrcBinID, sSerial);
+    SET dOnHand = fnRT_BinUnallocatedQuantity(iItemID, iSrcBinID, sSerial);
     SET dPending = (SELECT COALESCE(SUM(ts.Quantity), 0) FROM ICQTransferSources ts
                     WHERE ts.QTransferID = iTransferID AND ts.ItemID = iItemID AND ts.SerialNumber = sSerial);
     IF bSerialized = 1 AND dOnHand <= 0 THEN
@@ -142,8 +161,9 @@ proc: BEGIN
 END //
 
 -- Changes a line of the user's pending transfer: with OldSerialNumber NULL the quantity of the
--- item's line (the source bin must hold it), else the serial number OldSerialNumber of the item
--- to NewSerialNumber (which must be in the source bin and not on the transfer yet).
+-- item's line (the source bin must hold it unallocated), else the serial number OldSerialNumber
+-- of the item to NewSerialNumber (which must be in the source bin, unallocated, and not on the
+-- transfer yet).
 CREATE PROCEDURE RT_TransferItemUpdate(
     IN UserID VARCHAR(50),
     IN Item VARCHAR(50),
@@ -182,7 +202,7 @@ proc: BEGIN
             SET ErrMessage = 'The quantity must be a positive value.';
             LEAVE proc;
         END IF;
-        SET dOnHand = fnRT_BinQuantity(iItemID, iSrcBinID, '');
+        SET dOnHand = fnRT_BinUnallocatedQuantity(iItemID, iSrcBinID, '');
         IF iQty > dOnHand THEN
             SET ErrMessage = CONCAT('The source bin holds only ', dOnHand, ' of item ', sItem, '.');
             LEAVE proc;
@@ -196,7 +216,7 @@ proc: BEGIN
             SET ErrMessage = CONCAT('Item ', sItem, ' is serialized: a serial number is required.');
             LEAVE proc;
         END IF;
-        IF fnRT_BinQuantity(iItemID, iSrcBinID, sNew) <= 0 THEN
+        IF fnRT_BinUnallocatedQuantity(iItemID, iSrcBinID, sNew) <= 0 THEN
             SET ErrMessage = CONCAT('Serial number ', sNew, ' of item ', sItem, ' is not in the source bin.');
             LEAVE proc;
         END IF;

@@ -470,6 +470,32 @@ namespace RemoteTech.Tests
                 Assert.Equal(0, ReadInt("SELECT COUNT(*) FROM ICQTransferSources"));
         }
 
+        /// <summary>I5/I6: stock allocated to open calls stays off a transfer from tech1's truck:
+        /// the serial number LSR1402 of call 2's line, and more TONER-X than the 3 of its 5 that
+        /// calls 1 and 1100 leave, whether added or updated.</summary>
+        [Fact]
+        public void AllocatedStockIsNotPutOnATransfer()
+        {
+            const string LaserRefused = "Serial number LSR1402 of item LASER-X is not in the source bin.";
+            const string TonerRefused = "The source bin holds only 3 of item TONER-X.";
+            using (var r = Tech())
+                Assert.Equal(LaserRefused, AlertOf(() => SBL_Inventory.AddTransferItemSerialized("LASER-X", "LSR1402", 2, 1500)));
+            using (var r = Tech())
+                Assert.Equal(TonerRefused, AlertOf(() => SBL_Inventory.AddTransferItem("TONER-X", 5, 2, 1500)));
+            using (var r = Tech())
+            {
+                SBL_Inventory.AddTransferItemSerialized("LASER-X", "LSR1400", 2, 1500);
+                Assert.Equal(LaserRefused, AlertOf(() => SBL_Inventory.UpdateTransferItemSerialized("LASER-X", "LSR1400", "LSR1402")));
+            }
+            using (var r = Tech())
+            {
+                SBL_Inventory.AddTransferItem("TONER-X", 3, 2, 1500);
+                Assert.Equal(TonerRefused, AlertOf(() => SBL_Inventory.UpdateTransferItem("TONER-X", 4)));
+            }
+            using (var r = Tech())
+                Assert.Equal(0, ReadInt("SELECT COUNT(*) FROM ICQTransferSources"));
+        }
+
         [Fact]
         public void SerializedItemWithoutItsSerialIsRefused()
         {
