@@ -31,12 +31,12 @@ INSERT INTO SCBillingPartsCoverageCodeServiceCodeOptions (PartsCoverageCodeID, S
 INSERT INTO SCBillingSupplyCoverageCodeServiceCodeOptions (SupplyCoverageCodeID, ServiceCodeID, IsAllowed) VALUES (1400, 2, 0);
 
 -- A second copier at the customer's location, and an exchange unit of the company's own stock
--- (customer 1400, a company customer).
+-- (customer 1400, a company customer, which is its own location).
 INSERT INTO ARCustomers (CustomerID, CustomerNumber, CustomerName, Address, City, State, Zip, Country, TermID, TerritoryID, CompanyCustomer) VALUES
     (1400, 'CO-STOCK', 'Demo company stock', '9 Depot Road', 'Springfield', 'IL', '62702', 'USA', 1, 1, 1);
 INSERT INTO SCEquipments (EquipmentID, EquipmentNumber, SerialNumber, ItemID, ModelID, CustomerID, LocationID, Location, Address, City, State, Zip, Contact, ContactPhone, TechnicianID, InstallDate, Active, BillCodeID) VALUES
     (1400, 'EQ1400', 'SN1400', 1, 1, 1, 2, 'Mail room', '1 Main Street, Floor 2', 'Springfield', 'IL', '62701', 'Ann Office', '555-0202', 2, DATE_SUB(CURDATE(), INTERVAL 2 YEAR), 1, 1),
-    (1401, 'EQ1401', 'SN1401', 1, 1, 1400, NULL, 'Depot shelf 3', '9 Depot Road', 'Springfield', 'IL', '62702', NULL, NULL, 2, NULL, 1, NULL);
+    (1401, 'EQ1401', 'SN1401', 1, 1, 1400, 1400, 'Depot shelf 3', '9 Depot Road', 'Springfield', 'IL', '62702', NULL, NULL, 2, NULL, 1, NULL);
 
 -- The move-order warehouse and bin that exchanged equipment goes to (registry Config\S/C).
 INSERT INTO ICWarehouses (WarehouseID, Warehouse, Description, BranchID, WarehouseTypeID) VALUES
@@ -47,8 +47,8 @@ INSERT INTO CoRegValues (KeyID, Name, Type, Value) VALUES
     (3, 'MoveOrderWarehouseID', 'I', '1400'),
     (3, 'MoveOrderBinID', 'I', '1400');
 
--- The customer's location keeps toner on site (its on-site warehouse), which tech1 may use on its
--- calls.
+-- The customer's location keeps toner on site (its on-site warehouse, counted in the item's
+-- total), which tech1 may use on its calls.
 INSERT INTO ICWarehouses (WarehouseID, Warehouse, Description, BranchID, WarehouseTypeID) VALUES
     (1401, 'ONSITE-ACME', 'Acme Offices on-site stock', 1, 1);
 INSERT INTO ICBins (BinID, Bin, Description, WarehouseID, StockTypeID) VALUES
@@ -57,6 +57,7 @@ UPDATE ARCustomers SET OnSiteWarehouseID = 1401 WHERE CustomerID = 2;
 INSERT INTO ICItemWarehouses (ItemID, WarehouseID, StandardQty) VALUES (2, 1401, 2);
 INSERT INTO ICInventory (LookupID, ItemID, WarehouseID, BinID, SerialNumber, Quantity) VALUES
     (1403, 2, 1401, 1401, '', 2);
+UPDATE ICItems SET StandardQty = StandardQty + 2 WHERE ItemID = 2;
 
 -- Call 2 already uses the laser unit LSR1402 from the truck (its serial number allocated).
 INSERT INTO SCQReportMaterials (CallID, DetailID, ItemID, Quantity, SerialNumber, UsageStatusID, BackOrdered, Description, UMID, UM, ConvFactor, Stocked, Price, PriceHome, Discount, Amount, AmountHome, SystemComputedPrice, Bill, CreatorID, CreateDate, UpdatorID, LastUpdate) VALUES

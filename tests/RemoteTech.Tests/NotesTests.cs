@@ -393,6 +393,28 @@ namespace RemoteTech.Tests
             }
         }
 
+        /// <summary>H3: the add page's first load, without an equipment number yet, shows an empty
+        /// form without an alert, and the move typed into it is added: the company's stock unit
+        /// EQ1401 (CO-STOCK), which the look-ups offer, from its own location.</summary>
+        [Fact]
+        public void H3_AddPageOpensEmptyAndAddsTheTypedMove()
+        {
+            using (var r = Tech(Online + "pCOEquipmentMoveDetailEdit.aspx?id=0&CustID=1&COID=1600"))
+            {
+                var page = r.Page<pCOEquipmentMoveDetailEdit>();
+                TestWeb.Call(page, "Page_Load", page, EventArgs.Empty);
+                Assert.Equal("", Alert(page));
+                Assert.Equal("||", TestWeb.Field<TextBox>(page, "txtEquipmentNumber").Text + "|" + TestWeb.Field<Label>(page, "lblItem").Text + "|" + TestWeb.Field<TextBox>(page, "txtDestinationLocation").Text);
+
+                TestWeb.Field<TextBox>(page, "txtEquipmentNumber").Text = "EQ1401";
+                TestWeb.Field<TextBox>(page, "txtDestinationLocation").Text = "C0001-01";
+                TestWeb.Call(page, "btnOK_Click", page, EventArgs.Empty);
+
+                Assert.Equal("pCOEquipmentMoveDetails.aspx?COID=1600&CustID=1", Redirected(r));
+                Assert.Equal(1, Rows("SELECT 1 FROM SHCOEquipmentMoveDetails WHERE ChangeOrderID = 1600 AND EquipmentID = 1401 AND SrcLocationID = 1400 AND DestLocationID = 2").Rows.Count);
+            }
+        }
+
         // ---- J2, J3: invoice requests, test fax --------------------------------------------
 
         [Fact]

@@ -200,15 +200,16 @@ namespace prirorel.RemoteTechWS
             if (! string.IsNullOrEmpty(_sLinkedEquipNumber))
                 move.LinkedEquipmentNumber = _sLinkedEquipNumber;
 
-            LocalizeControl(txtEquipmentNumber, move.EquipmentNumber);
-            LocalizeControl(lblItem, move.Item);
-            LocalizeControl(lblSerialNumber, move.SerialNumber);
-            LocalizeControl(lblSourceLocation, move.SrcLocationNumber);
-            LocalizeControl(lblSourceLocationRemarks, move.SrcLocationRemarks);
-            LocalizeControl(txtDestinationLocation, move.DestLocationNumber);
-            LocalizeControl(txtDestinationLocationRemarks, move.DestLocationRemarks);
+            // A new line's values that are not set yet (null) show as empty.
+            LocalizeControl(txtEquipmentNumber, move.EquipmentNumber ?? "");
+            LocalizeControl(lblItem, move.Item ?? "");
+            LocalizeControl(lblSerialNumber, move.SerialNumber ?? "");
+            LocalizeControl(lblSourceLocation, move.SrcLocationNumber ?? "");
+            LocalizeControl(lblSourceLocationRemarks, move.SrcLocationRemarks ?? "");
+            LocalizeControl(txtDestinationLocation, move.DestLocationNumber ?? "");
+            LocalizeControl(txtDestinationLocationRemarks, move.DestLocationRemarks ?? "");
             // Selects the linked equipment entry whose value or text matches the stored link.
-            LocalizeControl(ddlLinkedEquipmentNumber, move.LinkedEquipmentNumber);
+            LocalizeControl(ddlLinkedEquipmentNumber, move.LinkedEquipmentNumber ?? "");
         }
 
         [Obfuscation(Feature = "renaming", Exclude = true, StripAfterObfuscation = true)]
