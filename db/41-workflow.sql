@@ -37,11 +37,7 @@ CREATE PROCEDURE RT_CallEnsureReport(
     IN DelayCodeID INT,
     IN UserID VARCHAR(50))
 BEGIN
-    INSERT INTO SCQReports (CallID, ContractID, BillCodeID, TravelAmount, LaborAmount, MaterialAmount, MiscAmount, Tax, UpdatorID, LastUpdate)
-    SELECT c.CallID, c.ContractID, c.BillCodeID, 0, 0, 0, 0, 0, UserID, NOW()
-    FROM SCCalls c
-    WHERE c.CallID = CallID
-        AND NOT EXISTS (SELECT 1 FROM SCQReports r WHERE r.CallID = c.CallID);
+    CALL RT_CallEnsureReportRow(CallID);
 
     UPDATE SCQReports r
     SET r.IncompleteDescription = COALESCE(IncompleteDescription, ''),

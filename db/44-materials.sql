@@ -295,9 +295,7 @@ BEGIN
                         THEN m.Quantity * COALESCE(m.PriceHome, 0) * (1 - COALESCE(m.Discount, 0)) ELSE 0 END
     WHERE m.CallID = vi_CallID;
 
-    INSERT IGNORE INTO SCQReports (CallID, ContractID, BillCodeID, TravelAmount, LaborAmount,
-        MaterialAmount, MiscAmount, Tax, LastUpdate)
-    SELECT c.CallID, c.ContractID, c.BillCodeID, 0, 0, 0, 0, 0, NOW() FROM SCCalls c WHERE c.CallID = vi_CallID;
+    CALL RT_CallEnsureReportRow(vi_CallID);
 
     UPDATE SCQReports r
     SET r.MaterialAmount = COALESCE((SELECT SUM(m.AmountHome) FROM SCQReportMaterials m
