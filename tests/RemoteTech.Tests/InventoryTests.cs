@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Specialized;
 using System.Data;
-using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Web;
@@ -199,9 +198,7 @@ namespace RemoteTech.Tests
         /// </summary>
         private static pinventoryrequest RequestCycle(IHttpSessionState session, string url, params (string Name, string Value)[] form)
         {
-            var context = new HttpContext(new HttpRequest("", url, new Uri(url).Query.TrimStart('?')), new HttpResponse(new StringWriter()));
-            HttpContext.Current = context;
-            SessionStateUtility.AddHttpSessionStateToContext(context, session);
+            HttpContext context = NewRequest(url, session);
             if (form.Length > 0)
             {
                 typeof(HttpRequest).GetField("http_method", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(context.Request, "POST");

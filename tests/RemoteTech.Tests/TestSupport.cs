@@ -87,11 +87,12 @@ namespace RemoteTech.Tests
             AppDomain.CurrentDomain.SetData(".appVPath", "/");
         }
 
-        public static HttpContext NewRequest(string url = "http://localhost/online/pcalls.aspx")
+        /// <summary>A request with a new session, or with the session of an earlier request.</summary>
+        public static HttpContext NewRequest(string url = "http://localhost/online/pcalls.aspx", IHttpSessionState session = null)
         {
             var uri = new Uri(url);
             var context = new HttpContext(new HttpRequest("", url, uri.Query.TrimStart('?')), new HttpResponse(new StringWriter()));
-            var session = new HttpSessionStateContainer("test", new SessionStateItemCollection(), new HttpStaticObjectsCollection(),
+            session = session ?? new HttpSessionStateContainer("test", new SessionStateItemCollection(), new HttpStaticObjectsCollection(),
                 20, true, HttpCookieMode.UseCookies, SessionStateMode.InProc, false);
             SessionStateUtility.AddHttpSessionStateToContext(context, session);
             HttpContext.Current = context;
