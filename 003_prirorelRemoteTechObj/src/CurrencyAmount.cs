@@ -85,7 +85,7 @@ namespace prirorel.RemoteTechObj
                 {
                 if (!_minorunits.HasValue) LoadCurrencyData();
                 // If the lookup finds no row, _minorunits is still null at this point.
-                return _minorunits.Value;
+                return _minorunits ?? Globals.Environment.HomeMinorUnits;
                 }
             set { _minorunits = value; }
             }
