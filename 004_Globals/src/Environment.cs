@@ -714,9 +714,10 @@ namespace Globals
 
 		#region Getting, Updating and Authenticating User
 		/// <summary>
-		/// Static, so this flag is shared by all requests and holds whatever the last
-		/// OpenPageConnection call set.
+		/// Stored per thread, so this flag holds whatever the last OpenPageConnection call on
+		/// the request's thread set.
 		/// </summary>
+		[ThreadStatic]
 		private static bool _apiConnection;
 
 		public static void Logout(bool returnToCurrentUrl = false)
