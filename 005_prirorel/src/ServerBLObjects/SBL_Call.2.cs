@@ -669,12 +669,14 @@ WHERE c.CallID = [@CallID]");
                 // returned as -40.
                 dTotal *= ((iType & 2) > 0 ? -1 : 1);
                 dMiscAmount = dTotal;
+                Connection.CloseResults(oResults);
                 return true;
             }
             else
             {
                 dMiscAmount = 0;
                 sMiscDescription = "";
+                Connection.CloseResults(oResults);
                 return false;
             }
         }
