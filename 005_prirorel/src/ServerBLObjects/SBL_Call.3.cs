@@ -104,6 +104,7 @@ namespace prirorel.ServerBLObjects
                 calldata.MeterReadings[0] = loMeter;
 
             }
+            DGDB.Connection.CloseResults(loResults);
             //---   Materials.
             loSql.Reset();
             loSql.Append(@"
@@ -179,6 +180,7 @@ WHERE hm.ReportID = [@ReportID]");
                     loResults.MoveNext();
                 }
             }
+            DGDB.Connection.CloseResults(loResults);
             //---   Labors
             loSql.Reset();
             // Only the three timestamps are read, so each labor record carries times and no
@@ -199,6 +201,7 @@ WHERE hm.ReportID = [@ReportID]");
                     loResults.MoveNext();
                 }
             }
+            DGDB.Connection.CloseResults(loResults);
             //---   Problem codes
             loSql.Reset();
             loSql.Append("SELECT ProblemCode FROM SCHReportProblemCodes WHERE ReportID = [@ReportID]");
@@ -217,6 +220,7 @@ WHERE hm.ReportID = [@ReportID]");
                     loResults.MoveNext();
                 }
             }
+            DGDB.Connection.CloseResults(loResults);
             //---   Repair Codes
             loSql.Reset();
             loSql.Append("SELECT RepairCode FROM SCHReportRepairCodes WHERE ReportID = [@ReportID]");
