@@ -365,6 +365,7 @@ WHERE mb.CallID = [@CallID]
             {
                 //Something went wrong and rollback the changes in the database.
                 Connection.RollbackTrans("SBL_Call.UpdatePartQuantity");
+                throw;
             }
 
             // This is raised only after the transaction has finished, so callers must treat it as
@@ -527,6 +528,7 @@ WHERE mb.CallID = [@CallID]
             catch (Exception)
             {
                 Connection.RollbackTrans("UpdateItemPriceInfo");
+                throw;
             }
         }
 
