@@ -572,7 +572,7 @@ WHERE c.CustomerID = [@CustomerID]");
 
                 sPTIDs = "";
                 for (int i = 0; i < alIDs.Count; i++) sPTIDs += "," + alIDs[i].ToString();
-                sPTIDs = sPTIDs.Substring(1);
+                sPTIDs = sPTIDs.Length > 0 ? sPTIDs.Substring(1) : "0";
 
                 sql = new SQLString();
                 sql.Append(" SELECT " +
