@@ -110,6 +110,8 @@ namespace prirorel.ServerBLObjects
                 }
             }
 
+            DG.DB.Connection.CloseResults(results);
+
             return reval;
         }
 
