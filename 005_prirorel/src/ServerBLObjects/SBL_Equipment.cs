@@ -510,6 +510,9 @@ FROM SCEquipments e");
                         results.MoveNext();
                     }
                 }
+
+                // CloseResults
+                Connection.CloseResults(results);
             }
 
             return ServiceableEntityList;
@@ -549,6 +552,9 @@ FROM SCEquipments e");
                         results.MoveNext();
                     }
                 }
+
+                // CloseResults
+                Connection.CloseResults(results);
             }
 
             return ModelList;
