@@ -1721,7 +1721,7 @@ WHERE b.BinID = [@BinID]
             // False can occur only if the resolve procedure returns no rows at all. Every other
             // failure has already thrown.
             if (bRetry)
-                ItemInfo(iItemID, dblQuantity, out info);
+                ItemInfo(iItemID, dblQuantity, iCallID, out info);
             else
                 throw new ItemNotFoundException(string.Format(Strings.ITEM_SITEM_COULD_NOT_BE_IDENTIFIED, sItem));
         }
@@ -2215,7 +2215,7 @@ WHERE i.ItemID=[@ItemID]");
                    " i.IsReturnable, " +
                    " i.PrefMfgNumber, " +
                    " CASE WHEN i.InventoryCodeID IS NOT NULL THEN 1 " +
-                   " WHEN i.ExpenseCodeID IS NULL THEN 2 " +
+                   " WHEN i.ExpenseCodeID IS NOT NULL THEN 2 " +
                    " ELSE 3 END [ItemType]," +
                     "");
 
