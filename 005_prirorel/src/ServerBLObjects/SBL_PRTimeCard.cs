@@ -1248,13 +1248,13 @@ namespace prirorel.ServerBLObjects
                     // characters as the type.
                     s.addString( "Source", (string)row["id"] ) ;
                     s.addString( "Description", (string)row["Description"] );
-                    s.addZNInt( "CustomerID", (int)row["CustomerID"] );
-                    s.addZNInt( "SalesRepID", (int)row["SalesRepID"] );
-                    // The direct casts need bodom and eodom to be non-null doubles in every row. A
-                    // DBNull or an integer column throws InvalidCastException, and the whole
+                    s.addZNInt( "CustomerID", row["CustomerID"] == DBNull.Value ? 0 : (int)row["CustomerID"] );
+                    s.addZNInt( "SalesRepID", row["SalesRepID"] == DBNull.Value ? 0 : (int)row["SalesRepID"] );
+                    // A DBNull in bodom or eodom is passed as 0. Otherwise the direct casts need
+                    // doubles; an integer column throws InvalidCastException, and the whole
                     // submission rolls back.
-                    s.addZNDouble( "BeginOdometer", (double)row["bodom"] );
-                    s.addZNDouble( "EndOdometer", (double)row["eodom"] );
+                    s.addZNDouble( "BeginOdometer", row["bodom"] == DBNull.Value ? 0.0 : (double)row["bodom"] );
+                    s.addZNDouble( "EndOdometer", row["eodom"] == DBNull.Value ? 0.0 : (double)row["eodom"] );
 
                     DG.DB.Connection.ExecuteStatement( s, DB.SQLStatement.StatementType.insert, false ) ;
                 }
