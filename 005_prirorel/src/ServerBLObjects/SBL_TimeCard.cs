@@ -217,7 +217,8 @@ WHERE ");
                             " INNER JOIN PRPayPeriodTimecards pptc ON tc.TimecardID = pptc.TimeCardID" +
                             " INNER JOIN PRPayPeriods pp on pptc.PayPeriodID = pp.PayPeriodID" +
                             " WHERE pptc.AgentID = [@TechID]" +
-                            " AND [@dtDate] BETWEEN pp.PayFromDate AND pp.PayToDate");
+                            " AND [@dtDate] BETWEEN pp.PayFromDate AND pp.PayToDate" +
+                            " AND tc.Day = [@dtDate]");
                 strSql.addInt("@TechID", TechID);
                 strSql.addDate("@dtDate", dtDate);
 
@@ -388,8 +389,6 @@ WHERE te.TempEntryID = [@TempEntryID]");
             {
                 while (RS.HasMoreRecords())
                 {
-                    RS.NextResults();
-
                     TimeEntry entry = new TimeEntry();
 
                     entry.IsGap = false;
