@@ -163,10 +163,10 @@ WHERE ac.ActivityCodeID = [@ActivityCodeID]");
             }
             if(!replacedExistingEntry) {
                 _Entries.Add(entry);
-                // The recalculation compares each entry only with its neighbour. Entries must
-                // therefore stay ordered by TimeIn for gaps and conflicts to be found.
-                _Entries.Sort(delegate (TimeEntry e1, TimeEntry e2) { return e1.TimeIn.CompareTo(e2.TimeIn); });
             }
+            // The recalculation compares each entry only with its neighbour. Entries must
+            // therefore stay ordered by TimeIn for gaps and conflicts to be found.
+            _Entries.Sort(delegate (TimeEntry e1, TimeEntry e2) { return e1.TimeIn.CompareTo(e2.TimeIn); });
             RecalculateDay();
         }
 
