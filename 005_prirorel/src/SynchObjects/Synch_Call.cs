@@ -311,6 +311,7 @@ namespace prirorel.SynchObjects
 			string sNewStatus = "P";
 			double dblDesiredResponseTime = 0;
 			int iServiceHourCodeID = 0;
+			int iCustomerTimeZoneID = DG.DB.Utils.Basic.IDNull;
             
 			//determine the technician id for the call
 			SQLString sql = new SQLString();
@@ -339,6 +340,8 @@ namespace prirorel.SynchObjects
 				sNewStatus = ds.FieldValueString("Status").Trim().ToUpper();
 				dblDesiredResponseTime = ds.NZFieldValueDouble("DesiredResponseTime");				
 				iServiceHourCodeID = ds.FieldValueInt("ServiceHourCodeID");
+				if (ds.FieldValue("CustomerTimeZoneCodeID") != System.DBNull.Value)
+					iCustomerTimeZoneID = ds.FieldValueInt("CustomerTimeZoneCodeID");
                 
 				bStatusOK = sNewStatus == ServerBLObjects.Job.CALLSTATUSCODE_H;
 				bUseReleaseTimeForResponseCalc = (bool) ds.FieldValueBool("UseReleaseTimeForResponseCalc");
@@ -369,7 +372,7 @@ namespace prirorel.SynchObjects
 			{
 				// The new required date is the release time plus the desired response hours,
 				// counted in the call's service hours.
-				DateTime _dtResponse = TruncateSeconds(this.WorkDateAdd(iServiceHourCodeID, _dtReleaseDate, dblDesiredResponseTime));
+				DateTime _dtResponse = TruncateSeconds(this.WorkDateAddCustomer(iServiceHourCodeID, _dtReleaseDate, dblDesiredResponseTime, iCustomerTimeZoneID));
 
 				// Clearing the last calculation date and setting the override date makes the
 				// response-time procedure start again from the release.
@@ -878,6 +881,7 @@ namespace prirorel.SynchObjects
 
 					// Cancelling checks the call in first and then posts the cancel, using the
 					// close date as the cancel date.
+					cmd.ClearParameters();
 					cmd.SetProcedure("SC_PostCancel");
 					cmd.AddString("@vs_UserID", this.UserID);
 					cmd.AddID("@vi_CallID",CallData.CallID);
@@ -1351,6 +1355,7 @@ namespace prirorel.SynchObjects
                         // The new call starts with no labor, meters or codes.
                         CallData.MeterReadings = null;
                         CallData.LaborRecords = null;
+                        CallData.MaterialsUsed = null;
 
                         // The new call date is the old close date if that is later than the old
                         // call date. Otherwise it is now. The due date is set to the same value.
