@@ -111,9 +111,9 @@ namespace prirorel.SynchObjects
 				" COALESCE(mr.Actual, 0,0) [LastMeterActual] "+
 				" FROM MTMeters m "+
 				" INNER JOIN MTMeterTypes mt ON mt.MeterTypeID = m.MeterTypeID "+
-				" LEFT JOIN SCQReportMeterReadings cm ON cm.MeterID = m.MeterID "+
+				" LEFT JOIN SCQReportMeterReadings cm ON cm.MeterID = m.MeterID AND cm.CallID = [@CallID] "+
 				" LEFT JOIN MTMeterReadings mr ON mr.MeterReadingID = m.MostRecentMeterReadingID "+
-				" WHERE m.MeterID = [@MeterID] AND COALESCE(cm.CallID,[@CallID]) = [@CallID] ");
+				" WHERE m.MeterID = [@MeterID] ");
 			qry.addInt("@CallID", CallID);
 			qry.addInt("@MeterID", MeterData.MeterID);
 			DG.DB.Results rs;
