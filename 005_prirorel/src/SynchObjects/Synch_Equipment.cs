@@ -103,10 +103,9 @@ namespace prirorel.SynchObjects
 						call.Description = drCall["Description"].ToString();
 						call.EquipmentID = (int)drCall["EquipmentID"];
 						call.Technician = drCall["Technician"].ToString();
-						// Unlike the other text columns, Remarks uses a direct cast, so a NULL
-						// remark throws InvalidCastException where ToString would have given an
-						// empty string.
-						call.Remarks = (string)drCall["Remarks"];
+						// Like the other text columns, Remarks uses ToString, so a NULL remark
+						// gives an empty string.
+						call.Remarks = drCall["Remarks"].ToString();
 
 						foreach(DataRow drCode in drCall.GetChildRows(relCallCodes))
 						{
@@ -207,7 +206,7 @@ namespace prirorel.SynchObjects
 						call.Description = drCall["Description"].ToString();
 						call.EquipmentID = (int)drCall["EquipmentID"];
 						call.Technician = drCall["Technician"].ToString();
-						call.Remarks = (string)drCall["Remarks"];
+						call.Remarks = drCall["Remarks"].ToString();
 
 						foreach(DataRow drCode in drCall.GetChildRows(relCallCodes))
 						{
