@@ -221,7 +221,7 @@ namespace prirorel.SynchObjects
                     stmt.addZNDateTime("DispatchDate", LaborData.Dispatch);
                     stmt.addZNDateTime("DepartureDate", LaborData.Departure);
                     // Hours between arrival and departure, for example 2 h 30 min gives 2.5.
-                    stmt.addZNDouble("ActualHours", LaborData.Departure.Subtract(LaborData.Arrival).TotalMinutes / 60);
+                    stmt.addZNDouble("ActualHours", (LaborData.Arrival > Globals.Environment.MinDateTime && LaborData.Departure > Globals.Environment.MinDateTime) ? LaborData.Departure.Subtract(LaborData.Arrival).TotalMinutes / 60 : 0);
                     stmt.addZNDouble("BeginOdometer", LaborData.OdometerStart);
                     stmt.addZNDouble("EndOdometer", LaborData.OdometerEnd);
                     stmt.addZNDouble("Mileage", LaborData.OdometerEnd - LaborData.OdometerStart);
@@ -331,7 +331,7 @@ namespace prirorel.SynchObjects
                 stmt.addZNDouble("Mileage", LaborData.OdometerEnd - LaborData.OdometerStart);
                 stmt.addZNDouble("LaborHours", LaborHours);
                 stmt.addZNDouble("OvertimeHours", OvertimeHours);
-                stmt.addZNDouble("ActualHours", LaborData.Departure.Subtract(LaborData.Arrival).TotalMinutes / 60);
+                stmt.addZNDouble("ActualHours", (LaborData.Arrival > Globals.Environment.MinDateTime && LaborData.Departure > Globals.Environment.MinDateTime) ? LaborData.Departure.Subtract(LaborData.Arrival).TotalMinutes / 60 : 0);
                 stmt.addZNDouble("InterruptHours", InterruptionHours);
                 stmt.addInt("ActivityCodeID", LaborData.ActivityCodeID);
                 stmt.addBool("RecalcNeeded", true);
