@@ -48,7 +48,7 @@ namespace RT.UI.Controllers {
             foreach (DictionaryEntry resource in Strings.ResourceManager.GetResourceSet(Globals.Environment.UserCulture, true, true)) {
                 // Single quotes are escaped so that a string such as "can't" does not end the
                 // literal early.
-                localizations.Add("'" + resource.Key.ToString().Replace("'", @"\'") + "': '" + resource.Value.ToString().Replace("'", @"\'") + "'");
+                localizations.Add("'" + resource.Key.ToString().Replace(@"\", @"\\").Replace("'", @"\'").Replace("\r", @"\r").Replace("\n", @"\n") + "': '" + resource.Value.ToString().Replace(@"\", @"\\").Replace("'", @"\'").Replace("\r", @"\r").Replace("\n", @"\n") + "'");
             }
 
             ViewBag.LocalizedStrings = localizations;
