@@ -85,7 +85,7 @@ namespace RT.UI.Controllers
                 int zoneID, binID;
                 string zoneName, binNumber;
                 SBL_Inventory.GetTechBin(Globals.Environment.AgentID, out zoneID, out zoneName, out binID, out binNumber);
-                result.Add("DefaultBin", new { zoneID = binID, zoneName = binNumber, binID = zoneID, binNumber = zoneName });
+                result.Add("DefaultBin", new { zoneID = zoneID, zoneName = zoneName, binID = binID, binNumber = binNumber });
                 // Keyed by BinID. A duplicate bin ID makes ToDictionary throw, which becomes a
                 // 500.
                 result.Add("AvailableBins", SBL_Utils.getTechBins(Globals.Environment.AgentID, 0).ToDictionary(x => x.BinID, x => x));
