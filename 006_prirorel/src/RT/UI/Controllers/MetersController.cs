@@ -45,6 +45,10 @@ namespace RT.UI.Controllers
 
                 return call.MeterReadings;
             }
+            catch (HttpResponseException)
+            {
+                throw;
+            }
             catch
             {
                 throw new HttpResponseException(new HttpResponseMessage(HttpStatusCode.InternalServerError));
@@ -138,6 +142,10 @@ namespace RT.UI.Controllers
                 }
                 return Get(callid);
             }
+            catch (HttpResponseException)
+            {
+                throw;
+            }
             catch (System.ApplicationException e)
             {
                 throw new HttpResponseException(new HttpResponseMessage()
@@ -201,6 +209,10 @@ namespace RT.UI.Controllers
                 }
 
                 return Get(callid, id);
+            }
+            catch (HttpResponseException)
+            {
+                throw;
             }
             catch (System.ApplicationException e)
             {
