@@ -39,6 +39,10 @@ namespace RT.UI.Controllers
 							Content = new StringContent("CallId not found!")
 						});
 			}
+			catch (HttpResponseException)
+			{
+				throw;
+			}
 			catch (System.Exception)
 			{
 				throw new HttpResponseException(new HttpResponseMessage(HttpStatusCode.InternalServerError));
@@ -83,6 +87,10 @@ namespace RT.UI.Controllers
 					}
 					return GetProblems(callid);
 				}
+				catch (HttpResponseException)
+				{
+					throw;
+				}
 				catch (System.ApplicationException e)
 				{
 					throw new HttpResponseException(
@@ -122,6 +130,10 @@ namespace RT.UI.Controllers
 							ReasonPhrase = "ITEM_NOT_FOUND",
 							Content = new StringContent("CallId not found!")
 						});
+				}
+				catch (HttpResponseException)
+				{
+					throw;
 				}
 				catch (System.Exception)
 				{
@@ -163,6 +175,10 @@ namespace RT.UI.Controllers
 
 				return (call.RepairCodes == null ? new eaCodeType[]{} : call.RepairCodes);
 			}
+			catch (HttpResponseException)
+			{
+				throw;
+			}
 			catch (System.Exception)
 			{
 				throw new HttpResponseException(new HttpResponseMessage(HttpStatusCode.InternalServerError));
@@ -187,6 +203,10 @@ namespace RT.UI.Controllers
 							ReasonPhrase = "ITEM_NOT_FOUND",
 							Content = new StringContent("CallId not found!")
 						});
+				}
+				catch (HttpResponseException)
+				{
+					throw;
 				}
 				catch (System.ApplicationException e)
 				{
@@ -229,6 +249,10 @@ namespace RT.UI.Controllers
 							ReasonPhrase = "ITEM_NOT_FOUND",
 							Content = new StringContent("CallId not found!")
 						});
+				}
+				catch (HttpResponseException)
+				{
+					throw;
 				}
 				catch (System.Exception)
 				{
