@@ -235,9 +235,9 @@ namespace prirorel.RemoteTechWS
 			chkEnableSSL.Checked = Configuration.EmailSettings.EnableSSL;
 			txtSmtpUser.Text = Configuration.EmailSettings.SmtpUser;
 			txtSmtpDomain.Text = Configuration.EmailSettings.SmtpDomain;
-			// A password box does not keep its Text across a render, so the stored value is
-			// written into the value attribute to show it.
-			txtSmtpPassword.Attributes["Value"] = Configuration.EmailSettings.SmtpPassword;
+			// The stored password is not written into the page; the box is left blank and a
+			// blank entry keeps the stored value on save.
+			txtSmtpPassword.Attributes.Remove("Value");
 		}
 
 		/// <summary>
@@ -285,11 +285,14 @@ namespace prirorel.RemoteTechWS
 				sql.Where.Append("Name = 'SmtpUser'");
 				Connection.ExecuteStatement(sql, SQLStatement.StatementType.Update);
 
-				sql.Reset("RTCoOptions");
-				// The password is stored through SimpleCrypt rather than as typed.
-				sql.addString("Value", TA.Core.Utils.Crypt.Tools.SimpleCrypt(txtSmtpPassword.Text, true));
-				sql.Where.Append("Name = 'SmtpPassword'");
-				Connection.ExecuteStatement(sql, SQLStatement.StatementType.Update);
+				if (!string.IsNullOrEmpty(txtSmtpPassword.Text))
+				{
+					sql.Reset("RTCoOptions");
+					// The password is stored through SimpleCrypt rather than as typed.
+					sql.addString("Value", TA.Core.Utils.Crypt.Tools.SimpleCrypt(txtSmtpPassword.Text, true));
+					sql.Where.Append("Name = 'SmtpPassword'");
+					Connection.ExecuteStatement(sql, SQLStatement.StatementType.Update);
+				}
 
 				sql.Reset("RTCoOptions");
 				sql.addString("Value", txtSmtpDomain.Text);
@@ -340,7 +343,7 @@ namespace prirorel.RemoteTechWS
 			}
 			catch (SmtpException smex) { Globals.Environment.DisplayError(smex, true); }
 			catch (Exception ex) { Globals.Environment.DisplayError(ex); }
-			// Reloading also restores the password attribute and the locked state after a
+			// Reloading also restores the locked state after a
 			// postback.
 			LoadOption_EmailSettings();
 		}
