@@ -250,11 +250,11 @@ namespace prirorel.RemoteTechWS
 
         protected override bool DenyAccess()
         {
-            // Access is allowed for the admin user (case-insensitive) or when the remote
-            // technician feature's global Enabled option is "1".
+            // Access is allowed for the admin user (case-insensitive) or when the user's
+            // administrator feature is enabled, as on AdminPage.
             return 
                 !Globals.Environment.User.Equals("admin", StringComparison.InvariantCultureIgnoreCase) &&
-                Globals.Configuration.GetOption(Globals.Constants.RTFeatures.RemoteTech, "Enabled") != "1";
+                Globals.Configuration.GetOption(Globals.Constants.RTFeatures.RTAdministrator, "Enabled") != "1";
         }
 
         [System.Reflection.Obfuscation(Exclude = true,
