@@ -131,9 +131,16 @@ namespace prirorel.RemoteTechWS
             catch (Exception ex)
             {
                 Globals.Environment.DisplayError(ex);
-                // After a load error the form is still filled from whatever state was set before
-                // the failure.
-                LoadUI();
+                // After a load error the form is still filled, where possible, from whatever state
+                // was set before the failure.
+                try
+                {
+                    LoadUI();
+                }
+                catch (Exception)
+                {
+                    // The original error has already been displayed.
+                }
             }
         }
 
