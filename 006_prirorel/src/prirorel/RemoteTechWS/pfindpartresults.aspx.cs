@@ -203,9 +203,9 @@ namespace prirorel.RemoteTechWS
 				lstParts.HyperlinkText = UILocalization.Strings.VIEW;
 				lstParts.HyperlinkHeader = UILocalization.Strings.ACTIONS;
 				// _sURL is nested inside the detail link, so its "{0}" is moved to "{1}" to leave
-				// "{0}" for the item ID. For example, "p.aspx?i={0}" becomes
-				// "ppartinfo.aspx?s=p.aspx?i={1}&id={0}".
-				lstParts.URL = "ppartinfo.aspx?s=" + this._sURL.Replace("{0}", "{1}") + "&id={0}";
+				// "{0}" for the item ID. The rest of _sURL is URL-encoded. For example, "p.aspx?i={0}"
+				// becomes "ppartinfo.aspx?s=p.aspx%3fi%3d{1}&id={0}".
+				lstParts.URL = "ppartinfo.aspx?s=" + string.Join("{1}", Array.ConvertAll<string, string>(this._sURL.Split(new string[] { "{0}" }, StringSplitOptions.None), HttpUtility.UrlEncode)) + "&id={0}";
 			}
 			else
 			{
