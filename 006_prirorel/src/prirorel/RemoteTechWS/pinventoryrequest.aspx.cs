@@ -333,7 +333,7 @@ namespace prirorel.RemoteTechWS
 			try
 			{
 				DateTime DateNeeded;
-                // An empty date means no date needed; a given date must not be earlier than now.
+                // An empty date means no date needed; a given date must not be earlier than today.
                 if (this.txtDateNeeded.Text.Length == 0)
                 {
                     DateNeeded = Basic.DateNull;
@@ -341,7 +341,7 @@ namespace prirorel.RemoteTechWS
                 else
                 {
                     DateNeeded = Globals.Environment.Format.ParseDateTime(this.txtDateNeeded.Text, false, "DATE_NEEDED");
-                    if (DateNeeded < DateTime.Now)
+                    if (DateNeeded.Date < DateTime.Today)
                     {
                         throw new ApplicationException(Strings.DATE_NEEDED_MUST_BE_TODAY_OR_LATER);
                     }
