@@ -81,8 +81,8 @@ namespace prirorel.RemoteTechWS
 			try
 			{
 				// The equipment, caller and contract groups depend on which links exist on the
-				// call. If the query fails or returns nothing, those panels keep their markup
-				// visibility and are not loaded.
+				// call. If the query returns nothing, those panels keep their markup visibility
+				// and are not loaded. If it throws, the error is shown and those panels are hidden.
 				if (Connection.ExecuteSQLStringWithRs(sqlCallInfo, out rstCallInfo))
 				{
 					if(rstCallInfo.NZFieldValueInt("EquipmentID") != Utils.Basic.IDNull)
@@ -111,7 +111,15 @@ namespace prirorel.RemoteTechWS
 						pnlContractNotes.Visible = false;
 				}
 			}
-			catch (Exception) { }
+			catch (Exception ex)
+			{
+				pnlEquipmentNotes.Visible = false;
+				pnlModelNotes.Visible = false;
+				pnlMakeNotes.Visible = false;
+				pnlCallerContactNotes.Visible = false;
+				pnlContractNotes.Visible = false;
+				Globals.Environment.DisplayError(ex);
+			}
 			finally
 			{
 				Connection.CloseResults(rstCallInfo);
@@ -128,9 +136,11 @@ namespace prirorel.RemoteTechWS
 					// get/show remarks
 					txtWorkOrderRemarks.Text = Connection.GetSingleDBValueNZString("SELECT Remarks FROM SCCalls c INNER JOIN SCWorkOrders wo ON c.WorkOrderID = wo.WorkOrderID WHERE c.CallID = " + CallID);
 				}
-				catch (Exception)
+				catch (Exception ex)
 				{
 					txtWorkOrderRemarks.Text = "";
+					pnlWorkOrderNotes.Visible = false;
+					Globals.Environment.DisplayError(ex);
 				}
 			}
 		}
