@@ -193,7 +193,7 @@ namespace prirorel.RemoteTechWS
         {
             SBL_Call call = new SBL_Call();
             
-            call.Dispatch(this.CallID, this._dtDispatchTime, Globals.Environment.AgentID);
+            call.Dispatch(this.CallID, Globals.Environment.TranslateToSQLServer(this._dtDispatchTime), Globals.Environment.AgentID);
             if (Globals.Configuration.GetOption(Globals.Constants.RTFeatures.PopupOdometers, "Enabled") == "1")
             {
                 Globals.Environment.Redirect("../calldetails/#/odo/" + this.CallID + "?t=start");
