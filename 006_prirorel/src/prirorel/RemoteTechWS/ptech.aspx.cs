@@ -85,7 +85,7 @@ namespace prirorel.RemoteTechWS
 			{
 				queues = Globals.Configuration.GetSharedQueues( Globals.Environment.AgentID, ReassignmentMode.User );
 				bool primaryGroupMarked = false;
-				if( (!queues[queues.Count-1].FromPrimaryGroup) || (queues.Count != pTechnicians.Count) )
+				if( queues.Count > 0 && ( (!queues[queues.Count-1].FromPrimaryGroup) || (queues.Count != pTechnicians.Count) ) )
 				{
 					ddlTechnicians.AddItemGroup( Strings.MY_GROUPS );
 					primaryGroupMarked = true;
