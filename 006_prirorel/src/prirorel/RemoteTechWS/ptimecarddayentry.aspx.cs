@@ -595,7 +595,7 @@ namespace prirorel.RemoteTechWS
             if (chkDelete.Checked != true)
             {
                 args.IsValid = double.Parse(endOdometer.Text) >= 0 
-                                && double.Parse(endOdometer.Text) >= double.Parse(beginOdometer.Text);
+                                && (beginOdometer.Text.Length == 0 || double.Parse(endOdometer.Text) >= double.Parse(beginOdometer.Text));
             }
             else
                 args.IsValid = true;
@@ -634,7 +634,7 @@ namespace prirorel.RemoteTechWS
             }
             newEntry.TempEntryID = (_bIsGap == true ? 0 : _iEntryID);
             newEntry.TimeCardID = _iTimeCardID;
-            newEntry.DayID = _iEntryID;
+            newEntry.DayID = _iDayID;
  
             //If we are deleting this entry - just delete it now.
             if (chkDelete.Checked == true)
