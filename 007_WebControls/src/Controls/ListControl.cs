@@ -576,7 +576,7 @@ namespace WebControls.Controls
 
             for (int i = 0; i < _NumberOfColumns; i++)
             {
-                if (_arColumnFlags[i] != ListControlFlags.FLAG_HIDDEN_FIELD)
+                if (!ContainsFlag(_arColumnFlags[i], ListControlFlags.FLAG_HIDDEN_FIELD))
                 {
                     TableCell cell = new TableCell();
                     cell.HorizontalAlign = HorizontalAlign.Left;
@@ -623,7 +623,7 @@ namespace WebControls.Controls
                         tr.BackColor = DrawingColors.SelectedColor;
                     Page.ClientScript.RegisterClientScriptBlock(Page.GetType(),
                         ID + "SetHiddenField",
-                        "<script type='text/javascript' language='javascript'>document.getElementById('" + ID + "_SelectedRow').value = '" + tr.ID.ToString() + "';</script>");
+                        "<script type='text/javascript' language='javascript'>document.getElementById('" + ID + "_SelectedRow').value = '" + HttpUtility.JavaScriptStringEncode(tr.ID.ToString()) + "';</script>");
                 }
                 else if (_bDefaultSelectFirstRow)
                 {
@@ -636,18 +636,18 @@ namespace WebControls.Controls
                             if (bRender)
                                 tr.BackColor = DrawingColors.SelectedColor;
                             Page.ClientScript.RegisterClientScriptBlock(Page.GetType(),
-                                    ID + "SetHiddenField", "<script type='text/javascript' language='javascript'>document.getElementById('" + ID + "_SelectedRow').value = '" + tr.ID.ToString() + "';</script>");
+                                    ID + "SetHiddenField", "<script type='text/javascript' language='javascript'>document.getElementById('" + ID + "_SelectedRow').value = '" + HttpUtility.JavaScriptStringEncode(tr.ID.ToString()) + "';</script>");
                         }
                     }
                 }
 
                 if (_SubmitOnClick)
                 {
-                    tr.Attributes.Add("onclick", "SelectRowAndSubmit('" + tr.ID.ToString() + "', '" + ID + "');");
+                    tr.Attributes.Add("onclick", "SelectRowAndSubmit('" + HttpUtility.JavaScriptStringEncode(tr.ID.ToString()) + "', '" + ID + "');");
                 }
                 else
                 {
-                    tr.Attributes.Add("onclick", "SelectRow('" + tr.ID.ToString() + "', '" + ID + "');");
+                    tr.Attributes.Add("onclick", "SelectRow('" + HttpUtility.JavaScriptStringEncode(tr.ID.ToString()) + "', '" + ID + "');");
                 }
                 tr.CssClass = "smalltext";
 
