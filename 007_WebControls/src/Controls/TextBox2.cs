@@ -14,7 +14,7 @@ namespace WebControls.Controls
     public class TextBox2 : TextBox
     {
         /// <summary>
-        /// Write-only. The text box's onchange calls SubmitForm with the button's form element,
+        /// Write-only. The text box's onkeydown calls SubmitForm with the button's form element,
         /// found through the button's UniqueID.
         /// </summary>
         public System.Web.UI.Control ButtonToTie
@@ -68,11 +68,11 @@ namespace WebControls.Controls
             // ArgumentException.
             if (TextBoxToTie is HtmlControl)
             {
-                ((HtmlControl)TextBoxToTie).Attributes.Add("onchange", jsString);
+                ((HtmlControl)TextBoxToTie).Attributes.Add("onkeydown", jsString);
             }
             else if (TextBoxToTie is WebControl)
             {
-                ((WebControl)TextBoxToTie).Attributes.Add("onchange", jsString);
+                ((WebControl)TextBoxToTie).Attributes.Add("onkeydown", jsString);
             }
             else
             {
