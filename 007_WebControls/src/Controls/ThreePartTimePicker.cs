@@ -15,7 +15,7 @@ namespace WebControls.Controls
 		protected override void CreateChildControls()
 		{
 			EnableViewState = true;
-			// The Hour, Minute and AMPM suffixes must match the FindControl lookups in Text.
+			// The Hour, Minute and AMPM suffixes must match the FindChild lookups in Text.
 			TextBox txtHours = new TextBox { EnableViewState = true, Width = 20, MaxLength = 2, ID = UniqueID + "Hour" };
 			txtHours.Attributes.Add("SIZE", "1");
 			txtHours.Attributes.Add("onkeyup", "checkHours(this)");
@@ -76,6 +76,15 @@ namespace WebControls.Controls
 			RenderChildren(writer);
 		}
 
+		private Control FindChild(string id)
+		{
+			foreach (Control c in Controls)
+			{
+				if (c.ID == id) return c;
+			}
+			return null;
+		}
+
 		public TimeSpan Time 
 		{
 			get 
@@ -134,7 +143,7 @@ namespace WebControls.Controls
 				EnsureChildControls();
 				string dateTime = "";
 
-				TextBox txt = (TextBox)FindControl(UniqueID + "Hour");
+				TextBox txt = (TextBox)FindChild(UniqueID + "Hour");
 				// Reading Text also fills an empty hour with 01 and an empty minute with 00 in the
 				// boxes themselves.
 				if( txt.Text.Length == 0 || txt.Text == null ) {
@@ -142,13 +151,13 @@ namespace WebControls.Controls
 				}
 				dateTime += txt.Text + ":";
 
-				txt = (TextBox)FindControl(UniqueID + "Minute");
+				txt = (TextBox)FindChild(UniqueID + "Minute");
 				if( txt.Text == "" || txt.Text == null ) {
 					txt.Text = "00";
 				}
 				dateTime += txt.Text;
 
-				DropDownList ddl = (DropDownList)FindControl(UniqueID + "AMPM");
+				DropDownList ddl = (DropDownList)FindChild(UniqueID + "AMPM");
 				dateTime += ddl.SelectedValue;
 
 				return dateTime;
@@ -158,16 +167,16 @@ namespace WebControls.Controls
 				EnsureChildControls();
 				DateTime dt = DateTime.Parse(value);
 
-				TextBox txtHr = (TextBox)FindControl(UniqueID + "Hour");
+				TextBox txtHr = (TextBox)FindChild(UniqueID + "Hour");
 				// 24-hour to 12-hour: 0 becomes 12 AM, 12 stays 12 PM, 13 becomes 01 PM.
 				int hour = dt.Hour % 12;
 				if (hour == 0) { hour = 12; }
 				txtHr.Text = hour > 9 ? hour.ToString() : "0" + hour.ToString();
 
-				TextBox txtMin = (TextBox)FindControl(UniqueID + "Minute");
+				TextBox txtMin = (TextBox)FindChild(UniqueID + "Minute");
 				txtMin.Text = dt.Minute > 9 ? dt.Minute.ToString() : "0" + dt.Minute.ToString();
 
-				DropDownList ddlAMPM = (DropDownList)FindControl(UniqueID + "AMPM");
+				DropDownList ddlAMPM = (DropDownList)FindChild(UniqueID + "AMPM");
 			
 				ddlAMPM.SelectedValue = dt.Hour>11 ? "PM" : "AM";
 
