@@ -474,6 +474,8 @@ namespace WebControls.Controls
 		protected override void OnLoad(EventArgs e)
 		{
 			base.OnLoad(e);
+			if (_PreserveSelection && !_SetSelectedRow)
+				_SelectedRow = this.Page.Request.Form[this.ID + "_SelectedRow"] ?? "";
 		}
 
 		private void beginTableWrapper()
@@ -801,7 +803,7 @@ namespace WebControls.Controls
 			// The column lists grow together in AddColumnInfo, and entry i of each belongs to the
 			// same column.
 			for (int i = 0; i < this._NumberOfColumns; i ++)
-				if ((ListControlFlags)this._arColumnFlags[i] != ListControlFlags.FLAG_HIDDEN_FIELD)
+				if (!ListControl.ContainsFlag((ListControlFlags)this._arColumnFlags[i], ListControlFlags.FLAG_HIDDEN_FIELD))
 				{
 					TableCell headerCell = new TableCell();
 					headerCell.HorizontalAlign = HorizontalAlign.Left;
