@@ -236,11 +236,9 @@ namespace WebControls.Controls
       if (!_arColumnSources.Contains(sColumnSource) && !_arExcludedColumns.Contains(sColumnSource))
       {
         _arColumnHeaders.Add(Strings.ResourceManager.GetString(sHeader));
-        // An empty source still adds a header, width, flag and digits entry but no source entry.
-        // After that, _arColumnSources falls out of step with the other lists, and indexing it by
-        // column number picks the wrong source or throws.
-        if (sColumnSource.Length > 0)
-          _arColumnSources.Add(sColumnSource);
+        // An empty source still adds an entry to every list, so _arColumnSources stays in step
+        // with the other lists.
+        _arColumnSources.Add(sColumnSource);
         _arColumnWidths.Add(iWidth);
         _arColumnFlags.Add(Flag);
         _arColumnDigits.Add(iDigits);
@@ -646,8 +644,8 @@ namespace WebControls.Controls
                 // renders, and leaving it encoded would show entities twice.
                 b.Text = HttpContext.Current.Server.HtmlDecode(textContent);
                 b.Style.Add("text-align", "left");
-                // Every row's button in this column gets the same ID.
-                b.ID = _arColumnSources[i];
+                // Each row's button in this column gets an ID made unique by the row index.
+                b.ID = _arColumnSources[i] + "_" + iStart;
                 tc.Controls.Add(b);
               }
               else if (ListControl.ContainsFlag(_arColumnFlags[i], ListControlFlags.FLAG_HYPERLINK_FIELD))
@@ -865,7 +863,7 @@ namespace WebControls.Controls
               {
                 TextBox tb = new TextBox();
                 tb.ID = this.ID + _arColumnSources[i] + "_" + currRow[this.RowIdent].ToString();
-                // In this layout the text box is left empty and the value is not copied in.
+                tb.Text = sListBoxContent;
                 tc.Controls.Add(tb);
               }
               else if (ListControl.ContainsFlag(_arColumnFlags[i], ListControlFlags.FLAG_HYPERLINK_FIELD))
@@ -907,7 +905,7 @@ namespace WebControls.Controls
                 b.CommandArgument = sUrl;
                 b.Text = sListBoxContent;
                 b.Style.Add("text-align", "left");
-                b.ID = _arColumnSources[i];
+                b.ID = _arColumnSources[i] + "_" + iStart;
                 tc.Controls.Add(b);
               }
               else
