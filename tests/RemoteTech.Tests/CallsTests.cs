@@ -308,6 +308,9 @@ namespace RemoteTech.Tests
                 Assert.False(B("btnTimeEntry").Visible);
                 Assert.True(B("btnPartsLookup").Visible);
 
+                // The feature settings behind the Admin button let in the same technicians.
+                Assert.Equal(!admin, (bool)TestWeb.Call(r.Page<FeatureConfig>(), "DenyAccess"));
+
                 if (admin)
                 {
                     // The Admin button leads to a page of online/ as this host's case-sensitive file names have it.

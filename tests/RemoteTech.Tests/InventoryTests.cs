@@ -179,12 +179,13 @@ namespace RemoteTech.Tests
                 list.SelectedIndex = 2;
                 Click(page, "btnRemove_Click");
 
-                Field<TextBox>(page, "txtDateNeeded").Text = "";
+                // Needed today, the earliest date the page allows.
+                Field<TextBox>(page, "txtDateNeeded").Text = DateTime.Today.ToString("d", Globals.Environment.UserCulture);
                 Field<TextBox>(page, "txtRemarks").Text = "For the X100 service";
                 Click(page, "btnOK_Click");
                 Assert.Equal("ptools.aspx", Location(r));
 
-                Assert.Equal(1, ReadInt("SELECT COUNT(*) FROM ICRequests WHERE AgentID = 2 AND Remarks = 'For the X100 service'"));
+                Assert.Equal(1, ReadInt("SELECT COUNT(*) FROM ICRequests WHERE AgentID = 2 AND Remarks = 'For the X100 service' AND DATE(ReqDate) = CURDATE()"));
                 Assert.Equal(3.0, DG.DB.Connection.GetSingleDBValueNZDouble(
                     "SELECT SUM(d.Quantity) FROM ICRequestDetails d INNER JOIN ICRequests q ON q.RequestID = d.RequestID WHERE q.AgentID = 2 AND d.BinID = 2 AND d.ItemID IN (1500, 1501)"));
             }

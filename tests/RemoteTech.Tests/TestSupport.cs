@@ -101,7 +101,8 @@ namespace RemoteTech.Tests
 
         /// <summary>
         /// The session a technician's sign-in to the demo company leaves behind (what
-        /// InternalUtils.Authenticate and Environment.InitConnection store).
+        /// InternalUtils.Authenticate and Environment.InitConnection store, and the culture that
+        /// plogin sets).
         /// </summary>
         public static HttpContext SignedIn(string user, int agentID, string url = "http://localhost/online/pcalls.aspx")
         {
@@ -117,6 +118,7 @@ namespace RemoteTech.Tests
             session["ServerTZOffset"] = 0;
             session["WebServerTZOffset"] = 0;
             session["ClientTZOffset"] = 0;
+            session["UserCultureName"] = "en-US";
             return context;
         }
 

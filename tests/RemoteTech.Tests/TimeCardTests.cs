@@ -370,6 +370,21 @@ namespace RemoteTech.Tests
                 Assert.Equal(RT.Localization.Strings.ONE_UNRESOLVED_CONFLICT, Field<Label>(page, "lblNotes").Text);
                 Assert.Equal(1, ReadInt($"SELECT Conflicts FROM PRTimecardDays WHERE DayID = {ConflictDayID}"));
             }
+
+            // The morning entry moved to the evening overlaps nothing; the morning is a gap.
+            using (var r = new TechRequest(url: Online + $"ptimecarddayentry.aspx?entryid=1700&dayid={ConflictDayID}&tcid=1700"))
+            {
+                var page = Open<ptimecarddayentry>(r);
+                Load(page);
+                Field<ThreePartTimePicker>(page, "tpStart").Time = new TimeSpan(17, 0, 0);
+                Field<ThreePartTimePicker>(page, "tpEnd").Time = new TimeSpan(18, 0, 0);
+                Field<TextBox>(page, "beginOdometer").Text = "1040";
+                Field<TextBox>(page, "endOdometer").Text = "1050";
+                page.Validate();
+                Click(page, "btnAdd_Click");
+
+                Assert.Equal("0|1", ReadString($"SELECT CONCAT(Conflicts, '|', Gaps) FROM PRTimecardDays WHERE DayID = {ConflictDayID}"));
+            }
         }
 
         /// <summary>
