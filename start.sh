@@ -10,7 +10,7 @@ set -euo pipefail
 cd "$(dirname "$0")"
 root="$(pwd)"
 run="$root/.run"
-web="$root/006_prirorel/web"
+web="$root/RT.UI/web"
 web_port="${RT_WEB_PORT:-8080}"
 fcgi_port="${RT_FCGI_PORT:-9080}"
 export RT_DB_PORT="${RT_DB_PORT:-3307}"

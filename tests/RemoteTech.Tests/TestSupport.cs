@@ -160,8 +160,8 @@ namespace RemoteTech.Tests
             return dir;
         }
 
-        /// <summary>The site's folder in this repository (006_prirorel/web).</summary>
-        public static string WebRoot() => Path.Combine(RepositoryRoot(), "006_prirorel", "web");
+        /// <summary>The site's folder in this repository (RT.UI/web).</summary>
+        public static string WebRoot() => Path.Combine(RepositoryRoot(), "RT.UI", "web");
 
         public static TField Field<TField>(object page, string name) =>
             (TField)page.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page);
