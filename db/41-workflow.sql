@@ -1,4 +1,4 @@
--- The stored procedures of the call workflow (issue 11): creating a call, its event history and
+-- The stored procedures of the call workflow: creating a call, its event history and
 -- text messages, the open call's report header, call type and serviceable entity, holds,
 -- reassignment, dispatch clean-up, technicians and assistants, problem and repair codes.
 -- Parameters are named as the callers name them, without the '@'; a NULL parameter means "use

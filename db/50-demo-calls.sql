@@ -1,5 +1,5 @@
 USE rt_demo;
--- Demo rows of the call jobs (issue 10, keys 1000-1099): delay and incomplete codes, a meter on
+-- Demo rows of the call jobs (keys 1000-1099): delay and incomplete codes, a meter on
 -- tech1's copier (equipment 1) with three earlier readings, a finished labor row and a used toner
 -- line on call 1, a file linked to call 1, call 1000 of tech1 on hold (a released and a current
 -- hold), and the invoiced report 1000 of an earlier call on the copier (historical call -1000)

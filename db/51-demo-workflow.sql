@@ -1,5 +1,5 @@
 USE rt_demo;
--- Demo rows of the call workflow (issue 11, keys 1100-1199): a second call type with its own
+-- Demo rows of the call workflow (keys 1100-1199): a second call type with its own
 -- activity code; a contract with its own bill code on the copier (equipment 1); a second customer
 -- with a standard adjustment and its copier without contract; an item that is serviced at a
 -- location; a hold code that technicians may set but not release; the technicians' message

@@ -1,5 +1,5 @@
--- Demo rows of the notes, look-up, change-order, invoice-request and test-fax jobs (issue 16,
--- keys 1600-1699): note types and notes on the entities of call 1 (with a caller contact and a
+-- Demo rows of the notes, look-up, change-order, invoice-request and test-fax jobs (keys
+-- 1600-1699): note types and notes on the entities of call 1 (with a caller contact and a
 -- contract on it), company stock and a second location of customer 1 with equipment, change-order
 -- types, statuses and a change order with one equipment move, invoice requests of tech1's calls in
 -- each state, and the options these pages read.

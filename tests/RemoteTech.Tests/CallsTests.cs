@@ -30,7 +30,7 @@ namespace RemoteTech.Tests
 
         static HttpStatusCode Status(Action action) => Assert.Throws<HttpResponseException>(action).Response.StatusCode;
 
-        // ---- B1, B2, B15: the call API ---------------------------------------------------------
+        // ---- The call API ---------------------------------------------------------
 
         [Fact]
         public void ListShowsTheOpenCallsOfTech1()
@@ -188,7 +188,7 @@ namespace RemoteTech.Tests
         static T Property<T>(object page, string name) =>
             (T)page.GetType().GetProperty(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(page);
 
-        // ---- B3: call search ------------------------------------------------------------------
+        // ---- Call search ------------------------------------------------------------------
 
         [Theory]
         [InlineData("tq=2&tr=A&sq=O", new[] { 1, 2, 3, 1000 })]
@@ -212,7 +212,7 @@ namespace RemoteTech.Tests
             }
         }
 
-        // ---- N1: code lists -------------------------------------------------------------------
+        // ---- Code lists -------------------------------------------------------------------
 
         [Theory]
         [InlineData("CallType", 1, "SERVICE")]
@@ -251,7 +251,7 @@ namespace RemoteTech.Tests
 
         static object Code(object code, string property) => code.GetType().GetProperty(property).GetValue(code);
 
-        // ---- N2: start-up configuration -------------------------------------------------------
+        // ---- Start-up configuration -------------------------------------------------------
 
         [Fact]
         public void ConfigurationAndTechnicianInfoOfTech1()
@@ -273,7 +273,7 @@ namespace RemoteTech.Tests
             }
         }
 
-        // ---- C8/N4: previous odometer ---------------------------------------------------------
+        // ---- Previous odometer ---------------------------------------------------------
 
         [Theory]
         [InlineData(-2, 5012.0)]
@@ -289,7 +289,7 @@ namespace RemoteTech.Tests
             }
         }
 
-        // ---- A5: tools menu -------------------------------------------------------------------
+        // ---- Tools menu -------------------------------------------------------------------
 
         [Theory]
         [InlineData("tech1", 2, true, true)]

@@ -19,7 +19,7 @@ using DB = DG.DB.Connection;
 
 namespace RemoteTech.Tests
 {
-    // Closing a call (issue 12) on the demo company: meter readings, the can-close check, Complete in
+    // Closing a call on the demo company: meter readings, the can-close check, Complete in
     // its three modes with the summary PDF, its attachment and e-mail, and e-mailing the summary.
     // Demo rows: db/52-demo-closing.sql (copier EQ1200, calls 1200-1202 of tech1).
     public class ClosingTests

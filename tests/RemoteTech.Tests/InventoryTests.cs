@@ -86,7 +86,6 @@ namespace RemoteTech.Tests
             catch (Exception ex) { return ex.Message; }
         }
 
-        // I1
         [Fact]
         public void InventoryMenuListsTheEnabledJobsAndLeadsToThem()
         {
@@ -121,7 +120,6 @@ namespace RemoteTech.Tests
             }
         }
 
-        // I2
         [Fact]
         public void ItemLookUpFindsItemsByFilterAndShowsStockAndPrice()
         {
@@ -160,7 +158,6 @@ namespace RemoteTech.Tests
             }
         }
 
-        // I3
         [Fact]
         public void StockRequestIsCreatedWithItsItems()
         {
@@ -248,7 +245,6 @@ namespace RemoteTech.Tests
             }
         }
 
-        // I4
         [Fact]
         public void TransferStartsFromTypedOrFoundBinsResumesAndCancels()
         {
@@ -309,7 +305,6 @@ namespace RemoteTech.Tests
             }
         }
 
-        // I5
         [Fact]
         public void TransferIsBuiltAndPostedMovingTheStock()
         {
@@ -340,7 +335,6 @@ namespace RemoteTech.Tests
             }
         }
 
-        // I6, G5
         [Fact]
         public void TransferLinesAreEditedRemovedAndSerialsChosen()
         {
@@ -382,7 +376,6 @@ namespace RemoteTech.Tests
             }
         }
 
-        // G3
         [Fact]
         public void ItemIsRequestedFromAnotherTechnician()
         {
@@ -409,7 +402,6 @@ namespace RemoteTech.Tests
             }
         }
 
-        // G4
         [Fact]
         public void FieldTransferListPostsATransferOrder()
         {
@@ -441,7 +433,7 @@ namespace RemoteTech.Tests
             }
         }
 
-        // G5: serials of a technician (the swap's source)
+        // Serials of a technician (the swap's source)
         [Fact]
         public void SerialSearchListsATechniciansSerials()
         {

@@ -53,7 +53,7 @@ namespace RemoteTech.Tests
             return call.LaborRecords.Last(l => l.TechnicianID == Agent2).ServerReportLaborID;
         }
 
-        // ---- C4-C9: the API jobs -------------------------------------------------------------
+        // ---- The API jobs -------------------------------------------------------------
 
         [Fact]
         public void DispatchOpensALaborRowAndDispatchesTheCall()
@@ -160,7 +160,7 @@ namespace RemoteTech.Tests
             }
         }
 
-        // ---- C1-C3: the labor pages ----------------------------------------------------------
+        // ---- The labor pages ----------------------------------------------------------
 
         /// <summary>
         /// A call page (DGPDAPage_Call) after its load: the call from the query string, and the

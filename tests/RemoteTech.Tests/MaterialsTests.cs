@@ -53,7 +53,7 @@ namespace RemoteTech.Tests
             return page;
         }
 
-        // ---- D1-D4: the API jobs ------------------------------------------------------------
+        // ---- The API jobs ------------------------------------------------------------
 
         [Fact]
         public void ListAndViewTheMaterialsOfAnOpenAndAnInvoicedCall()
@@ -165,7 +165,7 @@ namespace RemoteTech.Tests
             }
         }
 
-        // ---- G1, G2: the equipment exchange pages --------------------------------------------
+        // ---- The equipment exchange pages --------------------------------------------
 
         [Fact]
         public void ExchangeListChecksTheWarehouseAndQuickAddsTheCallsEquipment()

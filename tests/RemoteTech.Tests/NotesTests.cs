@@ -12,7 +12,7 @@ using Xunit;
 namespace RemoteTech.Tests
 {
     /// <summary>
-    /// Issue 16: the notes pages of a call, the equipment and customer look-ups, change orders and
+    /// The notes pages of a call, the equipment and customer look-ups, change orders and
     /// their equipment moves, the invoice method and invoice-request status, and the test fax, each
     /// through its page's handlers with the page's own inputs (tech1 behind the licence check, on
     /// the demo rows of db/56-demo-notes.sql; every request is rolled back).
@@ -21,10 +21,10 @@ namespace RemoteTech.Tests
     {
         const string Online = "http://localhost/online/";
 
-        // ---- E1-E3: notes of a call --------------------------------------------------------
+        // ---- Notes of a call --------------------------------------------------------
 
         [Fact]
-        public void E1_PrimaryNotesOfEveryEntityOfTheCallAreShownAndSavedBeforeAddingANote()
+        public void PrimaryNotesOfEveryEntityOfTheCallAreShownAndSavedBeforeAddingANote()
         {
             using (var r = Tech(Online + "pnotes.aspx?CallID=1"))
             {
@@ -70,7 +70,7 @@ namespace RemoteTech.Tests
         [InlineData(1, "Edit 1604; View 1602; Edit 1601; Edit 1600", true)]
         [InlineData(3, "Edit 1600", true)]
         [InlineData(9, "", false)]
-        public void E2_AllNotesOfOneEntityWithTheRightsItsOptionsGive(int type, string notes, bool canAdd)
+        public void AllNotesOfOneEntityWithTheRightsItsOptionsGive(int type, string notes, bool canAdd)
         {
             using (var r = Tech(Online + "pnotecategory.aspx?CallID=1&type=" + type))
             {
@@ -87,7 +87,7 @@ namespace RemoteTech.Tests
         [Theory]
         [InlineData("1600", "Called Ann, no answer.")]
         [InlineData("1603", "New door code 0815.")]
-        public void E3_AddANoteOfASelectableType(string type, string text)
+        public void AddANoteOfASelectableType(string type, string text)
         {
             using (var r = Tech(Online + "pnoteedit.aspx?mode=a&type=1&CallID=1"))
             {
@@ -109,7 +109,7 @@ namespace RemoteTech.Tests
         }
 
         [Fact]
-        public void E3_EditANote()
+        public void EditANote()
         {
             using (var r = Tech(Online + "pnoteedit.aspx?id=1601&type=1&CallID=1"))
             {
@@ -128,7 +128,7 @@ namespace RemoteTech.Tests
         }
 
         [Fact]
-        public void E3_ANoteThatIsNotEditableIsOnlyShown()
+        public void ANoteThatIsNotEditableIsOnlyShown()
         {
             using (var r = Tech(Online + "pnoteedit.aspx?id=1602&type=1&CallID=1"))
             {
@@ -144,7 +144,7 @@ namespace RemoteTech.Tests
         [Theory]
         [InlineData(9999)]  // no such note
         [InlineData(1603)]  // tech2's billing note: a type tech1 may not use
-        public void E3_ANoteTheTechnicianMayNotSeeAnswers403(int id)
+        public void ANoteTheTechnicianMayNotSeeAnswers403(int id)
         {
             using (var r = Tech(Online + "pnoteedit.aspx?id=" + id + "&type=1&CallID=1"))
             {
@@ -154,7 +154,7 @@ namespace RemoteTech.Tests
         }
 
         [Fact]
-        public void E3_ANoteOfATypeTheTechnicianMayNotUseIsNotSaved()
+        public void ANoteOfATypeTheTechnicianMayNotUseIsNotSaved()
         {
             using (var r = Tech(Online + "pnoteedit.aspx?mode=a&type=1&CallID=1"))
             {
@@ -171,12 +171,12 @@ namespace RemoteTech.Tests
             }
         }
 
-        // ---- J1: invoice method of a call --------------------------------------------------
+        // ---- Invoice method of a call --------------------------------------------------
 
         [Theory]
         [InlineData("radFax", "txtFax", "(555) 020-0288", 3)]
         [InlineData("radEmail", "txtEmail", "ann@acme.example", 2)]
-        public void J1_InvoiceMethodOfTheCallIsRequested(string method, string field, string address, int invoiceMethod)
+        public void InvoiceMethodOfTheCallIsRequested(string method, string field, string address, int invoiceMethod)
         {
             using (var r = Tech(Online + "pinvoicerequest.aspx?CallID=1"))
             {
@@ -195,7 +195,7 @@ namespace RemoteTech.Tests
         [Theory]
         [InlineData("radEmail", "txtEmail", "ann@acme", "Email address is invalid")]
         [InlineData("radFax", "txtFax", "555-01", "Fax number is invalid")]
-        public void J1_AnInvalidAddressIsRefused(string method, string field, string address, string message)
+        public void AnInvalidAddressIsRefused(string method, string field, string address, string message)
         {
             using (var r = Tech(Online + "pinvoicerequest.aspx?CallID=1"))
             {
@@ -211,14 +211,14 @@ namespace RemoteTech.Tests
             }
         }
 
-        // ---- F1, F2: look-ups --------------------------------------------------------------
+        // ---- Look-ups --------------------------------------------------------------
 
         [Theory]
         [InlineData("cust", "&all=false&xe=false&CallID=1", 2, new[] { "EQ1601" }, new[] { "EQ1600", "EQ1602" })]
         [InlineData("exch", "&xe=true&CallID=1", 3, new[] { "EQ1600" }, new[] { "EQ1001", "EQ1601" })]  // tech2's truck
         [InlineData("coExch", "&custID=1&all=false", 2, new[] { "EQ1600", "EQ1601", "EQ1602" }, new[] { "EQ1001" })]
         [InlineData("", "", 2, new[] { "EQ1001", "EQ1600", "EQ1601", "EQ1602" }, new string[0])]
-        public void F1_FindEquipmentListsTheTypesEquipmentAndReturnsItsNumber(string type, string flags, int agentID, string[] found, string[] notFound)
+        public void FindEquipmentListsTheTypesEquipmentAndReturnsItsNumber(string type, string flags, int agentID, string[] found, string[] notFound)
         {
             string user = agentID == 2 ? "tech1" : "tech2";
             string back = "pCOEquipmentMoveDetailEdit.aspx?id=0&CustID=1&COID=1600&fe={fe}";
@@ -247,7 +247,7 @@ namespace RemoteTech.Tests
         }
 
         [Fact]
-        public void F2_FindCustomerListsTheCustomerItsLocationsAndStockAndReturnsItsNumber()
+        public void FindCustomerListsTheCustomerItsLocationsAndStockAndReturnsItsNumber()
         {
             string back = "pChangeOrder.aspx?T=1&S=1&D=Move&R=&fcu={fcu}";
             string results;
@@ -273,12 +273,12 @@ namespace RemoteTech.Tests
             }
         }
 
-        // ---- H1-H3: change orders ----------------------------------------------------------
+        // ---- Change orders ----------------------------------------------------------
 
         [Theory]
         [InlineData("1", "fcu=C0001&T=1&S=1&D=Move+the+printer&R=Before+noon", "pCOEquipmentMoveDetails.aspx?CustID=1&COID=")]
         [InlineData("1600", "", null)]
-        public void H1_CreateChangeOrderForTheTypedOrFoundCustomer(string type, string query, string next)
+        public void CreateChangeOrderForTheTypedOrFoundCustomer(string type, string query, string next)
         {
             using (var r = Tech(Online + "pChangeOrder.aspx?" + query))
             {
@@ -311,7 +311,7 @@ namespace RemoteTech.Tests
         [Theory]
         [InlineData("")]
         [InlineData("C9999")]
-        public void H1_ChangeOrderWithoutAKnownCustomerIsRefused(string customer)
+        public void ChangeOrderWithoutAKnownCustomerIsRefused(string customer)
         {
             using (var r = Tech(Online + "pChangeOrder.aspx"))
             {
@@ -329,7 +329,7 @@ namespace RemoteTech.Tests
         }
 
         [Fact]
-        public void H2_EquipmentMovesOfAChangeOrderLinkToTheirEditPage()
+        public void EquipmentMovesOfAChangeOrderLinkToTheirEditPage()
         {
             using (var r = Tech(Online + "pCOEquipmentMoveDetails.aspx?CustID=1&COID=1600"))
             {
@@ -346,7 +346,7 @@ namespace RemoteTech.Tests
         }
 
         [Fact]
-        public void H3_AddEditAndDeleteAnEquipmentMove()
+        public void AddEditAndDeleteAnEquipmentMove()
         {
             const string moves = "SELECT EquipmentMoveDetailID, DetailID, EquipmentID, Status, SrcLocationID, SrcLocationRemarks, DestLocationID, DestLocationRemarks, ConjugateLinkedDetailID FROM SHCOEquipmentMoveDetails WHERE ChangeOrderID = 1600 ORDER BY DetailID";
             // add: the printer, found by the look-up (fe) with its destination (fcu, lr) and the link to the
@@ -397,7 +397,7 @@ namespace RemoteTech.Tests
         /// form without an alert, and the move typed into it is added: the company's stock unit
         /// EQ1401 (CO-STOCK), which the look-ups offer, from its own location.</summary>
         [Fact]
-        public void H3_AddPageOpensEmptyAndAddsTheTypedMove()
+        public void AddPageOpensEmptyAndAddsTheTypedMove()
         {
             using (var r = Tech(Online + "pCOEquipmentMoveDetailEdit.aspx?id=0&CustID=1&COID=1600"))
             {
@@ -415,10 +415,10 @@ namespace RemoteTech.Tests
             }
         }
 
-        // ---- J2, J3: invoice requests, test fax --------------------------------------------
+        // ---- Invoice requests, test fax --------------------------------------------
 
         [Fact]
-        public void J2_InvoiceRequestsOfTheTechniciansCallsByState()
+        public void InvoiceRequestsOfTheTechniciansCallsByState()
         {
             using (var r = Tech(Online + "pinvoicerequestinfo.aspx"))
             {
@@ -434,7 +434,7 @@ namespace RemoteTech.Tests
         }
 
         [Fact]
-        public void J3_TestFaxIsQueued()
+        public void TestFaxIsQueued()
         {
             using (var r = Tech(Online + "pfaxtest.aspx"))
             {

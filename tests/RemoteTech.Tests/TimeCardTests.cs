@@ -20,7 +20,7 @@ using static RemoteTech.Tests.TestWeb;
 namespace RemoteTech.Tests
 {
     /// <summary>
-    /// The time-card jobs of tech1 (K1-K7) on the demo company (db/57-demo-timecards.sql): card
+    /// The time-card jobs of tech1 on the demo company (db/57-demo-timecards.sql): card
     /// 1700 on the current month (a Monday with overlapping entries, the Tuesday after it with a
     /// gap at 12:00-13:00), card 1701 on a past week (complete), pay period 1700 (next month)
     /// without a card. Each page job runs its handlers with the page's own inputs.
@@ -86,10 +86,8 @@ namespace RemoteTech.Tests
 
         private static bool HasMessage(Page page) => page.ClientScript.IsClientScriptBlockRegistered(page.GetType(), "msgbox");
 
-        // K1 ------------------------------------------------------------------------------------
-
         [Fact]
-        public void K1_TimeSummaryListsTheOpenCardsOfTheTechnician()
+        public void TimeSummaryListsTheOpenCardsOfTheTechnician()
         {
             using (var r = new TechRequest(url: Online + "ptimesummary.aspx"))
             {
@@ -103,10 +101,8 @@ namespace RemoteTech.Tests
             }
         }
 
-        // K2 ------------------------------------------------------------------------------------
-
         [Fact]
-        public void K2_CreatePayPeriodOffersTheOpenPeriodWithoutACardAndCreatesIt()
+        public void CreatePayPeriodOffersTheOpenPeriodWithoutACardAndCreatesIt()
         {
             using (var r = new TechRequest(url: Online + "pcreatepayperiod.aspx"))
             {
@@ -138,10 +134,8 @@ namespace RemoteTech.Tests
             }
         }
 
-        // K3 ------------------------------------------------------------------------------------
-
         [Fact]
-        public void K3_TimeCardSummaryShowsTheDaysAndSubmitsACompleteCard()
+        public void TimeCardSummaryShowsTheDaysAndSubmitsACompleteCard()
         {
             using (var r = new TechRequest(url: Online + "ptimecardsummary.aspx?tcid=1701"))
             {
@@ -166,10 +160,8 @@ namespace RemoteTech.Tests
             }
         }
 
-        // K4 ------------------------------------------------------------------------------------
-
         [Fact]
-        public void K4_TimeCardDayShowsEntriesAndGapAndQuickAddFillsIt()
+        public void TimeCardDayShowsEntriesAndGapAndQuickAddFillsIt()
         {
             using (var r = new TechRequest(url: Online + $"ptimecardday.aspx?dayid={GapDayID}&tcid=1700"))
             {
@@ -197,10 +189,8 @@ namespace RemoteTech.Tests
             }
         }
 
-        // K5 ------------------------------------------------------------------------------------
-
         [Fact]
-        public void K5_TimeCardDayEntryAddsEditsAndDeletesEntries()
+        public void TimeCardDayEntryAddsEditsAndDeletesEntries()
         {
             using (var r = new TechRequest(url: Online + $"ptimecarddayentry.aspx?entryid=1702&dayid={GapDayID}&tcid=1700"))
             {
@@ -239,7 +229,7 @@ namespace RemoteTech.Tests
         }
 
         [Fact]
-        public void K5_EntryFromTheMainPageWhileDispatchedEndsTheCallLabor()
+        public void EntryFromTheMainPageWhileDispatchedEndsTheCallLabor()
         {
             using (var r = new TechRequest(url: Online + $"ptimecarddayentry.aspx?entryid=0&dayid={TodayDayID}&tcid=1700&Main=true"))
             {
@@ -268,8 +258,6 @@ namespace RemoteTech.Tests
             }
         }
 
-        // K6 ------------------------------------------------------------------------------------
-
         /// <summary>The text lines of the PDF the Fonet stand-in writes ("(text) Tj" per line).</summary>
         private static string[] PdfText(MemoryStream pdf)
         {
@@ -279,7 +267,7 @@ namespace RemoteTech.Tests
         }
 
         [Fact]
-        public void K6_TimeCardSummaryPreviewRendersTheTimeSheetPdf()
+        public void TimeCardSummaryPreviewRendersTheTimeSheetPdf()
         {
             using (var r = new TechRequest(url: Online + "pTimeCardSummaryPreview.aspx?TCID=1700"))
             {
@@ -302,10 +290,8 @@ namespace RemoteTech.Tests
             }
         }
 
-        // K7 ------------------------------------------------------------------------------------
-
         [Fact]
-        public void K7_ShowGapsFillsTheGapBeforeTheDispatchAndDispatches()
+        public void ShowGapsFillsTheGapBeforeTheDispatchAndDispatches()
         {
             DateTime dispatch = GapDay.AddHours(12).AddMinutes(30);
             using (var r = new TechRequest(url: Online + "pshowgaps.aspx?CallID=1&dt=" + dispatch.Ticks))
