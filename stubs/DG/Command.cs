@@ -95,8 +95,7 @@ namespace DG.DB
         public bool HasMoreRecords() => Table != null && row < Table.Rows.Count;
         public void MoveNext() => row++;
         public bool HasMoreResults() => _InternalRs != null && table + 1 < _InternalRs.Tables.Count;
-        // Past the last result set the cursor stays where it is: SBL_TimeCard.LoadTimeCardEntries calls
-        // NextResults before reading each row of its one result set.
+        // Past the last result set the cursor stays where it is.
         public void NextResults() { if (HasMoreResults()) { table++; row = 0; } }
         public int RecordCount() => Table?.Rows.Count ?? 0;
         public int ColumnCount() => Table?.Columns.Count ?? 0;

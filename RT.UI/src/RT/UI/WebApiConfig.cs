@@ -47,7 +47,7 @@ namespace RT.UI {
             );
 
             // The id must be an integer and the action a word, so "api/calls/7/notes/3/close" fits
-            // this route while "api/calls/7/notes/3" falls through to the id-only route.
+            // this route, and so does "api/calls/7/notes/3", with the default action.
             config.Routes.MapHttpRoute(
                 name: "CallSubelementWithActionAndId",
                 routeTemplate: "api/calls/{callid}/{controller}/{id}/{action}",
@@ -55,9 +55,8 @@ namespace RT.UI {
                 constraints: new { controller = RouteConstraints.CALL_SUBELEMENT, id = RouteConstraints.INTEGER_REQUIRED, action = RouteConstraints.STRING_REQUIRED }
             );
 
-            // A numeric last segment also matches STRING_REQUIRED, because \w includes digits, so
-            // "api/calls/7/notes/3" is taken here with action "3" before the id-only route is
-            // tried.
+            // A numeric last segment also matches STRING_REQUIRED, because \w includes digits, but
+            // the route above has already taken "api/calls/7/notes/3" as an id.
             config.Routes.MapHttpRoute(
                 name: "CallSubelementWithActionOnly",
                 routeTemplate: "api/calls/{callid}/{controller}/{action}",
@@ -79,8 +78,8 @@ namespace RT.UI {
                 constraints: new { id = RouteConstraints.INTEGER_REQUIRED, action = RouteConstraints.STRING_REQUIRED }
             );
 
-            // The same overlap applies here: "api/items/5" matches this route with action "5"
-            // ahead of WebApiWithIdOnly.
+            // The same applies here: WebApiWithActionAndId has already taken "api/items/5" as an
+            // id.
             config.Routes.MapHttpRoute(
                 name: "WebApiWithActionOnly",
                 routeTemplate: "api/{controller}/{action}",
