@@ -405,21 +405,21 @@ WHERE mb.CallID = [@CallID]
             //Validate to see if the editing was enabled
             bool bFeatureEnabled = Globals.Configuration.GetOption(Globals.Constants.RTFeatures.ShowItemPrices, "Enabled") == "1";
             //Select if there is materail rule enbaled for this agent
-            Dictionary<string, string> materilaRuleOptions; bool bMaterialOptionFound;
+            Dictionary<string, string> materialRuleOptions; bool bMaterialOptionFound;
             Globals.Configuration.LoadFeatureOptions(
                 Globals.Constants.RTFeatures.ShowItemPrices,
                 Globals.Environment.AgentID,
-                out materilaRuleOptions,
+                out materialRuleOptions,
                 out bMaterialOptionFound);
 
             //Validate Bill
-            if (!bFeatureEnabled || materilaRuleOptions["EditBill"] != "1") 
+            if (!bFeatureEnabled || materialRuleOptions["EditBill"] != "1") 
             {
                 material.Bill = previousMaterialInfo.Bill;
             }
 
             //Validate Price
-            if (!bFeatureEnabled || materilaRuleOptions["EditPrice"] != "1")
+            if (!bFeatureEnabled || materialRuleOptions["EditPrice"] != "1")
             {
                 // Without price editing, the price is recalculated only when the quantity or
                 // serial changed. Otherwise the stored price is kept, so a client price is never
@@ -441,7 +441,7 @@ WHERE mb.CallID = [@CallID]
             }
 
             //Validate Discount
-            if (!bFeatureEnabled || materilaRuleOptions["EditDiscount"] != "1")
+            if (!bFeatureEnabled || materialRuleOptions["EditDiscount"] != "1")
             {
                 material.Discount = previousMaterialInfo.Discount;
             }
@@ -450,7 +450,7 @@ WHERE mb.CallID = [@CallID]
                 double maxDiscount = 0;
                 // If MaxDiscount does not parse, it stays 0, and every discount is capped at 0.
                 // Only an upper cap is applied here.
-                double.TryParse(materilaRuleOptions["MaxDiscount"], out maxDiscount);
+                double.TryParse(materialRuleOptions["MaxDiscount"], out maxDiscount);
                 material.Discount = Math.Min(material.Discount, maxDiscount);
             }
 

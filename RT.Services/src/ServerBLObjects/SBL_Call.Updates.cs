@@ -554,17 +554,17 @@ INNER JOIN (
 
         public void UpdateEntity(int id, Call inCall)
         {
-            Command velocity = new Command();
-            velocity.SetProcedure("WebApp_ChangeServiceableEntity");
-            velocity.AddInt("@CallID", id);
-            velocity.AddZNInt("@EquipmentID", inCall.EquipmentID);
-            velocity.AddInt("@LocationID", inCall.LocationID);
-            velocity.AddZNInt("@ItemID", inCall.ItemID);
-            velocity.AddZNString("@UnknownDesc", inCall.EquipmentItemDescription);
-            velocity.AddZNInt("@UnknownModelID", inCall.ModelID);
-            velocity.AddZNString("@UnknownSN", inCall.SerialNumber);
-            velocity.AddBool("@UnknownEquipCreate", inCall.CreateEquipment);
-            Connection.ExecuteCommand(velocity);
+            Command cmd = new Command();
+            cmd.SetProcedure("WebApp_ChangeServiceableEntity");
+            cmd.AddInt("@CallID", id);
+            cmd.AddZNInt("@EquipmentID", inCall.EquipmentID);
+            cmd.AddInt("@LocationID", inCall.LocationID);
+            cmd.AddZNInt("@ItemID", inCall.ItemID);
+            cmd.AddZNString("@UnknownDesc", inCall.EquipmentItemDescription);
+            cmd.AddZNInt("@UnknownModelID", inCall.ModelID);
+            cmd.AddZNString("@UnknownSN", inCall.SerialNumber);
+            cmd.AddBool("@UnknownEquipCreate", inCall.CreateEquipment);
+            Connection.ExecuteCommand(cmd);
         }
 
         public void UpdateMeters(int iCallID, CallMeter[] CallMeters)

@@ -219,9 +219,9 @@ namespace prirorel.SynchObjects
 
 					// Trim first so leading spaces do not stop a forced reading; Math.Min keeps
 					// Substring in range for remarks shorter than five characters.
-					string remakrs = MeterData.Remarks.Trim().ToUpper();
+					string remarks = MeterData.Remarks.Trim().ToUpper();
 					// Allow this meter to pass only if the force meter configuration option is enabled
-					if(forceEnabled && remakrs.Substring(0,Math.Min(5,remakrs.Length)) == "FORCE")
+					if(forceEnabled && remarks.Substring(0,Math.Min(5,remarks.Length)) == "FORCE")
 					{
 						return;
 					}
