@@ -81,7 +81,7 @@ namespace Globals
 			PA = 5
 		}
 		
-		public enum InvoiceRequestMethod  // SIO_4801 
+		public enum InvoiceRequestMethod
 			{ 
 			/// <summary>
 			/// There is no member with value 1, so casting 1 or 0 gives an undefined method.
@@ -102,7 +102,7 @@ namespace Globals
 		}
 
 
-		// SIO-5502 usage status codes
+		// Usage status codes
 		public enum UsageStatusCodes
 		{
 			// These values specify the wh_adj_rsn.usag_code value for the particular type:
@@ -111,7 +111,7 @@ namespace Globals
 			PENDING = 3
 		}
 
-		// SIO-5502 Delivery Methods values
+		// Delivery Methods values
 		public enum DeliveryMethods
 		{
 			/// <summary>

@@ -63,7 +63,7 @@ namespace prirorel.ServerBLObjects
                 SQLStatement sqlUpdate = new SQLStatement("SCQReportMaterials");
 
                 // Update Materials - set Usage Status to Used
-                sqlUpdate.addInt("UsageStatusID", 1);  // Used
+                sqlUpdate.addInt("UsageStatusID", (int)Constants.UsageStatusCodes.USED);
                 sqlUpdate.Where.Append("CallID=[@CallID]");
                 sqlUpdate.Where.addInt("@CallID", iCallID);
 

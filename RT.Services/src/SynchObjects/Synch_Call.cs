@@ -1410,8 +1410,7 @@ namespace prirorel.SynchObjects
 			Command cmd = new Command();
 			cmd.SetProcedure("RT_BadSyncData");
 			cmd.AddID("@CallID", CallID);
-			// The hold code is passed as the fixed value 4.
-			cmd.AddID("@OnHoldCodeID", 4);
+			cmd.AddID("@OnHoldCodeID", (int)Globals.Constants.HoldCodes.BADSYNCH);
 			cmd.AddString("@BadSynchData", BadSynchData);
 
             DG.DB.Connection.ExecuteCommand(cmd);

@@ -78,7 +78,7 @@ namespace prirorel.SynchObjects
 
                     // A serialized part with usage status 1 counts as known only when the server
                     // finds its serial. Every other part is known as soon as a row comes back.
-                    if (PartData.Serialized && PartData.UsageStatusID == 1)
+                    if (PartData.Serialized && PartData.UsageStatusID == (int)Globals.Constants.UsageStatusCodes.USED)
                     {
                         if (rs.FieldValueBool("SerialFound"))
                         {

@@ -1118,7 +1118,7 @@ namespace RT.UI.Controllers
                             prirorel.RemoteTechObj.Attachment summaryAttachment = new prirorel.RemoteTechObj.Attachment
                             {
                                 LinkID = id,
-                                LinkTypeID = 2,
+                                LinkTypeID = (int)LinkTypes.ServiceCalls,
                                 FileSize = summary.Length,
                                 MimeType = "application/pdf",
                                 DirectoryPath = attachmentSettings.Path,
