@@ -35,7 +35,7 @@ namespace prirorel.RemoteTechObj
             Symbol = Globals.Environment.HomeSymbol;
             Currency = Globals.Environment.HomeCurrency;
             MinorUnits = Globals.Environment.HomeMinorUnits;
-            ExchangeRate = (decimal) 1.0;
+            ExchangeRate = 1.0M;
             }
 
         /// <summary>
@@ -51,7 +51,7 @@ namespace prirorel.RemoteTechObj
                 Symbol = Globals.Environment.HomeSymbol;
                 Currency = Globals.Environment.HomeCurrency;
                 MinorUnits = Globals.Environment.HomeMinorUnits;
-                ExchangeRate = (decimal) 1.0;
+                ExchangeRate = 1.0M;
                 }
             }
         #endregion
@@ -141,7 +141,7 @@ namespace prirorel.RemoteTechObj
                 {
                 HomeAmount = (decimal) 0.0;
                 Amount = (decimal) 0.0;
-                ExchangeRate = (decimal) 1.0; // a zero home amount cannot have a different amount in another currency
+                ExchangeRate = 1.0M; // a zero home amount cannot have a different amount in another currency
                 }
             else
                 {
@@ -159,7 +159,7 @@ namespace prirorel.RemoteTechObj
             {
             if (InExchangeRate == (decimal) 0.0)
                 {
-                InExchangeRate = (decimal) 1.0;
+                InExchangeRate = 1.0M;
                 }
             if (InAmount == (decimal) 0.0)
                 {

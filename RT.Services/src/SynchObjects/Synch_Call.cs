@@ -344,7 +344,7 @@ namespace prirorel.SynchObjects
 					iCustomerTimeZoneID = ds.FieldValueInt("CustomerTimeZoneCodeID");
                 
 				bStatusOK = sNewStatus == ServerBLObjects.Job.CALLSTATUSCODE_H;
-				bUseReleaseTimeForResponseCalc = (bool) ds.FieldValueBool("UseReleaseTimeForResponseCalc");
+				bUseReleaseTimeForResponseCalc = ds.FieldValueBool("UseReleaseTimeForResponseCalc");
 
 			}
 			DG.DB.Connection.CloseResults(ds);

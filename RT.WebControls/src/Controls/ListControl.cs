@@ -751,7 +751,7 @@ namespace WebControls.Controls
                                     break;
 
                                 default:
-                                    td.Text = HttpUtility.HtmlEncode((string)col.ToString());
+                                    td.Text = HttpUtility.HtmlEncode(col.ToString());
                                     break;
                             }
                         }
