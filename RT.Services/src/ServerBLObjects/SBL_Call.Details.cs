@@ -133,7 +133,7 @@ namespace prirorel.ServerBLObjects
                     // the same result set, in this order, or GetChildRows below returns nothing.
                     DataRelation relInter = rs._InternalRs.Relations.Add(rs._InternalRs.Tables[0].Columns["SuperID"], rs._InternalRs.Tables[1].Columns["ReportLaborID"]);
 
-                    bool firstlabor = false;
+                    bool bDispatchRecordFound = false;
                     foreach (DataRow row in rs._InternalRs.Tables[0].Rows)
                     {
                         Labor lab = new Labor();
@@ -159,9 +159,9 @@ namespace prirorel.ServerBLObjects
                         lab.Deleted       = false;
                         lab.ExistsOnServer = true;
                         // Only the first labor row that has a dispatch history ID gets flagged.
-                        // Once one is flagged, firstlabor stays true, so any later rows with a
+                        // Once one is flagged, bDispatchRecordFound stays true, so any later rows with a
                         // dispatch history are treated as ordinary labor.
-                        lab.IsDispatchRecord = Utils.NZInt(row["DispatchHistoryID"]) > 0 && !firstlabor; // takes worst-case condition into account (more than 1 dispatch history record saved on server for a call) and only considers 1
+                        lab.IsDispatchRecord = Utils.NZInt(row["DispatchHistoryID"]) > 0 && !bDispatchRecordFound; // takes worst-case condition into account (more than 1 dispatch history record saved on server for a call) and only considers 1
                         lab.StandardHours = Utils.NZDouble(row["StandardHours"]);
                         lab.OvertimeHours = Utils.NZDouble(row["OvertimeHours"]);
                         // This checks the Results cursor, not the current DataRow. The branch
@@ -177,7 +177,7 @@ namespace prirorel.ServerBLObjects
                         }
                         
                         if (lab.IsDispatchRecord)
-                            firstlabor = true;
+                            bDispatchRecordFound = true;
 
                         DataRow[] interrupts = row.GetChildRows(relInter);
                         foreach( DataRow irow in interrupts)

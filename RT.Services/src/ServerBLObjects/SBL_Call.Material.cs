@@ -35,7 +35,7 @@ namespace prirorel.ServerBLObjects
         /// <param name="sBinNotes">Bin-level notes for the item, usually pulled from inventory audit</param>
         /// <param name="usageStatus">Usage status of the new item</param>
         /// <param name="deliveryMethod">Delivery method of this item</param>
-        /// <param name="dblPrice">The price of the item, in the technician's currency</param>
+        /// <param name="price">The price of the item, in the technician's currency</param>
         /// <param name="dblDiscount">The Discount of the item</param>
         /// <param name="bBill">Whether or not to bill for the materials</param>
         public void AddItem(
@@ -49,7 +49,7 @@ namespace prirorel.ServerBLObjects
             string sBinNotes,
             int usageStatus,
             int deliveryMethod,
-            RemoteTechObj.CurrencyAmount dblPrice,
+            RemoteTechObj.CurrencyAmount price,
             double dblDiscount,
             bool bBill,
             bool bForcePreOrder = false)
@@ -197,9 +197,9 @@ namespace prirorel.ServerBLObjects
 
                 // Price, discount and bill are sent only when a price is given. Otherwise the
                 // procedure's defaults apply.
-                if (dblPrice != null)
+                if (price != null)
                 {
-                    cmd.AddDouble("@Price", Convert.ToDouble(dblPrice.HomeAmount));
+                    cmd.AddDouble("@Price", Convert.ToDouble(price.HomeAmount));
                     cmd.AddDouble("@Discount", dblDiscount);
                     cmd.AddBool("@Bill", bBill);
                 }
@@ -255,13 +255,13 @@ namespace prirorel.ServerBLObjects
             // Overload for a Material object. Fields the technician may not edit are replaced by
             // server-derived values before the insert.
             Dictionary<string, string> optionsDict;
-            bool defaults;
-            bool eaOptions = Globals.Configuration.GetOption(RTFeatures.ShowItemPrices, RTOptions.Enabled) == RTOptionValues.Yes;
+            bool bOverridden;
+            bool bShowItemPricesEnabled = Globals.Configuration.GetOption(RTFeatures.ShowItemPrices, RTOptions.Enabled) == RTOptionValues.Yes;
 
-            Globals.Configuration.LoadFeatureOptions(RTFeatures.ShowItemPrices, Globals.Environment.AgentID, out optionsDict, out defaults);
+            Globals.Configuration.LoadFeatureOptions(RTFeatures.ShowItemPrices, Globals.Environment.AgentID, out optionsDict, out bOverridden);
 
             // When bill editing is not allowed, the bill flag comes from the call's bill code.
-            if (!eaOptions || optionsDict["EditBill"] != RTOptionValues.Yes)
+            if (!bShowItemPricesEnabled || optionsDict["EditBill"] != RTOptionValues.Yes)
             {
                 var sqlSB = new SQLString();
                 sqlSB.Append("SELECT BillCodeID FROM SCCalls WHERE CallID = [@CallID]");
@@ -273,12 +273,12 @@ namespace prirorel.ServerBLObjects
 
             // When price editing is not allowed, the price is looked up from the item, quantity,
             // serial and call.
-            if (!eaOptions || optionsDict["EditPrice"] != RTOptionValues.Yes)
+            if (!bShowItemPricesEnabled || optionsDict["EditPrice"] != RTOptionValues.Yes)
             {
                 material.Price = SBL_Inventory.GetPrice(material.ItemID, material.Quantity, material.SerialNumber, iCallID);
             }
 
-            if (!eaOptions || optionsDict["EditDiscount"] != RTOptionValues.Yes)
+            if (!bShowItemPricesEnabled || optionsDict["EditDiscount"] != RTOptionValues.Yes)
             {
                 material.Discount = 0;
             }

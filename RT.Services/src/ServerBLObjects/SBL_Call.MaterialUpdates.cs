@@ -250,15 +250,15 @@ WHERE mb.CallID = [@CallID]
 
                     if (SBL_Inventory.CheckTechInventory(iCallID, iItemID, iBinID, Globals.Environment.AgentID) < dblAmtAskedFor)
                     {
-                        string strMsg = Globals.Configuration.GetOption(Constants.RTFeatures.ExtendedInventorySupport, "OverAllocationWarning");
+                        string sOverAllocationWarning = Globals.Configuration.GetOption(Constants.RTFeatures.ExtendedInventorySupport, "OverAllocationWarning");
                         // Option "2" or the Prevent setting blocks the change. Option "1" or the
                         // Warn setting lets the change through and only flags it. With neither,
                         // the change passes silently.
-                        if (strMsg == "2" || Globals.Configuration.EaOverAllocationSetting == Globals.Configuration.OverAllocationSettings.Prevent)
+                        if (sOverAllocationWarning == "2" || Globals.Configuration.EaOverAllocationSetting == Globals.Configuration.OverAllocationSettings.Prevent)
                         {
                             throw new DGItemNotInStockException(Localization.Strings.THE_QUANTITY_REQUESTED_OF_THIS_ITEM_IS_NOT_IN_YOUR_STOCK);
                         }
-                        else if (strMsg == "1" || Globals.Configuration.EaOverAllocationSetting == Globals.Configuration.OverAllocationSettings.Warn)
+                        else if (sOverAllocationWarning == "1" || Globals.Configuration.EaOverAllocationSetting == Globals.Configuration.OverAllocationSettings.Warn)
                         {
                             // The warning is raised after the commit, so the over-allocating
                             // change is kept in the database.
@@ -478,9 +478,9 @@ WHERE mb.CallID = [@CallID]
         /// Update task on materials that are not serialized
         /// </summary>
         /// <param name="iCallID"></param>
-        /// <param name="dblPrice"></param>
+        /// <param name="price"></param>
         /// <param name="dblDiscount"></param>
-        public void UpdateItemPriceInfo(int iCallID, int iCallMaterialBinID, double Quantity, RemoteTechObj.CurrencyAmount dblPrice, double dblDiscount, bool bBill)
+        public void UpdateItemPriceInfo(int iCallID, int iCallMaterialBinID, double Quantity, RemoteTechObj.CurrencyAmount price, double dblDiscount, bool bBill)
         {
             Connection.BeginTrans("UpdateItemPriceInfo");
 
@@ -503,8 +503,8 @@ WHERE mb.CallID = [@CallID]
 
                 //Update the price and discount for each bin of the material
 				SQLStatement sqlStatement = new SQLStatement("SCQReportMaterials");
-				// Convert dblPrice to system currency as SDL does not handle multiple currencies just yet.
-				double dblPriceConverted = dblPrice != null ? Convert.ToDouble(dblPrice.HomeAmount) : 0;
+				// Convert price to system currency as SDL does not handle multiple currencies just yet.
+				double dblPriceConverted = price != null ? Convert.ToDouble(price.HomeAmount) : 0;
                 sqlStatement.addDouble("Price", dblPriceConverted);
                 sqlStatement.addDouble("Discount", dblDiscount);
                 sqlStatement.addBool("Bill", bBill);

@@ -22,10 +22,10 @@ namespace prirorel.ServerBLObjects
             // are read.
             if ( Configuration.GetOption( Constants.RTFeatures.SortCallsByCallOrder, "Enabled" ) != "1" ) return true;
 
-            bool reval = false;
+            bool retVal = false;
             Dictionary<string, string> dictOptions;
-            bool bActive;
-            Configuration.LoadFeatureOptions( Constants.RTFeatures.SortCallsByCallOrder, Environment.AgentID, out dictOptions, out bActive );
+            bool bOverridden;
+            Configuration.LoadFeatureOptions( Constants.RTFeatures.SortCallsByCallOrder, Environment.AgentID, out dictOptions, out bOverridden );
             int iVisibleCallsLimit = 0;
             int iEditableCallsLimit = 0;
 
@@ -45,7 +45,7 @@ namespace prirorel.ServerBLObjects
             }
 
             // Zero after capping means neither limit is set, so no query is run.
-            if ( iEditableCallsLimit == 0 ) reval = true;
+            if ( iEditableCallsLimit == 0 ) retVal = true;
             else
             {
                 DG.DB.SQLString sbSQL = new DG.DB.SQLString();
@@ -83,11 +83,11 @@ namespace prirorel.ServerBLObjects
 
                 if ( DG.DB.Connection.GetSingleDBValueNZInt( sbSQL.getSQLString() ) > 0 )
                 {
-                    reval = true;
+                    retVal = true;
                 }
             }
 
-            return reval;
+            return retVal;
         }
 
         public static bool CallIsEligible( int iCallID )
@@ -252,7 +252,7 @@ namespace prirorel.ServerBLObjects
         /// </summary>
         public static List<Technician> GetCallTechnicians(int iCallID, bool includePrimary = true, bool includeAssistants = true)
         {
-            List<Technician> reval = new List<Technician>();
+            List<Technician> retVal = new List<Technician>();
 
             DG.DB.Results rslt = null;
             try
@@ -282,7 +282,7 @@ namespace prirorel.ServerBLObjects
                             technician.Arrived = rslt.NZFieldValueBool("Arrived");
                             technician.Departed = rslt.NZFieldValueBool("Departed");
 
-                            reval.Add(technician);
+                            retVal.Add(technician);
                         }
 
                         rslt.MoveNext();
@@ -294,7 +294,7 @@ namespace prirorel.ServerBLObjects
                 DG.DB.Connection.CloseResults(rslt);
             }
 
-            return reval;
+            return retVal;
         }
 
         /// <summary>
@@ -303,7 +303,7 @@ namespace prirorel.ServerBLObjects
         /// </summary>
         public static List<Technician> GetAllTechnicians(int iExcludedCallID)
         {
-            List<Technician> reval = new List<Technician>();
+            List<Technician> retVal = new List<Technician>();
 
             DG.DB.Results rslt = null;
             try
@@ -329,7 +329,7 @@ namespace prirorel.ServerBLObjects
                         technician.Arrived = rslt.NZFieldValueBool("Arrived");
                         technician.Departed = rslt.NZFieldValueBool("Departed");
 
-                        reval.Add(technician);
+                        retVal.Add(technician);
     
                         rslt.MoveNext();
                     }
@@ -340,7 +340,7 @@ namespace prirorel.ServerBLObjects
                 DG.DB.Connection.CloseResults(rslt);
             }
 
-            return reval;
+            return retVal;
         }
 
         /// <summary>

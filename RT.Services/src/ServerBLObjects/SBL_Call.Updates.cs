@@ -36,8 +36,8 @@ namespace prirorel.ServerBLObjects
                 if (bDispatchedWarn)
                 {
                     Dictionary<string, string> dicOpts;
-                    bool blnDel;
-                    Globals.Configuration.LoadFeatureOptions(Globals.Constants.RTFeatures.SortCallsByCallOrder, Globals.Environment.AgentID, out dicOpts, out blnDel);
+                    bool bOverridden;
+                    Globals.Configuration.LoadFeatureOptions(Globals.Constants.RTFeatures.SortCallsByCallOrder, Globals.Environment.AgentID, out dicOpts, out bOverridden);
                     // The Dictionary indexer throws if any of these option keys is missing. If
                     // parsing fails, the limit stays 0.
                     Int32.TryParse(dicOpts["VisibleCallsLimit"], out iDispatchedWarnLimit);

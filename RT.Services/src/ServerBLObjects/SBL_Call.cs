@@ -50,12 +50,12 @@ namespace prirorel.ServerBLObjects
             List<eaHoldCodeType> releasableCodes = LoadOnHoldCodes().Where(x => x.Releaseable).ToList();
             if ((reportholdid ?? 0) == 0)
             {
-                SQLString callCode = new SQLString();
-                callCode.Append("SELECT OnHoldCodeID FROM SCCalls WHERE CallID = [@CallID]");
-                callCode.addInt("@CallID", callid);
+                SQLString sqlHoldCode = new SQLString();
+                sqlHoldCode.Append("SELECT OnHoldCodeID FROM SCCalls WHERE CallID = [@CallID]");
+                sqlHoldCode.addInt("@CallID", callid);
                 // The NZ read turns a missing call or a null code into 0. That only counts as
                 // releasable if a code with ID 0 is marked releasable.
-                int holdcodeid = Connection.GetSingleDBValueNZInt(callCode.getSQLString());
+                int holdcodeid = Connection.GetSingleDBValueNZInt(sqlHoldCode.getSQLString());
                 bCanBeReleased = releasableCodes.FirstOrDefault(x => x.ID == holdcodeid) != null;
             }
             else
@@ -224,8 +224,8 @@ namespace prirorel.ServerBLObjects
                 bool bExtendRelease = false;
 
                 Dictionary<string, string> dOpts;
-                bool bAllowSysDefaults;
-                Configuration.LoadFeatureOptions(Constants.RTFeatures.LCOverrides_OnHoldCodes, Globals.Environment.AgentID, out dOpts, out bAllowSysDefaults);
+                bool bOverridden;
+                Configuration.LoadFeatureOptions(Constants.RTFeatures.LCOverrides_OnHoldCodes, Globals.Environment.AgentID, out dOpts, out bOverridden);
                 if (bExtend == true)
                 {
                     // These keys are read only when the extension is enabled. A missing key then
@@ -242,17 +242,17 @@ namespace prirorel.ServerBLObjects
                 // Codes in this list are never settable through the AllowTechAssign path. Code 2
                 // joins the list unless AllowPreOrder is "1". For example, with pre-order off the
                 // list is "4,2".
-                string sSettableOvd = "4";
+                string sExcludedFromSettable = "4";
 
                 if (Configuration.GetOption(Constants.RTFeatures.ExtendedInventorySupport, "AllowPreOrder") != "1") 
                 {
-                    sSettableOvd += "," + "2";
+                    sExcludedFromSettable += "," + "2";
                 }
 
                 // Both extended lists start with "0" so the SQL IN clause is never empty. For
                 // example, SettableCodes "5,x,7" gives "0,5,7".
                 string sSettableExtended = "0";
-                string sReleasableOvd = "0";
+                string sReleasableExtended = "0";
                 if (bExtend)
                 {
                     string[] sFlds = dOpts["SettableCodes"].Split(",".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
@@ -274,7 +274,7 @@ namespace prirorel.ServerBLObjects
                         try
                         {
                             int iFldRel = int.Parse(sFldsRel[i]);
-                            sReleasableOvd += "," + iFldRel;
+                            sReleasableExtended += "," + iFldRel;
                         }
                         catch (Exception) { }
                     }
@@ -300,10 +300,10 @@ FROM SHOnHoldCodes h
     ) releasableCodes ON h.OnHoldCodeID = releasableCodes.OnHoldCodeID
 WHERE h.Active = 1");
                 sql.addBool("@CheckAllowTechAssign", bChkSettable);
-                sql.addPreparedString("@ExcludedFromSettable", sSettableOvd);
+                sql.addPreparedString("@ExcludedFromSettable", sExcludedFromSettable);
                 sql.addPreparedString("@SettableExtended", sSettableExtended);
                 sql.addBool("@CheckAllowTechRelease", bChkReleasable);
-                sql.addPreparedString("@ReleasableExtended", sReleasableOvd);
+                sql.addPreparedString("@ReleasableExtended", sReleasableExtended);
 
                 if (Connection.ExecuteSQLStringWithRs(sql, out rs))
                 {
@@ -727,16 +727,16 @@ WHERE c.CustomerID = [@CustomerID]");
             CallHistoryList = new List<CallHistory>();
             // The procedure returns four tables in order: calls, problem codes, repair codes and
             // materials. The relations below depend on that order.
-            Command procedureNotUsedWithRETECHNETCommand = new Command();
-            procedureNotUsedWithRETECHNETCommand.SetProcedure("RT_LoadCallHistoryList");
-            procedureNotUsedWithRETECHNETCommand.AddInt("@vi_ReferentCallID", iReferentCallID);
-            procedureNotUsedWithRETECHNETCommand.AddString("@vs_HistoryMode", mode);
+            Command historyCommand = new Command();
+            historyCommand.SetProcedure("RT_LoadCallHistoryList");
+            historyCommand.AddInt("@vi_ReferentCallID", iReferentCallID);
+            historyCommand.AddString("@vs_HistoryMode", mode);
             // At most 10 calls are requested. A month limit of 0 is passed to the procedure.
-            procedureNotUsedWithRETECHNETCommand.AddInt("@vi_MaxCallsToShow", 10);
-            procedureNotUsedWithRETECHNETCommand.AddInt("@vi_MaxMonthsToShow", 0);
+            historyCommand.AddInt("@vi_MaxCallsToShow", 10);
+            historyCommand.AddInt("@vi_MaxMonthsToShow", 0);
 
             Results rs;
-            if (Connection.ExecuteCommandWithRs(procedureNotUsedWithRETECHNETCommand, out rs) == true)
+            if (Connection.ExecuteCommandWithRs(historyCommand, out rs) == true)
             {
                 DataSet ds = rs._InternalRs;
                 // The false argument creates no constraints, so child rows without a matching call
@@ -785,9 +785,9 @@ WHERE c.CustomerID = [@CustomerID]");
                         if (item.RepairCodeList.Length > 0)
                             item.RepairCodeList = item.RepairCodeList.Substring(0, item.RepairCodeList.Length - 1);
 
-                        foreach (DataRow mterialrow in callrow.GetChildRows(resItems))
+                        foreach (DataRow materialRow in callrow.GetChildRows(resItems))
                         {
-                            item.MaterialList += mterialrow["Item"] + ",";
+                            item.MaterialList += materialRow["Item"] + ",";
                         }
                         if (item.MaterialList.Length > 0)
                             item.MaterialList = item.MaterialList.Substring(0, item.MaterialList.Length - 1);

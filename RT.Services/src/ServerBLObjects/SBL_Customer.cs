@@ -61,10 +61,10 @@ namespace prirorel.ServerBLObjects
         /// </summary>
         public List<CustomerLocation> Find(string sSearchString, int? customerid, int count, int skip)
         {
-            var reval = new List<CustomerLocation>();
+            var retVal = new List<CustomerLocation>();
 
             if (string.IsNullOrWhiteSpace(sSearchString))
-                return reval;
+                return retVal;
 
             DG.DB.Command cmd = new DG.DB.Command();
             cmd.SetProcedure("RT_FindCustomer");
@@ -105,14 +105,14 @@ namespace prirorel.ServerBLObjects
                     location.PrefFullName = results.NZFieldValueString("PrefFullName");
                     location.Remarks = results.FieldValueString("Remarks");
 
-                    reval.Add(location);
+                    retVal.Add(location);
                     results.MoveNext();
                 }
             }
 
             DG.DB.Connection.CloseResults(results);
 
-            return reval;
+            return retVal;
         }
 
         /// <summary>

@@ -32,12 +32,11 @@ namespace prirorel.ServerBLObjects
         /// <returns>True if the item was identified.</returns>
         public static bool IdentifyItem(ref string sItem, out int iItemID)
         {
-            // The returned flag is set to true whenever the lookup yields a positive ItemID,
-            // whatever its name suggests. The caller relies on it to mean "item identified".
-            var bIsSerialized = false;
+            // The returned flag is set to true whenever the lookup yields a positive ItemID.
+            var bIdentified = false;
             // Holds the item's Serialized column. The serialized exception is raised only after
             // the finally block, so the result set is always closed first.
-            var bSecondTry = false;
+            var bSerialized = false;
             iItemID = 0;
 
             var cmd = new Command();
@@ -60,8 +59,8 @@ namespace prirorel.ServerBLObjects
                         // Replaces the caller's text with the canonical item number. A search by
                         // manufacturer number therefore comes back as the item number.
                         sItem = results.FieldValueString("Item");
-                        bIsSerialized = true;
-                        bSecondTry = results.FieldValueBool("Serialized");
+                        bIdentified = true;
+                        bSerialized = results.FieldValueBool("Serialized");
 
                         var eItemType = (ItemType)results.FieldValueInt("Type");
                         var sAEAllowEx = Globals.Configuration.GetOption(Constants.RTFeatures.ExtendedInventorySupport, "AllowExpenseItems");
@@ -101,10 +100,10 @@ namespace prirorel.ServerBLObjects
 
             // Serialized items are signalled by an exception, not by the return value. Item and
             // ItemID travel in Data so the catcher can continue with the resolved ID.
-            if (bSecondTry)
+            if (bSerialized)
                 throw new DGItemIsSerializedException(Strings.ITEM_IS_SERIALIZED) { Data = { { "Item", sItem }, { "ItemID", iItemID } } };
 
-            return bIsSerialized;
+            return bIdentified;
         }
 
         /// <summary>
@@ -183,13 +182,13 @@ namespace prirorel.ServerBLObjects
         /// <summary>
         /// Loads  transfer orders that have a given technician as the destination
         /// </summary>
-        /// <param name="TechnicianList">dataset containing the list of available technicians, sorted by Close Date</param>
+        /// <param name="dsTransfersIn">dataset containing the transfer orders coming in</param>
         /// <param name="iCancelShowHours">How many hours old completed transfers should be before canceling</param>
-        public void LoadTransfersIn(out DataSet TechnicianList, int iCancelShowHours)
+        public void LoadTransfersIn(out DataSet dsTransfersIn, int iCancelShowHours)
         {
             // The DataSet is assigned only after the query runs. If the query throws, the caller's
             // variable stays null.
-            TechnicianList = null;
+            dsTransfersIn = null;
             var sqlstring = new SQLString();
             sqlstring.Append(
                  " SELECT " +
@@ -246,7 +245,7 @@ namespace prirorel.ServerBLObjects
 
             Results results;
             Connection.ExecuteSQLStringWithRs(sqlstring, out results);
-            TechnicianList = results._InternalRs;
+            dsTransfersIn = results._InternalRs;
         }
 
         /// <summary>
@@ -276,10 +275,10 @@ namespace prirorel.ServerBLObjects
         /// <summary>
         /// Loads all transfer orders that have a given technician as the source
         /// </summary>
-        /// <param name="TechnicianList">dataset containing the list of available technicians, sorted by Close Date</param>
-        public void LoadTransfersOut(out DataSet TechnicianList)
+        /// <param name="dsTransfersOut">dataset containing the transfer orders going out</param>
+        public void LoadTransfersOut(out DataSet dsTransfersOut)
         {
-            TechnicianList = null;
+            dsTransfersOut = null;
             var sqlstring = new SQLString();
             sqlstring.Append(
                  " SELECT " +
@@ -323,7 +322,7 @@ namespace prirorel.ServerBLObjects
 
             Results results;
             Connection.ExecuteSQLStringWithRs(sqlstring, out results);
-            TechnicianList = results._InternalRs;
+            dsTransfersOut = results._InternalRs;
         }
 
         /// <summary>
@@ -1707,20 +1706,20 @@ WHERE b.BinID = [@BinID]
         public static void ItemInfo(string sItem, double dblQuantity, int iCallID, out ItemInfo info)
         {
             var iItemID = 0;
-            var bRetry = false;
+            var bIdentified = false;
 
             try
             {
                 // Serialized items arrive by exception, not by return value. Both paths continue
                 // with the resolved ID.
-                bRetry = IdentifyItem(ref sItem, out iItemID);
+                bIdentified = IdentifyItem(ref sItem, out iItemID);
             }
             catch (DGItemIsSerializedException)
-            { bRetry = true; } // DAL handles this in combination with iCallID quite frequently, no need to log it
+            { bIdentified = true; } // DAL handles this in combination with iCallID quite frequently, no need to log it
 
             // False can occur only if the resolve procedure returns no rows at all. Every other
             // failure has already thrown.
-            if (bRetry)
+            if (bIdentified)
                 ItemInfo(iItemID, dblQuantity, iCallID, out info);
             else
                 throw new ItemNotFoundException(string.Format(Strings.ITEM_SITEM_COULD_NOT_BE_IDENTIFIED, sItem));
@@ -2043,17 +2042,17 @@ WHERE i.ItemID=[@ItemID]");
 
                         if (bSerialized)
                         {
-                            var serial = (SerializedStockInfo)itemBinContents[curItemID][binID];
+                            var serializedStock = (SerializedStockInfo)itemBinContents[curItemID][binID];
                             // Each serialized row adds one serial. The same serial in two rows is
                             // added twice.
-                            serial.SerialNumbers.Add(Rs.FieldValueString("SerialNumber"));
+                            serializedStock.SerialNumbers.Add(Rs.FieldValueString("SerialNumber"));
                         }
                         else
                         {
-                            var serial = (StandardStockInfo)itemBinContents[curItemID][binID];
+                            var standardStock = (StandardStockInfo)itemBinContents[curItemID][binID];
                             // Non-serialized rows for the same item and bin are summed. For
                             // example, rows of 2 and 3 give 5.
-                            serial.WarehouseQuantity += Rs.FieldValueDouble("WarehouseQuantity");
+                            standardStock.WarehouseQuantity += Rs.FieldValueDouble("WarehouseQuantity");
                         }
 
                         Rs.MoveNext();

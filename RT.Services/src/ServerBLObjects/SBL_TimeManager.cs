@@ -406,28 +406,28 @@ namespace prirorel.ServerBLObjects
             // from the totals.
             TimeSpan tsActivityHours = (end.TimeOfDay).Subtract(start.TimeOfDay);
             // Only whole hours and minutes count; e.g. 1 h 45 min gives 1 + 45/60 = 1.75.
-            double dbls = tsActivityHours.Hours;
-            dbls += ((double)tsActivityHours.Minutes) / 60;
+            double dblHours = tsActivityHours.Hours;
+            dblHours += ((double)tsActivityHours.Minutes) / 60;
             // Conflicting and gap rows add to no paid or non-paid total, but still add to work and
             // billable hours when flagged.
             if (status == STATUS_NORMAL)
             {
-                this._hours += dbls;
+                this._hours += dblHours;
             }
             else if (status == STATUS_NONPAID)
             {
-                this._nonpaidhours += dbls;
+                this._nonpaidhours += dblHours;
             }
             if (bWorkTime)
             {
-                this._workhours += dbls;
+                this._workhours += dblHours;
             }
             if(billable)
             {
-                this._billablehours += dbls;
+                this._billablehours += dblHours;
             }
             // Totals keep full precision; only the per-row value is rounded to three decimals.
-            dbls = Math.Round(dbls, 3);
+            dblHours = Math.Round(dblHours, 3);
             DataRow r = tbl.NewRow();
             r[this.BeginColumnName] = start;
             r[this.EndColumnName] = end;
@@ -437,7 +437,7 @@ namespace prirorel.ServerBLObjects
             r[this.SourceColumnName] = source;
             r[this.ActivityColumnName] = activity;
             r[COL_STATUS] = status;
-            r[COL_HOURS] = dbls;
+            r[COL_HOURS] = dblHours;
             r["AgentID"] = iAgentID;
             r["ActivityCodeID"] = iActivityCodeID;
             r["DeptID"] = iDeptID;

@@ -1403,12 +1403,12 @@ WHERE nd.NoteDetailID = [@NoteDetailID]");
 				MemoryStream msSummary;
 				string sCallNumber = GetSummaryPdf(sSQLProcedure, iCallID, sSitePath, out msSummary);
 
-				System.Net.Mail.Attachment ialSummary = new System.Net.Mail.Attachment(msSummary, sCallNumber + ".pdf", "application/pdf");
+				System.Net.Mail.Attachment summaryAttachment = new System.Net.Mail.Attachment(msSummary, sCallNumber + ".pdf", "application/pdf");
 
 				SendEmailMessage(sToAddress,
 					Globals.Configuration.GetOption(Globals.Constants.RTFeatures.CompletionOptions, "Subject").Replace("[@CallNumber]", sCallNumber),
 					Globals.Configuration.GetOption(Globals.Constants.RTFeatures.CompletionOptions, "Body").Replace("[@CallNumber]", sCallNumber),
-					new System.Net.Mail.Attachment[] { ialSummary });
+					new System.Net.Mail.Attachment[] { summaryAttachment });
 
 				// The stream is closed only after SendEmailMessage returns, because the attachment
 				// reads from it while sending.
@@ -1431,12 +1431,12 @@ WHERE nd.NoteDetailID = [@NoteDetailID]");
 			cmdSummary.AddInt("CallID", iCallID);
 
 			Results rsSummary;
-			XslUtils friend = new XslUtils();
+			XslUtils xslUtils = new XslUtils();
 
 			XsltArgumentList args = new XsltArgumentList();
 			// The template calls currency helpers through the "urn:xslUtils" namespace. Their
 			// currency fields are filled from the first summary row below.
-			args.AddExtensionObject("urn:xslUtils", friend);
+			args.AddExtensionObject("urn:xslUtils", xslUtils);
 			args.AddParam("ShowMeterCredits", "", Globals.Configuration.GetOption(Globals.Constants.RTFeatures.ShowMeterCredits, "Enabled") == "1");
 			args.AddParam("EnableHelpDesk", "", Globals.Configuration.EnableHelpDesk);
 			args.AddParam("ShowRemarks", "",
@@ -1455,11 +1455,11 @@ WHERE nd.NoteDetailID = [@NoteDetailID]");
 			if (Connection.ExecuteCommandWithRs(cmdSummary, out rsSummary))
 			{
 				sCallNumber = rsSummary.FieldValueString("CallNumber");
-				friend.CurrencyID = rsSummary.FieldValueInt("CurrencyID");
-				friend.Currency = rsSummary.FieldValueString("Currency");
-				friend.Symbol = rsSummary.FieldValueString("Symbol");
-				friend.MinorUnits = rsSummary.FieldValueInt("MinorUnits");
-				friend.ExchangeRate = Convert.ToDecimal(rsSummary.FieldValueDouble("ExchangeRate"));
+				xslUtils.CurrencyID = rsSummary.FieldValueInt("CurrencyID");
+				xslUtils.Currency = rsSummary.FieldValueString("Currency");
+				xslUtils.Symbol = rsSummary.FieldValueString("Symbol");
+				xslUtils.MinorUnits = rsSummary.FieldValueInt("MinorUnits");
+				xslUtils.ExchangeRate = Convert.ToDecimal(rsSummary.FieldValueDouble("ExchangeRate"));
 
 				// The whole result set is serialized as DataSet XML and becomes the input of the
 				// XSLT template.
@@ -1666,10 +1666,10 @@ WHERE nd.NoteDetailID = [@NoteDetailID]");
 			Results attFileSettRs = null;
 			AttachmentFileSettings fileSettings = new AttachmentFileSettings();
 
-			Command RS_FileAttSetting = new Command();
-			RS_FileAttSetting.SetProcedure("WebApp_Attachment_GetFileSettings");
+			Command cmdFileAttSettings = new Command();
+			cmdFileAttSettings.SetProcedure("WebApp_Attachment_GetFileSettings");
 
-			if (Connection.ExecuteCommandWithRs(RS_FileAttSetting, out attFileSettRs))
+			if (Connection.ExecuteCommandWithRs(cmdFileAttSettings, out attFileSettRs))
 			{
 				// The setting is in megabytes and is stored here as bytes, e.g. 2.5 becomes
 				// 2,621,440.

@@ -140,13 +140,13 @@ namespace prirorel.ServerBLObjects {
         /// </summary>
         public void AddEntry(TimeEntry entry) {
             // check for paidTime
-            var stringEditor = new SQLString(@"
+            var sqlPaidTime = new SQLString(@"
 SELECT acc.PaidTime
 FROM PRActivityCodeCategories acc
     INNER JOIN PRActivityCodes ac ON acc.ActivityCodeCategoryID = ac.ActivityCodeCategoryID
 WHERE ac.ActivityCodeID = [@ActivityCodeID]");
-            stringEditor.addInt("@ActivityCodeID", entry.ActivityCodeID);
-            entry.PaidTime = Connection.GetSingleDBValueBool(stringEditor.getSQLString());
+            sqlPaidTime.addInt("@ActivityCodeID", entry.ActivityCodeID);
+            entry.PaidTime = Connection.GetSingleDBValueBool(sqlPaidTime.getSQLString());
 
             _Entries = GetEntries();
             bool replacedExistingEntry = false;

@@ -308,7 +308,7 @@ namespace prirorel.SynchObjects
 			EnsurePrerequisites();
 			bool bStatusOK = true;
 			bool bUseReleaseTimeForResponseCalc = false;
-			string sNewStatus = "P";
+			string sCurrentStatus = "P";
 			double dblDesiredResponseTime = 0;
 			int iServiceHourCodeID = 0;
 			int iCustomerTimeZoneID = DG.DB.Utils.Basic.IDNull;
@@ -337,20 +337,20 @@ namespace prirorel.SynchObjects
 			sql.addInt("@CallID", CallData.CallID);
 			if (DG.DB.Connection.ExecuteSQLStringWithRs(sql, out ds))
 			{
-				sNewStatus = ds.FieldValueString("Status").Trim().ToUpper();
+				sCurrentStatus = ds.FieldValueString("Status").Trim().ToUpper();
 				dblDesiredResponseTime = ds.NZFieldValueDouble("DesiredResponseTime");				
 				iServiceHourCodeID = ds.FieldValueInt("ServiceHourCodeID");
 				if (ds.FieldValue("CustomerTimeZoneCodeID") != System.DBNull.Value)
 					iCustomerTimeZoneID = ds.FieldValueInt("CustomerTimeZoneCodeID");
                 
-				bStatusOK = sNewStatus == ServerBLObjects.Job.CALLSTATUSCODE_H;
+				bStatusOK = sCurrentStatus == ServerBLObjects.Job.CALLSTATUSCODE_H;
 				bUseReleaseTimeForResponseCalc = ds.FieldValueBool("UseReleaseTimeForResponseCalc");
 
 			}
 			DG.DB.Connection.CloseResults(ds);
 			if (!bStatusOK )
 				throw new System.ApplicationException(
-					string.Format(Strings.THIS_CALL_HAS_STATUS_OF_STATUS_ONLY_ON_HOLD_CALLS_CAN_BE_RELEASED_FROM_ON_HOLD, sNewStatus));
+					string.Format(Strings.THIS_CALL_HAS_STATUS_OF_STATUS_ONLY_ON_HOLD_CALLS_CAN_BE_RELEASED_FROM_ON_HOLD, sCurrentStatus));
 
 			// Seconds are dropped so the stored release time matches the minute precision used for
 			// the other call dates.
@@ -741,17 +741,17 @@ namespace prirorel.SynchObjects
 
 				foreach (DataRow drCallProblemCode in drCall.GetChildRows(oProblemCodesRelation))
 				{
-					RemoteTechObj.eaCodeType iProblemCodeID = new RemoteTechObj.eaCodeType();
-					iProblemCodeID.ID = (int)drCallProblemCode["ProblemCodeID"];					
-					ProblemCodes.Add(iProblemCodeID);
+					RemoteTechObj.eaCodeType problemCode = new RemoteTechObj.eaCodeType();
+					problemCode.ID = (int)drCallProblemCode["ProblemCodeID"];					
+					ProblemCodes.Add(problemCode);
 				}
 				oCall.ProblemCodes = (RemoteTechObj.eaCodeType[])ProblemCodes.ToArray(typeof(RemoteTechObj.eaCodeType));
 
 				foreach (DataRow drCallRepairCode in drCall.GetChildRows(oRepairCodesRelation))
 				{
-					RemoteTechObj.eaCodeType iRepairCodeID = new RemoteTechObj.eaCodeType();
-					iRepairCodeID.ID = (int)drCallRepairCode["RepairCodeID"];					
-					RepairCodes.Add(iRepairCodeID);
+					RemoteTechObj.eaCodeType repairCode = new RemoteTechObj.eaCodeType();
+					repairCode.ID = (int)drCallRepairCode["RepairCodeID"];					
+					RepairCodes.Add(repairCode);
 				}
                 oCall.RepairCodes = (RemoteTechObj.eaCodeType[])RepairCodes.ToArray(typeof(RemoteTechObj.eaCodeType));
 
@@ -1001,12 +1001,12 @@ namespace prirorel.SynchObjects
 					if (CallData.ProblemCodes != null)
 					{
 	
-						foreach (RemoteTechObj.eaCodeType iCurrCodeID in CallData.ProblemCodes)
+						foreach (RemoteTechObj.eaCodeType codeType in CallData.ProblemCodes)
 						{
 							cmd.ClearParameters();
 							cmd.SetProcedure("RT_CallProblemCodesInsert");
 							cmd.AddID("@CallID",CallData.CallID);
-							cmd.AddID("@ProblemCodeID",iCurrCodeID.ID);
+							cmd.AddID("@ProblemCodeID",codeType.ID);
 							cmd.AddString("@UserID",this.UserID);
 							DG.DB.Connection.ExecuteCommand(cmd);
 						}
@@ -1018,12 +1018,12 @@ namespace prirorel.SynchObjects
 					DG.DB.Connection.ExecuteCommand(cmd);
 					if (CallData.RepairCodes != null)
 					{
-						foreach (RemoteTechObj.eaCodeType iCurrCodeID in CallData.RepairCodes)
+						foreach (RemoteTechObj.eaCodeType codeType in CallData.RepairCodes)
 						{
 							cmd.ClearParameters();
 							cmd.SetProcedure("RT_CallRepairCodesInsert");
 							cmd.AddID("@CallID",CallData.CallID);
-							cmd.AddID("@RepairCodeID",iCurrCodeID.ID);
+							cmd.AddID("@RepairCodeID",codeType.ID);
 							cmd.AddString("@UserID",this.UserID);
 							DG.DB.Connection.ExecuteCommand(cmd);
 						}
@@ -1089,8 +1089,8 @@ namespace prirorel.SynchObjects
 					}
 
 					//doing this down here after the labor, meter, and material record saved, this way calcreport doesnt get re-called from each individual subrecord save
-					bool bOnHoldState = (sCurrentStatusSentToServer != ServerBLObjects.Job.CALLSTATUSCODE_P);
-                    if (bOnHoldState)
+					bool bNotPending = (sCurrentStatusSentToServer != ServerBLObjects.Job.CALLSTATUSCODE_P);
+                    if (bNotPending)
 					{
 						if (
 							(CallData.LaborRecords != null) && (CallData.LaborRecords.Length > 0)

@@ -24,9 +24,9 @@ namespace RT.UI {
                 // Reflection reaches the private policy inside the wrapper so that Reset can clear
                 // settings made earlier in the request. A rename of these internal members breaks
                 // this at runtime.
-                HttpCachePolicy system_object = (HttpCachePolicy)typeof(HttpCachePolicyWrapper)
+                HttpCachePolicy innerCachePolicy = (HttpCachePolicy)typeof(HttpCachePolicyWrapper)
                     .InvokeMember(@"_httpCachePolicy", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.GetField, null, cachePolicy, null);
-                typeof(HttpCachePolicy).InvokeMember(@"Reset", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.InvokeMethod, null, system_object, null);
+                typeof(HttpCachePolicy).InvokeMember(@"Reset", BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.InvokeMethod, null, innerCachePolicy, null);
                 cachePolicy.SetCacheability(Cacheability);
                 // MaxAge is given in seconds; for example, 3600 gives one hour.
                 cachePolicy.SetMaxAge(new TimeSpan(0, 0, MaxAge));

@@ -23,7 +23,7 @@ namespace RT.UI {
                 defaults: new { controller = AngularAppController.Name, action = "GetTemplate" }
             );
 
-            var angularAppRouteRoute = routes.MapRoute(
+            var angularAppRootRoute = routes.MapRoute(
                 name: "AngularAppRoot",
                 url: "CallDetails",
                 defaults: new { controller = AngularAppController.Name, action = "AppRoot" }

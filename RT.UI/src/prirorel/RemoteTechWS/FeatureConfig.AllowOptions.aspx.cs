@@ -552,7 +552,7 @@ namespace prirorel.RemoteTechWS
         private void QL_ActivityCodeCategoriesFilter()
         {
             #region load categories
-            List<ActivityCodeCategoryFilterInfo> dsACC = new List<ActivityCodeCategoryFilterInfo>();
+            List<ActivityCodeCategoryFilterInfo> categoryFilters = new List<ActivityCodeCategoryFilterInfo>();
 
             Results objRS = null;
             try
@@ -573,7 +573,7 @@ ORDER BY cat.ActivityCodeCategory ASC, cat.Description ASC");
                         // The final false is a starting value that the loop below replaces with
                         // the stored state.
                         ActivityCodeCategoryFilterInfo objNewACC = new ActivityCodeCategoryFilterInfo(objRS.FieldValueInt("ActivityCodeCategoryID"), objRS.FieldValueString("ActivityCodeCategory"), objRS.FieldValueString("Description"), false);
-                        dsACC.Add(objNewACC);
+                        categoryFilters.Add(objNewACC);
                         objRS.MoveNext();
                     }
                 }
@@ -590,15 +590,15 @@ ORDER BY cat.ActivityCodeCategory ASC, cat.Description ASC");
             // as ID.ToString(). For example, " 12" with a space never matches 12.
             List<string> strExcludedCategories = QL_ActivityCodeCategories();
 
-            for (int i = 0; i < dsACC.Count; ++i)
+            for (int i = 0; i < categoryFilters.Count; ++i)
             {
                 // Enabled here means the category ID is in the stored ActivityCodeCategories list,
                 // which holds the categories hidden from the technician. A category that is not
                 // stored, or one no longer active, is shown as not enabled.
-                dsACC[i].Enabled = strExcludedCategories.Contains(dsACC[i].ID.ToString());
+                categoryFilters[i].Enabled = strExcludedCategories.Contains(categoryFilters[i].ID.ToString());
             }
 
-            lstQL_ActivityCodeCategories.DataSource = dsACC;
+            lstQL_ActivityCodeCategories.DataSource = categoryFilters;
             lstQL_ActivityCodeCategories.DataBind();
         }
     

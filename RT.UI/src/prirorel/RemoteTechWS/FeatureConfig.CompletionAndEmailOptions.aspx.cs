@@ -63,16 +63,16 @@ namespace prirorel.RemoteTechWS
 			pnlCompletionOptions.Visible = true;
 
 			// Load Values
-			Dictionary<string, string> opts; bool iNotUsingDefaultOptions;
-			Configuration.LoadFeatureOptions(Constants.RTFeatures.CompletionOptions, iCurrentTechID, out opts, out iNotUsingDefaultOptions);
+			Dictionary<string, string> opts; bool bOverridden;
+			Configuration.LoadFeatureOptions(Constants.RTFeatures.CompletionOptions, iCurrentTechID, out opts, out bOverridden);
 
 			// Completion options detect the global entry by Basic.IDNull, while the other features
 			// on this page compare against 0.
 			if (iCurrentTechID != Basic.IDNull)
 			{
 				chkOverrideGlobalSettings.Enabled = true;
-				chkOverrideGlobalSettings.Checked = iNotUsingDefaultOptions;
-				pnlCompletionOptions.Enabled = iNotUsingDefaultOptions;
+				chkOverrideGlobalSettings.Checked = bOverridden;
+				pnlCompletionOptions.Enabled = bOverridden;
 			}
 			else 
 			{
@@ -415,14 +415,14 @@ namespace prirorel.RemoteTechWS
 			pnlExtendedInventorySupport.Visible = true;
 
 			// Load Values
-			Dictionary<string, string> opts; bool iNotUsingDefaultOptions;
-			Configuration.LoadFeatureOptions(Constants.RTFeatures.ExtendedInventorySupport, iCurrentTechID, out opts, out iNotUsingDefaultOptions);
+			Dictionary<string, string> opts; bool bOverridden;
+			Configuration.LoadFeatureOptions(Constants.RTFeatures.ExtendedInventorySupport, iCurrentTechID, out opts, out bOverridden);
 
 			if (iCurrentTechID != 0)
 			{
 				chkOverrideGlobalSettings.Enabled = true;
-				chkOverrideGlobalSettings.Checked = iNotUsingDefaultOptions;
-				pnlExtendedInventorySupport.Enabled = iNotUsingDefaultOptions;
+				chkOverrideGlobalSettings.Checked = bOverridden;
+				pnlExtendedInventorySupport.Enabled = bOverridden;
 			}
 			else
 			{
@@ -508,14 +508,14 @@ namespace prirorel.RemoteTechWS
 			pnlExtendedWarehouseSupport.Visible = true;
 
 			// Load Values
-			Dictionary<string, string> opts; bool iNotUsingDefaultOptions;
-			Configuration.LoadFeatureOptions(Constants.RTFeatures.ExtendedWarehouseSupport, iCurrentTechID, out opts, out iNotUsingDefaultOptions);
+			Dictionary<string, string> opts; bool bOverridden;
+			Configuration.LoadFeatureOptions(Constants.RTFeatures.ExtendedWarehouseSupport, iCurrentTechID, out opts, out bOverridden);
 
 			if (iCurrentTechID != 0)
 			{
 				chkOverrideGlobalSettings.Enabled = true;
-				chkOverrideGlobalSettings.Checked = iNotUsingDefaultOptions;
-				pnlExtendedWarehouseSupport.Enabled = iNotUsingDefaultOptions;
+				chkOverrideGlobalSettings.Checked = bOverridden;
+				pnlExtendedWarehouseSupport.Enabled = bOverridden;
 			}
 			else
 			{
@@ -527,7 +527,7 @@ namespace prirorel.RemoteTechWS
 
 			// Without an override the global warehouse selection is shown, so a technician
 			// inheriting the defaults sees what actually applies to them.
-			List<TechWarehouseInfo> lst = LoadTechWarehouses(iNotUsingDefaultOptions ? iCurrentTechID : 0);
+			List<TechWarehouseInfo> lst = LoadTechWarehouses(bOverridden ? iCurrentTechID : 0);
 			lstTechnicianWarehouses.DataSource = lst;
 			lstTechnicianWarehouses.DataBind();
 		}
@@ -675,14 +675,14 @@ ORDER BY w.Warehouse ASC");
 			pnlLC_CallType.Visible = true;
 
 			// Load Values
-			Dictionary<string, string> opts; bool iNotUsingDefaultOptions;
-			Configuration.LoadFeatureOptions(Constants.RTFeatures.LCOverrides_CallTypes, iCurrentTechID, out opts, out iNotUsingDefaultOptions);
+			Dictionary<string, string> opts; bool bOverridden;
+			Configuration.LoadFeatureOptions(Constants.RTFeatures.LCOverrides_CallTypes, iCurrentTechID, out opts, out bOverridden);
 
 			if (iCurrentTechID != 0)
 			{
 				chkOverrideGlobalSettings.Enabled = true;
-				chkOverrideGlobalSettings.Checked = iNotUsingDefaultOptions;
-				pnlLC_CallType.Enabled = iNotUsingDefaultOptions;
+				chkOverrideGlobalSettings.Checked = bOverridden;
+				pnlLC_CallType.Enabled = bOverridden;
 			}
 			else
 			{

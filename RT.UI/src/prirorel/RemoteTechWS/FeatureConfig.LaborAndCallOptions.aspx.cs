@@ -172,18 +172,18 @@ namespace prirorel.RemoteTechWS
             pnlAdvancedLaborOptions.Visible = true;
 
             Dictionary<string, string> Options;
-            bool isOverriden;
+            bool isOverridden;
             // The dictionary indexer throws KeyNotFoundException for an absent key. Every key read
             // below must therefore be present in the returned options.
-            Configuration.LoadFeatureOptions(Constants.RTFeatures.AdvancedLaborOptions, iCurrentTechID, out Options, out isOverriden);
+            Configuration.LoadFeatureOptions(Constants.RTFeatures.AdvancedLaborOptions, iCurrentTechID, out Options, out isOverridden);
 
             // A technician ID of zero means the global settings. Only a technician view can
             // override them, and its panel is editable only while the override is set.
             if (iCurrentTechID != 0)
             {
                 this.chkOverrideGlobalSettings.Enabled = true;
-                this.chkOverrideGlobalSettings.Checked = isOverriden;
-                this.pnlAdvancedLaborOptions.Enabled = isOverriden;
+                this.chkOverrideGlobalSettings.Checked = isOverridden;
+                this.pnlAdvancedLaborOptions.Enabled = isOverridden;
             }
             else
             {
@@ -346,16 +346,16 @@ namespace prirorel.RemoteTechWS
             pnlAllowAssists.Visible = true;
 
             Dictionary<string, string> Options;
-            bool isOverriden;
-            Configuration.LoadFeatureOptions(Constants.RTFeatures.AllowAssists, iCurrentTechID, out Options, out isOverriden);
+            bool isOverridden;
+            Configuration.LoadFeatureOptions(Constants.RTFeatures.AllowAssists, iCurrentTechID, out Options, out isOverridden);
 
             // The same override rule applies as for advanced labor options. A technician view is
             // editable only while overriding, and the global view is always editable.
             if (iCurrentTechID != 0)
             {
                 this.chkOverrideGlobalSettings.Enabled = true;
-                this.chkOverrideGlobalSettings.Checked = isOverriden;
-                this.pnlAllowAssists.Enabled = isOverriden;
+                this.chkOverrideGlobalSettings.Checked = isOverridden;
+                this.pnlAllowAssists.Enabled = isOverridden;
             }
             else
             {
@@ -420,15 +420,15 @@ namespace prirorel.RemoteTechWS
             pnlAllowAttachments.Visible = true;
 
             Dictionary<string, string> Options;
-            bool isOverriden;
-            Configuration.LoadFeatureOptions(Constants.RTFeatures.AllowAttachments, iCurrentTechID, out Options, out isOverriden);
+            bool isOverridden;
+            Configuration.LoadFeatureOptions(Constants.RTFeatures.AllowAttachments, iCurrentTechID, out Options, out isOverridden);
 
             // The same override rule applies as for the other features.
             if (iCurrentTechID != 0)
             {
                 this.chkOverrideGlobalSettings.Enabled = true;
-                this.chkOverrideGlobalSettings.Checked = isOverriden;
-                this.pnlAllowAttachments.Enabled = isOverriden;
+                this.chkOverrideGlobalSettings.Checked = isOverridden;
+                this.pnlAllowAttachments.Enabled = isOverridden;
             }
             else
             {
@@ -540,14 +540,14 @@ namespace prirorel.RemoteTechWS
             pnlReassignmentCustomFilter.Visible = false;
 
             Dictionary<string, string> Options;
-            bool isOverriden;
-            Configuration.LoadFeatureOptions(Constants.RTFeatures.AllowCallReassignment, iCurrentTechID, out Options, out isOverriden);
+            bool isOverridden;
+            Configuration.LoadFeatureOptions(Constants.RTFeatures.AllowCallReassignment, iCurrentTechID, out Options, out isOverridden);
 
             if (iCurrentTechID != 0)
             {
                 this.chkOverrideGlobalSettings.Enabled = true;
-                this.chkOverrideGlobalSettings.Checked = isOverriden;
-                this.pnlAllowCallReassignment.Enabled = isOverriden;
+                this.chkOverrideGlobalSettings.Checked = isOverridden;
+                this.pnlAllowCallReassignment.Enabled = isOverridden;
             }
             else
             {

@@ -43,11 +43,11 @@ namespace prirorel.RemoteTechWS
             pnlSortCallsByCallOrder.Visible = true;
 
             Dictionary<string, string> options;
-            bool bOverriden = false;
+            bool bOverridden = false;
             // Loads the options for the current technician or, when iCurrentTechID is
-            // Basic.IDNull, the global set; bOverriden reports whether this technician has his own
+            // Basic.IDNull, the global set; bOverridden reports whether this technician has his own
             // stored options.
-            Globals.Configuration.LoadFeatureOptions(Constants.RTFeatures.SortCallsByCallOrder, iCurrentTechID, out options, out bOverriden);
+            Globals.Configuration.LoadFeatureOptions(Constants.RTFeatures.SortCallsByCallOrder, iCurrentTechID, out options, out bOverridden);
 
             // can't override global settings from global screen
             if (iCurrentTechID != Basic.IDNull)
@@ -55,8 +55,8 @@ namespace prirorel.RemoteTechWS
                 // On a technician's screen the panel is editable only while the override box is
                 // ticked, so unticked shows the inherited global values read-only.
                 chkOverrideGlobalSettings.Enabled = true;
-                chkOverrideGlobalSettings.Checked = bOverriden;
-                pnlSortCallsByCallOrder.Enabled = bOverriden;
+                chkOverrideGlobalSettings.Checked = bOverridden;
+                pnlSortCallsByCallOrder.Enabled = bOverridden;
             }
             else
             {
@@ -387,14 +387,14 @@ namespace prirorel.RemoteTechWS
             pnlUseCustomListConfig.Visible = true;
 
             Dictionary<string, string> options;
-            bool bOverriden = false;
-            Globals.Configuration.LoadFeatureOptions(Constants.RTFeatures.UseCustomListConfig, iCurrentTechID, out options, out bOverriden);
+            bool bOverridden = false;
+            Globals.Configuration.LoadFeatureOptions(Constants.RTFeatures.UseCustomListConfig, iCurrentTechID, out options, out bOverridden);
 
             if (iCurrentTechID != Basic.IDNull)
             {
                 chkOverrideGlobalSettings.Enabled = true;
-                chkOverrideGlobalSettings.Checked = bOverriden;
-                pnlUseCustomListConfig.Enabled = bOverriden;
+                chkOverrideGlobalSettings.Checked = bOverridden;
+                pnlUseCustomListConfig.Enabled = bOverridden;
             }
             else
             {
@@ -463,15 +463,15 @@ namespace prirorel.RemoteTechWS
             if (chkOverrideGlobalSettings.Checked || iCurrentTechID == Basic.IDNull)
             {
                 Dictionary<string, string> options = new Dictionary<string, string>();
-                bool bOverriden;
+                bool bOverridden;
                 // Starts from the stored options so rows under the same feature besides Filename
                 // and UseColors are carried into the save.
-                Globals.Configuration.LoadFeatureOptions(Constants.RTFeatures.UseCustomListConfig, iCurrentTechID, out options, out bOverriden);
+                Globals.Configuration.LoadFeatureOptions(Constants.RTFeatures.UseCustomListConfig, iCurrentTechID, out options, out bOverridden);
 
                 // When a technician first turns on the override, the loaded options come from the
                 // global set, so they are discarded and only this screen's two values are written
                 // as his own.
-                if (chkOverrideGlobalSettings.Checked && !bOverriden)
+                if (chkOverrideGlobalSettings.Checked && !bOverridden)
                 {
                     options.Clear();
                     options.Add("Filename", txtFilename.Text);

@@ -431,9 +431,9 @@ WHERE fo.TechnicianID IS NULL AND (fo.Name = 'Enabled' OR fo.Name IS NULL)");
         /// </summary>
         private void SortTreeNodes(System.Web.UI.WebControls.TreeNodeCollection treeNodes)
         {
-            // bChanged is true when a full pass made no swap, which ends the loop; each swap sets
+            // bSorted is true when a full pass made no swap, which ends the loop; each swap sets
             // it to false and forces another pass.
-            bool bChanged;
+            bool bSorted;
             foreach (System.Web.UI.WebControls.TreeNode tn in treeNodes)
             {
                 // Children are sorted first, recursively, so every level of the tree ends up in
@@ -442,25 +442,25 @@ WHERE fo.TechnicianID IS NULL AND (fo.Name = 'Enabled' OR fo.Name IS NULL)");
             }
             do
             {
-                bChanged = true;
+                bSorted = true;
                 for (int iNode = 0; iNode < treeNodes.Count - 1; iNode++)
                 {
                     // The comparison uses the user's culture and ignores case, so the order
                     // matches the localized captions as they are shown.
                     if (String.Compare(treeNodes[iNode].Text, treeNodes[iNode + 1].Text, Globals.Environment.UserCulture, System.Globalization.CompareOptions.IgnoreCase) > 0)
                     {
-                        System.Web.UI.WebControls.TreeNode btn = treeNodes[iNode];
-                        System.Web.UI.WebControls.TreeNode atn = treeNodes[iNode + 1];
+                        System.Web.UI.WebControls.TreeNode firstNode = treeNodes[iNode];
+                        System.Web.UI.WebControls.TreeNode secondNode = treeNodes[iNode + 1];
                         // The higher index is removed first so that removing it does not shift
                         // iNode; the two nodes are then put back in swapped positions.
                         treeNodes.RemoveAt(iNode + 1);
                         treeNodes.RemoveAt(iNode);
-                        treeNodes.AddAt(iNode, atn);
-                        treeNodes.AddAt(iNode + 1, btn);
-                        bChanged = false;
+                        treeNodes.AddAt(iNode, secondNode);
+                        treeNodes.AddAt(iNode + 1, firstNode);
+                        bSorted = false;
                     }
                 }
-            } while (!bChanged);
+            } while (!bSorted);
         }
         #endregion
 

@@ -24,7 +24,7 @@ namespace prirorel.RemoteTechWS
         private const string FIELD_TRANSFER = "0";
         private const string FIELD_TRANSFER_LIST = "1";
         private const string INVENTORY_REQUEST = "2";
-        private const string WAREHOUSE_TRANFER = "3";
+        private const string WAREHOUSE_TRANSFER = "3";
 
         #endregion Constants
 
@@ -117,7 +117,7 @@ namespace prirorel.RemoteTechWS
             if ((Configuration.GetOption(Constants.RTFeatures.AllowCustomerOnSiteWHTransfers, "Enabled") == "1") ||
                 (Configuration.GetOption(Constants.RTFeatures.AllowWHTransfers, "Enabled") == "1"))
             {
-                ddlType.Items.Add(new ListItem(Localization.Strings.WAREHOUSE_TRANFER, WAREHOUSE_TRANFER));
+                ddlType.Items.Add(new ListItem(Localization.Strings.WAREHOUSE_TRANFER, WAREHOUSE_TRANSFER));
             }
 
             // With no entries nothing is selected and Continue does nothing.
@@ -165,7 +165,7 @@ namespace prirorel.RemoteTechWS
                     Environment.Redirect("pinventoryrequest.aspx");
                     break;
 
-                case WAREHOUSE_TRANFER:
+                case WAREHOUSE_TRANSFER:
                     Environment.Redirect("ptransfersource.aspx");
                     break;
             }

@@ -104,7 +104,7 @@ namespace prirorel.RemoteTechWS
 
             //Load Notes List control
 			Int32 iNotesCount;
-            NoteDetail[] dtable = SBL_Utils.LoadNoteDetails(CallID, 0, _enmNoteEntity, out iNotesCount);
+            NoteDetail[] noteDetails = SBL_Utils.LoadNoteDetails(CallID, 0, _enmNoteEntity, out iNotesCount);
 			// A count of exactly 1 uses the singular string; 0 and everything above use the plural
 			// form.
 			string NotesMessage = iNotesCount == 1 ? RT.Localization.Strings.NOTE_COUNT_SINGLE : RT.Localization.Strings.NOTE_COUNT;
@@ -140,7 +140,7 @@ namespace prirorel.RemoteTechWS
                 lstNotes.HyperlinkConditionalCheckString = "true";
             }
 
-            lstNotes.Data = dtable;
+            lstNotes.Data = noteDetails;
 		}
 
         [System.Reflection.Obfuscation(Feature = "renaming", Exclude = true, StripAfterObfuscation = true)]

@@ -117,21 +117,21 @@ namespace prirorel.RemoteTechWS
         }
         private void LoadActivityCodes()
         {
-            ArrayList a;
-            new SBL_TimeCard().LoadActivityCodes(out a, false, true);
+            ArrayList activityCodes;
+            new SBL_TimeCard().LoadActivityCodes(out activityCodes, false, true);
 
             this.ddlActivityCode.Items.Clear();
 
             ListItem item = new ListItem("", "0");
             this.ddlActivityCode.Items.Add(item);
 
-            foreach (ActivityCode attribute in a)
+            foreach (ActivityCode activityCode in activityCodes)
             {
-                if (!attribute.RequireCustomer && !attribute.RequireDescription &&
-                        !attribute.RequireSalesRep)
+                if (!activityCode.RequireCustomer && !activityCode.RequireDescription &&
+                        !activityCode.RequireSalesRep)
                 {
-                    item = new ListItem(attribute.Code + " - " + attribute.Description,
-                        attribute.ActivityCodeID.ToString(CultureInfo.InvariantCulture));
+                    item = new ListItem(activityCode.Code + " - " + activityCode.Description,
+                        activityCode.ActivityCodeID.ToString(CultureInfo.InvariantCulture));
                     this.ddlActivityCode.Items.Add(item);
                 }
             }

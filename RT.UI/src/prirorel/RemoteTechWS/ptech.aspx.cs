@@ -66,9 +66,9 @@ namespace prirorel.RemoteTechWS
 
 		private void LoadUI()
 		{
-			Call iCall = Call;
-			_iOldTechnicianID = iCall.TechnicianID;
-			LocalizeControl( lblTechnician, iCall.TechnicianName );
+			Call call = Call;
+			_iOldTechnicianID = call.TechnicianID;
+			LocalizeControl( lblTechnician, call.TechnicianName );
 		}
 
 		private void LoadTechs()

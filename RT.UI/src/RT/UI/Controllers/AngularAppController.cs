@@ -87,11 +87,11 @@ namespace RT.UI.Controllers {
 		public PartialViewResult GetTemplate(string template) {
 			// Only the ".html" text is removed, e.g. "calls/list.html" becomes the view
 			// "calls/list".
-			string sortofvpath = template.Replace(".html", "");
-			if (!IsTemplateName(sortofvpath)) {
+			string viewName = template.Replace(".html", "");
+			if (!IsTemplateName(viewName)) {
 				throw new HttpException(404, "Not Found");
 			}
-			return PartialView(sortofvpath);
+			return PartialView(viewName);
 		}
 
 		private static bool IsTemplateName(string name) {

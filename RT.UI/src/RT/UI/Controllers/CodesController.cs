@@ -96,8 +96,8 @@ namespace RT.UI.Controllers
             try
             {
                 List<eaCodeType> delaycodes;
-                SBL_Call reference = new SBL_Call();
-                reference.LoadDelayCodes(out delaycodes, activeonly);
+                SBL_Call sblCall = new SBL_Call();
+                sblCall.LoadDelayCodes(out delaycodes, activeonly);
                 return delaycodes.ToArray();
             }
             catch (Exception)
@@ -144,10 +144,10 @@ namespace RT.UI.Controllers
         {
             try
             {
-                List<eaCodeType> dds;
-                SBL_Call reference = new SBL_Call();
-                reference.LoadDeliveryMethods(out dds);
-                return dds.ToArray();
+                List<eaCodeType> deliveryMethods;
+                SBL_Call sblCall = new SBL_Call();
+                sblCall.LoadDeliveryMethods(out deliveryMethods);
+                return deliveryMethods.ToArray();
             }
             catch (Exception)
             {
@@ -236,8 +236,8 @@ namespace RT.UI.Controllers
             try
             {
                 List<eaCodeType> list;
-                SBL_Call reference = new SBL_Call();
-                reference.LoadIncompleteCodes(out list);
+                SBL_Call sblCall = new SBL_Call();
+                sblCall.LoadIncompleteCodes(out list);
                 return list.ToArray();
             }
             catch (HttpResponseException)
@@ -263,8 +263,8 @@ namespace RT.UI.Controllers
             try
             {
                 ArrayList problemcodes;
-                SBL_Call reference = new SBL_Call();
-                reference.LoadProblemCodeList(out problemcodes);
+                SBL_Call sblCall = new SBL_Call();
+                sblCall.LoadProblemCodeList(out problemcodes);
                 List<eaCodeType> problemCodesRenvenorCodeTypeList = new List<eaCodeType>();
                 foreach (UtilityTableEntry x in problemcodes)
                 {
@@ -325,8 +325,8 @@ namespace RT.UI.Controllers
             try
             {
                 ArrayList repaircodes;
-                SBL_Call reference = new SBL_Call();
-                reference.LoadRepairCodeList(out repaircodes);
+                SBL_Call sblCall = new SBL_Call();
+                sblCall.LoadRepairCodeList(out repaircodes);
                 List<eaCodeType> repairCodesRenvenorCodeTypeList = new List<eaCodeType>();
                 foreach (UtilityTableEntry x in repaircodes)
                 {
@@ -387,8 +387,8 @@ namespace RT.UI.Controllers
             try
             {
                 List<eaCodeType> techlist;
-                SBL_Call reference = new SBL_Call();
-                reference.LoadTechList(out techlist);
+                SBL_Call sblCall = new SBL_Call();
+                sblCall.LoadTechList(out techlist);
                 return techlist.ToArray();
             }
             catch (Exception)
@@ -433,8 +433,8 @@ namespace RT.UI.Controllers
             try
             {
                 List<eaCodeType> terrlist;
-                SBL_Call reference = new SBL_Call();
-                reference.LoadTerritoryList(out terrlist);
+                SBL_Call sblCall = new SBL_Call();
+                sblCall.LoadTerritoryList(out terrlist);
                 return terrlist.ToArray();
             }
             catch (Exception)

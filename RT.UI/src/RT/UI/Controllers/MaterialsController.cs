@@ -105,18 +105,18 @@ namespace RT.UI.Controllers
                     if (SBL_Call.CallIsEligible(callid))
                     {
                         SBL_Call c = new SBL_Call();
-                        Call newCall = new Call();
+                        Call callHeader = new Call();
 
                         // The call header supplies the currency and exchange rate that the new
                         // line must carry.
-                        c.LoadCallHeader(callid, out newCall);
+                        c.LoadCallHeader(callid, out callHeader);
 
                         // Price and amount take the call's currency, and their home amounts are
                         // derived with the call's exchange rate before saving.
-                        material.Price.CurrencyID = newCall.CurrencyID;
-                        material.Amount.CurrencyID = newCall.CurrencyID;
-                        material.Price.SetHomeAmount(material.Price.Amount, newCall.ExchangeRate);
-                        material.Amount.SetHomeAmount(material.Amount.Amount, newCall.ExchangeRate);
+                        material.Price.CurrencyID = callHeader.CurrencyID;
+                        material.Amount.CurrencyID = callHeader.CurrencyID;
+                        material.Price.SetHomeAmount(material.Price.Amount, callHeader.ExchangeRate);
+                        material.Amount.SetHomeAmount(material.Amount.Amount, callHeader.ExchangeRate);
 
                         c.AddItem(callid, material);
                     }

@@ -15,12 +15,12 @@ namespace RT.UI.Controllers {
         [HttpGet]
         public object GetPrevOdo(DateTime? start = null, DateTime? end = null)
         {
-            var ss = new SBL_Call();
+            var sblCall = new SBL_Call();
 
             try
             {
                 // Wrapped in an object so the response is JSON with a single "value" property.
-                return new { value = ss.GetPrevOdo(Globals.Environment.AgentID, start, end) };
+                return new { value = sblCall.GetPrevOdo(Globals.Environment.AgentID, start, end) };
             }
             catch (Exception e)
             {
