@@ -997,7 +997,7 @@ namespace Globals
 			return retVal;
 		}
 
-		private static bool CharacterOK( int B, ref int iReqMask, ref bool HaveMetAll )
+		private static bool CharacterOK( int iChar, ref int iReqMask, ref bool HaveMetAll )
 		{
 			bool bOK = false;
 			// HaveMetAll is recomputed from the running mask on every call, so ValidatePassword
@@ -1006,19 +1006,19 @@ namespace Globals
 			bOK = true;
 			// Only ASCII digits, letters and the characters in the range 35 to 38 are accepted;
 			// any other character, including a space, makes the whole password fail.
-			if ( B > 47 && B < 58 )
+			if ( iChar > 47 && iChar < 58 )
 			{ // number
 				iReqMask = iReqMask | 1;
 			}
-			else if ( B > 64 && B < 91 )
+			else if ( iChar > 64 && iChar < 91 )
 			{ // upper alpha
 				iReqMask = iReqMask | 2;
 			}
-			else if ( B > 96 && B < 123 )
+			else if ( iChar > 96 && iChar < 123 )
 			{ // lower alpha
 				iReqMask = iReqMask | 4;
 			}
-			else if ( B > 34 && B < 39 )
+			else if ( iChar > 34 && iChar < 39 )
 			{ // special
 				iReqMask = iReqMask | 8;
 			}

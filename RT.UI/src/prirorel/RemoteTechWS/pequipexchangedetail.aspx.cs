@@ -180,12 +180,12 @@ namespace prirorel.RemoteTechWS
 			if (_iCallMaterialBinID>0)
 			{
 				// loading an existing exchange detail
-				SBL_Call Call=new SBL_Call();
+				SBL_Call sblCall=new SBL_Call();
 				MoveOrder Order=new MoveOrder();
 
 				Order.CallID=CallID;
 
-				Call.LoadMoveOrderDetails(ref Order);
+				sblCall.LoadMoveOrderDetails(ref Order);
 				for (int i=0; i<Order.Details.Count; i++)
 				{
 					if (Order.Details[i].CallMaterialBinID==_iCallMaterialBinID)
@@ -222,10 +222,10 @@ namespace prirorel.RemoteTechWS
 			else
 			{
 				// adding a new exchange detail
-				SBL_Call Call=new SBL_Call();
+				SBL_Call sblCall=new SBL_Call();
 				Detail.EquipmentNumber=_sEquipNumber;
 
-				Call.GetMoveOrderDetailInfoFromEquipNumber(CallID,ref Detail);
+				sblCall.GetMoveOrderDetailInfoFromEquipNumber(CallID,ref Detail);
 				
 				Detail.LinkedEquipNumber=_sLinkedEquipmentNumber;
 			}
@@ -261,12 +261,12 @@ namespace prirorel.RemoteTechWS
 		{
 			try
 			{
-				SBL_Call Call=new SBL_Call();
+				SBL_Call sblCall=new SBL_Call();
 
 				// Delete takes priority over any edited remarks.
 				if (chkDelete.Checked)
 				{
-					Call.RemoveMoveOrderDetail(CallID,_iCallMaterialBinID);
+					sblCall.RemoveMoveOrderDetail(CallID,_iCallMaterialBinID);
 				}
 				else
 				{
@@ -276,12 +276,12 @@ namespace prirorel.RemoteTechWS
 						// changes nothing.
 						if (_sLinkedEquipmentNumber!="")
 						{
-							Call.UpdateMoveOrderDetail(CallID,_iCallMaterialBinID,this.txtLocationRemarks.Text);
+							sblCall.UpdateMoveOrderDetail(CallID,_iCallMaterialBinID,this.txtLocationRemarks.Text);
 						}
 					}
 					else
 					{
-						Call.AddMoveOrderDetail(CallID,this.txtEquipmentNumber.Text,this._sLinkedEquipmentNumber,this.txtLocationRemarks.Text);
+						sblCall.AddMoveOrderDetail(CallID,this.txtEquipmentNumber.Text,this._sLinkedEquipmentNumber,this.txtLocationRemarks.Text);
 					}
 				}
 
