@@ -1248,8 +1248,8 @@ namespace prirorel.ServerBLObjects
                     // characters as the type.
                     s.addString( "Source", (string)row["id"] ) ;
                     s.addString( "Description", (string)row["Description"] );
-                    s.addZNInt( "CustomerID", row["CustomerID"] == DBNull.Value ? 0 : (int)row["CustomerID"] );
-                    s.addZNInt( "SalesRepID", row["SalesRepID"] == DBNull.Value ? 0 : (int)row["SalesRepID"] );
+                    s.addZNInt( "CustomerID", SynchObjects.Utils.NZInt( row["CustomerID"] ) );
+                    s.addZNInt( "SalesRepID", SynchObjects.Utils.NZInt( row["SalesRepID"] ) );
                     // A DBNull in bodom or eodom is passed as 0. Otherwise the direct casts need
                     // doubles; an integer column throws InvalidCastException, and the whole
                     // submission rolls back.
