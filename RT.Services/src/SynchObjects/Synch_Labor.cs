@@ -54,6 +54,15 @@ namespace prirorel.SynchObjects
 
 
         /// <summary>
+        /// Hours between Arrival and Departure, for example 2 h 30 min gives 2.5; 0 while either
+        /// is unset, as in CalculateHours.
+        /// </summary>
+        private double ActualHours
+        {
+            get { return (LaborData.Arrival > Globals.Environment.MinDateTime && LaborData.Departure > Globals.Environment.MinDateTime) ? LaborData.Departure.Subtract(LaborData.Arrival).TotalMinutes / 60 : 0; }
+        }
+
+        /// <summary>
         /// Splits the Arrival to Departure span into regular and overtime hours, then removes
         /// interruption time from them.
         /// </summary>
@@ -220,8 +229,7 @@ namespace prirorel.SynchObjects
                     stmt.addZNDateTime("ArrivalDate", LaborData.Arrival);
                     stmt.addZNDateTime("DispatchDate", LaborData.Dispatch);
                     stmt.addZNDateTime("DepartureDate", LaborData.Departure);
-                    // Hours between arrival and departure, for example 2 h 30 min gives 2.5.
-                    stmt.addZNDouble("ActualHours", (LaborData.Arrival > Globals.Environment.MinDateTime && LaborData.Departure > Globals.Environment.MinDateTime) ? LaborData.Departure.Subtract(LaborData.Arrival).TotalMinutes / 60 : 0);
+                    stmt.addZNDouble("ActualHours", ActualHours);
                     stmt.addZNDouble("BeginOdometer", LaborData.OdometerStart);
                     stmt.addZNDouble("EndOdometer", LaborData.OdometerEnd);
                     stmt.addZNDouble("Mileage", LaborData.OdometerEnd - LaborData.OdometerStart);
@@ -331,7 +339,7 @@ namespace prirorel.SynchObjects
                 stmt.addZNDouble("Mileage", LaborData.OdometerEnd - LaborData.OdometerStart);
                 stmt.addZNDouble("LaborHours", LaborHours);
                 stmt.addZNDouble("OvertimeHours", OvertimeHours);
-                stmt.addZNDouble("ActualHours", (LaborData.Arrival > Globals.Environment.MinDateTime && LaborData.Departure > Globals.Environment.MinDateTime) ? LaborData.Departure.Subtract(LaborData.Arrival).TotalMinutes / 60 : 0);
+                stmt.addZNDouble("ActualHours", ActualHours);
                 stmt.addZNDouble("InterruptHours", InterruptionHours);
                 stmt.addInt("ActivityCodeID", LaborData.ActivityCodeID);
                 stmt.addBool("RecalcNeeded", true);
