@@ -46,9 +46,9 @@ namespace RT.UI.Controllers {
             // Resources of the user's culture, falling back to parent cultures, are emitted as
             // JavaScript 'key': 'value' pairs.
             foreach (DictionaryEntry resource in Strings.ResourceManager.GetResourceSet(Globals.Environment.UserCulture, true, true)) {
-                // Single quotes are escaped so that a string such as "can't" does not end the
-                // literal early.
-                localizations.Add("'" + resource.Key.ToString().Replace(@"\", @"\\").Replace("'", @"\'").Replace("\r", @"\r").Replace("\n", @"\n") + "': '" + resource.Value.ToString().Replace(@"\", @"\\").Replace("'", @"\'").Replace("\r", @"\r").Replace("\n", @"\n") + "'");
+                // Both are encoded as JavaScript string content, so a quote, backslash or line
+                // break in a string such as "can't" does not end the literal early.
+                localizations.Add("'" + HttpUtility.JavaScriptStringEncode(resource.Key.ToString()) + "': '" + HttpUtility.JavaScriptStringEncode(resource.Value.ToString()) + "'");
             }
 
             ViewBag.LocalizedStrings = localizations;
