@@ -205,7 +205,7 @@ namespace prirorel.RemoteTechWS
 				// _sURL is nested inside the detail link, so its "{0}" is moved to "{1}" to leave
 				// "{0}" for the item ID. The rest of _sURL is URL-encoded. For example, "p.aspx?i={0}"
 				// becomes "ppartinfo.aspx?s=p.aspx%3fi%3d{1}&id={0}".
-				lstParts.URL = "ppartinfo.aspx?s=" + string.Join("{1}", Array.ConvertAll<string, string>(this._sURL.Split(new string[] { "{0}" }, StringSplitOptions.None), HttpUtility.UrlEncode)) + "&id={0}";
+				lstParts.URL = "ppartinfo.aspx?s=" + HttpUtility.UrlEncode(this._sURL).Replace(HttpUtility.UrlEncode("{0}"), "{1}") + "&id={0}";
 			}
 			else
 			{
