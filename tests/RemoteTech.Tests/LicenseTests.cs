@@ -1,4 +1,6 @@
 using System;
+using System.Net;
+using System.Web.Http;
 using DG.DB;
 using RT.LM;
 using RT.Localization;
@@ -54,6 +56,16 @@ namespace RemoteTech.Tests
             Assert.True(admin);
             Assert.Equal("", adminReason);
             Assert.Equal(0, adminAgentID);
+        }
+
+        /// <summary>An API controller that the licence check refuses closes the connection it opened.</summary>
+        [Fact]
+        public void ApiControllerRefusedByTheLicenceClosesItsConnection()
+        {
+            var ex = Assert.Throws<HttpResponseException>(() => new RT.UI.Controllers.CallsController());
+
+            Assert.Equal(HttpStatusCode.InternalServerError, ex.Response.StatusCode);
+            Assert.False(Connection.IsOpen());
         }
     }
 }

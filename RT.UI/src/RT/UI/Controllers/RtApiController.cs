@@ -20,7 +20,8 @@ namespace RT.UI.Controllers
         public RtApiController() : base()
         {
             // Exceptions in a constructor would otherwise become generic errors; wrapping them in
-            // HttpResponseException turns them into the intended HTTP responses.
+            // HttpResponseException turns them into the intended HTTP responses. A controller whose
+            // constructor throws is never disposed, so the connection is closed here.
             try
             {
                 Environment.OpenPageConnection(true, false);
@@ -29,6 +30,7 @@ namespace RT.UI.Controllers
             }
             catch (UnauthorizedAccessException ex)
             {
+                Environment.ClosePageConnection();
                 throw new HttpResponseException(new HttpResponseMessage
                 {
                     //authentication failed
@@ -38,6 +40,7 @@ namespace RT.UI.Controllers
             }
             catch (Exception ex)
             {
+                Environment.ClosePageConnection();
                 throw new HttpResponseException(new HttpResponseMessage
                 {
                     //something went wrong
