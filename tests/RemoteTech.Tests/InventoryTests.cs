@@ -360,6 +360,7 @@ namespace RemoteTech.Tests
                 int drum = pending.Items.Single(i => i.Item == "DRUM-X").TransferSourceID;
                 int fuser = pending.Items.Single(i => i.Item == "FUSER-X").TransferSourceID;
                 edit = Load<ptransferdetailedit>(r, "ptransferdetailedit.aspx?id=" + drum);
+                Assert.Equal("2", Field<TextBox>(edit, "txtQuantity").Text);
                 Field<TextBox>(edit, "txtQuantity").Text = "5";
                 Click(edit, "btnOK_Click");
                 Assert.Equal(5, SBL_Inventory.LoadPendingTransferInfo().Items.Single(i => i.Item == "DRUM-X").Quantity);

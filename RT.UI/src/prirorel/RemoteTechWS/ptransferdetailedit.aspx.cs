@@ -165,6 +165,8 @@ namespace prirorel.RemoteTechWS
 
             if (!IsPostBack)
             {
+                int iQuantity = 1;
+
                 // If "id" Querystring Value IS Supplied
                 //      [ iTransferSourceID=id, sSerialNumber = _sSerialNumber ]
                 // If "id" Querystring Value Is NOT Supplied
@@ -192,6 +194,7 @@ namespace prirorel.RemoteTechWS
                         {
                             _sItem = ti.Items[iElement].Item;
                             _sSerialNumber = ti.Items[iElement].SerialNumber;
+                            iQuantity = ti.Items[iElement].Quantity;
                             break;
                         }
                     }
@@ -208,7 +211,7 @@ namespace prirorel.RemoteTechWS
                     _iDestBinID = Int32.Parse(Request.QueryString["dbin"]);
                 }
 
-                LoadUI();
+                LoadUI(iQuantity);
 
                 // The found serial is applied after LoadUI, because LoadUI resets the serial box
                 // to the stored value.
@@ -234,7 +237,7 @@ namespace prirorel.RemoteTechWS
         // Returns:      Nothing
         // Parameters:   None
 
-        private void LoadUI()
+        private void LoadUI(int iQuantity)
         {
             // Retrieve Item Information From Server, Display Values In User Interface
 
@@ -251,9 +254,8 @@ namespace prirorel.RemoteTechWS
             if (ii.Serialized == false)
             {
                 txtQuantity.Enabled = true;
-                // Quantity starts at 1 even when editing an existing row, so an update sends 1
-                // unless the user changes it.
-                txtQuantity.Text = "1";
+                // An existing row shows its stored quantity, a new one starts at 1.
+                txtQuantity.Text = iQuantity.ToString();
 
                 txtSerialNumber.Enabled = false;
                 txtSerialNumber.Text = "";
