@@ -128,6 +128,21 @@ namespace RemoteTech.Tests
         }
 
         [Fact]
+        public void DeleteANote()
+        {
+            using (var r = Tech(Online + "pnoteedit.aspx?id=1601&type=1&CallID=1"))
+            {
+                var page = CallPage<pnoteedit>(r);
+                TestWeb.Field<CheckBox>(page, "chkDeleteNote").Checked = true;
+
+                TestWeb.Call(page, "btnOK_Click", page, EventArgs.Empty);
+
+                Assert.Equal("pnotes.aspx?CallID=1", Redirected(r));
+                Assert.Equal(0, Rows("SELECT NoteDetailID FROM SCCallNoteDetails WHERE NoteDetailID = 1601").Rows.Count);
+            }
+        }
+
+        [Fact]
         public void ANoteThatIsNotEditableIsOnlyShown()
         {
             using (var r = Tech(Online + "pnoteedit.aspx?id=1602&type=1&CallID=1"))

@@ -1266,6 +1266,20 @@ WHERE nd.NoteDetailID = [@NoteDetailID]");
 			}
 		}
 
+		public static void DeleteNoteDetail(Constants.NoteEntities enmNoteEntity, int iNoteDetailID)
+		{
+			if (iNoteDetailID > 0)
+			{
+				SQLStatement sqlDelete = new SQLStatement();
+
+				sqlDelete.Reset(GetEntityTable(enmNoteEntity) + "NoteDetails");
+				sqlDelete.Where.Append("NoteDetailID = [@NoteDetailID]");
+				sqlDelete.Where.addInt("@NoteDetailID", iNoteDetailID);
+
+				Connection.ExecuteStatement(sqlDelete, SQLStatement.StatementType.Delete);
+			}
+		}
+
 		/// <summary>
 		/// Returns the table name prefix for an entity; "Notes", "NoteDetails" or "s" is appended
 		/// to it. An entity not listed yields an empty string.

@@ -193,6 +193,14 @@ namespace prirorel.RemoteTechWS
 		{
 			try
 			{
+				// A ticked delete box removes the note being edited instead of saving it.
+				if (chkDeleteNote.Checked)
+				{
+					SBL_Utils.DeleteNoteDetail(_enmNoteEntity, _iNoteDetailID);
+					Globals.Environment.Redirect("pnotes.aspx?CallID=" + CallID);
+					return;
+				}
+
 				// An empty note is refused before anything is saved; the message comes back
 				// through DisplayError.
 				if (txtNote.Text.Length == 0)
