@@ -58,13 +58,16 @@ namespace RemoteTech.Tests
             Assert.Equal(0, adminAgentID);
         }
 
-        /// <summary>An API controller that the licence check refuses closes the connection it opened.</summary>
+        /// <summary>An API or MVC controller that the licence check refuses closes the connection it opened.</summary>
         [Fact]
-        public void ApiControllerRefusedByTheLicenceClosesItsConnection()
+        public void ControllerRefusedByTheLicenceClosesItsConnection()
         {
             var ex = Assert.Throws<HttpResponseException>(() => new RT.UI.Controllers.CallsController());
 
             Assert.Equal(HttpStatusCode.InternalServerError, ex.Response.StatusCode);
+            Assert.False(Connection.IsOpen());
+
+            Assert.Throws<ApplicationException>(() => new RT.UI.Controllers.AngularAppController());
             Assert.False(Connection.IsOpen());
         }
     }

@@ -21,9 +21,15 @@ namespace RT.UI.Controllers {
 
         public AngularAppController() {
             // A page connection is opened and the user re-authenticated for every request, and the
-            // connection is closed in Dispose.
+            // connection is closed in Dispose. A controller whose constructor throws is never
+            // disposed, so a failed re-authentication closes it here.
             Globals.Environment.OpenPageConnection(false, false);
-            InternalUtils.ReAuthenticate();
+            try {
+                InternalUtils.ReAuthenticate();
+            } catch {
+                Globals.Environment.ClosePageConnection();
+                throw;
+            }
         }
 
         protected override void Dispose(bool disposing) {
